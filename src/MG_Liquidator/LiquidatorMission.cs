@@ -1,0 +1,340 @@
+namespace MG_Liquidator
+{
+using GTA;
+using GTA.Math;
+using GTA.Native;
+
+public class LiquidatorMission : Script
+{
+    /// <summary>
+    /// The sprite is cast from a raw integer rather than a named BlipSprite member.
+    /// </summary>
+    private static readonly BlipSprite TargetBlipSprite = (BlipSprite)458;
+    private static readonly BlipColor TargetBlipColor = BlipColor.Red;
+
+    public static Vector3 TargetLocation { get; set; }
+    public static Blip TargetBlip { get; set; }
+    public static TargetArea CurrentArea { get; set; }
+    public static bool AwaitingArrival { get; set; }
+    public static bool MissionActive { get; set; }
+
+    /// <summary>
+    /// Runs the accept half of a call. The player's death is checked after each animated stage and,
+    /// if dead, the prop and animations are cleaned up and the method returns early, so
+    /// AwaitingArrival is never set and the cellphone stays disabled.
+    /// </summary>
+    public static void AcceptMission()
+    {
+        IncomingCall.Stop();
+        Ped p = PlayerState.Ped;
+        PlayerState.DisableCellphone = true;
+        Prop r = null;
+        if (! Config.DisableAnimations)
+        {
+            PhoneAnimations.TakeOutPhone(p);
+            PhoneAnimations.PlayTalkAnimation(p);
+            r = PhoneAnimations.AttachPhoneProp(p);
+            AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
+            AudioPlayer.Play(Sounds.PhoneRing, 0, false);
+            if (! p.IsAlive)
+            {
+                PhoneAnimations.CleanupAfterDeath(p, r);
+                return;
+            }
+        }
+        // The target is chosen from CurrentArea, so CurrentArea must be set before a call is
+        // accepted.
+        TargetLocation = Locations.GetPosition(CurrentArea);
+        string s = Locations.GetStreetName(TargetLocation);
+        Messages.ShowSubtitle("~g~" + Contact.NamePrefix + Localization.Get("ReachLocation") + s + Localization.Get("CallWhenThere"), 6500);
+        AudioPlayer.Play(Sounds.BriefingPart1, 0, false);
+        AudioPlayer.Play(Sounds.BriefingPart2, 0, false);
+        if (! Config.DisableAnimations)
+        {
+            if (! p.IsAlive)
+            {
+                PhoneAnimations.CleanupAfterDeath(p, r);
+                return;
+            }
+            AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
+        }
+        Messages.ShowNotification(Localization.Get("GpsCoordinates") + s + Localization.Get("Received"));
+        // The blip is kept in TargetBlip so that Cleanup can remove it when the job is cancelled
+        // or finished.
+        TargetBlip = Blips.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
+        if (! Config.DisableAnimations)
+        {
+            PhoneAnimations.PutAwayPhone(p);
+            if (! p.IsAlive)
+            {
+                PhoneAnimations.CleanupAfterDeath(p, r);
+                return;
+            }
+            // r is only assigned when animations are enabled, so it is only used inside the same
+            // DisableAnimations check.
+            r.Detach();
+            r.Delete();
+            PhoneAnimations.ClearTasks(p);
+        }
+        AwaitingArrival = true;
+        PlayerState.DisableCellphone = false;
+    }
+
+    public static void DeclineMission()
+    {
+        MissionState.DeclineCount++;
+        if (MissionState.DeclineCount > 3)
+        {
+            MissionState.CallsBlocked = true;
+            CallManager.EndCall();
+            MissionState.BlockCalls();
+        }
+        else
+        {
+            PlayerState.DisableCellphone = true;
+            Ped p = PlayerState.Ped;
+            Prop r = null;
+            if (! Config.DisableAnimations)
+            {
+                PhoneAnimations.TakeOutPhone(p);
+                PhoneAnimations.PlayTalkAnimation(p);
+                r = PhoneAnimations.AttachPhoneProp(p);
+                GTA.Script.Wait(500);
+                AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
+                // Each play is followed by a wait until channel 0 reports playing and then, where
+                // the clip must finish, a wait until it stops. Without the first loop the "still
+                // playing" check could pass before the clip starts and the next sound would cut
+                // in.
+                while (! AudioPlayer.IsPlaying(0))
+                {
+                    GTA.Script.Wait(100);
+                }
+                GTA.Script.Wait(500);
+                AudioPlayer.Play(Sounds.PhoneRing, 0, false);
+                while (! AudioPlayer.IsPlaying(0))
+                {
+                    GTA.Script.Wait(100);
+                }
+                GTA.Script.Wait(300);
+                while (AudioPlayer.IsPlaying(0))
+                {
+                    GTA.Script.Wait(100);
+                }
+                if (! p.IsAlive)
+                {
+                    PhoneAnimations.CleanupAfterDeath(p, r);
+                    return;
+                }
+            }
+            Messages.ShowSubtitle("~g~" + Contact.NamePrefix + Localization.Get("MissionDeclined"), 6000);
+            AudioPlayer.Play(Sounds.DeclinedReply, 0, false);
+            while (! AudioPlayer.IsPlaying(0))
+            {
+                GTA.Script.Wait(100);
+            }
+            GTA.Script.Wait(300);
+            while (AudioPlayer.IsPlaying(0))
+            {
+                GTA.Script.Wait(100);
+            }
+            // From the second decline onward a random remark is added after the declined reply.
+            if (MissionState.DeclineCount > 1)
+            {
+                while (AudioPlayer.IsPlaying(0))
+                {
+                    GTA.Script.Wait(100);
+                }
+                Sounds.PlayRandomRemark();
+                while (! AudioPlayer.IsPlaying(0))
+                {
+                    GTA.Script.Wait(100);
+                }
+                while (AudioPlayer.IsPlaying(0))
+                {
+                    GTA.Script.Wait(100);
+                }
+            }
+            GTA.Script.Wait(1000);
+            // r is null when animations are disabled, so death cleanup is guarded by the same
+            // setting.
+            if (! Config.DisableAnimations && ! p.IsAlive)
+            {
+                PhoneAnimations.CleanupAfterDeath(p, r);
+                return;
+            }
+            // The third decline makes the player shout an insult; the first two get a thanks.
+            if (MissionState.DeclineCount > 2)
+            {
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, PlayerState.Ped, "GENERIC_INSULT_HIGH", "SPEECH_PARAMS_FORCE_SHOUTED_CRITICAL");
+            }
+            else
+            {
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, PlayerState.Ped, "GENERIC_THANKS", "SPEECH_PARAMS_FORCE_SHOUTED_CRITICAL");
+            }
+            GTA.Script.Wait(1500);
+            if (! Config.DisableAnimations)
+            {
+                AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
+                while (! AudioPlayer.IsPlaying(0))
+                {
+                    GTA.Script.Wait(100);
+                }
+                GTA.Script.Wait(500);
+                if (! p.IsAlive)
+                {
+                    PhoneAnimations.CleanupAfterDeath(p, r);
+                    return;
+                }
+                PhoneAnimations.PutAwayPhone(p);
+                GTA.Script.Wait(450);
+                r.Detach();
+                r.Delete();
+                PhoneAnimations.ClearTasks(p);
+            }
+            CallManager.EndCall();
+            PlayerState.DisableCellphone = false;
+        }
+    }
+
+    /// <summary>
+    /// Plays a call that only insults the player and offers no job. Unlike the accept and decline
+    /// paths it always plays the phone animations, ignoring Config.DisableAnimations, and never
+    /// ends the call through CallManager. If the player dies at any check, the cellphone remains
+    /// disabled.
+    /// </summary>
+    public static void InsultCall()
+    {
+        PlayerState.DisableCellphone = true;
+        Ped p = PlayerState.Ped;
+        PhoneAnimations.TakeOutPhone(p);
+        PhoneAnimations.PlayTalkAnimation(p);
+        Prop r = PhoneAnimations.AttachPhoneProp(p);
+        GTA.Script.Wait(500);
+        AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
+        while (! AudioPlayer.IsPlaying(0))
+        {
+            GTA.Script.Wait(100);
+        }
+        GTA.Script.Wait(500);
+        AudioPlayer.Play(Sounds.PhoneRing, 0, false);
+        while (! AudioPlayer.IsPlaying(0))
+        {
+            GTA.Script.Wait(100);
+        }
+        GTA.Script.Wait(300);
+        while (AudioPlayer.IsPlaying(0))
+        {
+            GTA.Script.Wait(100);
+        }
+        if (! p.IsAlive)
+        {
+            PhoneAnimations.CleanupAfterDeath(p, r);
+        }
+        else
+        {
+            AudioPlayer.Play(Sounds.InsultReply, 0, false);
+            while (! AudioPlayer.IsPlaying(0))
+            {
+                GTA.Script.Wait(100);
+            }
+            while (AudioPlayer.IsPlaying(0))
+            {
+                GTA.Script.Wait(100);
+            }
+            GTA.Script.Wait(1000);
+            if (! p.IsAlive)
+            {
+                PhoneAnimations.CleanupAfterDeath(p, r);
+            }
+            else
+            {
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, PlayerState.Ped, "GENERIC_FUCK_YOU", "SPEECH_PARAMS_FORCE_SHOUTED_CRITICAL");
+                GTA.Script.Wait(1500);
+                AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
+                while (! AudioPlayer.IsPlaying(0))
+                {
+                    GTA.Script.Wait(100);
+                }
+                GTA.Script.Wait(500);
+                if (! p.IsAlive)
+                {
+                    PhoneAnimations.CleanupAfterDeath(p, r);
+                }
+                else
+                {
+                    PhoneAnimations.PutAwayPhone(p);
+                    GTA.Script.Wait(450);
+                    r.Detach();
+                    r.Delete();
+                    PhoneAnimations.ClearTasks(p);
+                    PlayerState.DisableCellphone = false;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Starting a job resets the decline count, so the block in DeclineMission only follows
+    /// declines since the last started job.
+    /// </summary>
+    public static void StartMission()
+    {
+        MissionState.DeclineCount = 0;
+        MissionActive = true;
+        Statistics.MissionsStarted++;
+    }
+
+    public static void CancelMission()
+    {
+        // The three-second wait happens before MissionActive is cleared, so the job still reads as
+        // active during that time.
+        GTA.Script.Wait(3000);
+        MissionActive = false;
+        Messages.ShowSubtitle(Localization.Get("MissionCancelledMsg"), 5000);
+        if (! Sounds.Muted)
+        {
+            // The cancel notice plays on channel 1, so it is not cut by the reply on channel 0;
+            // the reply starts once the notice has finished.
+            AudioPlayer.Play(Sounds.CancelNotice, 1, false);
+            while (! AudioPlayer.IsPlaying(1))
+            {
+                GTA.Script.Wait(100);
+            }
+            while (AudioPlayer.IsPlaying(1))
+            {
+                GTA.Script.Wait(100);
+            }
+        }
+        AudioPlayer.Play(Sounds.CancelReply, 0, false);
+        // The remark only follows when the roll is 10 or less; the wait for the reply to finish
+        // happens only on that path.
+        if (! (Dice.Roll() > 10))
+        {
+            while (! AudioPlayer.IsPlaying(0))
+            {
+                GTA.Script.Wait(100);
+            }
+            while (AudioPlayer.IsPlaying(0))
+            {
+                GTA.Script.Wait(100);
+            }
+            Sounds.PlayRandomRemark();
+        }
+        CallManager.EndCall();
+    }
+
+    /// <summary>
+    /// Resets arrival tracking and the cellphone and removes the target marker if one exists. It
+    /// leaves MissionActive and TargetBlip unchanged.
+    /// </summary>
+    public static void Cleanup()
+    {
+        AwaitingArrival = false;
+        PlayerState.DisableCellphone = false;
+        if (TargetBlip != null)
+        {
+            Blips.RemoveBlip(TargetBlip);
+        }
+    }
+}
+}

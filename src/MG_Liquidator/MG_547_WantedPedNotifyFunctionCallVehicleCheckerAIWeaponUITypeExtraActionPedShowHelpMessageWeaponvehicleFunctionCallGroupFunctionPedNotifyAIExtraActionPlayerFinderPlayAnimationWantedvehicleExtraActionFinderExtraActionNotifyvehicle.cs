@@ -1,0 +1,176 @@
+using GTA;
+using GTA.Native;
+using GTA.Math;
+
+namespace MG_Liquidator
+{
+    public class MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547 : Script
+    {
+
+        public static void MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(Ped ped)
+        {
+            // The native below is only called when this check on the ped returns false.
+            if (!Function.Call<bool>((Hash)0x997ABD671D25CA0B, ped))
+            {
+                Function.Call((Hash)0x0725A4CCFDED9A70, ped, true, true, false, false);
+            }
+        }
+        public static void MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(Ped ped)
+        {
+            // The player's character is left alone while the MG_1606 flag is set. Other peds are
+            // always processed.
+            if (ped == Game.Player.Character && MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606) return;
+            // The native is only issued when the check on the ped returns false, the same guard as
+            // in MG_1192.
+            if (!Function.Call<bool>((Hash)0x997ABD671D25CA0B, ped))
+            {
+                // This call differs from MG_1192 only in its second argument, false instead of
+                // true.
+                Function.Call((Hash)0x0725A4CCFDED9A70, ped, false, true, false, false);
+            }
+        }
+        public static void MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(Ped ped)
+        {
+            if (ped == Game.Player.Character && MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606) return;
+            // Firing is turned off before the upper-body animation starts. MG_1195 turns it back
+            // on.
+            Function.Call(Hash.DISABLE_PLAYER_FIRING, ped, true);
+            ped.Task.PlayAnimation(MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539.MG_1527_VehiclePlayerBipPedPlayAnimationExtraActionTypeWeaponWantedFindervehiclePedGroupCallCheckerUIGroupShowHelpMessageAIvehiclePlayAnimationWeaponCheckerShowHelpMessageCallPedvehiclePlayerTypeBipVehicleVehicleExtraActionUIFunction_1527,
+                                   MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539.MG_1528_PlayerUIGroupBipShowHelpMessageTypeNotifyPlayAnimationWeaponPedCallWantedFinderVehiclePedExtraActionFunctionTypeGroupNotifyFunctionCallShowHelpMessageFinderPlayAnimationWeaponFinderCheckerCheckerPlayerPedCheckerAIExtraAction_1528,
+                                   8f, 8f, -1, AnimationFlags.StayInEndFrame | AnimationFlags.UpperBodyOnly | AnimationFlags.AllowRotation, 0f);
+        }
+        public static void MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(Ped ped)
+        {
+
+            // Firing is turned back on for every ped, including the player, even though MG_1194
+            // skips the player while MG_1606 is set.
+            Function.Call(Hash.DISABLE_PLAYER_FIRING, ped, false);
+            ped.Task.ClearAnimation(
+                "random@mugging3",
+                "handsup_standing_base"
+            );
+        }
+
+        public static Prop MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(Ped ped)
+        {
+            // When the player's own character is passed and the MG_1606 flag is set, no phone is
+            // created and null is returned. Callers must handle that null.
+            if (ped == Game.Player.Character && MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606) return null;
+
+            // The phone is created four units in front of the ped and then attached to the hand.
+            // The spawn point only matters if attaching fails.
+            Prop p = World.CreateProp("prop_npc_phone", ped.Position +
+                ped.ForwardVector * 4f,
+                true, true);
+
+            // CreateProp can return null, or a prop that no longer exists. In that case nothing is
+            // attached and the caller still gets the null or stale value back.
+            if (p != null && p.Exists())
+            {
+                // Alpha is forced to 255 and false is passed as the last argument, so the prop is
+                // drawn fully opaque.
+                Function.Call(Hash.SET_ENTITY_ALPHA, p, 255, false);
+                // The phone ignores collision with its holder, so it does not push against the
+                // ped's own body. MG_1198 turns this back on before releasing the phone.
+                p.SetNoCollision(ped, true);
+                Vector3 min, max;
+                p.Model.GetDimensions(out min, out max);
+                // The X offset is the prop model's full width, taken from its bounds. For example,
+                // min.X = -0.04 and max.X = 0.04 give an offset of 0.08 along the hand bone, with
+                // 0.02 on Y.
+                AttachEntityToBone(p,
+                                   ped,
+                                   Compatibility.GetBoneIndex(ped, (int)Bone.IK_R_Hand),
+                                   new Vector3(max.X - min.X, 0.02f, 0f),
+                                   new Vector3(120f, 120f, 0f));
+            }
+            return p;
+
+        }
+        private static void AttachEntityToBone(Entity entity, Entity target, int boneIndex, Vector3 offset, Vector3 rotation)
+        {
+            Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY,
+                entity,
+                target,
+                boneIndex,
+                offset.X,
+                offset.Y,
+                offset.Z,
+                rotation.X,
+                rotation.Y,
+                rotation.Z,
+                -1f, false, false, false, 2, true
+            );
+        }
+        public static void MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(Ped ped, Prop phone)
+        {
+
+            // The phone is detached first so it does not stay on the hand while tasks and
+            // animations are being reset.
+            if (phone != null)
+            {
+                phone.Detach();
+            }
+            // The order is: release the hands-up state, then run MG_1192, then return the phone to
+            // the world.
+            MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(ped);
+            MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(ped);
+            // A null phone is allowed and just skips the prop cleanup, so this is safe to call
+            // when MG_1196 returned null.
+            if (phone != null)
+            {
+                phone.SetNoCollision(ped, false);
+                // The prop is not deleted here. It is only released to the game, which removes it
+                // later.
+                phone.MarkAsNoLongerNeeded();
+            }
+        }
+        public static bool IsInVehicle(Ped ped)
+        {
+            // The check is true whenever the ped has a current vehicle, whatever seat the ped is
+            // in.
+            return ped.CurrentVehicle != null;
+        }
+        public static void MG_1200_FunctionPlayAnimationWantedShowHelpMessageVehicleFinderBipWeaponAIGroupvehicleCheckerPedUICallPlayerVehicleFindervehicleNotifyUICallUIVehicleGroupTypeTypevehiclePlayAnimationFunctionvehicleCheckerPlayAnimationPedvehicleFunction_1200(Ped ped, CombatAttributes attribute, bool enabled)
+        {
+            Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, (int)attribute, enabled);
+        }
+        public static void MG_1201_ShowHelpMessageFunctionGroupCheckerNotifyUIPedPedTypevehiclePlayAnimationExtraActionWantedAIWeaponBipVehicleFinderPlayerFunctionCallPlayAnimationNotifyPlayerPlayerAIWeaponvehicleBipBipPedCheckerTypeNotifyExtraActionFinderAI_1201(Ped ped, int movement)
+        {
+            Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, movement);
+        }
+        public static void MG_1202_BipVehicleShowHelpMessageCallTypeExtraActionNotifyPedPlayerCheckerAIPedGroupPlayAnimationvehicleWeaponFinderFunctionAIFinderCallNotifyShowHelpMessageUIPlayerCheckerVehicleShowHelpMessageShowHelpMessageExtraActionUIPedPlayer_1202(Ped ped, FiringPattern pattern)
+        {
+            // The pattern is set through the property, so the native combat calls above are not
+            // used for it.
+            ped.FiringPattern = pattern;
+        }
+        public static void MG_StopPhoneInteraction(Ped ped)
+        {
+            // The MG_1606 flag is cleared before the null check, so it is reset even when the ped
+            // is null or gone.
+            MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606 = false;
+            if (ped == null || !ped.Exists()) return;
+            // Both the primary and the secondary task queues are cleared, so the phone animation
+            // stops whichever queue it is running in.
+            Function.Call(Hash.CLEAR_PED_TASKS, ped);
+            Function.Call(Hash.CLEAR_PED_SECONDARY_TASK, ped);
+            ped.Task.ClearAnimation("cellphone@", "cellphone_text_in");
+            // Every prop in the world is scanned, so the cost grows with the number of props. Only
+            // phone models attached to this ped are deleted.
+            Prop[] p = World.GetAllProps();
+            foreach (Prop o in p)
+            {
+                // Both phone models are matched here, including "prop_npc_phone", which MG_1196
+                // creates.
+                if (o.Model == new Model("prop_npc_phone") || o.Model == new Model("prop_amb_phone_01"))
+                {
+                    if (o.IsAttachedTo(ped))
+                    {
+                        o.Delete();
+                    }
+                }
+            }
+        }
+    }
+}

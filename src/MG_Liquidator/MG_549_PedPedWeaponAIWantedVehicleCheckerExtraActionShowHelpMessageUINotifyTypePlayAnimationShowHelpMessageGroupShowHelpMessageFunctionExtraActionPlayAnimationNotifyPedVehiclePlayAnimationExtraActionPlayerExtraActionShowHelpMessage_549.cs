@@ -1,0 +1,279 @@
+using GTA;
+using GTA.UI;
+using MG_Liquidators.NPCs;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace MG_Liquidator
+{
+    public enum SpecialEvent
+    {
+        None,
+        HeistPrepa,
+        HeistNight,
+        BankHack,
+        DriveDown,
+        SeizureDefense
+    }
+
+    public static class GameState
+    {
+        public static string GetRankName()
+        {
+            if (Experience > 5000) return Localization.Get("RankLegend");
+            if (Experience > 2500) return Localization.Get("RankMaster");
+            if (Experience > 1000) return Localization.Get("RankProfessional");
+            if (Experience > 300)  return Localization.Get("RankEnforcer");
+            return Localization.Get("RankRookie");
+        }
+
+        public static void AddExperience(int amount)
+        {
+            Experience += amount;
+            MG_Log.Write($"AddExperience: +{amount} XP. Total XP={Experience}, Rank={GetRankName()}");
+
+            // Refroidissement naturel à chaque palier de 100 XP
+            if (Experience % 100 == 0)
+            {
+                // Clamped so heat never goes below zero.
+                HeatLevel = Math.Max(0f, HeatLevel - 5f);
+            }
+        }
+
+        public static int MaxEnemies { get; set; } = 25;
+        public static int MaxVehicles { get; set; } = 3;
+        public static int MaxVehicleChance { get; set; } = 25;
+        public static int MaxTargets { get; set; } = 5;
+        public static bool AllTypesUnlocked { get; set; } = false;
+        public static int GangMinLevel { get; set; } = 5;
+        public static int ArmedMinLevel { get; set; } = 10;
+        public static int BodyguardsMinLevel { get; set; } = 15;
+        public static int ConvoyMinLevel { get; set; } = 20;
+        public static int MilitaryMinLevel { get; set; } = 25;
+        public static int CartelMinLevel { get; set; } = 30;
+        public static int BossMinLevel { get; set; } = 35;
+
+        public static int GetEnemyCount()
+        {
+            int level = PlayerProgress.Level;
+            int num;
+
+            if (level > 1)
+            {
+                // level / 2 is integer division before the conversion, so the floor changes
+                // nothing. With MaxEnemies 25 and level 7 the cap is 2 + 1 + 3 = 6.
+                decimal half = level / 2;
+                CurrentMaxEnemies = MaxEnemies / 10 + 1 + (int)Math.Floor(half);
+            }
+            else
+            {
+                CurrentMaxEnemies = MaxEnemies / 10 + 1;
+            }
+
+            if (CurrentMaxEnemies > MaxEnemies) CurrentMaxEnemies = MaxEnemies;
+            // This keeps the lower bound below MaxEnemies so the range stays valid.
+            if (MinEnemies > MaxEnemies - 1) MinEnemies = MaxEnemies - 1;
+
+            // The upper bound is exclusive, hence the + 1.
+            num = RandomHelper.Next(MinEnemies, CurrentMaxEnemies + 1);
+
+            ContractType type = CurrentContract.Type;
+
+            // The contract kind adds a fixed bonus, and the total is then clamped back to
+            // MaxEnemies.
+            if (type.Equals(ContractType.Gang))
+            {
+                num += 5;
+            }
+            else if (type.Equals(ContractType.Military))
+            {
+                num += 10;
+            }
+            else if (type.Equals(ContractType.Boss))
+            {
+                num += 12;
+            }
+            else if (type.Equals(ContractType.Bodyguards))
+            {
+                num += 2;
+            }
+
+            if (num > MaxEnemies) num = MaxEnemies;
+
+            return num;
+        }
+
+        public static int GetVehicleCount()
+        {
+            int level = PlayerProgress.Level;
+
+            // Below level 15 the previous CurrentMaxVehicles value is kept. For example, level 30
+            // gives a maximum of 2 vehicles.
+            if (level > 14)
+            {
+                CurrentMaxVehicles = (int)Math.Floor(level / 15d);
+            }
+
+            if (CurrentMaxVehicles > MaxVehicles) CurrentMaxVehicles = MaxVehicles;
+
+            int num = RandomHelper.Next(1, CurrentMaxVehicles + 1);
+
+            if (level > 9)
+            {
+                if (CurrentMaxVehicles == 0) CurrentMaxVehicles = 1;
+
+                VehicleChance = MaxVehicleChance;
+
+                if (level > 12)
+                {
+                    decimal steps = (level - 9) / 3;
+                    VehicleChance += (int)Math.Floor(steps);
+                }
+            }
+
+            if (VehicleChance > MaxVehicleChance) VehicleChance = MaxVehicleChance;
+
+            // RandomHelper.Next(100) rolls 0 to 99. Any roll at or below VehicleChance spawns the
+            // vehicles, otherwise none are spawned.
+            if (!(RandomHelper.Next(100) > VehicleChance))
+            {
+                return num;
+            }
+
+            return 0;
+        }
+
+        public static int GetTargetCount()
+        {
+            int level = PlayerProgress.Level;
+
+            // Below level 15 the previous CurrentMaxTargets value stays in use, starting at 1.
+            // Level 30 gives 1 + 2 = 3, so 1 to 3 targets are chosen.
+            if (level > 14)
+            {
+                decimal steps = level / 15;
+                CurrentMaxTargets = 1 + (int)Math.Floor(steps);
+            }
+
+            // This clamps the range to the configured MaxTargets.
+            if (MaxTargets < CurrentMaxTargets) CurrentMaxTargets = MaxTargets;
+
+            return RandomHelper.Next(1, CurrentMaxTargets + 1);
+        }
+
+        /// <summary>
+        /// The returned kind is drawn uniformly from a list in which repeated entries act as
+        /// weights. Kinds whose minimum level is not reached are taken out of the list before the
+        /// draw.
+        /// </summary>
+        public static ContractType PickContractType()
+        {
+            int level = PlayerProgress.Level;
+            var values = Enum.GetValues(typeof(ContractType)).Cast<ContractType>();
+            List<ContractType> exclude = values.ToList();
+
+            if (!AllTypesUnlocked 
+                && MaxEnemies < 40)
+            {
+                // This walks a copy because the loop adds to and removes from the list itself.
+                foreach (ContractType element in exclude.ToArray())
+                {
+                    switch (element)
+                    {
+                        case ContractType.Standard:
+                            // Two extra Standard entries give Standard three chances in the draw
+                            // while the locked path applies.
+                            for (int i = 0; i < 2; i++)
+                            {
+                                exclude.Add(ContractType.Standard);
+                            }
+                            continue;
+                        case ContractType.Armed:
+                            if (level < ArmedMinLevel)
+                            {
+                                exclude.Remove(element);
+                            }
+                            continue;
+                        case ContractType.Cartel:
+                            if (level < CartelMinLevel)
+                            {
+                                exclude.Remove(element);
+                            }
+                            continue;
+                        case ContractType.Bodyguards:
+                            if (level < BodyguardsMinLevel)
+                            {
+                                exclude.Remove(element);
+                            }
+                            continue;
+                        case ContractType.Military:
+                            if (level < MilitaryMinLevel)
+                            {
+                                exclude.Remove(element);
+                            }
+                            continue;
+                        case ContractType.Convoy:
+                            if (level < ConvoyMinLevel)
+                            {
+                                exclude.Remove(element);
+                            }
+                            continue;
+                        case ContractType.Boss:
+                            if (level < BossMinLevel)
+                            {
+                                exclude.Remove(element);
+                            }
+                            continue;
+                        case ContractType.Gang:
+                            break;
+                        default:
+                            continue;
+                    }
+
+                    // Only Gang falls through to here. Every other case continues before this
+                    // check.
+                    if (level < GangMinLevel)
+                    {
+                        exclude.Remove(element);
+                    }
+                }
+            }
+            else
+            {
+                // When everything is unlocked, Standard gets five extra entries and no kind is
+                // removed.
+                for (int i = 0; i < 5; i++)
+                {
+                    exclude.Add(ContractType.Standard);
+                }
+            }
+            // The list is never empty here, because Standard is always kept.
+            return exclude[RandomHelper.Next(exclude.Count)];
+        }
+
+        // ★ Nouveaux états du jeu
+        public static SpecialEvent CurrentSpecialEvent { get; set; } = SpecialEvent.None;
+        public static int TotalKills { get; set; } = 0;
+
+        // ★ Système de Progression (XP & Rangs)
+        public static int Experience { get; set; } = 0;
+
+        // ★ Système de Chaleur
+        public static float HeatLevel { get; set; } = 0.0f;
+
+        // ★ Blitz Mission
+        public static bool IsBlitzMission { get; set; } = false;
+        public static int BlitzTimer { get; set; } = 0;
+
+        /// <summary>
+        /// These fields hold values between calls, and the Get*Count methods read and overwrite
+        /// them.
+        /// </summary>
+        public static int MinEnemies = 0;
+        public static int CurrentMaxEnemies = 2;
+        public static int CurrentMaxVehicles = 0;
+        public static int VehicleChance = 0;
+        public static int CurrentMaxTargets = 1;
+    }
+}

@@ -1,0 +1,702 @@
+using System;
+using System.Collections.Generic;
+using GTA;
+using GTA.Native;
+using System.Linq;
+using GTA.Math;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace MG_Liquidator
+{
+    /// <summary>
+    /// Script that spawns, marks, steers and removes the target's guards. All state is static, so
+    /// it is shared by every caller and lasts until the cleanup method resets it.
+    /// </summary>
+    public class MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550 : Script
+    {
+        /// <summary>
+        /// Live guard list. Every loop that can remove an entry iterates over a copy, because
+        /// removing from a List during its own foreach throws.
+        /// </summary>
+        public static List<Ped> MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591 { get; set; } = new List<Ped>();
+        
+        /// <summary>
+        /// Vehicles created for guards. Cleanup releases them, and the blip method drops entries
+        /// that no longer exist.
+        /// </summary>
+        public static List<Vehicle> Vehicles { get; set; } = new List<Vehicle>();
+        /// <summary>
+        /// Set to true once a spawn pass has run, even when zero guards were requested. OnTick does
+        /// nothing until it is set, and the spawn method refuses to run again until cleanup clears
+        /// it.
+        /// </summary>
+        public static bool MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 { get; set; } = false;
+        /// <summary>
+        /// Number of guards to create on the next spawn pass. Zero or less spawns nobody but still
+        /// marks the pass as done.
+        /// </summary>
+        public static int MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 { get; set; } = 0;
+
+        /// <summary>
+        /// Makes the task assignment in OnTick happen once per mission rather than every tick.
+        /// Cleanup resets it.
+        /// </summary>
+        private static bool guardTasksAssigned = false;
+        /// <summary>
+        /// Tick count used to space out the follow checks in KeepGuardsNearTarget.
+        /// </summary>
+        private static int followTickCounter = 0;
+        /// <summary>
+        /// Number of guards placed into the current shared vehicle. At 3 or more, a new guard gets
+        /// a freshly created vehicle. Creating any vehicle resets it to 0.
+        /// </summary>
+        private static int seatedInVehicleCount = 0;
+        /// <summary>
+        /// Vehicles already tried as seats for a guard. A vehicle is skipped once it is in this
+        /// list, so each one is tried at most once.
+        /// </summary>
+        private static List<Vehicle> usedVehicles = new List<Vehicle>();
+
+        public MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550()
+        {
+            // All per-frame work is in OnTick. The static methods below are called from elsewhere.
+            Tick += OnTick;
+        }
+
+        /// <summary>
+        /// Does nothing until a spawn pass has run. After that it takes one of two modes, chosen by
+        /// the mission-AI flag. When set, guards get their one-time combat or flee tasks. Otherwise
+        /// they are refreshed and herded toward the target. Dead guards are removed in either mode.
+        /// </summary>
+        private void OnTick(object sender, EventArgs e)
+        {
+            if (MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592)
+            {
+                if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567AI.MG_1663_FinderAIPlayerVehicleUIShowHelpMessageExtraActionPedCallCheckerTypeGroupWeaponPlayAnimationFunctionWantedCallPlayAnimationPedWeaponVehicleCallPlayAnimationCallPlayerPlayerPlayAnimationFinderFunctionBipVehicleBipUIAIWeaponBip_1663)
+                {
+                    // The one-time guard stops tasks from being re-issued every frame, which would
+                    // restart them constantly.
+                    if (!guardTasksAssigned)
+                    {
+                        AssignGuardTasks();
+                    }
+                }
+                else
+                {
+                    UpdateGuards();
+                    KeepGuardsNearTarget();
+                }
+                // Runs last, so a guard that died this frame is still seen by the calls above.
+                // Those calls skip dead or missing peds themselves.
+                RemoveDeadGuards();
+            }
+        }
+
+        /// <summary>
+        /// Spawns the requested number of guards around the current target once. A second call does
+        /// nothing until cleanup clears the spawned flag.
+        /// </summary>
+        public static void MG_1213_ExtraActionVehicleWantedShowHelpMessagePlayerBipvehicleAICheckerFunctionTypeWeaponFinderGroupPedUIvehicleVehiclevehicleGroupPlayerFunctionFindervehiclePlayerCallCallVehicleUIAITypeFinderNotifyFunctionAIVehicleFinderPedPlayer_1213()
+        {
+            if (!MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592)
+            {
+                if (MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 > 0)
+                {
+                    MG_Log.Write($"Spawning bodyguards: requested count={MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593}");
+                    for (int guardIndex = 0; guardIndex < MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593; guardIndex++)
+                    {
+                        // Shows a debug note for every fifth guard when the debug flag is on. With
+                        // 12 guards it shows for guards 1, 6 and 11 (indices 0, 5 and 10).
+                        if (guardIndex % 5 == 0 && MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680)
+                        {
+                            GTA.UI.Notification.Show("Mission Debug: Spawning guard " + (guardIndex + 1).ToString() + "/" + MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593.ToString());
+                        }
+                        // Each spawn reads the target's state at that moment. A target that gets
+                        // into or out of a vehicle partway through a pass can therefore get guards
+                        // of both kinds.
+                        var guard = MG_1214_TypeBipCheckerUIFunctionPlayAnimationPedCallExtraActionWantedPedVehicleWeaponGroupBipPlayAnimationBipPlayAnimationShowHelpMessageWantedAICallCallvehicleCallFunctionPlayerFinderUIWeaponGroupPlayAnimationWeaponExtraActionBip_1214(MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.MG_665_AICheckerWantedTypeUIGroupFunctionExtraActionPedvehiclePlayerPlayAnimationNotifyFinderPedCallShowHelpMessageVehicleWeaponShowHelpMessageBipExtraActionPlayAnimationShowHelpMessageGroupCallUIAIShowHelpMessageTypeFunctionBipVehicle_665, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.PedGroup);
+                        // The guard is added only after it is fully built. The seating search in
+                        // the next call sees it among the candidates from then on.
+                        MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Add(guard);
+                    }
+                    MG_Log.Write("Spawning bodyguards completed.");
+                }
+                // Set whether or not any guard was spawned, so a zero count still ends the spawn
+                // phase.
+                MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 = true;
+            }
+        }
+
+        /// <summary>
+        /// Builds one guard for the target. If the target is in a vehicle, the guard is seated in a
+        /// vehicle: an existing one if there is room, otherwise a new one. If not, the guard is
+        /// created on foot near a sidewalk close to the target. The group arguments are not used in
+        /// this method body.
+        /// </summary>
+        public static Ped MG_1214_TypeBipCheckerUIFunctionPlayAnimationPedCallExtraActionWantedPedVehicleWeaponGroupBipPlayAnimationBipPlayAnimationShowHelpMessageWantedAICallCallvehicleCallFunctionPlayerFinderUIWeaponGroupPlayAnimationWeaponExtraActionBip_1214(Ped targetPed,
+int groupIndex, PedGroup pedGroup)
+        {
+            // The vehicle state is read once. The check after configuration reads CurrentVehicle
+            // again, so a target that leaves its vehicle in between changes the result there.
+            bool targetInVehicle = targetPed.CurrentVehicle != null;
+            string pedModel = GetRandomGuardModel();
+            Ped guard;
+            if (targetInVehicle)
+            {
+                // Candidate vehicles are those of the existing guards plus the target's own. The
+                // list is a copy, so the live list can change while this method yields.
+                List<Ped> candidates = MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToList();
+                candidates.Add(targetPed);
+                bool needsNewVehicle = true;
+                Vehicle vehicle = null;
+                // Reuse is tried only while the current vehicle holds fewer than 3 guards. The
+                // check repeats inside the loop because the count can only change through this
+                // method.
+                if (seatedInVehicleCount < 3)
+                {
+                    for (int candidateIndex = 0; candidateIndex < candidates.Count; candidateIndex++)
+                    {
+                        Ped candidate = candidates[candidateIndex];
+                        if (candidate.CurrentVehicle != null)
+                        {
+                            vehicle = candidate.CurrentVehicle;
+                            // A vehicle already tried is never offered again, even if the seating
+                            // call failed for it earlier.
+                            if (!usedVehicles.Contains(vehicle))
+                            {
+                                if (seatedInVehicleCount < 3)
+                                {
+                                    usedVehicles.Add(vehicle);
+                                }
+                                // The seating helper's result decides reuse. When it returns
+                                // false, the search moves on to the next candidate.
+                                if (MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(vehicle))
+                                {
+                                    // One more guard counts toward the 3-per-vehicle limit.
+                                    // Example: three successful reuses bring the count to 3, so
+                                    // the fourth guard gets a new vehicle.
+                                    seatedInVehicleCount++;
+                                    needsNewVehicle = false;
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                }
+                // Also reached when the loop left `vehicle` set to a candidate that failed to seat
+                // the guard. That value is replaced here.
+                if (needsNewVehicle)
+                {
+                    string vehicleModel = GetRandomVehicleModel();
+                    // The new vehicle is created through the helper at the target's position with
+                    // the 150f argument. Where exactly it appears depends on that helper.
+                    vehicle = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.CreateVehicle(targetPed.Position, 150f, vehicleModel);
+                    // Kept persistent so the game does not despawn it while guards use it. Cleanup
+                    // clears this flag again.
+                    vehicle.IsPersistent = true;
+                    Vehicles.Add(vehicle);
+                    // The counter restarts for the new vehicle.
+                    seatedInVehicleCount = 0;
+                }
+                // Creates the guard inside `vehicle` through the helper. After this, the guard's
+                // vehicle state decides whether the fallback below runs.
+                guard = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(vehicle, pedModel);
+            }
+            else
+            {
+                // On-foot path. The model is requested first, with a 500 ms wait limit, so
+                // CreatePed has the model loaded.
+                Model model = new Model(pedModel);
+                model.Request(500);
+                // Spawn point: a random point 15 plus the helper's random value (called with 25)
+                // units from the target, moved to the next sidewalk. Heading is 0.
+                guard = World.CreatePed(pedModel, 
+World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(25))), 0f);
+                // Releases the model request now that the ped exists. The ped keeps its model.
+                model.MarkAsNoLongerNeeded();
+            }
+            // Yields 50 ms before configuring the guard. This blocks whichever script called the
+            // spawn method.
+            Script.Wait(50);
+            // Runs on both paths, so foot and vehicle guards get the same equipment and stats.
+            ConfigureGuard(guard, targetPed);
+            // A vehicle guard that is not in the target's own vehicle is given a car chase. One
+            // that is not in any vehicle first gets a fallback vehicle.
+            if (targetInVehicle && !guard.IsInVehicle(targetPed.CurrentVehicle))
+            {
+                if (guard.CurrentVehicle == null)
+                {
+                    // Fixed model used when seating failed, independent of the target type.
+                    string fallbackVehicleModel = "NEMESIS";
+                    Vehicle fallbackVehicle = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.CreateVehicle(targetPed.Position, 150f, fallbackVehicleModel);
+                    fallbackVehicle.IsPersistent = true;
+                    Vehicles.Add(fallbackVehicle);
+                    // The fallback vehicle is new and empty, so the shared-seat count restarts.
+                    seatedInVehicleCount = 0;
+                    // The guard becomes the driver, so CurrentVehicle.Driver in the follow task
+                    // below refers to this guard.
+                    guard.SetIntoVehicle(fallbackVehicle, VehicleSeat.Driver);
+                }
+                // The driver of the guard's vehicle follows the target at speed 60f, keeping the
+                // final argument (15) as the distance. Int32.GetHashCode returns the value itself,
+                // so the driving-style argument is just the literal.
+                Function.Call(Hash.TASK_VEHICLE_FOLLOW,
+                    guard.CurrentVehicle.Driver,
+                    guard.CurrentVehicle,
+                    targetPed,
+                    60f,
+                    1074528293.GetHashCode(),
+                    15);
+            }
+            // The returned guard may be in a vehicle or on foot. The caller adds it to the live
+            // list.
+            return guard;
+        }
+
+        /// <summary>
+        /// Ends the mission state. Guards go through the removal helper, vehicles lose their blips
+        /// and persistence, and the flags reset so a new spawn pass can run.
+        /// </summary>
+        public static void MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183()
+        {
+            MG_Log.Write("Cleanup: Clearing guards, vehicles and resetting mission state variables.");
+            // Every guard is passed to the helper, including dead or missing ones, so the helper
+            // sees every entry before the list is cleared.
+            foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591)
+            {
+                MG_566_WeaponExtraActionUITypePedShowHelpMessageGroupBipAIWantedPlayAnimationCheckerCallFindervehicleNotifyVehicleFunctionPlayAnimationWeaponWantedFinderGroupCallShowHelpMessageWeaponCheckerExtraActionPlayAnimationFinderFinderType_566.MG_1314_vehicleCallUIAIBipExtraActionVehiclePlayerTypeGroupShowHelpMessageNotifyWantedFunctionPlayAnimationCheckerPedWeaponBipAIAIBipExtraActionPedWeaponAIShowHelpMessageWeaponUIPlayerTypeUIvehicleAIGroupPlayAnimationvehicleAIChecker_1314(guard);
+            }
+            // Cleared only after the loop, because clearing a list while enumerating it throws.
+            MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Clear();
+            foreach (Vehicle vehicle in Vehicles)
+            {
+                // A vehicle that no longer exists is only dropped from the list. Its blip is not
+                // touched.
+                if (vehicle.Exists())
+                {
+                    vehicle.AttachedBlip?.Delete();
+                    // Persistence is cleared before release, so the game can despawn the vehicle
+                    // once it is no longer needed.
+                    vehicle.IsPersistent = false;
+                    vehicle.MarkAsNoLongerNeeded();
+                }
+            }
+            Vehicles.Clear();
+            // Clearing the tried list lets the same vehicles be offered as seats again in a new
+            // mission.
+            usedVehicles.Clear();
+            followTickCounter = 0;
+            guardTasksAssigned = false;
+            // Cleared last. OnTick stops acting on guards from here, and the spawn method can run
+            // again.
+            MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 = false;
+        }
+
+        /// <summary>
+        /// Adds map blips to live guards and guard vehicles that lack one, and drops entries that
+        /// no longer exist. Repeated calls add no second blip, because only entities without an
+        /// attached blip get one.
+        /// </summary>
+        public static void MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216()
+        {
+            if (Vehicles.Any())
+            {
+                // Iterates a copy because missing vehicles are removed from Vehicles inside the
+                // loop.
+                foreach (Vehicle vehicle in Vehicles.ToList())
+                {
+                    if (vehicle != null && vehicle.Exists())
+                    {
+                        // Dead vehicles keep no new blip but stay in the list until they stop
+                        // existing.
+                        if (!vehicle.IsDead && vehicle.AttachedBlip == null)
+                        {
+                            Blip vehicleBlip = vehicle.AddBlip();
+                            vehicleBlip.Sprite = (BlipSprite)326;
+                            vehicleBlip.Color = (BlipColor)51;
+                            // Vehicle blips are also recorded in the shared blip list, so they can
+                            // be found later. Guard blips are not recorded there.
+                            MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534.MG_1458_PlayAnimationCallCheckervehicleVehicleFunctionFinderBipPedAIWantedExtraActionGroupPlayerTypePedVehicleExtraActionNotifyPedUICallVehicleWantedPlayAnimationNotifyExtraActionTypeAIFinderNotifyGroupGroupPlayerPlayAnimationChecker_1458.Add(vehicleBlip);
+                        }
+                    }
+                    else if (vehicle != null)
+                    {
+                        // Null entries are left in place; only non-null entries that no longer
+                        // exist are removed.
+                        Vehicles.Remove(vehicle);
+                    }
+                }
+            }
+            if (MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Any())
+            {
+                foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToList())
+                {
+                    if (guard != null && guard.Exists())
+                    {
+                        // Same rule as for vehicles: blips go only to living guards without one.
+                        if (!guard.IsDead && guard.AttachedBlip == null)
+                        {
+                            Blip guardBlip = guard.AddBlip();
+                            guardBlip.Color = (BlipColor)51;
+                        }
+                    }
+                    else if (guard != null)
+                    {
+                        MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs the per-guard routine for every living guard and removes entries whose ped no
+        /// longer exists. Dead but existing guards stay for RemoveDeadGuards.
+        /// </summary>
+        private static void UpdateGuards()
+        {
+            foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToList())
+            {
+                if (guard != null && guard.Exists())
+                {
+                    if (guard.IsAlive)
+                    {
+                        MG_561_PedFinderWantedShowHelpMessageCheckerPedCallTypeExtraActionNotifyPlayAnimationAIvehicleUITypeBipUIUIUICheckerNotifyAIExtraActionBipShowHelpMessagePlayAnimationWantedVehicleCallPlayerFunctionvehicleFinderAIPedCheckerExtraAction_561.MG_1286_ExtraActionNotifyvehicleBipCallWantedAICheckerVehicleWeaponPedFinderPedShowHelpMessagePlayAnimationAINotifyPedExtraActionWantedWeaponBipFunctionWantedUITypeCheckerAIPedFinderPedAICheckerGroupWeaponTypeCallPlayerWeaponWeapon_1286(guard);
+                    }
+                }
+                else if (guard != null)
+                {
+                    MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Applies stats, combat settings, a weapon and type-specific extras to a new guard. A null
+        /// guard is ignored. The target argument is passed on to the group helper.
+        /// </summary>
+        private static void ConfigureGuard(Ped guard,
+Ped targetPed)
+        {
+            if (guard == null)
+            {
+                return;
+            }
+            // Persistent so the game does not despawn the guard mid-mission. RemoveDeadGuards
+            // clears the flag on death.
+            guard.IsPersistent = true;
+            int difficultyLevel = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1578_ShowHelpMessageNotifyUIFunctionAIPlayerExtraActionCallPedBipFinderTypeWantedvehicleCheckerPedGroupPlayAnimationBipWeaponPlayerFunctionAIBipVehiclePlayerVehicleFinderFunctionCallPedAIAIPlayAnimationBipNotifyUIWantedNotifyChecker_1578;
+            // At difficulty 40 or above, guards get fixed high stats. MaxHealth is set before
+            // Health so that 200 is not capped by the old maximum.
+            if (difficultyLevel >= 40)
+            {
+                guard.Accuracy = 80;
+                guard.MaxHealth = 200;
+                guard.Health = 200;
+                guard.Armor = 100;
+            }
+            else
+            {
+                // Below 40, only accuracy changes, drawn from the helper with bounds 10 and 35.
+                // Health and armor keep the model's defaults.
+                guard.Accuracy = MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(10, 35);
+            }
+            // Sets prop slot 0 to index 0 and texture 0 on every guard.
+            Function.Call(Hash.SET_PED_PROP_INDEX,
+                guard,
+                0,
+                0,
+                0,
+                0);
+            // Adds the guard to the mission group through the group helper, using the two group
+            // values of the mission-AI class.
+            MG_545_BipWeaponPedAIvehicleCheckerFunctionPlayAnimationTypeVehicleFinderShowHelpMessagePedPlayerWantedUIGroupGroupWantedBipBipPlayerAICheckerPlayAnimationWantedShowHelpMessageCallUIFunctionCheckerShowHelpMessageNotifyFunctionBipCall_545.MG_1189_ExtraActionCheckerFunctionPlayAnimationVehicleAIShowHelpMessageWantedGroupWeaponNotifyCallPlayerPedUITypePlayAnimationPlayerFinderAIFunctionCheckerVehicleFunctionWeaponWeaponBipvehiclePlayerFunctionCheckerAIShowHelpMessage_1189(guard, targetPed, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.MG_665_AICheckerWantedTypeUIGroupFunctionExtraActionPedvehiclePlayerPlayAnimationNotifyFinderPedCallShowHelpMessageVehicleWeaponShowHelpMessageBipExtraActionPlayAnimationShowHelpMessageGroupCallUIAIShowHelpMessageTypeFunctionBipVehicle_665, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.MG_1679_PlayAnimationShowHelpMessageNotifyFinderGroupCallExtraActionPedTypeAIWeaponFunctionWantedPlayerVehicleUIPedCheckerBipPlayAnimationWantedGroupAITypeCheckerNotifyWeaponPedBipTypeFunctionAINotifyCallWantedFunctionFinderCallType_1679);
+            Function.Call(Hash.SET_PED_COMBAT_RANGE,
+                guard,
+                2);
+            Function.Call(Hash.SET_PED_COMBAT_MOVEMENT,
+                guard,
+                2);
+            Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES,
+                guard,
+                46,
+                true);
+            // Driving style used during spawn and the follow task. AssignGuardTasks later replaces
+            // it with a different value.
+            guard.VehicleDrivingFlags = (VehicleDrivingFlags)2883621;
+            // 50 rounds of one weapon chosen by target type, equipped in hand right away.
+            guard.Weapons.Give(GetRandomWeapon(), 50, true, true);
+            // This type gets the extra setup from the helper.
+            if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_152_PedAIGroupPedCallNotifyShowHelpMessageTypeExtraActionWeaponFindervehicleCheckerCallPlayerPlayerPedUIWeaponPlayAnimationVehicleWantedAIvehicleBipPlayerFinderWeaponWeaponGroupCallvehicleTypeFinderPedvehicleShowHelpMessageCall_152))
+            {
+                MG_538_VehicleFinderCheckerShowHelpMessagePlayAnimationPlayerWeaponCallFunctionUIvehiclePedPedBipNotifyTypeGroupAIWantedvehicleCheckerWantedVehicleFinderPlayAnimationCallvehiclePlayerAITypeCallShowHelpMessageShowHelpMessageCallvehicle_538.MG_1180_WantedGroupAICallPlayerUIBipFinderVehicleExtraActionTypePlayAnimationShowHelpMessagePedNotifyFunctionPedCheckerPlayerUIShowHelpMessageBipGroupShowHelpMessagePlayerUITypeTypeTypeAINotifyPlayAnimationShowHelpMessageShowHelpMessage_1180(guard);
+            }
+            // This type gets the extra native call with true on the guard.
+            if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_153_AINotifyGroupFunctionShowHelpMessageVehicleCheckerWeaponPedPlayerPlayAnimationBipExtraActionCallUITypeWantedPedFinderExtraActionNotifyExtraActionNotifyAIFunctionVehicleWantedFunctionTypeExtraActionPedvehicleCheckerPedGroupGroup_153))
+            {
+                Function.Call(unchecked((Hash)(-4970914549772615683L)),
+                    guard,
+                    true);
+            }
+        }
+
+        /// <summary>
+        /// Gives each guard its one-time order. Guards riding in the target's vehicle follow the
+        /// mode switch. All other guards attack the player. Guards added after this call get no
+        /// order, because the method runs only once per mission.
+        /// </summary>
+        private static void AssignGuardTasks()
+        {
+            var player = MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped;
+            var target = MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped;
+            bool targetInVehicle = target.CurrentVehicle != null;
+            Vehicle targetVehicle = null;
+            if (targetInVehicle)
+            {
+                targetVehicle = target.CurrentVehicle;
+            }
+            foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591)
+            {
+                // Overwrites the spawn-time driving style for every guard, including those on
+                // foot.
+                guard.VehicleDrivingFlags = (VehicleDrivingFlags)6;
+                if (targetInVehicle)
+                {
+                    // Only guards sharing the target's exact vehicle take the mode switch. Guards
+                    // in their own vehicles fall to the combat branch.
+                    if (guard.IsInVehicle(targetVehicle))
+                    {
+                        switch (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.MG_1654_GroupPedWantedBipFinderAICheckerVehicleUIPedCallExtraActionTypeWeaponFunctionShowHelpMessagevehiclePlayAnimationVehicleCheckerFinderExtraActionWeaponWeaponPedNotifyAIGroupBipWantedUIUIExtraActionPlayerPedvehicleWantedWanted_1654)
+                        {
+                            case MG_120_VehicleWeaponAIFinderExtraActionFunctionWantedBipPlayerNotifyPedUIShowHelpMessagePedPlayAnimationCallWeaponWantedAICheckerPlayAnimationUIWeaponFunctionFinderVehicleFunctionPlayAnimationAIvehicleCheckervehiclevehiclePlayAnimation_120.MG_121_UICallVehicleTypeCheckerPlayAnimationGroupFunctionFinderAIPedWeaponWantedShowHelpMessageNotifyGroupWantedUIExtraActionFinderGroupFunctionTypeExtraActionExtraActionFunctionWantedTypeNotifyPlayAnimationWeaponShowHelpMessagePlayAnimation_121:
+                                // A flee duration of -1 makes the flee last until another task
+                                // replaces it.
+                                guard.Task.FleeFrom(player, -1);
+                                break;
+                            case MG_120_VehicleWeaponAIFinderExtraActionFunctionWantedBipPlayerNotifyPedUIShowHelpMessagePedPlayAnimationCallWeaponWantedAICheckerPlayAnimationUIWeaponFunctionFinderVehicleFunctionPlayAnimationAIvehicleCheckervehiclevehiclePlayAnimation_120.MG_14_vehiclePlayerUIWeaponTypePlayAnimationExtraActionAIFinderBipGroupVehiclePedWantedCallCheckerShowHelpMessageShowHelpMessageTypePlayerPlayervehicleCheckerExtraActionPlayerPlayAnimationNotifyWeaponFunctionAICallNotifyExtraAction_14:
+                                guard.Task.FleeFrom(player, -1);
+                                break;
+                            case MG_120_VehicleWeaponAIFinderExtraActionFunctionWantedBipPlayerNotifyPedUIShowHelpMessagePedPlayAnimationCallWeaponWantedAICheckerPlayAnimationUIWeaponFunctionFinderVehicleFunctionPlayAnimationAIvehicleCheckervehiclevehiclePlayAnimation_120.MG_123_WantedFinderShowHelpMessageFunctionPedNotifyVehiclevehiclePedWeaponTypeAIPlayerExtraActionCallPlayAnimationCheckerWeaponFindervehicleAIPlayerWeaponTypeGroupWeaponvehiclePlayAnimationShowHelpMessageShowHelpMessageTypeAIFunction_123:
+                                // The only mode in which passengers of the target's vehicle fight.
+                                // Every other mode, including unknown ones, makes them flee.
+                                guard.Task.Combat(player, (TaskCombatFlags)0, (TaskThreatResponseFlags)16);
+                                break;
+                            default:
+                                guard.Task.FleeFrom(player, -1);
+                                break;
+                        }
+                    }
+                    else
+                    {
+                        guard.Task.Combat(player, (TaskCombatFlags)0, (TaskThreatResponseFlags)16);
+                    }
+                }
+                else
+                {
+                    guard.Task.Combat(player, (TaskCombatFlags)0, (TaskThreatResponseFlags)16);
+                }
+            }
+            guardTasksAssigned = true;
+        }
+
+        /// <summary>
+        /// Picks a guard model from the list for the target type. Unknown types use the first list.
+        /// Each list must hold at least one entry for the random pick to work.
+        /// </summary>
+        private static string GetRandomGuardModel()
+        {
+            string[] models;
+            switch (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type)
+            {
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_150_NotifyVehiclePedWeaponFinderWantedCheckerTypeAIPlayerShowHelpMessageGroupvehiclePedBipUIFunctionPlayAnimationCallCheckerFinderFunctionAIvehicleNotifyExtraActionFunctionCheckerPedAIShowHelpMessageExtraActionBipvehicleVehicle_150:
+                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_151_NotifyWeaponvehicleVehicleCheckerCallShowHelpMessageGroupPedFinderTypePlayAnimationAIPlayerWantedBipExtraActionGroupExtraActionUIVehicleCheckerFunctionPedPlayAnimationCheckerCallAIPlayerAIUICheckerPedVehicleWeaponWantedExtraAction_151:
+                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MG_1530_FunctionGroupShowHelpMessagevehicleTypePedUIPlayAnimationPedNotifyFinderWantedExtraActionWeaponNotifyCheckerUIWantedVehicleWeaponvehicleVehicleShowHelpMessageExtraActionBipExtraActionWantedvehicleWeaponVehicleFunctionShowHelpMessage_1530;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_152_PedAIGroupPedCallNotifyShowHelpMessageTypeExtraActionWeaponFindervehicleCheckerCallPlayerPlayerPedUIWeaponPlayAnimationVehicleWantedAIvehicleBipPlayerFinderWeaponWeaponGroupCallvehicleTypeFinderPedvehicleShowHelpMessageCall_152:
+                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MG_1536_PlayAnimationPedTypeWantedWeaponBipVehiclePlayerCheckerGroupFinderFunctionUIPedExtraActionvehicleCallNotifyShowHelpMessageFinderAIPlayerFunctionPlayerTypePedShowHelpMessageBipUIWantedFunctionBipCheckerUIExtraActionPlayAnimation_1536;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_153_AINotifyGroupFunctionShowHelpMessageVehicleCheckerWeaponPedPlayerPlayAnimationBipExtraActionCallUITypeWantedPedFinderExtraActionNotifyExtraActionNotifyAIFunctionVehicleWantedFunctionTypeExtraActionPedvehicleCheckerPedGroupGroup_153:
+                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MG_1531_UIBipVehiclePedExtraActionPedFinderPlayerAICallPlayAnimationShowHelpMessageWantedGroupTypevehiclePlayerGroupExtraActionCallFunctionPlayerAIAIFinderNotifyFunctionWantedPlayAnimationPlayervehiclePlayAnimationBipGroupNotifyUI_1531;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_154_CheckerShowHelpMessagePedPlayAnimationBipFunctionUICallWeaponWantedTypeAIGroupExtraActionPlayerFinderVehicleNotifyPedTypeCheckerAIvehicleShowHelpMessagevehicleUIUIAIvehiclePedvehiclePlayerTypevehiclePlayerTypeCheckerFunction_154:
+                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MG_1532_CallTypeFinderPedVehicleNotifyWeaponAIvehicleShowHelpMessagePlayerWantedPedBipShowHelpMessageTypeCheckerUIPlayAnimationPedWantedvehiclevehicleVehicleUIAICallCheckerBipNotifyPlayAnimationCallWantedAIShowHelpMessageExtraAction_1532;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_155_CheckerPlayAnimationvehicleExtraActionPlayerShowHelpMessageTypeWantedBipUIPedAICallVehicleFinderPedFinderWantedTypePedTypevehicleShowHelpMessageShowHelpMessageTypeWeaponTypeNotifyWantedNotifyWantedVehicleTypeCallvehicleExtraAction_155:
+                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MG_1533_ShowHelpMessagevehicleWeaponUIBipTypePlayAnimationGroupPedNotifyAICallFunctionExtraActionPlayerCheckervehicleWantedAIGroupPedPedVehicleFunctionUIAIvehicleShowHelpMessageShowHelpMessagePlayerVehicleGroupvehicleWeaponShowHelpMessage_1533;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_64_NotifyPlayAnimationFinderPedTypeBipPedVehiclevehicleCheckerExtraActionPlayerWeaponWantedPedNotifyPlayAnimationShowHelpMessageWeaponvehicleBipTypePedUIvehicleShowHelpMessageNotifyvehicleShowHelpMessageGroupCheckerPlayAnimation_64:
+                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MG_1534_vehicleCheckerExtraActionVehiclePlayAnimationNotifyUIAIPedShowHelpMessageTypeFinderWeaponPlayerBipShowHelpMessageAIPedFinderTypeVehicleFinderPedAIWantedPlayAnimationGroupvehiclevehicleFunctionUIVehicleAIUIWantedGroupChecker_1534;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_149_vehicleFinderPlayAnimationVehicleCallNotifyWantedAIPedPedGroupPlayerCheckerFunctionWeaponExtraActionBipExtraActionTypeAIvehicleUIBipWeaponPlayAnimationAITypePlayAnimationCheckerPedExtraActionPlayAnimationWeaponExtraActionWeapon_149:
+                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MG_1535_CheckerFunctionvehicleCallWeaponPlayerNotifyBipFinderShowHelpMessagePedUIExtraActionPlayAnimationVehicleFinderPlayAnimationPlayAnimationUIFunctionExtraActionFunctionCheckerPlayAnimationFunctionShowHelpMessageShowHelpMessage_1535;
+                    break;
+                default:
+                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
+                    break;
+            }
+            // Uniform random pick. Two guards of the same type can share a model.
+            return MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.RandomElement(models);
+        }
+
+        /// <summary>
+        /// Vehicle counterpart of GetRandomGuardModel, using the same type-to-list mapping and the
+        /// same default.
+        /// </summary>
+        private static string GetRandomVehicleModel()
+        {
+            string[] vehicleModels;
+            switch (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type)
+            {
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_150_NotifyVehiclePedWeaponFinderWantedCheckerTypeAIPlayerShowHelpMessageGroupvehiclePedBipUIFunctionPlayAnimationCallCheckerFinderFunctionAIvehicleNotifyExtraActionFunctionCheckerPedAIShowHelpMessageExtraActionBipvehicleVehicle_150:
+                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_151_NotifyWeaponvehicleVehicleCheckerCallShowHelpMessageGroupPedFinderTypePlayAnimationAIPlayerWantedBipExtraActionGroupExtraActionUIVehicleCheckerFunctionPedPlayAnimationCheckerCallAIPlayerAIUICheckerPedVehicleWeaponWantedExtraAction_151:
+                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1530_FunctionGroupShowHelpMessagevehicleTypePedUIPlayAnimationPedNotifyFinderWantedExtraActionWeaponNotifyCheckerUIWantedVehicleWeaponvehicleVehicleShowHelpMessageExtraActionBipExtraActionWantedvehicleWeaponVehicleFunctionShowHelpMessage_1530;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_152_PedAIGroupPedCallNotifyShowHelpMessageTypeExtraActionWeaponFindervehicleCheckerCallPlayerPlayerPedUIWeaponPlayAnimationVehicleWantedAIvehicleBipPlayerFinderWeaponWeaponGroupCallvehicleTypeFinderPedvehicleShowHelpMessageCall_152:
+                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1536_PlayAnimationPedTypeWantedWeaponBipVehiclePlayerCheckerGroupFinderFunctionUIPedExtraActionvehicleCallNotifyShowHelpMessageFinderAIPlayerFunctionPlayerTypePedShowHelpMessageBipUIWantedFunctionBipCheckerUIExtraActionPlayAnimation_1536;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_153_AINotifyGroupFunctionShowHelpMessageVehicleCheckerWeaponPedPlayerPlayAnimationBipExtraActionCallUITypeWantedPedFinderExtraActionNotifyExtraActionNotifyAIFunctionVehicleWantedFunctionTypeExtraActionPedvehicleCheckerPedGroupGroup_153:
+                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1531_UIBipVehiclePedExtraActionPedFinderPlayerAICallPlayAnimationShowHelpMessageWantedGroupTypevehiclePlayerGroupExtraActionCallFunctionPlayerAIAIFinderNotifyFunctionWantedPlayAnimationPlayervehiclePlayAnimationBipGroupNotifyUI_1531;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_154_CheckerShowHelpMessagePedPlayAnimationBipFunctionUICallWeaponWantedTypeAIGroupExtraActionPlayerFinderVehicleNotifyPedTypeCheckerAIvehicleShowHelpMessagevehicleUIUIAIvehiclePedvehiclePlayerTypevehiclePlayerTypeCheckerFunction_154:
+                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1532_CallTypeFinderPedVehicleNotifyWeaponAIvehicleShowHelpMessagePlayerWantedPedBipShowHelpMessageTypeCheckerUIPlayAnimationPedWantedvehiclevehicleVehicleUIAICallCheckerBipNotifyPlayAnimationCallWantedAIShowHelpMessageExtraAction_1532;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_155_CheckerPlayAnimationvehicleExtraActionPlayerShowHelpMessageTypeWantedBipUIPedAICallVehicleFinderPedFinderWantedTypePedTypevehicleShowHelpMessageShowHelpMessageTypeWeaponTypeNotifyWantedNotifyWantedVehicleTypeCallvehicleExtraAction_155:
+                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1533_ShowHelpMessagevehicleWeaponUIBipTypePlayAnimationGroupPedNotifyAICallFunctionExtraActionPlayerCheckervehicleWantedAIGroupPedPedVehicleFunctionUIAIvehicleShowHelpMessageShowHelpMessagePlayerVehicleGroupvehicleWeaponShowHelpMessage_1533;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_64_NotifyPlayAnimationFinderPedTypeBipPedVehiclevehicleCheckerExtraActionPlayerWeaponWantedPedNotifyPlayAnimationShowHelpMessageWeaponvehicleBipTypePedUIvehicleShowHelpMessageNotifyvehicleShowHelpMessageGroupCheckerPlayAnimation_64:
+                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1534_vehicleCheckerExtraActionVehiclePlayAnimationNotifyUIAIPedShowHelpMessageTypeFinderWeaponPlayerBipShowHelpMessageAIPedFinderTypeVehicleFinderPedAIWantedPlayAnimationGroupvehiclevehicleFunctionUIVehicleAIUIWantedGroupChecker_1534;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_149_vehicleFinderPlayAnimationVehicleCallNotifyWantedAIPedPedGroupPlayerCheckerFunctionWeaponExtraActionBipExtraActionTypeAIvehicleUIBipWeaponPlayAnimationAITypePlayAnimationCheckerPedExtraActionPlayAnimationWeaponExtraActionWeapon_149:
+                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1535_CheckerFunctionvehicleCallWeaponPlayerNotifyBipFinderShowHelpMessagePedUIExtraActionPlayAnimationVehicleFinderPlayAnimationPlayAnimationUIFunctionExtraActionFunctionCheckerPlayAnimationFunctionShowHelpMessageShowHelpMessage_1535;
+                    break;
+                default:
+                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
+                    break;
+            }
+            return MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.RandomElement(vehicleModels);
+        }
+
+        /// <summary>
+        /// Weapon counterpart of the two pickers above, with the same mapping and default.
+        /// </summary>
+        private static WeaponHash GetRandomWeapon()
+        {
+            WeaponHash[] weapons;
+            switch (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type)
+            {
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_150_NotifyVehiclePedWeaponFinderWantedCheckerTypeAIPlayerShowHelpMessageGroupvehiclePedBipUIFunctionPlayAnimationCallCheckerFinderFunctionAIvehicleNotifyExtraActionFunctionCheckerPedAIShowHelpMessageExtraActionBipvehicleVehicle_150:
+                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_151_NotifyWeaponvehicleVehicleCheckerCallShowHelpMessageGroupPedFinderTypePlayAnimationAIPlayerWantedBipExtraActionGroupExtraActionUIVehicleCheckerFunctionPedPlayAnimationCheckerCallAIPlayerAIUICheckerPedVehicleWeaponWantedExtraAction_151:
+                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MG_1530_FunctionGroupShowHelpMessagevehicleTypePedUIPlayAnimationPedNotifyFinderWantedExtraActionWeaponNotifyCheckerUIWantedVehicleWeaponvehicleVehicleShowHelpMessageExtraActionBipExtraActionWantedvehicleWeaponVehicleFunctionShowHelpMessage_1530;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_152_PedAIGroupPedCallNotifyShowHelpMessageTypeExtraActionWeaponFindervehicleCheckerCallPlayerPlayerPedUIWeaponPlayAnimationVehicleWantedAIvehicleBipPlayerFinderWeaponWeaponGroupCallvehicleTypeFinderPedvehicleShowHelpMessageCall_152:
+                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MG_1536_PlayAnimationPedTypeWantedWeaponBipVehiclePlayerCheckerGroupFinderFunctionUIPedExtraActionvehicleCallNotifyShowHelpMessageFinderAIPlayerFunctionPlayerTypePedShowHelpMessageBipUIWantedFunctionBipCheckerUIExtraActionPlayAnimation_1536;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_153_AINotifyGroupFunctionShowHelpMessageVehicleCheckerWeaponPedPlayerPlayAnimationBipExtraActionCallUITypeWantedPedFinderExtraActionNotifyExtraActionNotifyAIFunctionVehicleWantedFunctionTypeExtraActionPedvehicleCheckerPedGroupGroup_153:
+                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MG_1531_UIBipVehiclePedExtraActionPedFinderPlayerAICallPlayAnimationShowHelpMessageWantedGroupTypevehiclePlayerGroupExtraActionCallFunctionPlayerAIAIFinderNotifyFunctionWantedPlayAnimationPlayervehiclePlayAnimationBipGroupNotifyUI_1531;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_154_CheckerShowHelpMessagePedPlayAnimationBipFunctionUICallWeaponWantedTypeAIGroupExtraActionPlayerFinderVehicleNotifyPedTypeCheckerAIvehicleShowHelpMessagevehicleUIUIAIvehiclePedvehiclePlayerTypevehiclePlayerTypeCheckerFunction_154:
+                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MG_1532_CallTypeFinderPedVehicleNotifyWeaponAIvehicleShowHelpMessagePlayerWantedPedBipShowHelpMessageTypeCheckerUIPlayAnimationPedWantedvehiclevehicleVehicleUIAICallCheckerBipNotifyPlayAnimationCallWantedAIShowHelpMessageExtraAction_1532;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_155_CheckerPlayAnimationvehicleExtraActionPlayerShowHelpMessageTypeWantedBipUIPedAICallVehicleFinderPedFinderWantedTypePedTypevehicleShowHelpMessageShowHelpMessageTypeWeaponTypeNotifyWantedNotifyWantedVehicleTypeCallvehicleExtraAction_155:
+                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MG_1533_ShowHelpMessagevehicleWeaponUIBipTypePlayAnimationGroupPedNotifyAICallFunctionExtraActionPlayerCheckervehicleWantedAIGroupPedPedVehicleFunctionUIAIvehicleShowHelpMessageShowHelpMessagePlayerVehicleGroupvehicleWeaponShowHelpMessage_1533;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_64_NotifyPlayAnimationFinderPedTypeBipPedVehiclevehicleCheckerExtraActionPlayerWeaponWantedPedNotifyPlayAnimationShowHelpMessageWeaponvehicleBipTypePedUIvehicleShowHelpMessageNotifyvehicleShowHelpMessageGroupCheckerPlayAnimation_64:
+                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MG_1534_vehicleCheckerExtraActionVehiclePlayAnimationNotifyUIAIPedShowHelpMessageTypeFinderWeaponPlayerBipShowHelpMessageAIPedFinderTypeVehicleFinderPedAIWantedPlayAnimationGroupvehiclevehicleFunctionUIVehicleAIUIWantedGroupChecker_1534;
+                    break;
+                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_149_vehicleFinderPlayAnimationVehicleCallNotifyWantedAIPedPedGroupPlayerCheckerFunctionWeaponExtraActionBipExtraActionTypeAIvehicleUIBipWeaponPlayAnimationAITypePlayAnimationCheckerPedExtraActionPlayAnimationWeaponExtraActionWeapon_149:
+                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MG_1535_CheckerFunctionvehicleCallWeaponPlayerNotifyBipFinderShowHelpMessagePedUIExtraActionPlayAnimationVehicleFinderPlayAnimationPlayAnimationUIFunctionExtraActionFunctionCheckerPlayAnimationFunctionShowHelpMessageShowHelpMessage_1535;
+                    break;
+                default:
+                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
+                    break;
+            }
+            return MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.RandomElement(weapons);
+        }
+
+        /// <summary>
+        /// Deletes the blip of each dead guard, removes the guard from the list and releases it, so
+        /// the game can remove the body. Entries whose ped no longer exists are just dropped.
+        /// </summary>
+        private static void RemoveDeadGuards()
+        {
+            foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToList())
+            {
+                if (guard != null && guard.Exists())
+                {
+                    if (guard.IsDead)
+                    {
+                        // The blip goes first, while the ped still exists, so no marker is left on
+                        // the map.
+                        Compatibility.CurrentBlip(guard)?.Delete();
+                        MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                        // Persistence is dropped before release, so the game can clean up the body
+                        // on its own schedule.
+                        guard.IsPersistent = false;
+                        guard.MarkAsNoLongerNeeded();
+                    }
+                }
+                else if (guard != null)
+                {
+                    MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Every 32nd call, sends idle on-foot guards back toward the target. Guards that are busy,
+        /// driving or dead are left alone.
+        /// </summary>
+        private static void KeepGuardsNearTarget()
+        {
+            // The counter rises by one on each call until it passes 30, so the check runs once per
+            // 32 calls: 31 increments, then one acting call.
+            if (followTickCounter > 30)
+            {
+                // Reset before the loop, so the next check waits a full cycle no matter how the
+                // loop ends.
+                followTickCounter = 0;
+                Ped target = MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped;
+                foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToArray())
+                {
+                    if (guard != null && guard.Exists())
+                    {
+                        // Only standing guards get a new order. A guard that is already running or
+                        // walking keeps its current task instead of being retasked every cycle.
+                        if (guard.IsAlive && guard.IsOnFoot && !guard.IsRunning && !guard.IsWalking && target != null && target.Exists())
+                        {
+                            // Distance ignores height. A guard on a floor above the target counts
+                            // as close.
+                            float distance = Vector2.Distance((Vector2)guard.Position, (Vector2)target.Position);
+                            // Beyond 25 units the guard runs to a random point within 5 units of
+                            // the target.
+                            if (distance > 25f)
+                            {
+                                guard.Task.RunTo(target.Position.Around(5f));
+                            }
+                            else if (distance > 11f)
+                            {
+                                guard.Task.FollowNavMeshTo(target.Position.Around(5f));
+                            }
+                        }
+                    }
+                    else if (guard != null)
+                    {
+                        // Guards whose ped is gone are dropped here too, so all three per-tick
+                        // loops keep the list free of them.
+                        MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                    }
+                }
+            }
+            else
+            {
+                followTickCounter++;
+            }
+        }
+    }
+}

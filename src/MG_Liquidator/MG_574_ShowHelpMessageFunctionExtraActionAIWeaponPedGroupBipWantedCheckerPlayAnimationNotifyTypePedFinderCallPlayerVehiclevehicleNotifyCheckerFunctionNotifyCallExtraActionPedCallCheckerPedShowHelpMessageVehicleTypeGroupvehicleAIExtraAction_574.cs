@@ -1,0 +1,571 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+
+namespace MG_Liquidator
+{
+    public class MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574 : Script
+    {
+        private const int SquadDrivingStyle = 2883621;
+        private const int CombatDrivingStyle = 6;
+        private const int CombatThreatResponse = 16;
+
+        public MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574()
+        {
+            Tick += OnTick;
+        }
+
+        private void OnTick(object sender, EventArgs e)
+        {
+            // Nothing runs until 1381 has spawned the squads. Cleanup of lost members runs every
+            // tick while active, even after the player is engaged.
+            if (MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592)
+            {
+                // The spotting check stops once the player is engaged, because all units are
+                // already in combat.
+                if (!_playerEngaged)
+                {
+                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567AI.MG_1663_FinderAIPlayerVehicleUIShowHelpMessageExtraActionPedCallCheckerTypeGroupWeaponPlayAnimationFunctionWantedCallPlayAnimationPedWeaponVehicleCallPlayAnimationCallPlayerPlayerPlayAnimationFinderFunctionBipVehicleBipUIAIWeaponBip_1663)
+                    {
+                        EngagePlayer();
+                    }
+                    else
+                    {
+                        CheckForSpottedPlayer();
+                    }
+                }
+
+                RemoveLostSquadMembers();
+            }
+        }
+
+        public static void MG_1381_vehicleGroupPedNotifyFinderVehicleFunctionPedBipExtraActionTypePlayerAIPlayAnimationShowHelpMessageCallCheckerWeaponPlayerTypeCheckerPlayervehicleAIPlayAnimationvehicleFunctionBipPlayAnimationWeaponShowHelpMessageCheckerCall_1381()
+        {
+            // This guard makes repeated calls do nothing until 1183 clears the flag, so squads are
+            // not stacked.
+            if (!MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592)
+            {
+                // When the count is zero or negative, nothing spawns, but the flag below is still
+                // set. OnTick then runs with an empty roster until 1183 resets it.
+                if (MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650 > 0)
+                {
+                    for (var wave = 0;
+                        wave < MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650;
+                        wave++)
+                    {
+                        // Each wave adds one template squad vehicle and two transports. For
+                        // example, a value of 2 gives six vehicles.
+                        SpawnSquadVehicle();
+                        SpawnSwatTransport();
+                        SpawnSwatTransportWhileSeatsFree();
+                    }
+                }
+
+                // Blips are reset before the flag is raised, so the next engagement marks the
+                // newly spawned units.
+                _blipsAdded = false;
+                MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 = true;
+            }
+        }
+
+        public static void MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183()
+        {
+            // Each ped is handed to 566.1314 before the list is cleared. Clearing first would
+            // leave no references to pass.
+            foreach (Ped ped in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
+            {
+                MG_566_WeaponExtraActionUITypePedShowHelpMessageGroupBipAIWantedPlayAnimationCheckerCallFindervehicleNotifyVehicleFunctionPlayAnimationWeaponWantedFinderGroupCallShowHelpMessageWeaponCheckerExtraActionPlayAnimationFinderFinderType_566.MG_1314_vehicleCallUIAIBipExtraActionVehiclePlayerTypeGroupShowHelpMessageNotifyWantedFunctionPlayAnimationCheckerPedWeaponBipAIAIBipExtraActionPedWeaponAIShowHelpMessageWeaponUIPlayerTypeUIvehicleAIGroupPlayAnimationvehicleAIChecker_1314(ped);
+            }
+            MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+                .Clear();
+
+            // Vehicles are only dropped from the list here; nothing in this method acts on them in
+            // the world.
+            if (Vehicles.Any())
+            {
+                Vehicles.Clear();
+            }
+
+            // Resetting all three flags lets the next 1381 call spawn a fresh squad with a new
+            // leader and fresh spotting.
+            _groupLeaderAssigned = false;
+            _playerEngaged = false;
+            MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 = false;
+        }
+
+        private static void
+            SpawnSquadVehicle()
+        {
+            var squadModels = GetRandomSquadTemplate();
+            var vehicleSpawned = false;
+            Vehicle squadVehicle = null;
+
+            foreach (var model in squadModels)
+            {
+                if (!vehicleSpawned)
+                {
+                    // The first model in a template is the vehicle and every later model is a crew
+                    // member seated in it. This makes the order of the template significant. The
+                    // spawn point is the player's position shifted by 200 plus the value from
+                    // 1292(100).
+                    squadVehicle = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                        .CreateVehicle(
+                            MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped
+                                .Position,
+                            200f + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                                .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                                    100), model);
+                    Vehicles.Add(squadVehicle);
+                    vehicleSpawned = true;
+                }
+                else
+                {
+                    var squadMember =
+                        MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                            .MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(
+                                squadVehicle, model);
+                    // Only the first crew member created since the last reset becomes the group
+                    // leader. Later squads join the same group until 1183 clears the flag.
+                    if (!_groupLeaderAssigned)
+                    {
+                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group.MG_1393_PedBipFunctionShowHelpMessageWantedGroupPlayAnimationFindervehicleCheckerPedVehicleTypeUICallExtraActionNotifyAIPlayerTypeCallPedPlayerWantedNotifyPlayAnimationPlayAnimationExtraActionWantedPedAIUIVehicleWeaponvehicleFunction_1393(
+                            squadMember);
+                        _groupLeaderAssigned = true;
+                    }
+
+                    // Script.Wait pauses this script for 100 ms between crew members. A full spawn
+                    // therefore takes about 100 ms per member, which is 2 s for a wave of one
+                    // 4-member squad plus two 4-trooper transports, if the squad has four members
+                    // and both transports fill.
+                    Script.Wait(100);
+                    SetupSquadMember(
+                        squadMember);
+                }
+            }
+
+            // The follow task goes to whichever ped sits in the driver seat. The seating order in
+            // 1207 decides who that is. 786603.GetHashCode() is just 786603, because an int's hash
+            // code is its own value.
+            Function.Call(Hash.TASK_VEHICLE_FOLLOW, squadVehicle.Driver, squadVehicle,
+                MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped,
+                20f, 786603.GetHashCode(), 100);
+        }
+
+        private static void SpawnSwatTransport()
+        {
+            var transportModel =
+                MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                    .RandomElement(MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                        .MG_1563_NotifyFunctionWeaponShowHelpMessageTypevehicleExtraActionAIPlayAnimationVehiclePlayerPedBipWantedShowHelpMessageFinderAIFunctionTypeAIBipNotifyUIPlayAnimationGroupPedShowHelpMessageGroupFinderExtraActionVehicleFinderFinder_1563
+                            .ToList());
+
+            var swatModel = "S_M_Y_SWAT_01";
+
+            var swatTransportVehicle =
+                MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                    .CreateVehicle(
+                        MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped
+                            .Position,
+                        200f + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                            .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                                100), transportModel);
+            Vehicles.Add(swatTransportVehicle);
+
+            // Exactly four troopers are requested here without checking for free seats. The
+            // variant below stops early instead.
+            for (var count = 0; count < 4; count++)
+            {
+                var swatTrooper =
+                    MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                        .MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(
+                            swatTransportVehicle, swatModel);
+                Script.Wait(100);
+                SetupSquadMember(
+                    swatTrooper);
+            }
+
+            Function.Call(Hash.TASK_VEHICLE_FOLLOW, swatTransportVehicle.Driver,
+                swatTransportVehicle,
+                MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped,
+                20f, 786603.GetHashCode(), 100);
+        }
+
+
+        private static void SpawnSwatTransportWhileSeatsFree()
+        {
+            var transportModel =
+                MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                    .RandomElement(MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                        .MG_1563_NotifyFunctionWeaponShowHelpMessageTypevehicleExtraActionAIPlayAnimationVehiclePlayerPedBipWantedShowHelpMessageFinderAIFunctionTypeAIBipNotifyUIPlayAnimationGroupPedShowHelpMessageGroupFinderExtraActionVehicleFinderFinder_1563
+                            .ToList());
+
+            var swatModel = "S_M_Y_SWAT_01";
+
+            var swatTransportVehicle =
+                MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                    .CreateVehicle(
+                        MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped
+                            .Position,
+                        200f + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                            .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                                100), transportModel);
+            Vehicles.Add(swatTransportVehicle);
+
+            var count = 0;
+            // This loop adds at most four troopers and stops as soon as 1205 reports the transport
+            // has no room. It can therefore end with fewer than four.
+            while (count < 4 && MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                       .MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(
+                           swatTransportVehicle))
+            {
+                var swatTrooper =
+                    MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                        .MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(
+                            swatTransportVehicle, swatModel);
+                Script.Wait(100);
+                SetupSquadMember(
+                    swatTrooper);
+                count++;
+            }
+
+            Function.Call(Hash.TASK_VEHICLE_FOLLOW, swatTransportVehicle.Driver,
+                swatTransportVehicle,
+                MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped,
+                20f, 786603.GetHashCode(), 100);
+        }
+
+        private static string[] GetRandomSquadTemplate()
+        {
+            // Each call picks one whole template, so the vehicle and its crew always come from the
+            // same entry.
+            return MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                .RandomElement(_squadTempate);
+        }
+
+        private static void CheckForSpottedPlayer()
+        {
+            foreach (Ped ped in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
+            {
+                // Dead members cannot trigger engagement. Any living member passing 561.1287 is
+                // enough.
+                if ((ped.IsAlive) && MG_561_PedFinderWantedShowHelpMessageCheckerPedCallTypeExtraActionNotifyPlayAnimationAIvehicleUITypeBipUIUIUICheckerNotifyAIExtraActionBipShowHelpMessagePlayAnimationWantedVehicleCallPlayerFunctionvehicleFinderAIPedCheckerExtraAction_561
+                    .MG_1287_BipAIPlayerWantedShowHelpMessageCheckerPedGroupFinderNotifyVehicleWeaponTypeCallExtraActionUIPedPlayAnimationvehiclevehicleBipPedAINotifyUIPedWeaponCallPlayAnimationFunctionExtraActionFinderShowHelpMessageTypeWantedFindervehicle_1287(
+                        ped))
+                {
+                    EngagePlayer();
+                }
+            }
+        }
+
+        private static void SetupSquadMember(
+            Ped squadMember)
+        {
+            // Null results from 1207 are skipped and never tracked. Everything below assumes a
+            // valid ped.
+            if (squadMember ==
+                null)
+                return;
+            // Persistence keeps the game from cleaning the ped up on its own. Removal is left to
+            // RemoveLostSquadMembers and 1183.
+            squadMember
+                .IsPersistent = true;
+            Function.Call(Hash.SET_PED_PROP_INDEX,
+                squadMember,
+                0, 0, 0, 0);
+            squadMember
+                .Armor = 100;
+            // Accuracy is drawn from 1292(40, 50) for each member, so squads differ slightly.
+            squadMember
+                    .Accuracy =
+                MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                    .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                        40, 50);
+            squadMember
+                    .CanSufferCriticalHits =
+                false;
+            MG_545_BipWeaponPedAIvehicleCheckerFunctionPlayAnimationTypeVehicleFinderShowHelpMessagePedPlayerWantedUIGroupGroupWantedBipBipPlayerAICheckerPlayAnimationWantedShowHelpMessageCallUIFunctionCheckerShowHelpMessageNotifyFunctionBipCall_545
+                    .MG_1189_ExtraActionCheckerFunctionPlayAnimationVehicleAIShowHelpMessageWantedGroupWeaponNotifyCallPlayerPedUITypePlayAnimationPlayerFinderAIFunctionCheckerVehicleFunctionWeaponWeaponBipvehiclePlayerFunctionCheckerAIShowHelpMessage_1189(
+                        squadMember,
+                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group
+                            .MG_1686_PlayerGroupPedExtraActionVehiclePedShowHelpMessageFunctionPlayAnimationWeaponWantedCallvehicleFinderWeaponFinderShowHelpMessageNotifyGroupPedPlayAnimationAIShowHelpMessageExtraActionBipCheckerWantedFunctionCallBipPlayAnimation_1686,
+                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group
+                            .MG_665_AICheckerWantedTypeUIGroupFunctionExtraActionPedvehiclePlayerPlayAnimationNotifyFinderPedCallShowHelpMessageVehicleWeaponShowHelpMessageBipExtraActionPlayAnimationShowHelpMessageGroupCallUIAIShowHelpMessageTypeFunctionBipVehicle_665,
+                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group
+                            .MG_1679_PlayAnimationShowHelpMessageNotifyFinderGroupCallExtraActionPedTypeAIWeaponFunctionWantedPlayerVehicleUIPedCheckerBipPlayAnimationWantedGroupAITypeCheckerNotifyWeaponPedBipTypeFunctionAINotifyCallWantedFunctionFinderCallType_1679);
+            Function.Call(Hash.SET_PED_COMBAT_RANGE,
+                squadMember,
+                2);
+            Function.Call(Hash.SET_PED_COMBAT_MOVEMENT,
+                squadMember,
+                2);
+            Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES,
+                squadMember,
+                46, true);
+            Function.Call(Hash.SET_PED_AS_COP,
+                squadMember,
+                true);
+            // This style is used while approaching. EngagePlayer swaps it for CombatDrivingStyle.
+            squadMember
+                .VehicleDrivingFlags = (VehicleDrivingFlags)SquadDrivingStyle;
+
+            GiveSquadWeapons(
+                squadMember);
+
+            // Members are added only after full setup, so every tracked ped has its weapons, flags
+            // and group settings applied.
+            MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+                .Add(squadMember);
+        }
+
+        private static void
+            EngagePlayer()
+        {
+            var playerEntity = MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558
+                .Ped;
+
+            // This can run more than once while one spotting pass is underway, because
+            // CheckForSpottedPlayer keeps looping after the first hit. Reissuing the tasks does no
+            // harm, and the blips are still added only once because of _blipsAdded.
+            foreach (Ped ped in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
+            {
+                // Every tracked ped is retasked, including ones that never spotted the player, so
+                // a single sighting turns the whole squad hostile.
+                ped.Task.Combat(playerEntity, default(TaskCombatFlags),
+                    (TaskThreatResponseFlags)CombatThreatResponse);
+                ped.VehicleDrivingFlags = (VehicleDrivingFlags)CombatDrivingStyle;
+                // The siren is only set for members who are in a vehicle when they engage. Members
+                // already on foot are skipped.
+                if (ped.CurrentVehicle != null)
+                {
+                    Function.Call(Hash.SET_VEHICLE_SIREN, ped.CurrentVehicle, true);
+                }
+            }
+
+            // Setting this stops OnTick from polling for sightings again. Only 1183 clears it.
+            _playerEngaged =
+                true;
+
+            AddSquadBlips();
+        }
+
+        private static void
+            RemoveLostSquadMembers()
+        {
+            // The loop runs over a copy because Remove changes the live list during iteration.
+            // Removing from the list directly would throw an InvalidOperationException.
+            foreach (Ped ped in
+                     MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+                         .ToList())
+            {
+                // Peds that still exist stay tracked while alive. Dead ones have their blip
+                // deleted before removal, so no marker is left on the map.
+                if ((ped != null) && ped.Exists())
+                {
+                    if (ped.IsDead)
+                    {
+                        if (Compatibility.CurrentBlip(ped) != null)
+                        {
+                            Compatibility.CurrentBlip(ped)?.Delete();
+                        }
+
+                        MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+                            .Remove(ped);
+                    }
+                }
+                else if (ped != null)
+                {
+                    MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+                        .Remove(ped);
+                }
+            }
+        }
+
+        private static void
+            GiveSquadWeapons(
+                Ped squadMember)
+        {
+            // The same index picks both the weapon set and its component set. Entry n of
+            // _weaponTemplates must therefore line up with entry n of _weaponComponentTemplates.
+            // The index must stay below Length, so 1292 has to treat its upper bound as exclusive
+            // here.
+            var templateIndex =
+                MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                    .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                        0,
+                        _weaponTemplates
+                            .Length);
+
+            var squadWeaponTemplate =
+                _weaponTemplates
+                    [templateIndex];
+            var squadComponentsTemplate =
+                _weaponComponentTemplates
+                    [templateIndex];
+
+            // Each template holds at least two entries, in the order primary then secondary, and
+            // the component sets use the same order.
+            var primaryWeapon = squadWeaponTemplate[0];
+            var primaryComponents = squadComponentsTemplate[0];
+            var secondaryWeapon = squadWeaponTemplate[1];
+            var secondaryComponents = squadComponentsTemplate[1];
+
+            // The final true equips the weapon, which makes Weapons.Current the weapon just given.
+            // The component loop below relies on that, so each Give must come before its loop. The
+            // primary gets 50 rounds.
+            squadMember
+                .Weapons
+                .Give(primaryWeapon, 50, true,
+                    true);
+            foreach (var component in primaryComponents)
+            {
+                Compatibility.SetComponent(
+                    squadMember
+                        .Weapons.Current, component, true);
+            }
+
+            // The secondary is given last with 90 rounds and becomes the equipped weapon. Its
+            // components then go onto it and not onto the primary.
+            squadMember
+                .Weapons
+                .Give(secondaryWeapon, 90, true,
+                    true);
+            foreach (var component in secondaryComponents)
+            {
+                Compatibility.SetComponent(
+                    squadMember
+                        .Weapons.Current, component, true);
+            }
+        }
+
+        private static void
+            AddSquadBlips()
+        {
+            // Blips are added at most once per spawn, until 1381 resets the flag for the next
+            // spawn.
+            if (_blipsAdded)
+                return;
+
+            _blipsAdded =
+                true;
+
+            foreach (var squadVehicle in Vehicles)
+            {
+                if (squadVehicle != null && squadVehicle.Exists() && squadVehicle.IsAlive)
+                {
+                    // Blips go only on vehicles that still exist and are intact when the player is
+                    // engaged. Vehicles destroyed before then get no marker.
+                    var vehicleBlip = squadVehicle.AddBlip();
+
+                    vehicleBlip.Sprite = (BlipSprite)326;
+                    vehicleBlip.Color = (BlipColor)50;
+
+                    // Vehicle blips are collected in 534.1458. Member blips are not collected;
+                    // they are found again through Compatibility.CurrentBlip when the member dies.
+                    MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534
+                        .MG_1458_PlayAnimationCallCheckervehicleVehicleFunctionFinderBipPedAIWantedExtraActionGroupPlayerTypePedVehicleExtraActionNotifyPedUICallVehicleWantedPlayAnimationNotifyExtraActionTypeAIFinderNotifyGroupGroupPlayerPlayAnimationChecker_1458
+                            .Add(vehicleBlip);
+                }
+            }
+
+            foreach (var squadMember in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
+            {
+                // Only living members get a marker. Members added after this call get none until
+                // the next spawn.
+                if (squadMember != null && squadMember.Exists() && squadMember.IsAlive)
+                {
+                    var memberBlip = squadMember.AddBlip();
+
+                    memberBlip.Sprite = (BlipSprite)484;
+                    memberBlip.Color = (BlipColor)58;
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// The roster of live squad members. Spotting, engagement, blips and cleanup all read it.
+        /// Only SetupSquadMember adds to it.
+        /// </summary>
+        public static List<Ped> MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681 { get; set; } = new List<Ped>();
+
+        public static List<Vehicle> Vehicles { get; set; } = new List<Vehicle>();
+
+        /// <summary>
+        /// True from spawn until 1183. It gates both OnTick and 1381.
+        /// </summary>
+        public static bool
+            MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 { get; set; } =
+                false;
+
+        /// <summary>
+        /// The number of spawn waves 1381 runs.
+        /// </summary>
+        public static int
+            MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650 { get; set; } = 0;
+
+        private static bool
+            _blipsAdded =
+                false;
+
+        private static bool
+            _playerEngaged =
+                false;
+
+        private static bool
+            _groupLeaderAssigned =
+                false;
+
+        /// <summary>
+        /// Entries are string arrays whose first element is the vehicle model and whose remaining
+        /// elements are crew models.
+        /// </summary>
+        private static List<string[]> _squadTempate = new List<string[]>
+        {
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1549_ExtraActionTypeCallPedUINotifyFunctionPlayerCheckerShowHelpMessageFindervehicleWeaponAIvehicleTypeAICallFinderExtraActionUIGroupNotifyBipPedFinderExtraActionVehicleExtraActionTypeGroupUIFinderPlayAnimationVehicleUIExtraAction_1549,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1550_PedWantedPedNotifyvehicleCheckerFunctionExtraActionFinderGroupCallVehiclePlayAnimationAIAIGroupVehicleCallvehicleBipWantedExtraActionUIShowHelpMessageExtraActionGroupPedAITypeShowHelpMessageGroupExtraActionPlayerUICheckerPlayer_1550,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1551_BipWeaponGroupPedPlayerWantedTypeCheckerUICallPedvehicleFunctionVehicleNotifyExtraActionCheckerNotifyvehicleUIFinderPlayerExtraActionGroupWeaponWantedvehiclePlayAnimationPedExtraActionAIGroupShowHelpMessageWeaponTypeNotify_1551,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1557_WeaponFunctionAIPedUIShowHelpMessagePlayAnimationFinderBipTypevehiclePlayerCheckerWantedPedShowHelpMessageFunctionUITypeShowHelpMessageWeaponVehicleFunctionCallNotifyCallAICheckerAIPlayAnimationFinderPlayAnimationWeaponPed_1557,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1558_ExtraActionvehiclePedShowHelpMessageTypeWeaponBipVehicleNotifyPlayerFunctionCallPlayAnimationGroupUIPedAICheckerFinderCheckerPedTypeExtraActionVehicleUICallAITypeWantedPlayAnimationNotifyvehicleVehicleGroupBipWeaponExtraAction_1558,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1559_FunctionVehicleCallPlayAnimationPedUIPedGroupExtraActionTypeAIvehicleWeaponNotifyShowHelpMessagePlayerBipWantedUICallPlayAnimationPedTypeTypeWeaponFunctionShowHelpMessagePlayAnimationNotifyFinderPlayerWeaponGroupUIVehicleUI_1559,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1560_BipVehicleCallCheckerExtraActionAIPedFinderWantedPlayAnimationFunctionUIPlayerNotifyBipGroupTypevehicleGroupUIUIWeaponVehicleUIvehicleBipVehiclePedTypeExtraActionPlayAnimationNotifyWantedNotifyAIBipPlayerNotifyGroupvehicle_1560,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1561_CallUIPlayAnimationWeaponvehiclePedPedNotifyPlayerExtraActionAITypeFindervehicleNotifyWantedTypeShowHelpMessagevehiclePedBipExtraActionAIVehicleFunctionvehiclePlayAnimationWantedWeaponWantedGroupAICallPlayerCallVehicleWeapon_1561
+        };
+
+
+        private static string[][] _weaponTemplates = new[]
+        {
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1568_PedShowHelpMessagePlayerNotifyExtraActionPlayAnimationWeaponAIWantedGroupBipFunctionUITypePedVehiclevehicleFinderCheckerVehicleCallExtraActionFunctionvehiclevehicleShowHelpMessagePlayAnimationWantedPedGroupGroupFinderUINotify_1568,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1566_TypeCallPlayAnimationShowHelpMessageGroupUIPedPlayerWeaponBipVehicleAIExtraActionNotifyCheckerExtraActionUICallvehiclePedPedGroupFinderPedShowHelpMessagePedCheckerWeaponCallWantedWantedCheckerAIVehicleCheckerPlayerPlayAnimation_1566,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1564_WantedShowHelpMessageUIAIGroupWeaponExtraActionPlayAnimationCallCheckerFinderTypeNotifyPlayerBipPedFunctionvehicleWantedVehiclePedShowHelpMessageExtraActionCallTypeUIPlayerBipShowHelpMessageAIFinderCheckerShowHelpMessageAI_1564
+        };
+
+        /// <summary>
+        /// This table is indexed in parallel with _weaponTemplates; entry n supplies the components
+        /// for weapon set n.
+        /// </summary>
+        private static GTA.WeaponComponentHash[][][] _weaponComponentTemplates = new[]
+        {
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1564_WantedShowHelpMessageUIAIGroupWeaponExtraActionPlayAnimationCallCheckerFinderTypeNotifyPlayerBipPedFunctionvehicleWantedVehiclePedShowHelpMessageExtraActionCallTypeUIPlayerBipShowHelpMessageAIFinderCheckerShowHelpMessageAI_1564_A,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1566_TypeCallPlayAnimationShowHelpMessageGroupUIPedPlayerWeaponBipVehicleAIExtraActionNotifyCheckerExtraActionUICallvehiclePedPedGroupFinderPedShowHelpMessagePedCheckerWeaponCallWantedWantedCheckerAIVehicleCheckerPlayerPlayAnimation_1566_A,
+            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
+                .MG_1568_PedShowHelpMessagePlayerNotifyExtraActionPlayAnimationWeaponAIWantedGroupBipFunctionUITypePedVehiclevehicleFinderCheckerVehicleCallExtraActionFunctionvehiclevehicleShowHelpMessagePlayAnimationWantedPedGroupGroupFinderUINotify_1568_A
+        };
+    }
+}

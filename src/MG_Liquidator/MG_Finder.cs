@@ -1,0 +1,407 @@
+using GTA;
+using GTA.Math;
+using GTA.Native;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using GTA.UI;
+
+namespace MG_Liquidator
+{
+    public class MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder : Script
+    {
+        private static int failedSearchCount = 0;
+        public static bool MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674 { get; set; } = false;
+        public static bool MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675 { get; set; } = false;
+        public static bool MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found { get; set; } = false;
+        public static bool MG_1677_CheckerTypePlayerFunctionCallExtraActionNotifyUIWantedPedBipFinderAIVehiclevehicleShowHelpMessagePedWeaponGroupShowHelpMessagevehicleVehiclePlayerFunctionExtraActionFunctionShowHelpMessageFunctionFunctionAIPedShowHelpMessage_1677 { get; set; } = false;
+
+        public static Random rng = new Random();
+        private static bool isSearching = false;
+
+        /// <summary>
+        /// Runs the arrival check: horizontal distance from the player to the mission point,
+        /// ignoring height. Arrival happens under 80 m, or when the MG_1675 flag forces it. The
+        /// forcing flag is cleared after one use.
+        /// </summary>
+        public static void MG_1364_BipWantedNotifyShowHelpMessagePedFunctionCheckerPlayerUITypePedFinderWeaponCallVehicleAICheckerUINotifyPlayervehicleBipUIShowHelpMessageUINotifyAIPlayAnimationUIShowHelpMessageFinderPedFinderPlayerPlayerShowHelpMessageFinder_1364()
+        {
+            Ped p = Game.Player.Character;
+            Vector3 r = p.Position;
+            Vector3 s = MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1610_PlayAnimationPlayervehiclePedGroupFinderWantedWeaponTypeFunctionVehicleCheckerNotifyUIVehicleExtraActionFunctionUIExtraActionCheckerPlayAnimationWeaponUIBipFinderWantedAIPlayerBipExtraActionFunctionUIPedTypeCallAIAIPedShowHelpMessage_1610;
+            // Only X and Y are compared, so a point on a rooftop or an overpass still counts as
+            // reached from directly below.
+            float t = Vector2.Distance(new Vector2(r.X, r.Y), new Vector2(s.X, s.Y));
+
+            if (MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680 && t < 1000f) GTA.UI.Screen.ShowHelpTextThisFrame("Distance to mission point: " + ((int)t).ToString() + "m");
+            // z shows whether the player is within 50 m, which differs from the 80 m arrival
+            // threshold.
+            if(MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680) { string y = Localization.Get("Distance"); bool z = t < 50f; MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(y + ((int)t).ToString() + Localization.Get("AtPosition") + z.ToString(), 3000); }
+            bool u = t < 80f;
+            // This is always covered by the check above and never changes u.
+            if (t < 30f) u = true;
+            if (u || MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675) {
+                MG_Log.Write($"Arrival Triggered: Dist={t}m, Pos={r}"); MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674 = true;
+                if(MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680) Notification.Show("Mission: Point reached. Starting target search...", false);
+                if (MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675) { MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675 = false; }
+            }
+        }
+
+        /// <summary>
+        /// Tries to find a suitable ambient NPC nearby to kill.
+        /// Checks distance and existence.
+        /// </summary>
+        public static void MG_1365_FinderPlayerExtraActionAIShowHelpMessageGroupUITypeBipFunctionvehicleVehiclePedWantedWeaponNotifyCallFinderUIVehicleCheckerWeaponvehiclePlayerTypevehicleCallGroupPedWeaponBipPlayAnimationShowHelpMessageBipBipPlayerWeaponUI_1365()
+        {
+            if (isSearching) return;
+            isSearching = true;
+            
+            // isSearching guards against re-entry: a second call while a search is running returns
+            // at once, and the finally block clears the flag on every exit path, including the
+            // early return when no candidate is found and any caught exception.
+            try {
+                Ped player = Game.Player.Character;
+                Ped[] nearbyPeds = World.GetNearbyPeds(player, 400.0f);
+                List<Ped> candidates = new List<Ped>();
+                foreach (var ped in nearbyPeds)
+                {
+                    // A candidate must be a living human on foot or in an ordinary road vehicle
+                    // and not occluded. Peds in trains, aircraft, boats, subs, free fall or police
+                    // vehicles are skipped because the player could not reach them or would be
+                    // drawn into police chases.
+                    if (ped != null && ped.Exists() && ped.IsHuman && ped.IsAlive && !ped.IsRagdoll && !ped.IsFalling && !ped.IsInTrain && !ped.IsInHeli && !ped.IsInPlane && !ped.IsInBoat && !ped.IsInSub && !ped.IsInParachuteFreeFall && !ped.IsInPoliceVehicle && !ped.IsOccluded) {
+                        float distance = player.Position.DistanceTo(ped.Position);
+                        // Range: 50m to 400m
+                        if (distance > 50.0f && distance < 400.0f) {
+                            candidates.Add(ped); }
+                    }
+                }
+
+                // Fallback: If no ambient peds found, create one nearby
+                if (candidates.Count == 0) {
+                    MG_Log.Write("No suitable ambient NPCs found. Attempting fallback spawn.");
+                    
+                    // Random points 70m to 130m around the player
+                    Vector3 origin = player.Position;
+                    Vector3 spawnPosition = Vector3.Zero;
+                    // Up to 10 random points on a ring are tried. For example, angle 0 with radius
+                    // 100 gives (origin.X + 100, origin.Y). Each point is snapped to the nearest
+                    // sidewalk, and the loop stops at the first one more than 50 m from the
+                    // player. If all 10 snap within 50 m, the last non-zero result is still used.
+                    for(int i=0; i<10; i++) {
+                        float angle = (float)(rng.NextDouble() * Math.PI * 2d);
+                        // The radius lies in [70, 130) m: 70 plus a value up to, but not
+                        // including, 60.
+                        float radius = 70f + (float)(rng.NextDouble() * 60d);
+                        var pointCandidate = new Vector3(origin.X + radius * (float)Math.Cos(angle), origin.Y + radius * (float)Math.Sin(angle), origin.Z);
+                        spawnPosition = World.GetNextPositionOnSidewalk(pointCandidate);
+                        if (spawnPosition != Vector3.Zero && spawnPosition.DistanceTo(origin) > 50.0f)
+                            break;
+                    }
+
+                    // Vector3.Zero is treated as "no position found". The street lookup is tried
+                    // next, and after that a raw point with no navigation check.
+                    if (spawnPosition == Vector3.Zero) {
+                         spawnPosition = World.GetNextPositionOnStreet(origin.Around(100f)); // Fallback 1
+                        if (spawnPosition == Vector3.Zero) spawnPosition = origin.Around(80f); // Fallback 2
+                    }
+                    
+                    MG_Log.Write($"Selected Spawn Position: {spawnPosition}");
+
+                    // Spawn Logic
+                    // Use diverse, common ambient models
+                    var models = new Model[] {
+                        "a_m_y_business_01", "a_m_y_downtown_01", "a_m_y_stwhi_02", 
+                        "a_f_y_business_01", "a_m_y_mexthug_01", "a_f_y_tourist_01",
+                        "a_m_m_business_01", "a_f_m_business_02", "a_m_y_hiker_01", "a_f_y_hiker_01",
+                        "a_m_y_hipster_01", "a_m_y_smartcas_01", "a_m_y_stbla_01", "a_m_y_stbla_02",
+                        "a_m_y_gay_01", "a_m_y_genstreet_01", "a_m_m_fatlatin_01"
+                    };
+                    // rng.Next(Length) returns an index in [0, Length), so every model can be
+                    // chosen.
+                    Model model = models[rng.Next(models.Length)];
+                    // Request waits at most 5000 ms. IsLoaded must be checked afterwards because
+                    // the request can time out.
+                    model.Request(5000);
+                    
+                    if (model.IsLoaded) {
+                         Ped spawnedPed = World.CreatePed(model, spawnPosition);
+                         
+                         if (spawnedPed != null && spawnedPed.Exists()) {
+                             MG_Log.Write($"Target Spawned: Model={model.Hash}, Pos={spawnPosition}");
+                             
+                             // Event Chance
+                             int eventChance = rng.Next(100);
+                             if (eventChance < 8) // 8% chance for Baba Yaga (Ultra Rare)
+                             {
+                                 MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.CurrentSpecialEvent = SpecialEvent.BabaYaga;
+                                 // MaxHealth is raised before Health because the health value is
+                                 // limited by the maximum.
+                                 spawnedPed.MaxHealth = 1000;
+                                 spawnedPed.Health = 1000;
+                                 spawnedPed.Armor = 200;
+                                 spawnedPed.Weapons.Give(WeaponHash.CombatPistol, 999, true, true);
+                                 GTA.UI.Screen.ShowSubtitle(Localization.Get("ContractBabaYaga"), 7000);
+                             }
+                             else if (eventChance < 18) // 10% chance for Ambush
+                             {
+                                 MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.CurrentSpecialEvent = SpecialEvent.Ambush;
+                             } 
+                             else if (eventChance < 26) // 8% chance for Millionaire
+                             {
+                                 MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.CurrentSpecialEvent = SpecialEvent.Millionaire;
+                                 // Spawn Luxury Car (Super Diamond for Millionaire)
+                                 Vector3 carPosition = World.GetNextPositionOnStreet(spawnPosition); 
+                                 // If no street node is found, the car is placed at the ped's own
+                                 // position.
+                                 if(carPosition == Vector3.Zero) carPosition = spawnPosition;
+                                 
+                                 Vehicle car = World.CreateVehicle(new Model("superdiamond"), carPosition);
+                                 if(car != null) {
+                                     car.Mods.PrimaryColor = VehicleColor.PureGold; // Luxury color
+                                     // The target rides in the right rear seat so that the
+                                     // driver's seat is free for the chauffeur spawned next.
+                                     spawnedPed.SetIntoVehicle(car, VehicleSeat.RightRear);
+                                     
+                                     // Spawn Driver
+                                     Ped driver = World.CreatePed(new Model("s_m_y_highsec_01"), carPosition);
+                                     if(driver != null) {
+                                         driver.SetIntoVehicle(car, VehicleSeat.Driver);
+                                         // BlockPermanentEvents keeps the chauffeur on his cruise
+                                         // task instead of reacting to ambient events such as
+                                         // nearby gunfire.
+                                         driver.BlockPermanentEvents = true;
+                                         driver.Task.CruiseWithVehicle(car, 20f, VehicleDrivingFlags.StopForVehicles | VehicleDrivingFlags.StopForPeds | VehicleDrivingFlags.SwerveAroundAllVehicles | VehicleDrivingFlags.SteerAroundStationaryVehicles | VehicleDrivingFlags.SteerAroundPeds | VehicleDrivingFlags.SteerAroundObjects | VehicleDrivingFlags.StopAtTrafficLights | VehicleDrivingFlags.GoOffRoadWhenAvoiding);
+                                         // The driver is added to the MG_550 collection. Any
+                                         // collection, clear or release step on that class then
+                                         // covers this ped as well.
+                                         MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Add(driver); 
+                                     }
+                                     GTA.UI.Screen.ShowSubtitle(Localization.Get("VipTargetSpotted"), 8000);
+                                 }
+                             }
+
+                             // The spawned ped becomes the only candidate, so it is always the one
+                             // chosen below.
+                             candidates.Add(spawnedPed);
+                         } else {
+                             MG_Log.Write("ERROR: World.CreatePed returned null.");
+                         }
+
+                         // The model is released whether or not creation succeeded. Peds that were
+                         // already created keep their model.
+                         model.MarkAsNoLongerNeeded();
+                    } else {
+                        MG_Log.Write($"ERROR: Model {model.Hash} failed to load.");
+                    }
+                } else {
+                     MG_Log.Write($"Found {candidates.Count} potential ambient targets.");
+                }
+
+                if (candidates.Count == 0)
+                {
+                     // Reached only when neither an ambient ped nor a spawned ped is available,
+                     // for example when the model failed to load or CreatePed returned null.
+                     if(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519)
+                     {
+                        MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519 = false;
+                        // When the gate flag is set it is cleared here so this branch runs once
+                        // per reset. If the other flag is false, the first audio is queued and the
+                        // two loops then wait in 100 ms steps, first until channel 1 reports it is
+                        // playing and then until it stops, so the second clip on channel 2 does
+                        // not overlap it. If channel 1 never starts, the first loop never ends and
+                        // the search stays flagged as running.
+                        if (!MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1463_PlayerAIFunctionWeaponBipExtraActionCallPedVehicleUINotifyShowHelpMessagePedFinderTypeWantedGroupPlayAnimationExtraActionUIBipWantedBipTypeExtraActionExtraActionBipPlayerGroupCheckerCheckervehiclePedTypeNotifyTypeNotifyVehicle_1463) { MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1479_FunctionExtraActionCheckerPedPlayerWantedVehiclePlayAnimationFinderBipvehicleShowHelpMessageTypeWeaponPedUIWantedWantedNotifyExtraActionShowHelpMessageCheckerAITypeBipNotifyPedNotifyCallUITypeTypeVehicleExtraActionPlayerPlayer_1479, 1, false); while(!MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1174_AIVehicleUIPlayerWantedWeaponExtraActionTypeNotifyFinderGroupCallvehiclePedPlayerCheckerWeaponWantedFunctionFinderVehicleUIBipShowHelpMessageNotifyWeaponWeaponTypePlayerExtraActionVehicleGroupUIPlayAnimationPedExtraActionType_1174(1)){Script.Wait(100);} while(MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1174_AIVehicleUIPlayerWantedWeaponExtraActionTypeNotifyFinderGroupCallvehiclePedPlayerCheckerWeaponWantedFunctionFinderVehicleUIBipShowHelpMessageNotifyWeaponWeaponTypePlayerExtraActionVehicleGroupUIPlayAnimationPedExtraActionType_1174(1)){Script.Wait(100);}}
+                        MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1484_BipCallNotifyWantedCheckervehicleTypePedPlayerWeaponPedAIPlayAnimationvehiclePlayAnimationWeaponCallPlayerPlayerExtraActionNotifyPedExtraActionPlayerUINotifyCheckerShowHelpMessagePlayerWantedAIVehiclePlayAnimationFunctionAI_1484, 2, false); }
+                     MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(Localization.Get("CheckingArea"));
+                     // The failure count is raised and the method returns without choosing a
+                     // target, so the caller is expected to call it again later.
+                     failedSearchCount++;
+                     return;
+                }
+
+                // Prefer male targets when any are available
+                List<Ped> maleCandidates = candidates.Where(c => c.Gender == Gender.Male).ToList();
+                if (maleCandidates.Count > 0) candidates = maleCandidates;
+            
+                Ped closestTarget = FindClosestTarget(candidates);
+                // closest can be null only if every candidate is the player ped.
+                if (closestTarget != null) {
+                     MG_Log.Write($"Mission Target Selected: {closestTarget.Handle}");
+                    MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.MG_1318_WantedShowHelpMessageFindervehicleCheckerFunctionVehicleCallBipGroupNotifyPedPlayAnimationWeaponPlayerAITypeFinderNotifyPlayAnimationVehicleCheckerAIExtraActionWeaponExtraActionExtraActionvehicleExtraActionShowHelpMessageVehicle_1318(closestTarget);
+                    MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216();
+                    MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216();
+                    MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1213_ExtraActionVehicleWantedShowHelpMessagePlayerBipvehicleAICheckerFunctionTypeWeaponFinderGroupPedUIvehicleVehiclevehicleGroupPlayerFunctionFindervehiclePlayerCallCallVehicleUIAITypeFinderNotifyFunctionAIVehicleFinderPedPlayer_1213();
+                    MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574.MG_1381_vehicleGroupPedNotifyFinderVehicleFunctionPedBipExtraActionTypePlayerAIPlayAnimationShowHelpMessageCallCheckerWeaponPlayerTypeCheckerPlayervehicleAIPlayAnimationvehicleFunctionBipPlayAnimationWeaponShowHelpMessageCheckerCall_1381();
+
+                    MG_544_WantedPedvehicleCheckerBipCallNotifyFinderExtraActionAIGroupPlayerShowHelpMessageUITypeVehiclePedWeaponPlayAnimationAIVehicleAITypeBipPlayAnimationPlayAnimationVehiclePedFunctionFinderTypeShowHelpMessageCallGroupCheckerFunction_544.MG_1188_UIPlayerFunctionAICheckerExtraActionShowHelpMessagePedPlayAnimationVehicleCallWantedFinderNotifyvehicleWeaponGroupTypeFinderWeaponWantedAIGroupWantedGroupNotifyBipExtraActionVehicleUINotifyFinderFunctionWeaponVehiclevehicle_1188(MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1612_BipCallPlayerPedPlayAnimationCheckerShowHelpMessagePedWeaponFunctionWantedAIExtraActionFinderNotifyVehicleCheckerPedPedTypeVehicleFinderGroupCallAIAIGroupWantedPlayAnimationUIWeaponTypeTypeCallCheckerTypeFunctionFunctionChecker_1612);
+                    BriefTarget(closestTarget);
+                    // The found flag is set only after briefing finishes. BriefTarget waits on
+                    // audio, so a target death during the briefing still lets this flag be set.
+                    MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found = true;
+                    GTA.UI.Notification.Show(Localization.Get("VipTargetSpotted"), false);
+                }
+                return;
+            } catch(Exception e) { MG_Log.Error("Error in MG_1365", e); } finally { isSearching = false; }
+        }
+        /// <summary>
+        /// Resets the state for a new mission. It clears the arrival, force and found flags and
+        /// re-arms the two MG_536 flags, including the gate for the one-time audio in the search.
+        /// </summary>
+        public static void MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183()
+        {
+            MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674 = false;
+            MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675 = false;
+            MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found = false;
+            MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519 = true;
+            MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1520_PlayAnimationFunctionWeaponExtraActionShowHelpMessageTypeCallPedvehicleVehiclePlayerWantedUICheckerPedNotifyCheckerVehicleFunctionTypeWeaponShowHelpMessageUIAIWeaponUIPlayAnimationShowHelpMessagePlayAnimationShowHelpMessage_1520 = true;
+        }
+
+        // Describes the selected target to the player over the phone
+        private static void BriefTarget(Ped target)
+        {
+            Gender gender = target.Gender;
+            bool inVehicle = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.IsInVehicle(target);
+            Ped player = MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped;
+            // MG_1292 with no arguments is compared with 89. Its range is not shown here, so the
+            // share of detailed lines cannot be worked out from this file.
+            bool detailed = MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292() > 89;
+
+            string noun, pronoun;
+            if (gender == Gender.Male) {
+                noun = Localization.Get("Man");
+                pronoun = Localization.Get("He");
+            } else {
+                noun = Localization.Get("Woman");
+                pronoun = Localization.Get("She");
+            }
+
+            string vehicleText = "";
+            if (inVehicle) {
+                Vehicle vehicle = target.CurrentVehicle;
+                string vehicleName = Compatibility.GetFriendlyName(vehicle);
+                vehicleText = Localization.Get("And") + pronoun + Localization.Get("InVehicle") + vehicleName + "~w~";
+            }
+
+            // The phone sequence starts only if the player is alive. Each audio step below waits
+            // for playback, so the player and target are checked again after every step, and the
+            // phone is put away before returning.
+            if (!player.IsAlive) return;
+
+            MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606Cellphone = true;
+            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1469_UIPedTypeAIGroupShowHelpMessagePlayAnimationCheckerWantedVehicleFunctionCallFinderPedCallvehicleWeaponUIVehicleUIGroupNotifyPlayAnimationWantedVehicleCallFunctionTypeWantedVehicleWantedTypePlayerWantedNotifyFunctionFunction_1469, 0, false);
+            if (!player.IsAlive || target.IsDead) {
+                // Here MG_StopPhoneInteraction is used, while later failures call MG_1198 with the
+                // phone prop taken out below, because no prop exists yet at this point.
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
+                return;
+            }
+
+            Prop phone = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(player);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(player);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(player);
+            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1470_VehicleWeaponExtraActionvehicleGroupPlayerCallWantedFinderShowHelpMessagePlayAnimationUITypeShowHelpMessageVehicleAIFinderUIPlayAnimationvehicleAICallAICallUIVehiclePedPlayerWeaponShowHelpMessageFunctionCallNotifyCheckerFinder_1470, 0, false);
+            if (!player.IsAlive) {
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                return;
+            }
+
+            int duration = 6000;
+            string voiceLine = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1169_ShowHelpMessageNotifyPedFunctionCheckerCallPedBipVehiclevehicleFinderAIWeaponGroupUIPlayAnimationWantedTypeExtraActionWeaponWantedNotifyPedUINotifyFunctionAIExtraActionNotifyBipShowHelpMessageNotifyPlayAnimationWeaponCallExtraAction_1169(detailed);
+            string clueAudio = "";
+            string clueAudioFollowUp = "";
+            string message = "~g~" + MG_564_BipShowHelpMessageExtraActionWeaponCheckerUITypeFinderFunctionPlayerNotifyCallvehicleFunctionBipPlayerWeaponWantedWeaponExtraActionNotifyCallAIvehicleGroupAIWantedFunctionvehicleCallAIFunctionShowHelpMessageAIPedFunctionPlayer_564.MG_1625_WantedPlayerUICheckerPedNotifyPlayAnimationGroupWeaponFindervehiclePedExtraActionAIGroupExtraActionPlayAnimationFunctionFindervehicleBipPlayerWantedShowHelpMessageFinderNotifyAIPlayAnimationFinderGroupExtraActionGroupPedAI_1625 + Localization.Get("YourTargetIs") + noun + vehicleText + ".";
+
+            // For every type except MG_150, the message is longer, stays on screen for 9000 ms
+            // instead of 6000 ms, and carries a clue. clueIndex comes from MG_1292(1, 6), and the
+            // same index selects both the clue audio and the clue text so the two match.
+            if (!MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_150_NotifyVehiclePedWeaponFinderWantedCheckerTypeAIPlayerShowHelpMessageGroupvehiclePedBipUIFunctionPlayAnimationCallCheckerFinderFunctionAIvehicleNotifyExtraActionFunctionCheckerPedAIShowHelpMessageExtraActionBipvehicleVehicle_150)) {
+                duration = 9000;
+                int clueIndex = MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(1, 6);
+                clueAudioFollowUp = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1165_FunctionPlayervehicleCallVehicleShowHelpMessageFinderExtraActionNotifyUICheckerPedPlayAnimationGroupPedBipWeaponBipCallCallTypePlayerVehiclePlayerAIUIFunctionTypePlayerCallPlayerTypePlayAnimationBipAIExtraActionPlayerGroup_1165();
+                string clueSuffix = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1166_AICallCheckerVehiclePedBipWantedWeaponExtraActionUITypeShowHelpMessageFinderCheckerPedVehicleBipPlayAnimationNotifyFinderAIExtraActionAIShowHelpMessageFinderTypeVehicleWeaponAIVehicleUIFinderShowHelpMessageGroupVehicleCall_1166();
+                clueAudio = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1167_PlayAnimationNotifyVehicleShowHelpMessageWeaponWantedAIFinderPedCheckerExtraActionFunctionUICallGroupTypePlayerBipPedBipvehicleWeaponNotifyBipPlayAnimationvehicleTypeFinderBipWantedExtraActionWeaponCallTypeCallVehicleFunction_1167(clueIndex);
+                string clueText = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1168_FunctionPedWantedShowHelpMessageCheckerNotifyPlayervehicleTypeAIVehicleUICallWeaponExtraActionVehicleUIUIWantedVehicleWeaponPlayerNotifyVehiclePlayerFinderFunctionPlayAnimationUIBipPlayAnimationPedPedvehicleShowHelpMessage_1168(clueIndex);
+                message = message + " " + clueText + clueSuffix;
+            }
+
+            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(message, duration);
+            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(voiceLine, 0, false);
+            if (!player.IsAlive) {
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                return;
+            }
+
+            if (inVehicle) {
+                MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1170_TypeWantedGroupUICheckerVehicleFunctionBipCallAINotifyPlayAnimationExtraActionShowHelpMessageFinderPedvehiclePlayerPedUIExtraActionWantedBipShowHelpMessagePedCallAIVehiclePlayAnimationAICallWantedGroupPlayAnimationTypeWanted_1170(), 0, false);
+            }
+            if (!player.IsAlive) {
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                return;
+            }
+
+            if (!MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_150_NotifyVehiclePedWeaponFinderWantedCheckerTypeAIPlayerShowHelpMessageGroupvehiclePedBipUIFunctionPlayAnimationCallCheckerFinderFunctionAIvehicleNotifyExtraActionFunctionCheckerPedAIShowHelpMessageExtraActionBipvehicleVehicle_150)) {
+                MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(clueAudio, 0, false);
+                MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(clueAudioFollowUp, 0, false);
+            }
+            if (!player.IsAlive) {
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                return;
+            }
+
+            // The player ped is made to shout a thanks line as the call closes.
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped, "GENERIC_THANKS", "SPEECH_PARAMS_FORCE_SHOUTED_CRITICAL");
+            if (!player.IsAlive) {
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                return;
+            }
+
+            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1470_VehicleWeaponExtraActionvehicleGroupPlayerCallWantedFinderShowHelpMessagePlayAnimationUITypeShowHelpMessageVehicleAIFinderUIPlayAnimationvehicleAICallAICallUIVehiclePedPlayerWeaponShowHelpMessageFunctionCallNotifyCheckerFinder_1470, 0, false);
+            if (!player.IsAlive || target.IsDead) {
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
+                return;
+            }
+
+            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.MG_1173_WeaponPedFunctionNotifyTypePedExtraActionFinderGroupWantedShowHelpMessageBipVehicleCallAIPlayerAIWantedNotifyBipUIWantedPlayAnimationWantedShowHelpMessageFunctionUIExtraActionShowHelpMessageGroupTypeWantedShowHelpMessagePed_1173(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1470_VehicleWeaponExtraActionvehicleGroupPlayerCallWantedFinderShowHelpMessagePlayAnimationUITypeShowHelpMessageVehicleAIFinderUIPlayAnimationvehicleAICallAICallUIVehiclePedPlayerWeaponShowHelpMessageFunctionCallNotifyCheckerFinder_1470, 0, false);
+            // The phone is put away on every path that reaches this point, before the last
+            // liveness check.
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
+            if (!player.IsAlive || target.IsDead) return;
+
+            // The MG_550 and MG_567 refresh calls are skipped for types MG_151, MG_155 and MG_152.
+            bool refresh = !MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_151_NotifyWeaponvehicleVehicleCheckerCallShowHelpMessageGroupPedFinderTypePlayAnimationAIPlayerWantedBipExtraActionGroupExtraActionUIVehicleCheckerFunctionPedPlayAnimationCheckerCallAIPlayerAIUICheckerPedVehicleWeaponWantedExtraAction_151)
+                && !MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_155_CheckerPlayAnimationvehicleExtraActionPlayerShowHelpMessageTypeWantedBipUIPedAICallVehicleFinderPedFinderWantedTypePedTypevehicleShowHelpMessageShowHelpMessageTypeWeaponTypeNotifyWantedNotifyWantedVehicleTypeCallvehicleExtraAction_155)
+                && !MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.MG_152_PedAIGroupPedCallNotifyShowHelpMessageTypeExtraActionWeaponFindervehicleCheckerCallPlayerPlayerPedUIWeaponPlayAnimationVehicleWantedAIvehicleBipPlayerFinderWeaponWeaponGroupCallvehicleTypeFinderPedvehicleShowHelpMessageCall_152);
+            if (refresh) {
+                MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216();
+                MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216();
+            }
+        }
+        
+        // Returns the candidate closest to the player
+        private static Ped FindClosestTarget(List<Ped> candidates)
+        {
+            Ped closest = null;
+            Ped player = MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped;
+            float closestDistance = float.MaxValue;
+
+            foreach(var candidate in candidates)
+            {
+                if(candidate == player) continue;
+                
+                // This is a full 3D distance, unlike the horizontal distance used in the arrival
+                // check.
+                float distance = World.GetDistance(player.Position, candidate.Position);
+
+                if(distance < closestDistance)
+                {
+                    closest = candidate;
+                    closestDistance = distance;
+                }
+            }
+            return closest;
+        }
+    }
+}

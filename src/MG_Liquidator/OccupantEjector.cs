@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GTA;
+using GTA.Native;
+
+namespace MG_Liquidator
+{
+    internal class OccupantEjector : Script
+    {
+        public OccupantEjector()
+        {
+            Tick += OnTick;
+        }
+        private void OnTick(object sender, EventArgs e)
+        {
+            if (HasPendingPeds)
+            {
+                // Pausing inside the tick spaces the checks two seconds apart while peds are
+                // pending.
+                Script.Wait(2000);
+                ReleaseEjectedPeds();
+            }
+        }
+        /// <summary>
+        /// An empty vehicle changes nothing.
+        /// </summary>
+        public static void EjectOccupants(Vehicle vehicle)
+        {
+            Ped[] p = vehicle.Occupants;
+            if (p.Length > 0)
+            {
+                foreach (Ped u in p)
+                {
+                    // Clears any running task so the exit order takes effect immediately.
+                    u.Task.ClearAllImmediately();
+                    u.Task.LeaveVehicle(vehicle, false);
+                    EjectedPeds.Add(u);
+                }
+                HasPendingPeds = true;
+            }
+        }
+        public static void Reset()
+        {
+            HasPendingPeds = false;
+            EjectedPeds = new List<Ped>();
+        }
+        public static void ReleaseEjectedPeds()
+        {
+            List<Ped> p = new List<Ped>();
+            // If any one ped is still in a vehicle, ragdolling, getting up, being jacked or
+            // stunned, the whole pass ends here, and the list is not pruned until a later pass.
+            foreach (Ped s in EjectedPeds)
+            {
+                if (s.CurrentVehicle != null)
+                {
+                    return;
+                }
+                if (s.IsRagdoll)
+                {
+                    return;
+                }
+                if (s.IsGettingUp)
+                {
+                    return;
+                }
+                if (s.IsBeingJacked)
+                {
+                    return;
+                }
+                if (s.IsBeingStunned)
+                {
+                    return;
+                }
+                s.IsPersistent = false;
+                s.Task.FleeFrom(MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped, -1);
+                // Without this, the flee task could be dropped once the ped is no longer
+                // persistent.
+                s.KeepTaskWhenMarkedAsNoLongerNeeded = true;
+                p.Add(s);
+                Function.Call(unchecked((Hash)(-4932030039357269829L)), s);
+            }
+            // Released peds are removed so they are not tasked again; the checks stop once none
+            // remain.
+            EjectedPeds = EjectedPeds.Except(p).ToList();
+            if (EjectedPeds.Count == 0)
+            {
+                HasPendingPeds = false;
+            }
+        }
+        public static List<Ped> EjectedPeds { get; set; } = new List<Ped>();
+        public static bool HasPendingPeds { get; set; } = false;
+    }
+}

@@ -1,0 +1,363 @@
+using GTA;
+using GTA.UI;
+using GTA.Math;
+using GTA.Native;
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+using iFruitAddon2;
+
+namespace MG_Liquidator
+{
+    /// <summary>
+    /// A script that registers one phone contact and runs the call menu. The menus block inside
+    /// Wait calls, so the call handler must run on a script fiber.
+    /// </summary>
+    internal class PhoneContactScript : Script
+    {
+        private static PhoneContactScript instance;
+
+        /// <summary>
+        /// The static Initialize hooks OnTick through this instance, so the script must be
+        /// constructed before Initialize is called.
+        /// </summary>
+        public PhoneContactScript()
+        {
+            instance = this;
+        }
+
+        public static string ContactName { get; set; } = "Bane";
+        public static string MG_QuickModeDifficulty { get; set; } = "null";
+
+        public static bool PhoneEnabled { get; set; } = true;
+
+        /// <summary>
+        /// Does nothing when the phone is disabled. In that case Phone stays null and no tick
+        /// handler is added.
+        /// </summary>
+        public static void Initialize()
+        {
+            if (PhoneEnabled)
+            {
+                Phone = new CustomiFruit();
+                Contact = new iFruitContact(ContactName);
+                Contact.Answered += new ContactAnsweredEvent(OnContactAnswered);
+                // A dial timeout of 0 makes the contact answer at once.
+                Contact.DialTimeout = 0;
+                Contact.Active = true;
+                Contact.Icon = ContactIcon.Skull;
+                iFruitContactCollection contacts = Phone.Contacts;
+                // Clearing first leaves this contact as the only entry in the phone's contact
+                // list.
+                contacts.Clear();
+                contacts.Add(Contact);
+                // Phone.Update has to run every tick for the contact to be listed and answered.
+                instance.Tick += new EventHandler(instance.OnTick);
+            }
+        }
+
+        private void OnTick(object sender, EventArgs e)
+        {
+            Phone.Update();
+        }
+
+        /// <summary>
+        /// Runs for the length of the call. The Wait calls inside keep the prompt on screen while
+        /// key presses are polled.
+        /// </summary>
+        private static void OnContactAnswered(iFruitContact contact)
+        {
+            // 0 means no choice yet, -1 means close, and 1 to 3 mean Easy, Normal and Hard. 0 is
+            // also what gets logged if a contract starts with no selection made.
+            int difficulty = 0;
+            // Set for the whole call. It is cleared only on the normal path at the end, not by the
+            // early return.
+            IsCallActive = true;
+
+            // When the first flag is set, every menu is skipped and the call goes straight to
+            // cleanup.
+            if (!MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606Cellphone)
+            {
+                string rankName = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.GetRankName();
+                int experience = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.Experience;
+                float heatLevel = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.HeatLevel;
+
+                // Read once here. This value picks between the services menu and the difficulty
+                // menu for the whole call.
+                bool missionActive = MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551.MG_1594_PlayerWantedPedvehicleNotifyCallWeaponGroupFinderExtraActionVehicleAITypeBipShowHelpMessageAIShowHelpMessageWeaponWantedTypeFunctionFunctionCheckerCheckerExtraActionBipVehicleExtraActionCheckerNotifyTypeAIFinderPedPlayerBip_1594;
+                MG_Log.Write(string.Format("iFruit Contact called. MissionActive={0}, Rank={1}, XP={2}, Heat={3}%", missionActive, rankName, experience, heatLevel));
+
+                if (missionActive)
+                {
+                    // Mission Active - Show options: Bribe (NumPad1), GPS (NumPad2), Close (NumPad0)
+                    int choice = 0;
+                    int elapsed = 0;
+
+                    // Polls every 100 ms for up to 10000 ms, about 100 checks. Only the first key
+                    // seen is used, and the loop stops once choice is non-zero. A timeout leaves
+                    // choice at 0 and buys nothing.
+                    while (elapsed < 10000 && choice == 0)
+                    {
+                        MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                            string.Format(Localization.Get("ServicesMenu"), rankName)
+                            , 200);
+
+                        Wait(100);
+
+                        if (Game.IsKeyPressed(Keys.NumPad1) || Game.IsKeyPressed(Keys.D1))
+                        {
+                            choice = 1;
+                        }
+                        else if (Game.IsKeyPressed(Keys.NumPad2) || Game.IsKeyPressed(Keys.D2))
+                        {
+                            choice = 2;
+                        }
+                        else if (Game.IsKeyPressed(Keys.NumPad0) || Game.IsKeyPressed(Keys.D0))
+                        {
+                            choice = -1;
+                        }
+
+                        elapsed += 100;
+                    }
+
+                    if (choice == 1) // Bribe police
+                    {
+                        // The money check and the deduction use the same 5000 amount. The player
+                        // cannot go negative, and with too little money nothing is bought.
+                        if (Game.Player.Money >= 5000)
+                        {
+                            Game.Player.Money -= 5000;
+                            Game.Player.WantedLevel = 0;
+                            MG_Log.Write("iFruit: Player purchased Bribe Police for $5000.");
+                        }
+                        else
+                        {
+                            Notification.Show(Localization.Get("NotEnoughFunds"), false);
+                        }
+                    }
+                    else if (choice == 2) // GPS
+                    {
+                        // The 2000 is taken even if the target ped is missing or gone. In that
+                        // case no waypoint is set, but the purchase is still logged.
+                        if (Game.Player.Money >= 2000)
+                        {
+                            Game.Player.Money -= 2000;
+                            Ped target = MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped;
+                            // The target can be null or already despawned, so it is checked before
+                            // its position is read.
+                            if (target != null && target.Exists())
+                                World.WaypointPosition = target.Position;
+                            MG_Log.Write("iFruit: Player purchased GPS Tracker for $2000.");
+                        }
+                        else
+                        {
+                            Notification.Show(Localization.Get("NotEnoughFunds"), false);
+                        }
+                    }
+                    else if (choice == -1) // Close
+                    {
+                        MG_Log.Write("iFruit: Player closed services menu.");
+                    }
+                }
+                else if (!MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1611_WeaponPedPlayerCallCheckerPlayAnimationNotifyShowHelpMessageWantedUIGroupFinderExtraActionVehiclePedAIExtraActionFunctionUIPedPlayerTypeCheckerPlayAnimationUIPedExtraActionWantedPedPedFunctionExtraActionFunctionPedTypeChecker_1611)
+                {
+                    // Difficulty Selection Menu
+                    difficulty = 0;
+                    int elapsed = 0;
+                    int menuPage = 0;
+                    // Saved so that pressing 0 on the language page can undo any language
+                    // previewed with keys 1 to 5. Only key 6 persists a choice and moves this
+                    // baseline.
+                    Language previousLanguage = Localization.CurrentLanguage;
+
+                    // A quick-mode value of "easy", "normal" or "hard" preselects the difficulty
+                    // and the menu loop below is skipped. The comparison ignores case. Any other
+                    // value, including the default "null", leaves difficulty at 0 so the menu is
+                    // shown.
+                    if (MG_QuickModeDifficulty.ToLower() == "easy")
+                        difficulty = 1;
+                    else if (MG_QuickModeDifficulty.ToLower() == "normal")
+                        difficulty = 2;
+                    else if (MG_QuickModeDifficulty.ToLower() == "hard")
+                        difficulty = 3;
+
+                    // Polls every 100 ms for up to 20000 ms, so about 200 checks. Opening or
+                    // leaving the language page resets elapsed, so switching pages gives the
+                    // player a fresh 20 seconds. The loop ends as soon as difficulty becomes
+                    // non-zero.
+                    while (elapsed < 20000 && difficulty == 0)
+                    {
+                        if (menuPage == 0)
+                        {
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                                string.Format(Localization.Get("BaneMenu"), rankName, experience, heatLevel)
+                                , 150);
+
+                            Wait(100);
+
+                            if (Game.IsKeyPressed(Keys.NumPad1) || Game.IsKeyPressed(Keys.D1))
+                            {
+                                difficulty = 1; // Easy
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad2) || Game.IsKeyPressed(Keys.D2))
+                            {
+                                difficulty = 2; // Normal
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad3) || Game.IsKeyPressed(Keys.D3))
+                            {
+                                difficulty = 3; // Hard
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad4) || Game.IsKeyPressed(Keys.D4)) // LANGUAGE
+                            {
+                                // Moves to the language page. The difficulty is still 0, so the
+                                // loop carries on.
+                                menuPage = 1;
+                                elapsed = 0;
+                                // The 200 ms pause stops the same key press from being read again
+                                // on the next page. Without it, the D4/NumPad4 that opened this
+                                // page would select French at once.
+                                Wait(200);
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad0) || Game.IsKeyPressed(Keys.D0))
+                            {
+                                difficulty = -1; // Close
+                            }
+                        }
+                        else if (menuPage == 1)
+                        {
+                            // Open Language Selection, but keep the prompt alive
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                                Localization.Get("LanguageMenu")
+                                , 150);
+
+                            Wait(100);
+
+                            // Keys 1 to 5 change the language right away, so the next redraw of
+                            // the prompt is already translated. The change is not saved until key
+                            // 6 is pressed.
+                            if (Game.IsKeyPressed(Keys.NumPad1) || Game.IsKeyPressed(Keys.D1))
+                            {
+                                Localization.CurrentLanguage = Language.English;
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad2) || Game.IsKeyPressed(Keys.D2))
+                            {
+                                Localization.CurrentLanguage = Language.Russian;
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad3) || Game.IsKeyPressed(Keys.D3))
+                            {
+                                Localization.CurrentLanguage = Language.Italian;
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad4) || Game.IsKeyPressed(Keys.D4))
+                            {
+                                Localization.CurrentLanguage = Language.French;
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad5) || Game.IsKeyPressed(Keys.D5))
+                            {
+                                Localization.CurrentLanguage = Language.Korean;
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad6) || Game.IsKeyPressed(Keys.D6))
+                            {
+                                // Save the chosen language
+                                MG_553_AIExtraActionvehicleFinderBipVehicleWantedPedPlayerShowHelpMessagePedPlayAnimationCallWeaponGroupNotifyFunctionTypeUIAICallWantedPedFunctionGroupExtraActionNotifyFunctionCheckerVehicleBipWantedCallWeaponTypevehicleTypeUINotify_553.MG_1242_UIFinderFunctionNotifyPedvehiclePlayerExtraActionGroupWeaponBipCheckerPedTypeWantedShowHelpMessageCallAIShowHelpMessageFinderWantedShowHelpMessageAIVehiclePlayAnimationUIAIGroupPedvehicleNotifyFunctionShowHelpMessageTypeUI_1242("Settings", "Language", Localization.CurrentLanguage.ToString());
+                                // After saving, the new language becomes the baseline, so a later
+                                // cancel with 0 keeps it and does not revert.
+                                previousLanguage = Localization.CurrentLanguage;
+                                menuPage = 0;
+                                elapsed = 0;
+                                Wait(200);
+                            }
+                            else if (Game.IsKeyPressed(Keys.NumPad0) || Game.IsKeyPressed(Keys.D0))
+                            {
+                                // Restore the selection
+                                Localization.CurrentLanguage = previousLanguage;
+                                menuPage = 0;
+                                elapsed = 0;
+                                Wait(200);
+                            }
+                        }
+
+                        elapsed += 100;
+                    }
+
+                    // A menu that times out with no key pressed falls back to Normal (2). A
+                    // contract still starts after the timeout.
+                    if (difficulty == 0)
+                        difficulty = 2;
+                    // Returning here exits before the cleanup at the end of the method. The phone
+                    // is not closed and IsCallActive stays true after the player backs out of the
+                    // difficulty menu.
+                    if (difficulty == -1)
+                        return;
+
+                    // Each difficulty writes four tuning values as a set: Easy 5/1/5/1, Normal
+                    // 15/2/15/3, Hard 50/10/100/15. Change them together so that no tier is left
+                    // partly updated.
+                    switch (difficulty)
+                    {
+                        case 1:
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1578_ShowHelpMessageNotifyUIFunctionAIPlayerExtraActionCallPedBipFinderTypeWantedvehicleCheckerPedGroupPlayAnimationBipWeaponPlayerFunctionAIBipVehiclePlayerVehicleFinderFunctionCallPedAIAIPlayAnimationBipNotifyUIWantedNotifyChecker_1578 = 5;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1579_BipFunctionTypeAIWantedExtraActionvehiclePlayerCallGroupCheckerPedVehicleUINotifyPlayerAIShowHelpMessageFunctionCallCallVehicleFunctionvehicleTypeGroupCheckerGroupExtraActionPlayAnimationFunctionPedGroupvehiclePlayAnimation_1579 = 1;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1580_PlayAnimationNotifyGroupShowHelpMessageExtraActionvehicleWantedPlayerUIFunctionTypeFinderPedCallPlayAnimationPedPlayerCallAIWeaponFinderExtraActionFunctionExtraActionFinderUIGroupFinderWantedTypeWeaponPlayerWantedCheckerPlayer_1580 = 5;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1581_PedPlayAnimationWantedCallWeaponVehicleAIShowHelpMessageExtraActionPedBipGroupPlayerUIPedExtraActionWeaponCheckerPlayerFunctionPlayAnimationUITypePlayerFunctionPlayerPlayerExtraActionWeaponPlayAnimationFinderFunctionVehicle_1581 = 1;
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                                string.Format(Localization.Get("DifficultySelected"), Localization.Get("EasyColored"))
+                                , 4000);
+                            break;
+                        case 2:
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1578_ShowHelpMessageNotifyUIFunctionAIPlayerExtraActionCallPedBipFinderTypeWantedvehicleCheckerPedGroupPlayAnimationBipWeaponPlayerFunctionAIBipVehiclePlayerVehicleFinderFunctionCallPedAIAIPlayAnimationBipNotifyUIWantedNotifyChecker_1578 = 15;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1579_BipFunctionTypeAIWantedExtraActionvehiclePlayerCallGroupCheckerPedVehicleUINotifyPlayerAIShowHelpMessageFunctionCallCallVehicleFunctionvehicleTypeGroupCheckerGroupExtraActionPlayAnimationFunctionPedGroupvehiclePlayAnimation_1579 = 2;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1580_PlayAnimationNotifyGroupShowHelpMessageExtraActionvehicleWantedPlayerUIFunctionTypeFinderPedCallPlayAnimationPedPlayerCallAIWeaponFinderExtraActionFunctionExtraActionFinderUIGroupFinderWantedTypeWeaponPlayerWantedCheckerPlayer_1580 = 15;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1581_PedPlayAnimationWantedCallWeaponVehicleAIShowHelpMessageExtraActionPedBipGroupPlayerUIPedExtraActionWeaponCheckerPlayerFunctionPlayAnimationUITypePlayerFunctionPlayerPlayerExtraActionWeaponPlayAnimationFinderFunctionVehicle_1581 = 3;
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                                string.Format(Localization.Get("DifficultySelected"), Localization.Get("NormalColored"))
+                                , 4000);
+                            break;
+                        case 3:
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1578_ShowHelpMessageNotifyUIFunctionAIPlayerExtraActionCallPedBipFinderTypeWantedvehicleCheckerPedGroupPlayAnimationBipWeaponPlayerFunctionAIBipVehiclePlayerVehicleFinderFunctionCallPedAIAIPlayAnimationBipNotifyUIWantedNotifyChecker_1578 = 50;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1579_BipFunctionTypeAIWantedExtraActionvehiclePlayerCallGroupCheckerPedVehicleUINotifyPlayerAIShowHelpMessageFunctionCallCallVehicleFunctionvehicleTypeGroupCheckerGroupExtraActionPlayAnimationFunctionPedGroupvehiclePlayAnimation_1579 = 10;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1580_PlayAnimationNotifyGroupShowHelpMessageExtraActionvehicleWantedPlayerUIFunctionTypeFinderPedCallPlayAnimationPedPlayerCallAIWeaponFinderExtraActionFunctionExtraActionFinderUIGroupFinderWantedTypeWeaponPlayerWantedCheckerPlayer_1580 = 100;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1581_PedPlayAnimationWantedCallWeaponVehicleAIShowHelpMessageExtraActionPedBipGroupPlayerUIPedExtraActionWeaponCheckerPlayerFunctionPlayAnimationUITypePlayerFunctionPlayerPlayerExtraActionWeaponPlayAnimationFinderFunctionVehicle_1581 = 15;
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                                string.Format(Localization.Get("DifficultySelected"), Localization.Get("HardColored"))
+                                , 4000);
+                            break;
+                    }
+                }
+
+                // This re-reads the active-contract flag after the menus. If a contract was active
+                // when the call was answered, the cancel path runs here even after a service was
+                // bought above.
+                if (MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551.MG_1594_PlayerWantedPedvehicleNotifyCallWeaponGroupFinderExtraActionVehicleAITypeBipShowHelpMessageAIShowHelpMessageWeaponWantedTypeFunctionFunctionCheckerCheckerExtraActionBipVehicleExtraActionCheckerNotifyTypeAIFinderPedPlayerBip_1594)
+                {
+                    MG_Log.Write("iFruit: Player accessed menu during active contract. Showing cancel menu.");
+                    MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1250_vehicleAIShowHelpMessagePlayAnimationTypeGroupPedCheckerFinderNotifyPlayerPedBipVehicleCallExtraActionNotifyVehiclePedFinderBipFinderPlayAnimationAICheckerExtraActionExtraActionVehiclePlayerShowHelpMessageExtraActionCallPlayer_1250();
+                }
+                else if (MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1611_WeaponPedPlayerCallCheckerPlayAnimationNotifyShowHelpMessageWantedUIGroupFinderExtraActionVehiclePedAIExtraActionFunctionUIPedPlayerTypeCheckerPlayAnimationUIPedExtraActionWantedPedPedFunctionExtraActionFunctionPedTypeChecker_1611)
+                {
+                    if (MG_564_BipShowHelpMessageExtraActionWeaponCheckerUITypeFinderFunctionPlayerNotifyCallvehicleFunctionBipPlayerWeaponWantedWeaponExtraActionNotifyCallAIvehicleGroupAIWantedFunctionvehicleCallAIFunctionShowHelpMessageAIPedFunctionPlayer_564.MG_1622_BipPlayAnimationShowHelpMessageGroupExtraActionFunctionUIvehicleCheckerWeaponFinderPlayerWantedNotifyPedWeaponCheckerPlayerPedWeaponNotifyPlayAnimationVehicleBipPedPlayAnimationGroupCallWantedAIFinderTypevehicleBipGroupUICall_1622)
+                    {
+                        MG_Log.Write("iFruit: Player completed contract. Saving statistics.");
+                        MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560.MG_1278_WantedBipExtraActionFunctionShowHelpMessageCallPedPlayAnimationPedAICheckerNotifyGroupFinderCheckerWantedPlayAnimationFinderWantedWantedUIShowHelpMessageCheckerFunctionFinderVehicleWantedWeaponGroupPlayAnimationCallTypevehicle_1278(MG_101_WantedNotifyGroupBipvehiclePlayerPlayAnimationShowHelpMessageCheckerWeaponAITypeFinderCallUINotifyWantedGroupGroupCallBipCheckerAIGroupFunctionCheckerFunctionWantedExtraActionvehicleBipUIGroupvehiclePlayerExtraActionVehicle_101.MG_102_GroupFinderFunctionWantedBipUIPlayerPedAITypeShowHelpMessagevehicleVehicleCheckerWeaponPedNotifyCallExtraActionWeaponExtraActionPedvehiclePlayerPlayerCheckerExtraActionCheckerTypeNotifyFinderVehicleWeaponPedvehicleExtraAction_102);
+                        MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1249_ShowHelpMessageFunctionFinderPlayerCallCheckerWeaponPlayAnimationTypeVehicleExtraActionNotifyWantedPedvehicleAIFinderBipPlayerWantedWantedPlayAnimationPlayerPlayerCheckerPlayAnimationFunctionExtraActionShowHelpMessageGroup_1249();
+                    }
+                }
+                else
+                {
+                    MG_Log.Write(string.Format("iFruit: Starting new contract. Difficulty chosen={0} (1=Easy, 2=Normal, 3=Hard).", difficulty));
+                    MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248();
+                }
+            }
+
+            // ---------------------------------------------------------
+            // FINISH / CLEANUP
+            // ---------------------------------------------------------
+            Phone.Close(0);
+
+            IsCallActive = false;
+        }
+
+        public static CustomiFruit Phone { get; private set; }
+        public static iFruitContact Contact { get; set; }
+        public static bool IsCallActive { get; set; } = false;
+    }
+}

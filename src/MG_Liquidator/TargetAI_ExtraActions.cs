@@ -1,0 +1,448 @@
+using System;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+using System.Linq;
+using System.Collections.Generic;
+
+namespace MG_Liquidator
+{
+    internal class TargetAI_ExtraActions : Script
+    {
+        public static ExtraAction CurrentAction { get; set; }
+        public static int extraActionDelay { get; set; } = 5000;
+        public static List<ExtraAction> activeExtraActions { get; set; } = new List<ExtraAction>();
+        private static string callSoundPath { get; } = @"scripts\HW_LIQUIDATOR2021\SOUND\Part2\911.mp3";
+
+        public TargetAI_ExtraActions()
+        {
+            Tick += OnTick;
+        }
+
+        private void OnTick(object sender, EventArgs e)
+        {
+            // Runs on every tick, but the Waits inside Start block this script, so only one action
+            // sequence runs at a time and the next one is picked only after the previous one
+            // finishes.
+            if (TargetFinder.TargetFound && TargetAI.IsRunning)
+            {
+                Start();
+            }
+        }
+
+        /// <summary>
+        /// Picks one enabled action at random after extraActionDelay milliseconds and runs it to
+        /// completion. An action is removed from activeExtraActions only when it finishes, so an
+        /// action that ends early because a ped died stays in the list.
+        /// </summary>
+        public static void Start()
+        {
+            Ped actorPed = Target.Ped;
+            Ped targetPed = Liquidator.Ped;
+
+            if (actorPed == null || targetPed == null)
+                return;
+
+            // While the target is dead, this backs off for 3 seconds before the next tick tries
+            // again.
+            if (actorPed.IsDead)
+            {
+                Wait(3000);
+                return;
+            }
+
+            // An empty list makes this back off for 5 seconds, and RandomAction is never reached
+            // with nothing to choose from.
+            if (!activeExtraActions.Any())
+            {
+                Wait(5000);
+                return;
+            }
+
+            Wait(extraActionDelay);
+
+            // The delay can be long, so both peds and the setting are checked again afterwards.
+            if (actorPed.IsDead)
+                return;
+
+            if (targetPed.IsDead)
+                return;
+
+            if (!Settings.ExtraActionsEnabled)
+                return;
+
+            CurrentAction = RandomAction();
+
+            switch (CurrentAction)
+            {
+                case ExtraAction.CallCops:
+                    CallCops();
+                    break;
+
+                case ExtraAction.CallBackup:
+                    CallBackup();
+                    break;
+
+                case ExtraAction.PhoneHack:
+                    PhoneHack();
+                    break;
+
+                case ExtraAction.CarHack:
+                    CarHack();
+                    break;
+
+                case ExtraAction.SuicideVest:
+                    SuicideVest();
+                    break;
+
+                // Any value without its own case falls back to calling the police.
+                default:
+                    CallCops();
+                    break;
+            }
+        }
+
+        public static void ClearExtraActions()
+        {
+            activeExtraActions.Clear();
+        }
+
+        private static ExtraAction RandomAction()
+        {
+            return Extensions.RandomElement(activeExtraActions);
+        }
+
+        /// <summary>
+        /// Returns true when the target can act (not ragdolling) or when there is no live target.
+        /// The wait loops need the second case so that they still end when the target dies or is
+        /// gone.
+        /// </summary>
+        private static bool checkPedState()
+        {
+            Ped player = Target.Ped;
+            if (player == null || player.IsDead)
+            {
+                return true;
+            }
+            return !player.IsRagdoll;
+        }
+
+        /// <summary>
+        /// Each repetition shows four frames of 250 ms with the text alternating white and red. For
+        /// example, 7 repetitions take about 7 seconds. The loop stops early if the target dies or
+        /// the chase is aborted.
+        /// </summary>
+        private static void FlashWarning(string text, int times)
+        {
+            Ped actorPed = Target.Ped;
+
+            for (int i = 0; i < times && !actorPed.IsDead && !TargetAI.IsAborted; i++)
+            {
+                for (int flash = 0; flash < 4; flash++)
+                {
+                    if (flash > 0 && (actorPed.IsDead || TargetAI.IsAborted))
+                        return;
+
+                    Subtitle.Show((flash % 2 == 0 ? "~w~" : "~r~") + text);
+                    Wait(250);
+                }
+            }
+        }
+
+        #region ExtraActions
+        public static void CallCops()
+        {
+            MG_Log.Write("ExtraAction: Target is calling the Police.");
+
+            Ped actorPed = Target.Ped;
+            Ped targetPed = Liquidator.Ped;
+
+            while (!checkPedState())
+                Wait(1000);
+
+            if (actorPed.IsDead)
+                return;
+
+            if (targetPed.IsDead)
+                return;
+
+            PhoneInteraction.StartCall(actorPed);
+            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+
+            // On abort the phone is put away and every remaining action is cleared, so nothing
+            // else fires during this chase.
+            if (TargetAI.IsAborted)
+            {
+                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                activeExtraActions.Clear();
+                return;
+            }
+
+            Wait(1500);
+
+            Sound.Play(callSoundPath, 1, false);
+            FlashWarning(Localization.Get("WarningCallingPolice"), 7);
+
+            while (!checkPedState())
+                Wait(1000);
+
+            // The phone is put away before the death and abort checks so that it is removed on
+            // every path from here on.
+            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+
+            if (targetPed.IsDead)
+                return;
+
+            if (actorPed.IsDead)
+                return;
+
+            // Aborting while the warning was showing cancels the effect and clears the remaining
+            // actions.
+            if (TargetAI.IsAborted)
+            {
+                activeExtraActions.Clear();
+                return;
+            }
+
+            Liquidator.ReportToPolice();
+            activeExtraActions.Remove(CurrentAction);
+        }
+
+        public static void CallBackup()
+        {
+            MG_Log.Write("ExtraAction: Target is calling backup reinforcements.");
+
+            Ped actorPed = Target.Ped;
+            Ped targetPed = Liquidator.Ped;
+
+            while (!checkPedState())
+                Wait(1000);
+
+            if (actorPed.IsDead)
+                return;
+
+            if (targetPed.IsDead)
+                return;
+
+            PhoneInteraction.StartCall(actorPed);
+            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+
+            if (TargetAI.IsAborted)
+            {
+                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                activeExtraActions.Clear();
+                return;
+            }
+
+            FlashWarning(Localization.Get("WarningCallingBackup"), 7);
+
+            while (!checkPedState())
+                Wait(1000);
+
+            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+
+            if (targetPed.IsDead)
+                return;
+
+            if (actorPed.IsDead)
+                return;
+
+            if (TargetAI.IsAborted)
+            {
+                activeExtraActions.Clear();
+                return;
+            }
+
+            Reinforcements.Spawn();
+            activeExtraActions.Remove(CurrentAction);
+        }
+
+        public static void PhoneHack()
+        {
+            MG_Log.Write("ExtraAction: Target initiated phone hack.");
+
+            Ped actorPed = Target.Ped;
+            Ped targetPed = Liquidator.Ped;
+
+            while (!checkPedState())
+                Wait(1000);
+
+            if (actorPed.IsDead)
+                return;
+
+            if (targetPed.IsDead)
+                return;
+
+            PhoneInteraction.StartCall(actorPed);
+            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+
+            if (TargetAI.IsAborted)
+            {
+                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                activeExtraActions.Clear();
+                return;
+            }
+
+            FlashWarning(Localization.Get("WarningHackingPhone"), 7);
+
+            while (!checkPedState())
+                Wait(1000);
+
+            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+
+            if (targetPed.IsDead)
+                return;
+
+            if (actorPed.IsDead)
+                return;
+
+            if (TargetAI.IsAborted)
+            {
+                activeExtraActions.Clear();
+                return;
+            }
+
+            // The stun shot is held back while the hunter is in a vehicle. The shot is fired from
+            // 10 cm above the head bone straight down onto it.
+            while (targetPed.CurrentVehicle != null && targetPed.IsAlive)
+                Wait(1500);
+
+            Vector3 headPosition = Compatibility.GetBoneCoord(targetPed, 31086);
+            World.ShootSingleBullet(headPosition + new Vector3(0f, 0f, 0.1f), headPosition, 0, new WeaponAsset(WeaponHash.StunGun), actorPed, true, true, true, -1f);
+
+            if (actorPed.IsDead)
+                return;
+
+            activeExtraActions.Remove(CurrentAction);
+        }
+
+        public static void CarHack()
+        {
+            MG_Log.Write("ExtraAction: Target initiated vehicle hack.");
+
+            Ped actorPed = Target.Ped;
+            Ped targetPed = Liquidator.Ped;
+
+            // Waits until the hunter is in a vehicle. That vehicle is captured before the call, so
+            // it is the one disabled even if the hunter leaves it during the warning.
+            while (targetPed.CurrentVehicle == null && targetPed.IsAlive)
+                Wait(1500);
+
+            Vehicle targetVehicle = targetPed.CurrentVehicle;
+
+            while (!checkPedState())
+                Wait(1000);
+
+            if (actorPed.IsDead)
+                return;
+
+            if (targetPed.IsDead)
+                return;
+
+            PhoneInteraction.StartCall(actorPed);
+            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+
+            if (TargetAI.IsAborted)
+            {
+                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                activeExtraActions.Clear();
+                return;
+            }
+
+            FlashWarning(Localization.Get("WarningHackingCar"), 7);
+
+            while (!checkPedState())
+                Wait(1000);
+
+            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+
+            if (targetPed.IsDead)
+                return;
+
+            if (actorPed.IsDead)
+                return;
+
+            if (TargetAI.IsAborted)
+            {
+                activeExtraActions.Clear();
+                return;
+            }
+
+            // The vehicle is null only when the hunter died before entering one.
+            if (targetVehicle != null)
+            {
+                // The engine is wrecked and switched off, the tank is emptied and the handbrake is
+                // locked, so that the vehicle cannot simply be restarted.
+                Function.Call(Hash.SET_VEHICLE_ENGINE_HEALTH, targetVehicle, -4000);
+                Function.Call(Hash.SET_VEHICLE_ENGINE_ON, targetVehicle, false, true, false);
+                Function.Call(Hash.SET_VEHICLE_PETROL_TANK_HEALTH, targetVehicle, 0);
+                Function.Call(Hash.SET_VEHICLE_HANDBRAKE, targetVehicle, true);
+            }
+
+            if (actorPed.IsDead)
+                return;
+
+            activeExtraActions.Remove(CurrentAction);
+        }
+
+        public static void SuicideVest()
+        {
+            MG_Log.Write("ExtraAction: Target activated suicide vest!");
+
+            Subtitle.Show("A 1");
+
+            Ped actorPed = Target.Ped;
+            Ped targetPed = Liquidator.Ped;
+
+            while (!checkPedState())
+                Wait(1000);
+
+            if (actorPed.IsDead)
+                return;
+
+            if (targetPed.IsDead)
+                return;
+
+            Subtitle.Show("A 2");
+            PhoneInteraction.StartCall(actorPed);
+            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+
+            if (TargetAI.IsAborted)
+            {
+                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                activeExtraActions.Clear();
+                return;
+            }
+
+            FlashWarning(Localization.Get("WarningRemoteDetonation"), 7);
+
+            while (!checkPedState())
+                Wait(1000);
+
+            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+
+            if (targetPed.IsDead)
+                return;
+
+            if (actorPed.IsDead)
+                return;
+
+            if (TargetAI.IsAborted)
+            {
+                activeExtraActions.Clear();
+                return;
+            }
+
+            // The detonation comes only after the full warning and only while both peds are alive
+            // and the chase is still running.
+            Explosives.Detonate();
+
+            if (actorPed.IsDead)
+                return;
+
+            activeExtraActions.Remove(CurrentAction);
+            activeExtraActions.Remove(CurrentAction);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,170 @@
+using GTA;
+using GTA.Math;
+using GTA.UI;
+using System;
+using System.Windows.Forms;
+
+namespace MG_Liquidator
+{
+    /// <summary>
+    /// Static per-tick checker for the current contract target; every path after a death or failure
+    /// resets the mission and returns, so later checks never run on a finished target.
+    /// </summary>
+    public class TargetChecker : Script
+    {
+        private static int lastBlitzTick = 0;
+        public static int EscapeDistance { get; set; } = 1650;
+        public static bool ShowTargetMarker { get; set; } = true;
+
+        public static void CheckTarget()
+        {
+            Ped p = CurrentTarget.Ped;
+            // A missing or deleted target ends the tick quietly, with no payout and no failure.
+            if (p == null || !p.Exists()) return;
+            // Order matters here: the ambush spawns and the wanted level is set before
+            // ClearEntities, and the Wait calls block this script, so CheckTarget does not return
+            // until the reset is done.
+            if (p.IsDead)
+            {
+                if (MissionState.CurrentSpecialEvent == SpecialEvent.Ambush)
+                {
+                    GTA.UI.Screen.ShowSubtitle(Localization.Get("Ambush"), 6000);
+                    Vector3 pPos = Game.Player.Character.Position;
+                    // Two vehicles with up to four peds each, so at most eight ambushers; a failed
+                    // vehicle spawn skips its whole squad.
+                    for (int i = 0; i < 2; i++)
+                    {
+                        Vector3 spawnPos = World.GetNextPositionOnStreet(pPos.Around(40f));
+                        Vehicle v = World.CreateVehicle(new Model("granger"), spawnPos);
+                        if (v != null)
+                        {
+                            v.Mods.PrimaryColor = VehicleColor.MatteBlack;
+                            for (int j = 0; j < 4; j++)
+                            {
+                                Ped tPed = World.CreatePed(new Model("s_m_y_blackops_01"), spawnPos.Around(2f));
+                                if (tPed != null)
+                                {
+                                    tPed.Weapons.Give(WeaponHash.MicroSMG, 999, true, true);
+                                    tPed.Task.Combat(Game.Player.Character, TaskCombatFlags.None, (TaskThreatResponseFlags)16);
+                                    // Ambushers are kept in AmbushSquad.Members, which is how they
+                                    // are tracked after the target is gone.
+                                    AmbushSquad.Members.Add(tPed);
+                                }
+                            }
+                        }
+                    }
+                }
+
+                // Notoriety thresholds: 40 and above gives three stars, 15 to 39 two, anything
+                // lower one, so a kill always leaves at least one star.
+                if (MissionState.Notoriety >= 40)
+                { Game.Player.Wanted.SetWantedLevel(3, false); Game.Player.Wanted.ApplyWantedLevelChangeNow(false); }
+                else if (MissionState.Notoriety >= 15)
+                { Game.Player.Wanted.SetWantedLevel(2, false); Game.Player.Wanted.ApplyWantedLevelChangeNow(false); }
+                else
+                { Game.Player.Wanted.SetWantedLevel(1, false); Game.Player.Wanted.ApplyWantedLevelChangeNow(false); }
+                // The escort is released and given half a second before the reward and cleanup
+                // run.
+                if (CurrentTarget.Type.Equals(TargetTypes.Escorted)) { EscortManager.ReleaseEscort(); GTA.Script.Wait(500); }
+                GTA.UI.Screen.ShowSubtitle(Localization.Get("TargetEliminatedMsg"), 4000);
+                Compatibility.CurrentBlip(p)?.Delete();
+                MG_Log.Write($"Target Eliminated: {p.Handle}");
+                Statistics.TargetsEliminated++;
+                Payment.PayReward();
+                ContractBoard.CompleteContract();
+                Statistics.RecordOutcome(MissionOutcome.Success);
+                ContractBoard.ActiveStage = 0;
+                Cleanup.ClearEntities();
+                GTA.Script.Wait(5000);
+                // The total is read after the increment above, so it already counts this kill.
+                GTA.UI.Screen.ShowSubtitle(Localization.Get("TotalTargetsMsg") + Statistics.TargetsEliminated.ToString() + "~w~.", 5000);
+                MissionState.IsBlitzMission = false;
+                MissionState.BlitzTimer = 0;
+                MissionState.CurrentSpecialEvent = SpecialEvent.None;
+                MissionEvents.TargetEliminatedJustNow = true;
+                MissionController.ResetMission(); return;
+            }
+            var r = p.Position.DistanceTo(PlayerInfo.Ped.Position);
+            // Escape only counts while the target is fleeing; the distance alone never fails the
+            // mission.
+            if (TargetAI.IsFleeing && r > EscapeDistance)
+            {
+                FailMission();
+                return;
+            }
+            // Only types other than Standard, Escorted and Fugitive get the optional marker, the
+            // blitz timer and the random police recognition.
+            if (!(CurrentTarget.Type.Equals(TargetTypes.Standard) || CurrentTarget.Type.Equals(TargetTypes.Escorted) || CurrentTarget.Type.Equals(TargetTypes.Fugitive)))
+            {
+                if (ShowTargetMarker) World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, 31086) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
+                if (MissionState.IsBlitzMission)
+                {
+                    // The timer loses one unit per second of game time, whatever the frame rate.
+                    if (Game.GameTime > lastBlitzTick + 1000)
+                    {
+                        MissionState.BlitzTimer--;
+                        lastBlitzTick = Game.GameTime;
+                        // At zero the mission fails, and the "escaped long" subtitle is shown
+                        // after FailMission's own message.
+                        if (MissionState.BlitzTimer <= 0)
+                        {
+                            FailMission();
+                            GTA.UI.Screen.ShowSubtitle(Localization.Get("TargetEscapedLong"), 5000);
+                            return;
+                        }
+                    }
+                    GTA.UI.Screen.ShowHelpTextThisFrame(Localization.Get("BlitzOrderTimer") + MissionState.BlitzTimer.ToString() + Localization.Get("SecondsAbbr"));
+                }
+
+                if (MissionState.HeatLevel > 50f && Game.Player.WantedLevel == 0)
+                {
+                    // Five in 10000 per tick while heat is above 50 and the player has no stars.
+                    if (TargetFinder.rng.Next(10000) < 5)
+                    {
+                        Game.Player.WantedLevel = 1;
+                        GTA.UI.Notification.Show(Localization.Get("RecognizedByPolice"));
+                    }
+                }
+            }
+            else
+            {
+                if (TargetAI.IsFleeing)
+                {
+                    CurrentTarget.Update();
+                    // In this branch a fleeing target always gets a marker, whatever
+                    // ShowTargetMarker says.
+                    AmbushSquad.Update(); World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, 31086) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
+                }
+                else
+                {
+                    PursuitHandler.UpdatePursuit(PlayerInfo.Ped, p);
+                }
+            }
+        }
+
+        private static bool checkFlag = false;
+
+        public static void ResetCheckFlag()
+        {
+            checkFlag = false;
+        }
+
+        private static void FailMission()
+        {
+            GTA.UI.Screen.ShowSubtitle(Localization.Get("TargetEscapedFailed"), 4000);
+            MG_Log.Write("Target Escaped. Mission Failed.");
+            MissionState.IsBlitzMission = false;
+            MissionState.BlitzTimer = 0;
+            MissionState.CurrentSpecialEvent = SpecialEvent.None;
+            Ped p = CurrentTarget.Ped;
+            // The blip is removed only when a target ped is still referenced.
+            if (p == null) { } else Compatibility.CurrentBlip(p)?.Delete();
+            Payment.ApplyPenalty();
+            Statistics.RecordOutcome(MissionOutcome.Failure);
+            ContractBoard.ActiveStage = 0;
+            Cleanup.ClearEntities();
+            GTA.Script.Wait(5000);
+            MissionController.ResetMission();
+        }
+    }
+}

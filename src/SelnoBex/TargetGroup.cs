@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+
+namespace SelnoBex
+{
+    /// <summary>
+    /// Holds one target's group state in static properties, so each call to Setup overwrites the
+    /// values from the previous target.
+    /// </summary>
+    public static class TargetGroup
+    {
+        public static int RelationshipGroupHash { get; set; }
+        public static PedGroup PedGroup { get; set; }
+        public static int GroupHandle { get; set; }
+        public static void Setup(Ped target)
+        {
+            // The counter and random number make the name unique for each setup, so a new
+            // relationship group is created instead of reusing an old one.
+            RelationshipGroupHash = World.AddRelationshipGroup(@"TARGET_TEAM" + MissionGroup.Counter.ToString() + Utils.RandomNumber()).Hash;
+            // Retries until the game reports a group for the target. Each attempt replaces
+            // GroupHandle, and the loop never ends if the target never gets a group.
+            while (target.PedGroup == null)
+            {
+                CreateGroup(target);
+            }
+            // Must run after the loop, because it reads ped.PedGroup and GroupHandle.
+            ConfigureGroup(target);
+            SetCopRelationships();
+        }
+        private static void CreateGroup(Ped ped)
+        {
+            GroupHandle = Function.Call<int>(Hash.CREATE_GROUP, RelationshipGroupHash);
+            Function.Call(Hash.SET_PED_AS_GROUP_MEMBER, ped, GroupHandle);
+            Function.Call(Hash.SET_PED_AS_GROUP_LEADER, ped, GroupHandle);
+            PedGroup = ped.PedGroup;
+            ped.RelationshipGroup = new RelationshipGroup(RelationshipGroupHash);
+        }
+        private static void ConfigureGroup(Ped ped)
+        {
+            Function.Call(Hash.SET_PED_CAN_BE_TARGETTED_BY_TEAM, ped, GroupHandle, false);
+            Function.Call(Hash.SET_GROUP_FORMATION_SPACING, GroupHandle, 20f, 20f, 20f);
+            List<Formation> p = Enum.GetValues(typeof(Formation)).Cast<Formation>().ToList();
+            ped.PedGroup.Formation = Utils.RandomElement(p);
+        }
+        private static void SetCopRelationships()
+        {
+            int p = Function.Call<int>(Hash.GET_HASH_KEY, @"COP");
+            switch (Target.Type)
+            {
+                case TargetType.Police:
+                case TargetType.Sheriff:
+                case TargetType.Swat:
+                    // positive relationship to cops
+                    Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, RelationshipGroupHash, p);
+                    Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, p, RelationshipGroupHash);
+                    // Uses the bodyguard hash as it is at this moment, so it only links to
+                    // bodyguards set up before this call.
+                    Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, RelationshipGroupHash, BodyguardGroup.RelationshipGroupHash);
+                    Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, BodyguardGroup.RelationshipGroupHash, RelationshipGroupHash);
+                    break;
+                default:
+                    break;
+            }
+        }
+    }
+}
