@@ -5,10 +5,10 @@ public enum TargetType
     /// </summary>
     Civilian = 0,
     Gangster = 1,
-    Businessman = 2,
-    Celebrity = 3,
-    Politician = 4,
-    Officer = 5,
-    Armed = 6,
-    Boss = 7,
+    Cop = 2,
+    Biker = 3,
+    Mercenary = 4,
+    Drifter = 5,
+    Professional = 6,
+    Executive = 7,
 }

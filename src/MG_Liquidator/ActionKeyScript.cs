@@ -1,5 +1,8 @@
 using System.Windows.Forms;
 using GTA;
+using MissionManager = MG_Liquidator.LiquidatorMission;
+using PlayerInfo = MG_Liquidator.PlayerState;
+using ContactMenu = MG_Liquidator.PhoneContactScript;
 
 namespace MG_Liquidator;
 
@@ -17,7 +20,7 @@ internal class ActionKeyScript : Script
     {
         // Sets the flag only while it is clear, so repeated presses never queue more than one
         // request.
-        if (e.KeyCode == ActionKey && MissionManager.MissionActive && !PlayerInfo.IsUsingCellphone && !ActionBlocked && !ContactMenu.IsActive && !ActionRequested)
+        if (e.KeyCode == ActionKey && MissionManager.MissionActive && !PlayerInfo.IsUsingCellphone && !ActionBlocked && !ContactMenu.IsCallActive && !ActionRequested)
         {
             ActionRequested = true;
         }

@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using GTA;
 using GTA.Math;
+using CurrentTarget = SelnoBex.Target;
+using PlayerInfo = MG_Liquidator.PlayerState;
+using TargetManager = MG_Liquidator.PedCleanup;
 
 namespace MG_Liquidator;
 
@@ -9,11 +13,26 @@ namespace MG_Liquidator;
 /// Owns the set of enemy vehicles and removes them, with their occupants and blips, by distance or
 /// at mission end.
 /// </summary>
-public static class EnemyVehicleTracker
+public class EnemyVehicleTracker : Script
 {
+    public EnemyVehicleTracker()
+    {
+        Tick += OnTick;
+    }
+    private void OnTick(object sender, EventArgs e)
+    {
+        // Tracking starts with the first tracked vehicle; the distance pass then runs about once
+        // per second, as PedCleanup's does.
+        if (Enabled)
+        {
+            UpdateVehicles();
+            Wait(1000);
+        }
+    }
     public static void TrackVehicle(Vehicle vehicle)
     {
         trackedVehicles.Add(vehicle);
+        Enabled = true;
     }
     public static void ClearVehicles()
     {

@@ -3,6 +3,15 @@ namespace MG_Liquidator
 using GTA;
 using GTA.Math;
 using GTA.Native;
+using Locations = MG_Liquidator.MapLocation;
+using Messages = SelnoBex.MessageDisplay;
+using Blips = SelnoBex.BlipHelper;
+using PhoneAnimations = MG_Liquidator.MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547;
+using Config = MG_Liquidator.Settings;
+using Contact = MG_Liquidator.PhoneContactScript;
+using MissionState = MG_Liquidator.GameState;
+using IncomingCall = MG_Liquidator.CallManager;
+using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
 
 public class LiquidatorMission : Script
 {
@@ -25,35 +34,35 @@ public class LiquidatorMission : Script
     /// </summary>
     public static void AcceptMission()
     {
-        IncomingCall.Stop();
+        IncomingCall.EndCall();
         Ped p = PlayerState.Ped;
         PlayerState.DisableCellphone = true;
         Prop r = null;
         if (! Config.DisableAnimations)
         {
-            PhoneAnimations.TakeOutPhone(p);
-            PhoneAnimations.PlayTalkAnimation(p);
-            r = PhoneAnimations.AttachPhoneProp(p);
+            PhoneAnimations.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
+            PhoneAnimations.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
+            r = PhoneAnimations.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
             AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
             AudioPlayer.Play(Sounds.PhoneRing, 0, false);
             if (! p.IsAlive)
             {
-                PhoneAnimations.CleanupAfterDeath(p, r);
+                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 return;
             }
         }
         // The target is chosen from CurrentArea, so CurrentArea must be set before a call is
         // accepted.
-        TargetLocation = Locations.GetPosition(CurrentArea);
+        TargetLocation = Locations.GetRandomPosition(CurrentArea);
         string s = Locations.GetStreetName(TargetLocation);
-        Messages.ShowSubtitle("~g~" + Contact.NamePrefix + Localization.Get("ReachLocation") + s + Localization.Get("CallWhenThere"), 6500);
+        Messages.ShowSubtitle("~g~" + Contact.ContactName + Localization.Get("ReachLocation") + s + Localization.Get("CallWhenThere"), 6500);
         AudioPlayer.Play(Sounds.BriefingPart1, 0, false);
         AudioPlayer.Play(Sounds.BriefingPart2, 0, false);
         if (! Config.DisableAnimations)
         {
             if (! p.IsAlive)
             {
-                PhoneAnimations.CleanupAfterDeath(p, r);
+                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 return;
             }
             AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
@@ -64,17 +73,17 @@ public class LiquidatorMission : Script
         TargetBlip = Blips.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
         if (! Config.DisableAnimations)
         {
-            PhoneAnimations.PutAwayPhone(p);
+            PhoneAnimations.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
             if (! p.IsAlive)
             {
-                PhoneAnimations.CleanupAfterDeath(p, r);
+                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 return;
             }
             // r is only assigned when animations are enabled, so it is only used inside the same
             // DisableAnimations check.
             r.Detach();
             r.Delete();
-            PhoneAnimations.ClearTasks(p);
+            PhoneAnimations.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
         }
         AwaitingArrival = true;
         PlayerState.DisableCellphone = false;
@@ -96,9 +105,9 @@ public class LiquidatorMission : Script
             Prop r = null;
             if (! Config.DisableAnimations)
             {
-                PhoneAnimations.TakeOutPhone(p);
-                PhoneAnimations.PlayTalkAnimation(p);
-                r = PhoneAnimations.AttachPhoneProp(p);
+                PhoneAnimations.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
+                PhoneAnimations.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
+                r = PhoneAnimations.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
                 GTA.Script.Wait(500);
                 AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
                 // Each play is followed by a wait until channel 0 reports playing and then, where
@@ -122,11 +131,11 @@ public class LiquidatorMission : Script
                 }
                 if (! p.IsAlive)
                 {
-                    PhoneAnimations.CleanupAfterDeath(p, r);
+                    PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                     return;
                 }
             }
-            Messages.ShowSubtitle("~g~" + Contact.NamePrefix + Localization.Get("MissionDeclined"), 6000);
+            Messages.ShowSubtitle("~g~" + Contact.ContactName + Localization.Get("MissionDeclined"), 6000);
             AudioPlayer.Play(Sounds.DeclinedReply, 0, false);
             while (! AudioPlayer.IsPlaying(0))
             {
@@ -159,7 +168,7 @@ public class LiquidatorMission : Script
             // setting.
             if (! Config.DisableAnimations && ! p.IsAlive)
             {
-                PhoneAnimations.CleanupAfterDeath(p, r);
+                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 return;
             }
             // The third decline makes the player shout an insult; the first two get a thanks.
@@ -182,14 +191,14 @@ public class LiquidatorMission : Script
                 GTA.Script.Wait(500);
                 if (! p.IsAlive)
                 {
-                    PhoneAnimations.CleanupAfterDeath(p, r);
+                    PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                     return;
                 }
-                PhoneAnimations.PutAwayPhone(p);
+                PhoneAnimations.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
                 GTA.Script.Wait(450);
                 r.Detach();
                 r.Delete();
-                PhoneAnimations.ClearTasks(p);
+                PhoneAnimations.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
             }
             CallManager.EndCall();
             PlayerState.DisableCellphone = false;
@@ -206,9 +215,9 @@ public class LiquidatorMission : Script
     {
         PlayerState.DisableCellphone = true;
         Ped p = PlayerState.Ped;
-        PhoneAnimations.TakeOutPhone(p);
-        PhoneAnimations.PlayTalkAnimation(p);
-        Prop r = PhoneAnimations.AttachPhoneProp(p);
+        PhoneAnimations.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
+        PhoneAnimations.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
+        Prop r = PhoneAnimations.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
         GTA.Script.Wait(500);
         AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
         while (! AudioPlayer.IsPlaying(0))
@@ -228,7 +237,7 @@ public class LiquidatorMission : Script
         }
         if (! p.IsAlive)
         {
-            PhoneAnimations.CleanupAfterDeath(p, r);
+            PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
         }
         else
         {
@@ -244,7 +253,7 @@ public class LiquidatorMission : Script
             GTA.Script.Wait(1000);
             if (! p.IsAlive)
             {
-                PhoneAnimations.CleanupAfterDeath(p, r);
+                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
             }
             else
             {
@@ -258,15 +267,15 @@ public class LiquidatorMission : Script
                 GTA.Script.Wait(500);
                 if (! p.IsAlive)
                 {
-                    PhoneAnimations.CleanupAfterDeath(p, r);
+                    PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 }
                 else
                 {
-                    PhoneAnimations.PutAwayPhone(p);
+                    PhoneAnimations.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
                     GTA.Script.Wait(450);
                     r.Detach();
                     r.Delete();
-                    PhoneAnimations.ClearTasks(p);
+                    PhoneAnimations.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
                     PlayerState.DisableCellphone = false;
                 }
             }
@@ -290,6 +299,10 @@ public class LiquidatorMission : Script
         // active during that time.
         GTA.Script.Wait(3000);
         MissionActive = false;
+        // The contract's entities go with it, and the contract ends, before the cancel clips
+        // play (the clean-up stops every audio channel).
+        Main.CleanupAll();
+        MissionController.ResetMission();
         Messages.ShowSubtitle(Localization.Get("MissionCancelledMsg"), 5000);
         if (! Sounds.Muted)
         {
@@ -308,7 +321,7 @@ public class LiquidatorMission : Script
         AudioPlayer.Play(Sounds.CancelReply, 0, false);
         // The remark only follows when the roll is 10 or less; the wait for the reply to finish
         // happens only on that path.
-        if (! (Dice.Roll() > 10))
+        if (! (RandomHelper.Next() > 10))
         {
             while (! AudioPlayer.IsPlaying(0))
             {
@@ -321,6 +334,87 @@ public class LiquidatorMission : Script
             Sounds.PlayRandomRemark();
         }
         CallManager.EndCall();
+    }
+
+    /// <summary>
+    /// Starts a new contract from the contact's menu: the accept half of the call, then the
+    /// contract itself.
+    /// </summary>
+    public static void MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248()
+    {
+        AcceptMission();
+        StartMission();
+    }
+
+    /// <summary>
+    /// The cancel step of a call made during a contract; it ends in CancelMission.
+    /// </summary>
+    public static void MG_1250_vehicleAIShowHelpMessagePlayAnimationTypeGroupPedCheckerFinderNotifyPlayerPedBipVehicleCallExtraActionNotifyVehiclePedFinderBipFinderPlayAnimationAICheckerExtraActionExtraActionVehiclePlayerShowHelpMessageExtraActionCallPlayer_1250()
+    {
+        MG_Log.Write("Contract cancelled by the player over the phone.");
+        CancelMission();
+    }
+
+    /// <summary>
+    /// The player died during the contract: it counts as a failure, and everything it spawned
+    /// is cleaned before it ends.
+    /// </summary>
+    public static void Fail()
+    {
+        MG_Log.Write("Player died during the contract. Contract failed.");
+        Statistics.RecordOutcome(MissionOutcome.Failure);
+        Main.CleanupAll();
+        MissionController.ResetMission();
+    }
+
+    /// <summary>
+    /// Ends a contract whose stage reads Completed.
+    /// </summary>
+    public static void Finish()
+    {
+        Main.CleanupAll();
+        MissionController.ResetMission();
+    }
+
+    /// <summary>
+    /// An action-key request before the target is found and briefed cancels the contract.
+    /// </summary>
+    public static bool IsCancelled => MissionActive && ! TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found;
+
+    /// <summary>
+    /// An action-key request after the briefing keeps the contract going: the target is marked
+    /// again.
+    /// </summary>
+    public static void Continue()
+    {
+        TrackTarget();
+    }
+
+    public static bool HasTarget => SelnoBex.Target.Ped != null && SelnoBex.Target.Ped.Exists();
+
+    /// <summary>
+    /// Keeps the target, its vehicle and its passengers marked on the map.
+    /// </summary>
+    public static void TrackTarget()
+    {
+        SelnoBex.Target.AddBlips();
+    }
+
+    /// <summary>
+    /// Puts back the blips of a running contract: the location blip while the target is still
+    /// to be found, and the target's own blips.
+    /// </summary>
+    public static void Restore()
+    {
+        if (! MissionActive)
+        {
+            return;
+        }
+        if (! TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found && (TargetBlip == null || ! TargetBlip.Exists()))
+        {
+            TargetBlip = Blips.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
+        }
+        TrackTarget();
     }
 
     /// <summary>

@@ -1,6 +1,8 @@
 using GTA;
 using GTA.Native;
 using GTA.Math;
+using MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539 = SelnoBex.PhoneAnimations;
+using MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552 = MG_Liquidator.PlayerState;
 
 namespace MG_Liquidator
 {
@@ -17,9 +19,9 @@ namespace MG_Liquidator
         }
         public static void MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(Ped ped)
         {
-            // The player's character is left alone while the MG_1606 flag is set. Other peds are
+            // The player's character is left alone unless the MG_1606 flag is set. Other peds are
             // always processed.
-            if (ped == Game.Player.Character && MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606) return;
+            if (ped == Game.Player.Character && !MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.DisableCellphone) return;
             // The native is only issued when the check on the ped returns false, the same guard as
             // in MG_1192.
             if (!Function.Call<bool>((Hash)0x997ABD671D25CA0B, ped))
@@ -31,12 +33,12 @@ namespace MG_Liquidator
         }
         public static void MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(Ped ped)
         {
-            if (ped == Game.Player.Character && MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606) return;
+            if (ped == Game.Player.Character && !MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.DisableCellphone) return;
             // Firing is turned off before the upper-body animation starts. MG_1195 turns it back
             // on.
             Function.Call(Hash.DISABLE_PLAYER_FIRING, ped, true);
-            ped.Task.PlayAnimation(MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539.MG_1527_VehiclePlayerBipPedPlayAnimationExtraActionTypeWeaponWantedFindervehiclePedGroupCallCheckerUIGroupShowHelpMessageAIvehiclePlayAnimationWeaponCheckerShowHelpMessageCallPedvehiclePlayerTypeBipVehicleVehicleExtraActionUIFunction_1527,
-                                   MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539.MG_1528_PlayerUIGroupBipShowHelpMessageTypeNotifyPlayAnimationWeaponPedCallWantedFinderVehiclePedExtraActionFunctionTypeGroupNotifyFunctionCallShowHelpMessageFinderPlayAnimationWeaponFinderCheckerCheckerPlayerPedCheckerAIExtraAction_1528,
+            ped.Task.PlayAnimation(MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539.Dictionary,
+                                   MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539.CallInName,
                                    8f, 8f, -1, AnimationFlags.StayInEndFrame | AnimationFlags.UpperBodyOnly | AnimationFlags.AllowRotation, 0f);
         }
         public static void MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(Ped ped)
@@ -53,9 +55,9 @@ namespace MG_Liquidator
 
         public static Prop MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(Ped ped)
         {
-            // When the player's own character is passed and the MG_1606 flag is set, no phone is
+            // When the player's own character is passed and the MG_1606 flag is clear, no phone is
             // created and null is returned. Callers must handle that null.
-            if (ped == Game.Player.Character && MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606) return null;
+            if (ped == Game.Player.Character && !MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.DisableCellphone) return null;
 
             // The phone is created four units in front of the ped and then attached to the hand.
             // The spawn point only matters if attaching fails.
@@ -149,7 +151,7 @@ namespace MG_Liquidator
         {
             // The MG_1606 flag is cleared before the null check, so it is reset even when the ped
             // is null or gone.
-            MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606 = false;
+            MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.DisableCellphone = false;
             if (ped == null || !ped.Exists()) return;
             // Both the primary and the secondary task queues are cleared, so the phone animation
             // stops whichever queue it is running in.

@@ -1,22 +1,14 @@
 using GTA;
 using GTA.UI;
-using MG_Liquidators.NPCs;
+using ContractType = TargetType;
+using CurrentContract = SelnoBex.Target;
+using PlayerProgress = MG_Liquidator.Statistics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace MG_Liquidator
 {
-    public enum SpecialEvent
-    {
-        None,
-        HeistPrepa,
-        HeistNight,
-        BankHack,
-        DriveDown,
-        SeizureDefense
-    }
-
     public static class GameState
     {
         public static string GetRankName()
@@ -82,19 +74,19 @@ namespace MG_Liquidator
 
             // The contract kind adds a fixed bonus, and the total is then clamped back to
             // MaxEnemies.
-            if (type.Equals(ContractType.Gang))
+            if (type.Equals(ContractType.Gangster))
             {
                 num += 5;
             }
-            else if (type.Equals(ContractType.Military))
+            else if (type.Equals(ContractType.Mercenary))
             {
                 num += 10;
             }
-            else if (type.Equals(ContractType.Boss))
+            else if (type.Equals(ContractType.Professional))
             {
                 num += 12;
             }
-            else if (type.Equals(ContractType.Bodyguards))
+            else if (type.Equals(ContractType.Executive))
             {
                 num += 2;
             }
@@ -181,51 +173,51 @@ namespace MG_Liquidator
                 {
                     switch (element)
                     {
-                        case ContractType.Standard:
+                        case ContractType.Civilian:
                             // Two extra Standard entries give Standard three chances in the draw
                             // while the locked path applies.
                             for (int i = 0; i < 2; i++)
                             {
-                                exclude.Add(ContractType.Standard);
+                                exclude.Add(ContractType.Civilian);
                             }
                             continue;
-                        case ContractType.Armed:
+                        case ContractType.Cop:
                             if (level < ArmedMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Cartel:
+                        case ContractType.Biker:
                             if (level < CartelMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Bodyguards:
+                        case ContractType.Executive:
                             if (level < BodyguardsMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Military:
+                        case ContractType.Mercenary:
                             if (level < MilitaryMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Convoy:
+                        case ContractType.Drifter:
                             if (level < ConvoyMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Boss:
+                        case ContractType.Professional:
                             if (level < BossMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Gang:
+                        case ContractType.Gangster:
                             break;
                         default:
                             continue;
@@ -245,7 +237,7 @@ namespace MG_Liquidator
                 // removed.
                 for (int i = 0; i < 5; i++)
                 {
-                    exclude.Add(ContractType.Standard);
+                    exclude.Add(ContractType.Civilian);
                 }
             }
             // The list is never empty here, because Standard is always kept.
@@ -275,5 +267,38 @@ namespace MG_Liquidator
         public static int CurrentMaxVehicles = 0;
         public static int VehicleChance = 0;
         public static int CurrentMaxTargets = 1;
+
+        /// <summary>
+        /// The difficulty as the police see it: the enemy cap chosen in the contact's menu.
+        /// </summary>
+        public static int Notoriety => MaxEnemies;
+
+        public static int Level => Statistics.Level;
+
+        /// <summary>
+        /// Loads the saved progress, which gives the level.
+        /// </summary>
+        public static void Load() => Statistics.Load();
+
+        // Declined offers since the last started contract; calls are blocked after the third.
+        public static int DeclineCount { get; set; } = 0;
+        public static bool CallsBlocked { get; set; } = false;
+
+        public static void BlockCalls()
+        {
+            CallsBlocked = true;
+            MG_Log.Write($"Calls blocked after {DeclineCount} declined offers.");
+        }
+
+        /// <summary>
+        /// The current contract's stage.
+        /// </summary>
+        public static ContractStatus ActiveStage { get; set; } = ContractStatus.None;
+
+        public static void SetStage(ContractStatus stage) => ActiveStage = stage;
+
+        public static void CompleteContract() => ActiveStage = ContractStatus.Completed;
+
+        public static bool IsCompleted => ActiveStage == ContractStatus.Completed;
     }
 }

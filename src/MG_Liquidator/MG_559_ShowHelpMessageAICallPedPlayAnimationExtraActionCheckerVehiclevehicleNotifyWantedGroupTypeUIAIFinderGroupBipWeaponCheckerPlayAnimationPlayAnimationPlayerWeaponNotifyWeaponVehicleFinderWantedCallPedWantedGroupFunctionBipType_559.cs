@@ -4,6 +4,9 @@ using GTA;
 using GTA.Math;
 using GTA.Native;
 using GTA.UI;
+using MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549 = MG_Liquidator.GameState;
+using MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560 = MG_Liquidator.Statistics;
+using MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535 = SelnoBex.MessageDisplay;
 
 namespace MG_Liquidator
 {
@@ -25,7 +28,7 @@ namespace MG_Liquidator
             // Heat is read once into this local. The multiplier, the heal tier and the text colour
             // below all use this value.
             int heat = (int)MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
-                .MG_1578_ShowHelpMessageNotifyUIFunctionAIPlayerExtraActionCallPedBipFinderTypeWantedvehicleCheckerPedGroupPlayAnimationBipWeaponPlayerFunctionAIBipVehiclePlayerVehicleFinderFunctionCallPedAIAIPlayAnimationBipNotifyUIWantedNotifyChecker_1578;
+                .MaxEnemies;
             float mult = 1.0f;
             // The tiers are: 40 or more gives 3x, 5 or less gives 0.5x, and anything in between
             // stays at 1x.
@@ -43,7 +46,7 @@ namespace MG_Liquidator
             // (5000 + 200 + 300) * 3 = 16500. The cast drops any fraction.
             int reward = (int)((baseReward +
                                 MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560
-                                    .MG_1618_GroupCheckerWantedFunctionBipvehicleExtraActionAITypePedPlayerCallNotifyWantedExtraActionFunctionPlayAnimationCheckerTypeNotifyUINotifyExtraActionPlayAnimationShowHelpMessageWantedVehicleGroupPlayAnimationAIShowHelpMessage_1618 *
+                                    .TargetsEliminated *
                                 100 +
                                 MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550
                                     .MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 *
@@ -122,7 +125,7 @@ namespace MG_Liquidator
             else if (heat <= 5) col = "~g~";
 
             MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535
-                .MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                .ShowSubtitle(
                 Localization.Get("TargetNeutralized") + "\n" + Localization.Get("Reward") + col + "$" +
                 reward.ToString(), 5000);
         }
@@ -137,7 +140,7 @@ namespace MG_Liquidator
         {
             int fee = 5000;
             fee += (MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560
-                       .MG_1618_GroupCheckerWantedFunctionBipvehicleExtraActionAITypePedPlayerCallNotifyWantedExtraActionFunctionPlayAnimationCheckerTypeNotifyUINotifyExtraActionPlayAnimationShowHelpMessageWantedVehicleGroupPlayAnimationAIShowHelpMessage_1618 *
+                       .TargetsEliminated *
                     100);
             fee += (MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550
                            .MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 *

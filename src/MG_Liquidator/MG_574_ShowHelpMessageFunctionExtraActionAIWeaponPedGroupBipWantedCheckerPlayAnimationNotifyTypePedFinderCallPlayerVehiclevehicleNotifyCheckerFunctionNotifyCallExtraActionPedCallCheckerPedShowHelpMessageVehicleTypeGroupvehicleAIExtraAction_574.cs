@@ -5,6 +5,15 @@ using System.Windows.Forms;
 using GTA;
 using GTA.Math;
 using GTA.Native;
+using MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534 = MG_Liquidator.EnemyVehicleTracker;
+using MG_545_BipWeaponPedAIvehicleCheckerFunctionPlayAnimationTypeVehicleFinderShowHelpMessagePedPlayerWantedUIGroupGroupWantedBipBipPlayerAICheckerPlayAnimationWantedShowHelpMessageCallUIFunctionCheckerShowHelpMessageNotifyFunctionBipCall_545 = SelnoBex.GroupHelper;
+using MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558 = MG_Liquidator.PlayerState;
+using MG_561_PedFinderWantedShowHelpMessageCheckerPedCallTypeExtraActionNotifyPlayAnimationAIvehicleUITypeBipUIUIUICheckerNotifyAIExtraActionBipShowHelpMessagePlayAnimationWantedVehicleCallPlayerFunctionvehicleFinderAIPedCheckerExtraAction_561 = MG_Liquidator.TargetAwareness;
+using MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562 = MG_Liquidator.RandomHelper;
+using MG_566_WeaponExtraActionUITypePedShowHelpMessageGroupBipAIWantedPlayAnimationCheckerCallFindervehicleNotifyVehicleFunctionPlayAnimationWeaponWantedFinderGroupCallShowHelpMessageWeaponCheckerExtraActionPlayAnimationFinderFinderType_566 = MG_Liquidator.PedCleanup;
+using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567 = SelnoBex.Target;
+using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567AI = MG_Liquidator.TargetAI;
+using MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group = MG_Liquidator.GhostTeamGroup;
 
 namespace MG_Liquidator
 {
@@ -29,7 +38,7 @@ namespace MG_Liquidator
                 // already in combat.
                 if (!_playerEngaged)
                 {
-                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567AI.MG_1663_FinderAIPlayerVehicleUIShowHelpMessageExtraActionPedCallCheckerTypeGroupWeaponPlayAnimationFunctionWantedCallPlayAnimationPedWeaponVehicleCallPlayAnimationCallPlayerPlayerPlayAnimationFinderFunctionBipVehicleBipUIAIWeaponBip_1663)
+                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567AI.TargetAlerted)
                     {
                         EngagePlayer();
                     }
@@ -78,7 +87,7 @@ namespace MG_Liquidator
             // leave no references to pass.
             foreach (Ped ped in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
             {
-                MG_566_WeaponExtraActionUITypePedShowHelpMessageGroupBipAIWantedPlayAnimationCheckerCallFindervehicleNotifyVehicleFunctionPlayAnimationWeaponWantedFinderGroupCallShowHelpMessageWeaponCheckerExtraActionPlayAnimationFinderFinderType_566.MG_1314_vehicleCallUIAIBipExtraActionVehiclePlayerTypeGroupShowHelpMessageNotifyWantedFunctionPlayAnimationCheckerPedWeaponBipAIAIBipExtraActionPedWeaponAIShowHelpMessageWeaponUIPlayerTypeUIvehicleAIGroupPlayAnimationvehicleAIChecker_1314(ped);
+                MG_566_WeaponExtraActionUITypePedShowHelpMessageGroupBipAIWantedPlayAnimationCheckerCallFindervehicleNotifyVehicleFunctionPlayAnimationWeaponWantedFinderGroupCallShowHelpMessageWeaponCheckerExtraActionPlayAnimationFinderFinderType_566.AddPed(ped);
             }
             MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
                 .Clear();
@@ -117,7 +126,7 @@ namespace MG_Liquidator
                             MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped
                                 .Position,
                             200f + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
-                                .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                                .Next(
                                     100), model);
                     Vehicles.Add(squadVehicle);
                     vehicleSpawned = true;
@@ -132,7 +141,7 @@ namespace MG_Liquidator
                     // leader. Later squads join the same group until 1183 clears the flag.
                     if (!_groupLeaderAssigned)
                     {
-                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group.MG_1393_PedBipFunctionShowHelpMessageWantedGroupPlayAnimationFindervehicleCheckerPedVehicleTypeUICallExtraActionNotifyAIPlayerTypeCallPedPlayerWantedNotifyPlayAnimationPlayAnimationExtraActionWantedPedAIUIVehicleWeaponvehicleFunction_1393(
+                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group.Initialize(
                             squadMember);
                         _groupLeaderAssigned = true;
                     }
@@ -171,7 +180,7 @@ namespace MG_Liquidator
                         MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped
                             .Position,
                         200f + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
-                            .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                            .Next(
                                 100), transportModel);
             Vehicles.Add(swatTransportVehicle);
 
@@ -211,7 +220,7 @@ namespace MG_Liquidator
                         MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped
                             .Position,
                         200f + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
-                            .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                            .Next(
                                 100), transportModel);
             Vehicles.Add(swatTransportVehicle);
 
@@ -253,7 +262,7 @@ namespace MG_Liquidator
                 // Dead members cannot trigger engagement. Any living member passing 561.1287 is
                 // enough.
                 if ((ped.IsAlive) && MG_561_PedFinderWantedShowHelpMessageCheckerPedCallTypeExtraActionNotifyPlayAnimationAIvehicleUITypeBipUIUIUICheckerNotifyAIExtraActionBipShowHelpMessagePlayAnimationWantedVehicleCallPlayerFunctionvehicleFinderAIPedCheckerExtraAction_561
-                    .MG_1287_BipAIPlayerWantedShowHelpMessageCheckerPedGroupFinderNotifyVehicleWeaponTypeCallExtraActionUIPedPlayAnimationvehiclevehicleBipPedAINotifyUIPedWeaponCallPlayAnimationFunctionExtraActionFinderShowHelpMessageTypeWantedFindervehicle_1287(
+                    .HasNoticedPlayer(
                         ped))
                 {
                     EngagePlayer();
@@ -282,20 +291,20 @@ namespace MG_Liquidator
             squadMember
                     .Accuracy =
                 MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
-                    .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                    .Next(
                         40, 50);
             squadMember
                     .CanSufferCriticalHits =
                 false;
             MG_545_BipWeaponPedAIvehicleCheckerFunctionPlayAnimationTypeVehicleFinderShowHelpMessagePedPlayerWantedUIGroupGroupWantedBipBipPlayerAICheckerPlayAnimationWantedShowHelpMessageCallUIFunctionCheckerShowHelpMessageNotifyFunctionBipCall_545
-                    .MG_1189_ExtraActionCheckerFunctionPlayAnimationVehicleAIShowHelpMessageWantedGroupWeaponNotifyCallPlayerPedUITypePlayAnimationPlayerFinderAIFunctionCheckerVehicleFunctionWeaponWeaponBipvehiclePlayerFunctionCheckerAIShowHelpMessage_1189(
+                    .SetGroup(
                         squadMember,
                         MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group
-                            .MG_1686_PlayerGroupPedExtraActionVehiclePedShowHelpMessageFunctionPlayAnimationWeaponWantedCallvehicleFinderWeaponFinderShowHelpMessageNotifyGroupPedPlayAnimationAIShowHelpMessageExtraActionBipCheckerWantedFunctionCallBipPlayAnimation_1686,
+                            .Leader,
                         MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group
-                            .MG_665_AICheckerWantedTypeUIGroupFunctionExtraActionPedvehiclePlayerPlayAnimationNotifyFinderPedCallShowHelpMessageVehicleWeaponShowHelpMessageBipExtraActionPlayAnimationShowHelpMessageGroupCallUIAIShowHelpMessageTypeFunctionBipVehicle_665,
+                            .RelationshipGroupHash,
                         MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group
-                            .MG_1679_PlayAnimationShowHelpMessageNotifyFinderGroupCallExtraActionPedTypeAIWeaponFunctionWantedPlayerVehicleUIPedCheckerBipPlayAnimationWantedGroupAITypeCheckerNotifyWeaponPedBipTypeFunctionAINotifyCallWantedFunctionFinderCallType_1679);
+                            .GroupHandle);
             Function.Call(Hash.SET_PED_COMBAT_RANGE,
                 squadMember,
                 2);
@@ -394,7 +403,7 @@ namespace MG_Liquidator
             // here.
             var templateIndex =
                 MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
-                    .MG_1292_ShowHelpMessageCallWeaponFindervehicleCheckerPlayerAIPedVehicleGroupTypePlayAnimationExtraActionNotifyPedFunctionShowHelpMessageGroupTypeGroupFunctionTypeCallExtraActionvehicleFunctionGroupFinderTypePlayerExtraActionCallFinder_1292(
+                    .Next(
                         0,
                         _weaponTemplates
                             .Length);
@@ -466,7 +475,7 @@ namespace MG_Liquidator
                     // Vehicle blips are collected in 534.1458. Member blips are not collected;
                     // they are found again through Compatibility.CurrentBlip when the member dies.
                     MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534
-                        .MG_1458_PlayAnimationCallCheckervehicleVehicleFunctionFinderBipPedAIWantedExtraActionGroupPlayerTypePedVehicleExtraActionNotifyPedUICallVehicleWantedPlayAnimationNotifyExtraActionTypeAIFinderNotifyGroupGroupPlayerPlayAnimationChecker_1458
+                        .VehicleBlips
                             .Add(vehicleBlip);
                 }
             }
@@ -544,14 +553,14 @@ namespace MG_Liquidator
         };
 
 
-        private static string[][] _weaponTemplates = new[]
+        private static WeaponHash[][] _weaponTemplates = new[]
         {
             MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1568_PedShowHelpMessagePlayerNotifyExtraActionPlayAnimationWeaponAIWantedGroupBipFunctionUITypePedVehiclevehicleFinderCheckerVehicleCallExtraActionFunctionvehiclevehicleShowHelpMessagePlayAnimationWantedPedGroupGroupFinderUINotify_1568,
+                .MG_1564_WantedShowHelpMessageUIAIGroupWeaponExtraActionPlayAnimationCallCheckerFinderTypeNotifyPlayerBipPedFunctionvehicleWantedVehiclePedShowHelpMessageExtraActionCallTypeUIPlayerBipShowHelpMessageAIFinderCheckerShowHelpMessageAI_1564,
             MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
                 .MG_1566_TypeCallPlayAnimationShowHelpMessageGroupUIPedPlayerWeaponBipVehicleAIExtraActionNotifyCheckerExtraActionUICallvehiclePedPedGroupFinderPedShowHelpMessagePedCheckerWeaponCallWantedWantedCheckerAIVehicleCheckerPlayerPlayAnimation_1566,
             MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1564_WantedShowHelpMessageUIAIGroupWeaponExtraActionPlayAnimationCallCheckerFinderTypeNotifyPlayerBipPedFunctionvehicleWantedVehiclePedShowHelpMessageExtraActionCallTypeUIPlayerBipShowHelpMessageAIFinderCheckerShowHelpMessageAI_1564
+                .MG_1568_PedShowHelpMessagePlayerNotifyExtraActionPlayAnimationWeaponAIWantedGroupBipFunctionUITypePedVehiclevehicleFinderCheckerVehicleCallExtraActionFunctionvehiclevehicleShowHelpMessagePlayAnimationWantedPedGroupGroupFinderUINotify_1568
         };
 
         /// <summary>

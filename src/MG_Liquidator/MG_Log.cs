@@ -8,9 +8,9 @@ namespace MG_Liquidator
     public static class MG_Log
     {
         /// <summary>
-        /// This relative path resolves against the process working directory.
+        /// The log sits beside the mod's own file, in the scripts folder.
         /// </summary>
-        private static string LogFile = "scripts\\MG_Liquidator.log";
+        private static string LogFile = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(MG_Log).Assembly.Location), "MG_Liquidator.log");
 
         public static bool IsEnabled { get; set; } = true;
 

@@ -1,6 +1,22 @@
 using System;
 using GTA;
 using GTA.Native;
+using Config = MG_Liquidator.Settings;
+using MissionState = MG_Liquidator.GameState;
+using Stage = MG_Liquidator.ContractStatus;
+using PhoneContact = MG_Liquidator.PhoneContactScript;
+using Phone = MG_Liquidator.ActionKeyScript;
+using Job = MG_Liquidator.LiquidatorMission;
+using Contract = MG_Liquidator.LiquidatorMission;
+using Blips = MG_Liquidator.LiquidatorMission;
+using Briefing = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
+using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
+using Targets = SelnoBex.Target;
+using TargetAIActions = MG_Liquidator.TargetAI_ExtraActions;
+using VehicleManager = MG_Liquidator.EnemyVehicleTracker;
+using Props = MG_Liquidator.MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547;
+using Audio = MG_Liquidator.AudioPlayer;
+using Escort = MG_Liquidator.MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550;
 
 namespace MG_Liquidator
 {
@@ -21,11 +37,11 @@ namespace MG_Liquidator
             MissionState.Load();
             if (MissionState.Level > 0)
             {
-                PhoneContact.Available = true;
+                PhoneContact.PhoneEnabled = true;
             }
             // Phone, menu and contact are created in this order; the contact is registered after
             // the phone exists.
-            Phone.Initialize();
+            Phone.RegisterKeyHandler();
             Menu.Create();
             PhoneContact.Initialize();
 
@@ -40,7 +56,7 @@ namespace MG_Liquidator
         {
             if (!PlayerState.IsAlive())
             {
-                if (Job.IsActive && !Job.IsCompleted)
+                if (Job.MissionActive && !MissionState.IsCompleted)
                 {
                     MissionState.SetStage(Stage.Failed);
                     Job.Fail();
@@ -53,12 +69,12 @@ namespace MG_Liquidator
             }
             else
             {
-                if (Phone.CallRequested && !Phone.CallInProgress)
+                if (Phone.ActionRequested && !Phone.ActionBlocked)
                 {
                     // Marks the call as handled so the branch runs once per request; both flags
                     // are cleared afterwards even when the player is on the phone and nothing
                     // happens.
-                    Phone.CallInProgress = true;
+                    Phone.ActionBlocked = true;
 
                     if (!PlayerState.IsUsingCellphone)
                     {
@@ -66,37 +82,37 @@ namespace MG_Liquidator
                         // briefing was accepted.
                         if (Contract.IsCancelled)
                         {
-                            Job.Abort();
+                            Job.CancelMission();
                         }
-                        else if (Job.IsActive)
+                        else if (Job.MissionActive)
                         {
-                            if (Briefing.IsAccepted)
+                            if (Briefing.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found)
                             {
-                                MissionState.SetStage(Stage.Started);
+                                MissionState.SetStage(Stage.Accepted);
                                 Job.Continue();
                             }
                         }
                         else
                         {
-                            Job.Offer();
+                            Job.MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248();
                         }
                     }
 
-                    Phone.CallInProgress = false;
-                    Phone.CallRequested = false;
+                    Phone.ActionBlocked = false;
+                    Phone.ActionRequested = false;
                 }
 
-                if (Job.IsCompleted)
+                if (MissionState.IsCompleted)
                 {
                     Job.Finish();
                 }
-                else if (Job.IsActive)
+                else if (Job.MissionActive)
                 {
-                    if (TargetFinder.HasArea)
+                    if (TargetFinder.MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674)
                     {
-                        if (TargetFinder.TargetFound)
+                        if (TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found)
                         {
-                            TargetChecker.Check();
+                            TargetChecker.CheckTarget();
                         }
                         else if (Contract.HasTarget)
                         {
@@ -104,13 +120,13 @@ namespace MG_Liquidator
                         }
                         else if (Game.GameTime > lastSearchTime + 1000)
                         {
-                            TargetFinder.SearchTarget();
+                            TargetFinder.MG_1365_FinderPlayerExtraActionAIShowHelpMessageGroupUITypeBipFunctionvehicleVehiclePedWantedWeaponNotifyCallFinderUIVehicleCheckerWeaponvehiclePlayerTypevehicleCallGroupPedWeaponBipPlayAnimationShowHelpMessageBipBipPlayerWeaponUI_1365();
                             lastSearchTime = Game.GameTime;
                         }
                     }
                     else if (Game.GameTime > lastSearchTime + 1000)
                     {
-                        TargetFinder.SearchArea();
+                        TargetFinder.MG_1364_BipWantedNotifyShowHelpMessagePedFunctionCheckerPlayerUITypePedFinderWeaponCallVehicleAICheckerUINotifyPlayervehicleBipUIShowHelpMessageUINotifyAIPlayAnimationUIShowHelpMessageFinderPedFinderPlayerPlayerShowHelpMessageFinder_1364();
                         lastSearchTime = Game.GameTime;
                     }
                 }
@@ -133,18 +149,18 @@ namespace MG_Liquidator
         public static void CleanupAll()
         {
             Job.Cleanup();
-            TargetFinder.Cleanup();
-            Targets.Cleanup();
+            TargetFinder.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
+            Targets.Reset();
             TargetAI.Cleanup();
-            TargetAIActions.Cleanup();
+            TargetAIActions.ClearExtraActions();
             VehicleManager.Cleanup();
-            Props.Cleanup();
+            Props.MG_StopPhoneInteraction(PlayerState.Ped);
             Audio.Cleanup();
             DeathHandler.Cleanup();
             CameraManager.Cleanup();
-            Escort.Cleanup();
+            Escort.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
             Blips.Cleanup();
-            TargetChecker.Cleanup();
+            TargetChecker.ResetCheckFlag();
         }
 
         private static void InitializePlayer()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GTA;
 using GTA.Native;
+using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567 = SelnoBex.Target;
 
 namespace MG_Liquidator
 {

@@ -3,6 +3,7 @@ using GTA.Math;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558 = MG_Liquidator.PlayerState;
 
 namespace MG_Liquidator
 {

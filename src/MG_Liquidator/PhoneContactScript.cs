@@ -6,6 +6,15 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using iFruitAddon2;
+using MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549 = MG_Liquidator.GameState;
+using MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551 = MG_Liquidator.LiquidatorMission;
+using MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558 = MG_Liquidator.PlayerState;
+using MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535 = SelnoBex.MessageDisplay;
+using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567 = SelnoBex.Target;
+using MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555 = MG_Liquidator.LiquidatorMission;
+using MG_553_AIExtraActionvehicleFinderBipVehicleWantedPedPlayerShowHelpMessagePedPlayAnimationCallWeaponGroupNotifyFunctionTypeUIAICallWantedPedFunctionGroupExtraActionNotifyFunctionCheckerVehicleBipWantedCallWeaponTypevehicleTypeUINotify_553 = MG_Liquidator.Settings;
+using MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560 = MG_Liquidator.Statistics;
+using MG_101_WantedNotifyGroupBipvehiclePlayerPlayAnimationShowHelpMessageCheckerWeaponAITypeFinderCallUINotifyWantedGroupGroupCallBipCheckerAIGroupFunctionCheckerFunctionWantedExtraActionvehicleBipUIGroupvehiclePlayerExtraActionVehicle_101 = MG_Liquidator.MissionOutcome;
 
 namespace MG_Liquidator
 {
@@ -74,9 +83,14 @@ namespace MG_Liquidator
             // early return.
             IsCallActive = true;
 
+            // While calls are blocked the contact offers nothing and only insults the player.
+            if (MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.CallsBlocked)
+            {
+                MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.InsultCall();
+            }
             // When the first flag is set, every menu is skipped and the call goes straight to
             // cleanup.
-            if (!MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.MG_1606_CallNotifyPedAIShowHelpMessageWeaponGroupBipCheckerFinderPlayAnimationPlayerPedBipUINotifyPlayerUIAICallCallBipPlayerCheckerWantedPlayerUIFinderAIGroupVehicleFinderBipvehiclePlayAnimationAIFunctionWeaponAIPedExtraActionVehicle_1606Cellphone)
+            else if (!MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.DisableCellphone)
             {
                 string rankName = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.GetRankName();
                 int experience = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.Experience;
@@ -84,7 +98,7 @@ namespace MG_Liquidator
 
                 // Read once here. This value picks between the services menu and the difficulty
                 // menu for the whole call.
-                bool missionActive = MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551.MG_1594_PlayerWantedPedvehicleNotifyCallWeaponGroupFinderExtraActionVehicleAITypeBipShowHelpMessageAIShowHelpMessageWeaponWantedTypeFunctionFunctionCheckerCheckerExtraActionBipVehicleExtraActionCheckerNotifyTypeAIFinderPedPlayerBip_1594;
+                bool missionActive = MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551.MissionActive;
                 MG_Log.Write(string.Format("iFruit Contact called. MissionActive={0}, Rank={1}, XP={2}, Heat={3}%", missionActive, rankName, experience, heatLevel));
 
                 if (missionActive)
@@ -98,7 +112,7 @@ namespace MG_Liquidator
                     // choice at 0 and buys nothing.
                     while (elapsed < 10000 && choice == 0)
                     {
-                        MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                        MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
                             string.Format(Localization.Get("ServicesMenu"), rankName)
                             , 200);
 
@@ -159,7 +173,7 @@ namespace MG_Liquidator
                         MG_Log.Write("iFruit: Player closed services menu.");
                     }
                 }
-                else if (!MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1611_WeaponPedPlayerCallCheckerPlayAnimationNotifyShowHelpMessageWantedUIGroupFinderExtraActionVehiclePedAIExtraActionFunctionUIPedPlayerTypeCheckerPlayAnimationUIPedExtraActionWantedPedPedFunctionExtraActionFunctionPedTypeChecker_1611)
+                else if (!MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.AwaitingArrival)
                 {
                     // Difficulty Selection Menu
                     difficulty = 0;
@@ -189,7 +203,7 @@ namespace MG_Liquidator
                     {
                         if (menuPage == 0)
                         {
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
                                 string.Format(Localization.Get("BaneMenu"), rankName, experience, heatLevel)
                                 , 150);
 
@@ -226,7 +240,7 @@ namespace MG_Liquidator
                         else if (menuPage == 1)
                         {
                             // Open Language Selection, but keep the prompt alive
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
                                 Localization.Get("LanguageMenu")
                                 , 150);
 
@@ -283,11 +297,14 @@ namespace MG_Liquidator
                     // contract still starts after the timeout.
                     if (difficulty == 0)
                         difficulty = 2;
-                    // Returning here exits before the cleanup at the end of the method. The phone
-                    // is not closed and IsCallActive stays true after the player backs out of the
-                    // difficulty menu.
+                    // Backing out of the difficulty menu declines the offer, and DeclineMission
+                    // ends the call. Returning here exits before the cleanup at the end of the
+                    // method, so IsCallActive stays true after the player backs out.
                     if (difficulty == -1)
+                    {
+                        MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.DeclineMission();
                         return;
+                    }
 
                     // Each difficulty writes four tuning values as a set: Easy 5/1/5/1, Normal
                     // 15/2/15/3, Hard 50/10/100/15. Change them together so that no tier is left
@@ -295,29 +312,29 @@ namespace MG_Liquidator
                     switch (difficulty)
                     {
                         case 1:
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1578_ShowHelpMessageNotifyUIFunctionAIPlayerExtraActionCallPedBipFinderTypeWantedvehicleCheckerPedGroupPlayAnimationBipWeaponPlayerFunctionAIBipVehiclePlayerVehicleFinderFunctionCallPedAIAIPlayAnimationBipNotifyUIWantedNotifyChecker_1578 = 5;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1579_BipFunctionTypeAIWantedExtraActionvehiclePlayerCallGroupCheckerPedVehicleUINotifyPlayerAIShowHelpMessageFunctionCallCallVehicleFunctionvehicleTypeGroupCheckerGroupExtraActionPlayAnimationFunctionPedGroupvehiclePlayAnimation_1579 = 1;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1580_PlayAnimationNotifyGroupShowHelpMessageExtraActionvehicleWantedPlayerUIFunctionTypeFinderPedCallPlayAnimationPedPlayerCallAIWeaponFinderExtraActionFunctionExtraActionFinderUIGroupFinderWantedTypeWeaponPlayerWantedCheckerPlayer_1580 = 5;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1581_PedPlayAnimationWantedCallWeaponVehicleAIShowHelpMessageExtraActionPedBipGroupPlayerUIPedExtraActionWeaponCheckerPlayerFunctionPlayAnimationUITypePlayerFunctionPlayerPlayerExtraActionWeaponPlayAnimationFinderFunctionVehicle_1581 = 1;
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxEnemies = 5;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicles = 1;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicleChance = 5;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxTargets = 1;
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
                                 string.Format(Localization.Get("DifficultySelected"), Localization.Get("EasyColored"))
                                 , 4000);
                             break;
                         case 2:
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1578_ShowHelpMessageNotifyUIFunctionAIPlayerExtraActionCallPedBipFinderTypeWantedvehicleCheckerPedGroupPlayAnimationBipWeaponPlayerFunctionAIBipVehiclePlayerVehicleFinderFunctionCallPedAIAIPlayAnimationBipNotifyUIWantedNotifyChecker_1578 = 15;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1579_BipFunctionTypeAIWantedExtraActionvehiclePlayerCallGroupCheckerPedVehicleUINotifyPlayerAIShowHelpMessageFunctionCallCallVehicleFunctionvehicleTypeGroupCheckerGroupExtraActionPlayAnimationFunctionPedGroupvehiclePlayAnimation_1579 = 2;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1580_PlayAnimationNotifyGroupShowHelpMessageExtraActionvehicleWantedPlayerUIFunctionTypeFinderPedCallPlayAnimationPedPlayerCallAIWeaponFinderExtraActionFunctionExtraActionFinderUIGroupFinderWantedTypeWeaponPlayerWantedCheckerPlayer_1580 = 15;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1581_PedPlayAnimationWantedCallWeaponVehicleAIShowHelpMessageExtraActionPedBipGroupPlayerUIPedExtraActionWeaponCheckerPlayerFunctionPlayAnimationUITypePlayerFunctionPlayerPlayerExtraActionWeaponPlayAnimationFinderFunctionVehicle_1581 = 3;
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxEnemies = 15;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicles = 2;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicleChance = 15;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxTargets = 3;
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
                                 string.Format(Localization.Get("DifficultySelected"), Localization.Get("NormalColored"))
                                 , 4000);
                             break;
                         case 3:
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1578_ShowHelpMessageNotifyUIFunctionAIPlayerExtraActionCallPedBipFinderTypeWantedvehicleCheckerPedGroupPlayAnimationBipWeaponPlayerFunctionAIBipVehiclePlayerVehicleFinderFunctionCallPedAIAIPlayAnimationBipNotifyUIWantedNotifyChecker_1578 = 50;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1579_BipFunctionTypeAIWantedExtraActionvehiclePlayerCallGroupCheckerPedVehicleUINotifyPlayerAIShowHelpMessageFunctionCallCallVehicleFunctionvehicleTypeGroupCheckerGroupExtraActionPlayAnimationFunctionPedGroupvehiclePlayAnimation_1579 = 10;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1580_PlayAnimationNotifyGroupShowHelpMessageExtraActionvehicleWantedPlayerUIFunctionTypeFinderPedCallPlayAnimationPedPlayerCallAIWeaponFinderExtraActionFunctionExtraActionFinderUIGroupFinderWantedTypeWeaponPlayerWantedCheckerPlayer_1580 = 100;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MG_1581_PedPlayAnimationWantedCallWeaponVehicleAIShowHelpMessageExtraActionPedBipGroupPlayerUIPedExtraActionWeaponCheckerPlayerFunctionPlayAnimationUITypePlayerFunctionPlayerPlayerExtraActionWeaponPlayAnimationFinderFunctionVehicle_1581 = 15;
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.MG_1156_PedWeaponShowHelpMessageGroupCallAIBipvehicleNotifyVehicleExtraActionPedUIPlayAnimationFunctionFinderCheckerExtraActionFinderUIFunctionNotifyExtraActionNotifyPedExtraActionPedBipVehicleFinderGroupWantedCheckerFunctionWanted_1156(
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxEnemies = 50;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicles = 10;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicleChance = 100;
+                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxTargets = 15;
+                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
                                 string.Format(Localization.Get("DifficultySelected"), Localization.Get("HardColored"))
                                 , 4000);
                             break;
@@ -327,18 +344,18 @@ namespace MG_Liquidator
                 // This re-reads the active-contract flag after the menus. If a contract was active
                 // when the call was answered, the cancel path runs here even after a service was
                 // bought above.
-                if (MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551.MG_1594_PlayerWantedPedvehicleNotifyCallWeaponGroupFinderExtraActionVehicleAITypeBipShowHelpMessageAIShowHelpMessageWeaponWantedTypeFunctionFunctionCheckerCheckerExtraActionBipVehicleExtraActionCheckerNotifyTypeAIFinderPedPlayerBip_1594)
+                if (MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551.MissionActive)
                 {
                     MG_Log.Write("iFruit: Player accessed menu during active contract. Showing cancel menu.");
                     MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1250_vehicleAIShowHelpMessagePlayAnimationTypeGroupPedCheckerFinderNotifyPlayerPedBipVehicleCallExtraActionNotifyVehiclePedFinderBipFinderPlayAnimationAICheckerExtraActionExtraActionVehiclePlayerShowHelpMessageExtraActionCallPlayer_1250();
                 }
-                else if (MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1611_WeaponPedPlayerCallCheckerPlayAnimationNotifyShowHelpMessageWantedUIGroupFinderExtraActionVehiclePedAIExtraActionFunctionUIPedPlayerTypeCheckerPlayAnimationUIPedExtraActionWantedPedPedFunctionExtraActionFunctionPedTypeChecker_1611)
+                else if (MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.AwaitingArrival)
                 {
-                    if (MG_564_BipShowHelpMessageExtraActionWeaponCheckerUITypeFinderFunctionPlayerNotifyCallvehicleFunctionBipPlayerWeaponWantedWeaponExtraActionNotifyCallAIvehicleGroupAIWantedFunctionvehicleCallAIFunctionShowHelpMessageAIPedFunctionPlayer_564.MG_1622_BipPlayAnimationShowHelpMessageGroupExtraActionFunctionUIvehicleCheckerWeaponFinderPlayerWantedNotifyPedWeaponCheckerPlayerPedWeaponNotifyPlayAnimationVehicleBipPedPlayAnimationGroupCallWantedAIFinderTypevehicleBipGroupUICall_1622)
+                    if (MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.IsCompleted)
                     {
                         MG_Log.Write("iFruit: Player completed contract. Saving statistics.");
-                        MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560.MG_1278_WantedBipExtraActionFunctionShowHelpMessageCallPedPlayAnimationPedAICheckerNotifyGroupFinderCheckerWantedPlayAnimationFinderWantedWantedUIShowHelpMessageCheckerFunctionFinderVehicleWantedWeaponGroupPlayAnimationCallTypevehicle_1278(MG_101_WantedNotifyGroupBipvehiclePlayerPlayAnimationShowHelpMessageCheckerWeaponAITypeFinderCallUINotifyWantedGroupGroupCallBipCheckerAIGroupFunctionCheckerFunctionWantedExtraActionvehicleBipUIGroupvehiclePlayerExtraActionVehicle_101.MG_102_GroupFinderFunctionWantedBipUIPlayerPedAITypeShowHelpMessagevehicleVehicleCheckerWeaponPedNotifyCallExtraActionWeaponExtraActionPedvehiclePlayerPlayerCheckerExtraActionCheckerTypeNotifyFinderVehicleWeaponPedvehicleExtraAction_102);
-                        MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1249_ShowHelpMessageFunctionFinderPlayerCallCheckerWeaponPlayAnimationTypeVehicleExtraActionNotifyWantedPedvehicleAIFinderBipPlayerWantedWantedPlayAnimationPlayerPlayerCheckerPlayAnimationFunctionExtraActionShowHelpMessageGroup_1249();
+                        MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560.RecordOutcome(MG_101_WantedNotifyGroupBipvehiclePlayerPlayAnimationShowHelpMessageCheckerWeaponAITypeFinderCallUINotifyWantedGroupGroupCallBipCheckerAIGroupFunctionCheckerFunctionWantedExtraActionvehicleBipUIGroupvehiclePlayerExtraActionVehicle_101.Success);
+                        MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.Cleanup();
                     }
                 }
                 else

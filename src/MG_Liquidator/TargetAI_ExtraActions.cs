@@ -4,6 +4,15 @@ using GTA.Math;
 using GTA.Native;
 using System.Linq;
 using System.Collections.Generic;
+using Explosives = SelnoBex.MarkedTargets;
+using Extensions = MG_Liquidator.RandomHelper;
+using Liquidator = MG_Liquidator.PlayerState;
+using PhoneInteraction = MG_Liquidator.MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547;
+using Reinforcements = SelnoBex.HelicopterSquad;
+using Sound = MG_Liquidator.AudioPlayer;
+using Subtitle = SelnoBex.MessageDisplay;
+using Target = SelnoBex.Target;
+using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
 
 namespace MG_Liquidator
 {
@@ -24,7 +33,7 @@ namespace MG_Liquidator
             // Runs on every tick, but the Waits inside Start block this script, so only one action
             // sequence runs at a time and the next one is picked only after the previous one
             // finishes.
-            if (TargetFinder.TargetFound && TargetAI.IsRunning)
+            if (TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found && TargetAI.IsRunning)
             {
                 Start();
             }
@@ -143,7 +152,7 @@ namespace MG_Liquidator
                     if (flash > 0 && (actorPed.IsDead || TargetAI.IsAborted))
                         return;
 
-                    Subtitle.Show((flash % 2 == 0 ? "~w~" : "~r~") + text);
+                    Subtitle.ShowSubtitle((flash % 2 == 0 ? "~w~" : "~r~") + text);
                     Wait(250);
                 }
             }
@@ -166,8 +175,8 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            PhoneInteraction.StartCall(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             // On abort the phone is put away and every remaining action is cleared, so nothing
             // else fires during this chase.
@@ -224,8 +233,8 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            PhoneInteraction.StartCall(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             if (TargetAI.IsAborted)
             {
@@ -273,8 +282,8 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            PhoneInteraction.StartCall(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             if (TargetAI.IsAborted)
             {
@@ -339,8 +348,8 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            PhoneInteraction.StartCall(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             if (TargetAI.IsAborted)
             {
@@ -389,7 +398,7 @@ namespace MG_Liquidator
         {
             MG_Log.Write("ExtraAction: Target activated suicide vest!");
 
-            Subtitle.Show("A 1");
+            Subtitle.ShowSubtitle("A 1");
 
             Ped actorPed = Target.Ped;
             Ped targetPed = Liquidator.Ped;
@@ -403,9 +412,9 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            Subtitle.Show("A 2");
-            PhoneInteraction.StartCall(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            Subtitle.ShowSubtitle("A 2");
+            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             if (TargetAI.IsAborted)
             {
@@ -435,7 +444,7 @@ namespace MG_Liquidator
 
             // The detonation comes only after the full warning and only while both peds are alive
             // and the chase is still running.
-            Explosives.Detonate();
+            Explosives.ExplodeTrackedPeds();
 
             if (actorPed.IsDead)
                 return;

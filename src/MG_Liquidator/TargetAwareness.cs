@@ -3,6 +3,11 @@ using GTA.Math;
 using GTA.Native;
 using System;
 using System.Windows.Forms;
+using ContractAI = MG_Liquidator.TargetAI;
+using ContractGroup = SelnoBex.TargetGroup;
+using Notifier = SelnoBex.MessageDisplay;
+using PlayerInfo = MG_Liquidator.PlayerState;
+using ReactionType = SelnoBex.Behavior;
 
 namespace MG_Liquidator
 {
@@ -174,7 +179,7 @@ namespace MG_Liquidator
         private static void MakeTargetFlee(Ped target)
         {
             ContractAI.TargetAlerted = true;
-            switch (Contract.TargetReaction)
+            switch (SelnoBex.Target.Behavior)
             {
                 case ReactionType.Flee:
                     Function.Call(Hash.SET_BLOCKING_OF_NON_TEMPORARY_EVENTS, target, true);
@@ -188,7 +193,7 @@ namespace MG_Liquidator
             // These flags and the relationship change apply for every reaction type, including
             // ones with no case in the switch.
             target.VehicleDrivingFlags = VehicleDrivingFlags.YieldToPeds | VehicleDrivingFlags.AvoidVehicles;
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, ContractGroup.TargetRelationship, PlayerInfo.Ped.RelationshipGroup.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, ContractGroup.RelationshipGroupHash, PlayerInfo.Ped.RelationshipGroup.Hash);
         }
     }
 }

@@ -3,6 +3,16 @@ using GTA.Math;
 using GTA.UI;
 using System;
 using System.Windows.Forms;
+using CurrentTarget = SelnoBex.Target;
+using MissionState = MG_Liquidator.GameState;
+using ContractBoard = MG_Liquidator.GameState;
+using TargetTypes = TargetType;
+using EscortManager = MG_Liquidator.MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550;
+using Payment = MG_Liquidator.ContractPayout;
+using PlayerInfo = MG_Liquidator.PlayerState;
+using PursuitHandler = MG_Liquidator.TargetAwareness;
+using MissionEvents = MG_Liquidator.PedCleanup;
+using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
 
 namespace MG_Liquidator
 {
@@ -65,16 +75,16 @@ namespace MG_Liquidator
                 { Game.Player.Wanted.SetWantedLevel(1, false); Game.Player.Wanted.ApplyWantedLevelChangeNow(false); }
                 // The escort is released and given half a second before the reward and cleanup
                 // run.
-                if (CurrentTarget.Type.Equals(TargetTypes.Escorted)) { EscortManager.ReleaseEscort(); GTA.Script.Wait(500); }
+                if (CurrentTarget.Type.Equals(TargetTypes.Executive)) { EscortManager.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183(); GTA.Script.Wait(500); }
                 GTA.UI.Screen.ShowSubtitle(Localization.Get("TargetEliminatedMsg"), 4000);
                 Compatibility.CurrentBlip(p)?.Delete();
                 MG_Log.Write($"Target Eliminated: {p.Handle}");
                 Statistics.TargetsEliminated++;
-                Payment.PayReward();
+                Payment.RewardTargetKill();
                 ContractBoard.CompleteContract();
                 Statistics.RecordOutcome(MissionOutcome.Success);
                 ContractBoard.ActiveStage = 0;
-                Cleanup.ClearEntities();
+                Main.CleanupAll();
                 GTA.Script.Wait(5000);
                 // The total is read after the increment above, so it already counts this kill.
                 GTA.UI.Screen.ShowSubtitle(Localization.Get("TotalTargetsMsg") + Statistics.TargetsEliminated.ToString() + "~w~.", 5000);
@@ -94,7 +104,7 @@ namespace MG_Liquidator
             }
             // Only types other than Standard, Escorted and Fugitive get the optional marker, the
             // blitz timer and the random police recognition.
-            if (!(CurrentTarget.Type.Equals(TargetTypes.Standard) || CurrentTarget.Type.Equals(TargetTypes.Escorted) || CurrentTarget.Type.Equals(TargetTypes.Fugitive)))
+            if (!(CurrentTarget.Type.Equals(TargetTypes.Civilian) || CurrentTarget.Type.Equals(TargetTypes.Executive) || CurrentTarget.Type.Equals(TargetTypes.Drifter)))
             {
                 if (ShowTargetMarker) World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, 31086) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
                 if (MissionState.IsBlitzMission)
@@ -130,14 +140,14 @@ namespace MG_Liquidator
             {
                 if (TargetAI.IsFleeing)
                 {
-                    CurrentTarget.Update();
+                    CurrentTarget.AddBlips();
                     // In this branch a fleeing target always gets a marker, whatever
                     // ShowTargetMarker says.
                     AmbushSquad.Update(); World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, 31086) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
                 }
                 else
                 {
-                    PursuitHandler.UpdatePursuit(PlayerInfo.Ped, p);
+                    PursuitHandler.ShowDistance(PlayerInfo.Ped, p);
                 }
             }
         }
@@ -159,10 +169,10 @@ namespace MG_Liquidator
             Ped p = CurrentTarget.Ped;
             // The blip is removed only when a target ped is still referenced.
             if (p == null) { } else Compatibility.CurrentBlip(p)?.Delete();
-            Payment.ApplyPenalty();
+            Payment.ChargeFailurePenalty();
             Statistics.RecordOutcome(MissionOutcome.Failure);
             ContractBoard.ActiveStage = 0;
-            Cleanup.ClearEntities();
+            Main.CleanupAll();
             GTA.Script.Wait(5000);
             MissionController.ResetMission();
         }

@@ -1,3 +1,8 @@
+using SelnoBex;
+using Reaction = SelnoBex.Behavior;
+using Target = SelnoBex.Target;
+using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
+
 namespace MG_Liquidator
 {
     public static class TargetGenerator
@@ -17,14 +22,14 @@ namespace MG_Liquidator
             Target.Alertness = RandomAlertness();
             // RandomIntervalSeconds returns seconds and Interval is stored in milliseconds. For
             // example, a draw of 12 becomes 12000.
-            TargetAI_ExtraActions.Interval = RandomIntervalSeconds() * 1000;
-            TargetAI_ExtraActions.Actions = RandomExtraActions();
-            TargetAppearance.Model = Randomizer.RandomModel();
-            TargetSpawn.Location = Randomizer.RandomSpawnLocation();
-            TargetEscape.Location = Randomizer.RandomEscapeLocation();
+            TargetAI_ExtraActions.extraActionDelay = RandomIntervalSeconds() * 1000;
+            TargetAI_ExtraActions.activeExtraActions = RandomExtraActions();
+            Target.TargetModel = Randomizer.RandomModel();
+            Target.SpawnLocation = Randomizer.RandomSpawnLocation();
+            Target.EscapeLocation = Randomizer.RandomEscapeLocation();
             // Reaction does not depend on Type. It depends only on Settings, so it can be drawn in
             // any position.
-            TargetState.Reaction = RandomReaction();
+            Target.Behavior = RandomReaction();
         }
         /// <summary>
         /// Picks uniformly from every Priority value. Listed armed types lose Low, so only
@@ -340,7 +345,7 @@ namespace MG_Liquidator
         {
             GTA.WeaponHash[] values;
             
-            switch (Target.WeaponClass)
+            switch (Target.WeaponChoice)
             {
                 case WeaponClass.Melee:
                     values = WeaponLists.MeleeWeapons;
@@ -379,13 +384,13 @@ namespace MG_Liquidator
             switch (Target.Type)
             {
                 case TargetType.Civilian:
-                    values.Add(ExtraAction.CallPolice);
+                    values.Add(ExtraAction.CallCops);
                     break;
                 case TargetType.Cop:
                     values.Add(ExtraAction.CallBackup);
                     break;
                 case TargetType.Biker:
-                    values.Add(ExtraAction.CallPolice);
+                    values.Add(ExtraAction.CallCops);
                     break;
                 case TargetType.Mercenary:
                     values.Add(ExtraAction.CallBackup);
@@ -397,7 +402,7 @@ namespace MG_Liquidator
                     break;
                 case TargetType.Professional:
                     values.Add(ExtraAction.CallBackup);
-                    values.Add(ExtraAction.CallPolice);
+                    values.Add(ExtraAction.CallCops);
                     break;
                 case TargetType.Executive:
                     values.Add(ExtraAction.CallBackup);

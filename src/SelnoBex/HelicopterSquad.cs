@@ -6,6 +6,17 @@ using GTA;
 using GTA.Math;
 using GTA.Native;
 using GTA.UI;
+using MG_Liquidator;
+using BlipTracker = MG_Liquidator.EnemyVehicleTracker;
+using Contract = SelnoBex.Target;
+using ContractGroups = SelnoBex.TargetGroup;
+using ContractType = TargetType;
+using CrewModels = SelnoBex.PedModelLists;
+using Despawner = MG_Liquidator.PedCleanup;
+using PedStyler = SelnoBex.MarkedTargets;
+using Relationships = SelnoBex.GroupHelper;
+using Spawner = MG_Liquidator.MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548;
+using Utils = MG_Liquidator.RandomHelper;
 
 namespace SelnoBex
 {
@@ -58,7 +69,7 @@ namespace SelnoBex
             // starts from an empty list.
             foreach (Ped ped in Peds)
             {
-                Despawner.Release(ped);
+                Despawner.AddPed(ped);
             }
             Peds.Clear();
             isActive = false;
@@ -70,22 +81,22 @@ namespace SelnoBex
             Ped player = PlayerState.Ped;
             if (player == null) return;
             // The helicopter spawns offset from the player by 100 plus a random amount.
-            Vehicle helicopter = Spawner.CreateVehicle(player.Position, 100f + Utils.Random(100), heliModel);
+            Vehicle helicopter = Spawner.CreateVehicle(player.Position, 100f + Utils.Next(100), heliModel);
             if (helicopter == null) return;
             Blip blip = helicopter.AddBlip();
             if (blip != null)
             {
                 blip.Sprite = (BlipSprite)326;
                 blip.Color = BlipColor.Yellow;
-                BlipTracker.Blips.Add(blip);
+                BlipTracker.VehicleBlips.Add(blip);
             }
             int seated = 0;
             // Seat at most four crew per helicopter, and stop early once the vehicle reports no
             // free seat. Only non-null crew count toward the four.
-            while (seated < 4 && Spawner.HasFreeSeat(helicopter))
+            while (seated < 4 && Spawner.MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(helicopter))
             {
                 string crewModel = PickCrewModel();
-                Ped crewMember = Spawner.CreatePassenger(helicopter, crewModel);
+                Ped crewMember = Spawner.MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(helicopter, crewModel);
                 Wait(100);
                 if (crewMember == null)
                 {
@@ -97,7 +108,7 @@ namespace SelnoBex
                     if (crewMember.CurrentVehicle == null)
                     {
                         string bikeModel = "NEMESIS";
-                        Vehicle bike = Spawner.CreateVehicle(player.Position, 50f + Utils.Random(30), bikeModel);
+                        Vehicle bike = Spawner.CreateVehicle(player.Position, 50f + Utils.Next(30), bikeModel);
                         if (bike != null)
                         {
                             blip = bike.AddBlip();
@@ -105,7 +116,7 @@ namespace SelnoBex
                             {
                                 blip.Sprite = (BlipSprite)326;
                                 blip.Color = (BlipColor)51;
-                                BlipTracker.Blips.Add(blip);
+                                BlipTracker.VehicleBlips.Add(blip);
                             }
                             crewMember.SetIntoVehicle(bike, VehicleSeat.Driver);
                         }
@@ -124,7 +135,7 @@ namespace SelnoBex
             // Keep the ped from being removed by the game while it is still tracked in Peds.
             ped.IsPersistent = true;
             Function.Call(Hash.SET_PED_PROP_INDEX, ped, 0, 0, 0, 0);
-            Relationships.Setup(ped, Contract.Ped, ContractGroups.Hostile, ContractGroups.Target);
+            Relationships.SetGroup(ped, Contract.Ped, ContractGroups.RelationshipGroupHash, ContractGroups.GroupHandle);
             ped.AddBlip().Color = BlipColor.Yellow;
             Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, 2);
             Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 2);
@@ -132,11 +143,11 @@ namespace SelnoBex
             ped.VehicleDrivingFlags = VehicleDrivingFlags.StopForVehicles | VehicleDrivingFlags.SwerveAroundAllVehicles | VehicleDrivingFlags.SteerAroundObjects | VehicleDrivingFlags.UseShortCutLinks | VehicleDrivingFlags.ChangeLanesAroundObstructions | VehicleDrivingFlags.UseSwitchedOffNodes;
             // This branch and the next each draw a separate random roll, so the shotgun chance
             // depends on both draws. Ammo counts differ per weapon class.
-            if (Utils.Random() > 50)
+            if (Utils.Next() > 50)
             {
                 ped.Weapons.Give(Utils.RandomElement(WeaponLists.Handguns), 35, true, true);
             }
-            else if (Utils.Random() > 35)
+            else if (Utils.Next() > 35)
             {
                 ped.Weapons.Give(Utils.RandomElement(WeaponLists.Shotguns), 12, true, true);
             }
@@ -146,11 +157,11 @@ namespace SelnoBex
             }
             // Extra styling and the extra native call apply only to Cartel and Agency contracts
             // respectively.
-            if (Contract.Type.Equals(ContractType.Cartel))
+            if (Contract.Type.Equals(ContractType.Biker))
             {
-                PedStyler.Apply(ped);
+                PedStyler.AddMarkedPed(ped);
             }
-            if (Contract.Type.Equals(ContractType.Agency))
+            if (Contract.Type.Equals(ContractType.Cop))
             {
                 Function.Call((Hash)0xBB03C38DD3FB7FFD, ped, true);
             }
@@ -201,33 +212,33 @@ namespace SelnoBex
             string[] models;
             switch (Contract.Type)
             {
-                case ContractType.Mercenaries:
-                    models = CrewModels.Mercenaries;
+                case ContractType.Civilian:
+                    models = CrewModels.BusinessPedModels;
                     break;
-                case ContractType.Military:
-                    models = CrewModels.Military;
+                case ContractType.Executive:
+                    models = CrewModels.WealthyPedModels;
                     break;
-                case ContractType.Cartel:
-                    models = CrewModels.Cartel;
+                case ContractType.Biker:
+                    models = CrewModels.WorkerPedModels;
                     break;
-                case ContractType.Agency:
-                    models = CrewModels.Agency;
+                case ContractType.Cop:
+                    models = CrewModels.LawPedModels;
                     break;
-                case ContractType.Gang:
-                    models = CrewModels.Gang;
+                case ContractType.Drifter:
+                    models = CrewModels.CriminalPedModels;
                     break;
-                case ContractType.Triad:
-                    models = CrewModels.Triad;
+                case ContractType.Professional:
+                    models = CrewModels.ContactPedModels;
                     break;
-                case ContractType.Police:
-                    models = CrewModels.Police;
+                case ContractType.Mercenary:
+                    models = CrewModels.MilitaryPedModels;
                     break;
-                case ContractType.Bikers:
-                    models = CrewModels.Bikers;
+                case ContractType.Gangster:
+                    models = CrewModels.GangPedModels;
                     break;
                 // Unlisted contract types fall back to the Mercenaries crew models.
                 default:
-                    models = CrewModels.Mercenaries;
+                    models = CrewModels.BusinessPedModels;
                     break;
             }
             return Utils.RandomElement(models);
@@ -238,28 +249,28 @@ namespace SelnoBex
             string[] models;
             switch (Contract.Type)
             {
-                case ContractType.Mercenaries:
+                case ContractType.Civilian:
                     models = HelicopterModels.Mercenaries;
                     break;
-                case ContractType.Military:
+                case ContractType.Executive:
                     models = HelicopterModels.Military;
                     break;
-                case ContractType.Cartel:
+                case ContractType.Biker:
                     models = HelicopterModels.Cartel;
                     break;
-                case ContractType.Agency:
+                case ContractType.Cop:
                     models = HelicopterModels.Agency;
                     break;
-                case ContractType.Gang:
+                case ContractType.Drifter:
                     models = HelicopterModels.Gang;
                     break;
-                case ContractType.Triad:
+                case ContractType.Professional:
                     models = HelicopterModels.Triad;
                     break;
-                case ContractType.Police:
+                case ContractType.Mercenary:
                     models = HelicopterModels.Police;
                     break;
-                case ContractType.Bikers:
+                case ContractType.Gangster:
                     models = HelicopterModels.Bikers;
                     break;
                 // Unlisted contract types fall back to the Mercenaries helicopters, matching the

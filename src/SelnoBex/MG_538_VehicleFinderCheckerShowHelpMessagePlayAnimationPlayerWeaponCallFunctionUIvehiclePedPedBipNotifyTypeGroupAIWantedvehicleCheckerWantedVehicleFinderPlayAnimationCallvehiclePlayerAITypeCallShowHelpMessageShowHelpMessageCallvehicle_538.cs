@@ -5,6 +5,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using MG_Liquidator;
+using Companion = SelnoBex.Target;
+using CompanionAI = MG_Liquidator.TargetAI;
+using PlayerInfo = MG_Liquidator.PlayerState;
+using SoundPlayer = MG_Liquidator.AudioPlayer;
 
 namespace SelnoBex
 {
@@ -16,7 +21,7 @@ namespace SelnoBex
         }
         private void OnTick(object sender, EventArgs e)
         {
-            if (MarkedPedsActive && CompanionAI.IsActive)
+            if (MarkedPedsActive && CompanionAI.IsRunning)
             {
                 ProcessMarkedPeds();
             }
@@ -50,7 +55,7 @@ namespace SelnoBex
         public static void ExplodeTrackedPeds()
         {
             // Copies the targets first, since Explode and the waits can change the collection.
-            foreach (Ped wantedPed in TargetTracker.Targets.ToList())
+            foreach (Ped wantedPed in MarkedPeds.ToList())
             {
                 if (wantedPed.IsAlive)
                 {

@@ -121,6 +121,25 @@ namespace SelnoBex
         })();
 
         /// <summary>
+        /// Per-type lists, one for each target type (Target.cs and the guards of MG_550 pick from
+        /// them), built once from the lists above.
+        /// </summary>
+        public static readonly WeaponHash[] CivilianWeapons = MeleeWeapons.Concat(Handguns).ToArray();
+        public static readonly WeaponHash[] PoliceWeapons = Handguns.Concat(SMG).Concat(Shotguns).ToArray();
+        public static readonly WeaponHash[] GangsterWeapons = Handguns.Concat(SMG).Concat(Shotguns).ToArray();
+        /// <summary>
+        /// Handguns and SMGs only: they are the weapons a ped can fire from a vehicle.
+        /// </summary>
+        public static readonly WeaponHash[] DriverWeapons = Handguns.Concat(SMG).ToArray();
+        public static readonly WeaponHash[] MilitaryWeapons = AssaultRifles.Concat(Shotguns).ToArray();
+        /// <summary>
+        /// Any weapon of AllWeapons except the banned ones.
+        /// </summary>
+        public static readonly WeaponHash[] RandomWeapons = AllWeapons.Except(BannedWeaponsByHitman).ToArray();
+        public static readonly WeaponHash[] EliteWeapons = AssaultRifles.Concat(SniperRifles).ToArray();
+        public static readonly WeaponHash[] SpecialWeapons = SMG.Concat(AssaultRifles).ToArray();
+
+        /// <summary>
         /// These properties return the same array instances as the fields, so changing an element
         /// through either one changes both.
         /// </summary>

@@ -7,6 +7,14 @@ using GTA;
 using GTA.Math;
 using GTA.Native;
 using Control = GTA.Control;
+using MG_Liquidator;
+using Contact = MG_Liquidator.PlayerState;
+using EntityTracker = MG_Liquidator.EnemyVehicleTracker;
+using PedSetup = SelnoBex.MarkedTargets;
+using RandomUtils = MG_Liquidator.RandomHelper;
+using TargetModel = GTA.Model;
+using WeaponChoice = MG_Liquidator.WeaponClass;
+using WeaponLevel = WeaponLoadout;
 
 namespace SelnoBex
 {
@@ -49,6 +57,19 @@ namespace SelnoBex
 
         public static Behavior Behavior { get; set; }
 
+        public static Priority Priority { get; set; }
+
+        public static Skill Skill { get; set; }
+
+        public static ArmorLevel ArmorLevel { get; set; }
+
+        public static Alertness Alertness { get; set; }
+
+        // Where the target is placed and where it makes for (TargetGenerator draws both)
+        public static Vector3 SpawnLocation { get; set; }
+
+        public static Vector3 EscapeLocation { get; set; }
+
         // NPC护甲
         // NPC armor
         public static int Armor { get; set; }
@@ -82,7 +103,7 @@ namespace SelnoBex
             Ped = ped;
             Gender = ped.Gender;
             ped.IsPersistent = true;
-            TargetGroup.SetLeader(ped);
+            TargetGroup.Setup(ped);
 
             // 获取NPC当前驾驶的车
             // Get the NPC's current vehicle
@@ -124,14 +145,14 @@ namespace SelnoBex
 
             // Accuracy and Armor are applied before this branch regardless of WeaponLevel, so an
             // unarmed target still gets the configured hit rate and armor.
-            if (WeaponLevel.Equals(WeaponLevel.Full))
+            if (WeaponLevel.Equals(WeaponLevel.Heavy))
             {
                 Ped.Weapons.Give(GetRandomWeapon(), 50, true, true); // 武器
                 Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 2); // 设置战斗移动方式为2
                 Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, 2); // 设置战斗距离为2
                 Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 62, true);
             }
-            else if (WeaponLevel.Equals(WeaponLevel.Partial))
+            else if (WeaponLevel.Equals(WeaponLevel.Light))
             {
                 Ped.Weapons.Give(GetRandomWeapon(), 50, true, true); // 武器
                 Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 1); // 设置战斗移动方式为1
@@ -208,7 +229,7 @@ namespace SelnoBex
             {
                 foreach (var item in Passengers)
                 {
-                    PedCleanup.Release(item);
+                    PedCleanup.AddPed(item);
                 }
 
                 // 清空NPC列表
@@ -229,7 +250,7 @@ namespace SelnoBex
                 // tracked blips; the passenger and target blips below are not added there.
                 var moban = BlipHelper.CreateBlip(Vehicle, false, (BlipSprite)326, BlipColor.Red);
                 {
-                    EntityTracker.Blips.Add(moban);
+                    EntityTracker.VehicleBlips.Add(moban);
                 }
             }
 
@@ -303,13 +324,13 @@ namespace SelnoBex
 
             // 判断NPC类型
             // Judgment of NPC type
-            if (Type.Equals(TargetType.Driver))
+            if (Type.Equals(TargetType.Biker))
             {
                 // Iterates over all occupants, including the target, so for drivers PedSetup.Apply
                 // also runs on the target ped after its own combat settings were set.
                 foreach (var item in moban)
                 {
-                    PedSetup.Apply(item);
+                    PedSetup.AddMarkedPed(item);
                 }
             }
         }
@@ -331,22 +352,22 @@ namespace SelnoBex
                 case var _ when Type.Equals(TargetType.Gangster):
                     weapons = WeaponLists.GangsterWeapons;
                     break;
-                case var _ when Type.Equals(TargetType.Driver):
+                case var _ when Type.Equals(TargetType.Biker):
                     weapons = WeaponLists.DriverWeapons;
                     break;
-                case var _ when Type.Equals(TargetType.Random):
+                case var _ when Type.Equals(TargetType.Drifter):
                     weapons = WeaponLists.RandomWeapons;
                     break;
-                case var _ when Type.Equals(TargetType.Military):
+                case var _ when Type.Equals(TargetType.Mercenary):
                     weapons = WeaponLists.MilitaryWeapons;
                     break;
-                case var _ when Type.Equals(TargetType.Police):
+                case var _ when Type.Equals(TargetType.Cop):
                     weapons = WeaponLists.PoliceWeapons;
                     break;
-                case var _ when Type.Equals(TargetType.Special):
+                case var _ when Type.Equals(TargetType.Executive):
                     weapons = WeaponLists.SpecialWeapons;
                     break;
-                case var _ when Type.Equals(TargetType.Elite):
+                case var _ when Type.Equals(TargetType.Professional):
                     weapons = WeaponLists.EliteWeapons;
                     break;
                 default:

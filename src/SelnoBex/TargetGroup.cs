@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using GTA;
 using GTA.Math;
 using GTA.Native;
+using BodyguardGroup = MG_Liquidator.GhostTeamGroup;
+using Utils = MG_Liquidator.RandomHelper;
 
 namespace SelnoBex
 {
@@ -21,7 +23,7 @@ namespace SelnoBex
         {
             // The counter and random number make the name unique for each setup, so a new
             // relationship group is created instead of reusing an old one.
-            RelationshipGroupHash = World.AddRelationshipGroup(@"TARGET_TEAM" + MissionGroup.Counter.ToString() + Utils.RandomNumber()).Hash;
+            RelationshipGroupHash = World.AddRelationshipGroup(@"TARGET_TEAM" + MissionGroup.Counter.ToString() + Utils.Next()).Hash;
             // Retries until the game reports a group for the target. Each attempt replaces
             // GroupHandle, and the loop never ends if the target never gets a group.
             while (target.PedGroup == null)
@@ -52,9 +54,7 @@ namespace SelnoBex
             int p = Function.Call<int>(Hash.GET_HASH_KEY, @"COP");
             switch (Target.Type)
             {
-                case TargetType.Police:
-                case TargetType.Sheriff:
-                case TargetType.Swat:
+                case TargetType.Cop:
                     // positive relationship to cops
                     Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, RelationshipGroupHash, p);
                     Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, p, RelationshipGroupHash);

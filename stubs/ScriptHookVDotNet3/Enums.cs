@@ -1,0 +1,66 @@
+// Stand-in for ScriptHookVDotNet 3 (GTA enums): only the members src names; values are this stub's own.
+using System;
+
+namespace GTA
+{
+    public enum BlipColor { White = 0, Red = 1, Green = 2, Blue = 3, Yellow = 5 }
+
+    public enum BlipSprite { Standard = 1 }
+
+    public enum VehicleSeat { None = -3, Any = -2, Driver = -1, RightFront = 0, LeftRear = 1, RightRear = 2 }
+
+    public enum ExplosionType { PlaneRocket = 9 }
+
+    public enum Gender { Male, Female }
+
+    public enum VehicleColor { MatteBlack = 12, PureGold = 158 }
+
+    public enum Bone { SkelHead = 31086, IK_R_Hand = 6286 }
+
+    public enum MarkerType { UpsideDownCone = 0 }
+
+    public enum Formation { Default = 0, Circle1 = 1, Circle2 = 2, Line = 3 }
+
+    public enum FiringPattern : uint { Default = 0 }
+
+    public enum Control { Attack = 24, Aim = 25 }
+
+    public enum TaskCombatFlags { None = 0 }
+
+    public enum TaskThreatResponseFlags { None = 0 }
+
+    public enum WeaponComponentHash : uint { Invalid = 0, AtArAfGrip = 0x15E25BAFU, AtArFlsh = 0xE5102640U, AtPiFlsh = 0x95BDDE17U, AtPiSupp = 0xE888439DU, AtScopeMacro02 = 0xA37B4DD9U, AtScopeMedium = 0x1A394FAEU, AtSrSupp = 0x49B4261BU }
+
+    [Flags]
+    public enum AnimationFlags { None = 0, StayInEndFrame = 2, UpperBodyOnly = 16, AllowRotation = 32 }
+
+    [Flags]
+    public enum VehicleDrivingFlags : uint
+    {
+        None = 0,
+        StopForVehicles = 1,
+        StopForPeds = 2,
+        SwerveAroundAllVehicles = 4,
+        SteerAroundStationaryVehicles = 8,
+        SteerAroundPeds = 16,
+        SteerAroundObjects = 32,
+        StopAtTrafficLights = 128,
+        GoOffRoadWhenAvoiding = 256,
+        AvoidVehicles = 512,
+        AvoidPeds = 1024,
+        AvoidObjects = 2048,
+        AvoidEmptyVehicles = 4096,
+        ChangeLanesAroundObstructions = 8192,
+        UseSwitchedOffNodes = 16384,
+        UseShortCutLinks = 32768,
+        YieldToPeds = 65536,
+        UseBlinkers = 131072,
+        FollowTraffic = StopForVehicles | StopForPeds | SteerAroundStationaryVehicles | StopAtTrafficLights,
+    }
+}
+
+namespace GTA.NaturalMotion
+{
+    /// <summary>Only so that src's "using GTA.NaturalMotion;" resolves; src calls nothing in it.</summary>
+    public static class Euphoria { }
+}
