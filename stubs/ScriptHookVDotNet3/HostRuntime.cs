@@ -5,7 +5,7 @@
 //   RunFrame() / RunFrames(n) / RunFor(ms)   advance the clock 16 ms per frame, raise KeyDown for presses
 //                                  that began, then Tick on each script (exceptions are printed, not thrown)
 //   ScheduleKey(key, at, holdMs)   hold a key from game time `at` for holdMs (Game.IsKeyPressed sees it)
-//   Scripts, Entities, Blips, GameTime, Player, ScreenLines, LastSubtitle, LastHelpText, LastNotification, Markers
+//   Scripts, Entities, Blips, GameTime, Player, PhoneOut, ScreenLines, LastSubtitle, LastHelpText, LastNotification, Markers
 //   Function.Log (GTA.Native) lists every native call.
 using System;
 using System.Collections.Generic;
@@ -35,6 +35,9 @@ namespace GTA
         public static Player Player { get; private set; }
         public static List<Script> Scripts { get; } = new List<Script>();
 
+        /// <summary>Stub only: true while the player has the phone out (iFruitAddon2's stand-in sets it from a dial until the phone closes).</summary>
+        public static bool PhoneOut { get; set; }
+
         /// <summary>Every ped, vehicle and prop in the world, in creation order.</summary>
         public static IReadOnlyList<Entity> Entities => World.entities;
 
@@ -63,6 +66,7 @@ namespace GTA
             keys.Clear();
             pendingKeyDown.Clear();
             LastSubtitle = LastHelpText = LastNotification = null;
+            PhoneOut = false;
             GameTime = 0;
             Player = new Player(World.CreatePed(new Model("player_zero"), new Vector3(215f, -810f, 30f)));
             Player.Character.IsPersistent = true;

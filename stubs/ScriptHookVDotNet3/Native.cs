@@ -64,7 +64,7 @@ namespace GTA.Native
             {
                 case Hash.GET_HASH_KEY: return Game.GenerateHash(Str(a, 0));
                 case Hash.IS_PED_IN_ANY_VEHICLE: return Ped(a, 0)?.CurrentVehicle != null;
-                case Hash.IS_PED_RUNNING_MOBILE_PHONE_TASK: return Ped(a, 0)?.Task.Animation.StartsWith("cellphone@") == true;
+                case Hash.IS_PED_RUNNING_MOBILE_PHONE_TASK: return Ped(a, 0) == Game.Player.Character && HostRuntime.PhoneOut;
                 case Hash.ARE_ANY_VEHICLE_SEATS_FREE: return Veh(a, 0)?.FreeSeats().Any() == true;
                 case Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT:
                 {

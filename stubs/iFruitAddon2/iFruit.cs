@@ -50,7 +50,7 @@ namespace iFruitAddon2
 
         public iFruitContactCollection Contacts { get; set; }
 
-        /// <summary>Stub only: true while the phone is open (from a dial until Close).</summary>
+        /// <summary>Stub only: true while the phone is open (from a dial until Close); the player has the phone out while one is open.</summary>
         public bool IsOpen { get; private set; }
 
         public void Update()
@@ -58,7 +58,11 @@ namespace iFruitAddon2
             foreach (iFruitContact c in Contacts.ToList()) c.Update();
         }
 
-        public void Close(int delay = 0) => IsOpen = false;
+        public void Close(int delay = 0)
+        {
+            IsOpen = false;
+            HostRuntime.PhoneOut = phones.Any(p => p.IsOpen);
+        }
 
         /// <summary>Stub only: dial a contact by name (case-insensitive) on every phone that lists it as active.</summary>
         public static bool Dial(string name)
@@ -73,6 +77,7 @@ namespace iFruitAddon2
             foreach (var (p, c) in hits)
             {
                 p.IsOpen = true;
+                HostRuntime.PhoneOut = true;
                 c.dialedAt = Game.GameTime;
             }
             return true;
