@@ -16,6 +16,7 @@ using TargetAIActions = MG_Liquidator.TargetAI_ExtraActions;
 using VehicleManager = MG_Liquidator.EnemyVehicleTracker;
 using Props = MG_Liquidator.MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547;
 using Audio = MG_Liquidator.AudioPlayer;
+using Squads = MG_Liquidator.MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574;
 using Escort = MG_Liquidator.MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550;
 
 namespace MG_Liquidator
@@ -161,6 +162,14 @@ namespace MG_Liquidator
             Escort.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
             Blips.Cleanup();
             TargetChecker.ResetCheckFlag();
+            // Squads, helicopter crews, ambushers, guards and passengers are handed to PedCleanup;
+            // its clean-up runs last (after a kill it keeps them for the distance check and clears
+            // the kill flag).
+            Squads.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
+            SelnoBex.HelicopterSquad.Cleanup();
+            SelnoBex.MarkedTargets.ClearMarkedPeds();
+            AmbushSquad.Update();
+            PedCleanup.Cleanup();
         }
 
         private static void InitializePlayer()

@@ -49,6 +49,7 @@ namespace MG_Liquidator
                         if (v != null)
                         {
                             v.Mods.PrimaryColor = VehicleColor.MatteBlack;
+                            EnemyVehicleTracker.TrackVehicle(v);
                             for (int j = 0; j < 4; j++)
                             {
                                 Ped tPed = World.CreatePed(new Model("s_m_y_blackops_01"), spawnPos.Around(2f));
@@ -84,6 +85,7 @@ namespace MG_Liquidator
                 ContractBoard.CompleteContract();
                 Statistics.RecordOutcome(MissionOutcome.Success);
                 ContractBoard.ActiveStage = 0;
+                MissionEvents.TargetEliminatedJustNow = true;
                 Main.CleanupAll();
                 GTA.Script.Wait(5000);
                 // The total is read after the increment above, so it already counts this kill.
@@ -91,7 +93,6 @@ namespace MG_Liquidator
                 MissionState.IsBlitzMission = false;
                 MissionState.BlitzTimer = 0;
                 MissionState.CurrentSpecialEvent = SpecialEvent.None;
-                MissionEvents.TargetEliminatedJustNow = true;
                 MissionController.ResetMission(); return;
             }
             var r = p.Position.DistanceTo(PlayerInfo.Ped.Position);

@@ -214,6 +214,8 @@ namespace SelnoBex
                 // wander or driving task on a ped it is free to remove.
                 Ped.KeepTaskWhenMarkedAsNoLongerNeeded = false;
                 Ped.IsPersistent = false;
+                // Its map blip goes with it, whichever way the contract ended.
+                Ped.AttachedBlip?.Delete();
                 // Nulling Ped makes AddBlips skip the target blip until AssignTarget registers a
                 // new one.
                 Ped = null;

@@ -5,6 +5,7 @@
 //   RunFrame() / RunFrames(n) / RunFor(ms)   advance the clock 16 ms per frame, raise KeyDown for presses
 //                                  that began, then Tick on each script (exceptions are printed, not thrown)
 //   ScheduleKey(key, at, holdMs)   hold a key from game time `at` for holdMs (Game.IsKeyPressed sees it)
+//   A dead player is brought back World.RespawnMs after the death, between two frames.
 //   Scripts, Entities, Blips, GameTime, Player, ScreenLines, LastSubtitle, LastHelpText, LastNotification, Markers
 //   Function.Log (GTA.Native) lists every native call.
 using System;
@@ -131,6 +132,7 @@ namespace GTA
 
         public static void RunFrame()
         {
+            World.RespawnPlayer();
             Step();
             while (pendingKeyDown.Count > 0)
             {

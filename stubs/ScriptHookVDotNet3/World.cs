@@ -29,6 +29,7 @@ namespace GTA
             relationships.Clear();
             Random = new Random(1);
             nextHandle = 0;
+            playerDiedAt = -1;
             waypoint = Vector3.Zero;
             RenderingCamera = null;
         }
@@ -140,6 +141,24 @@ namespace GTA
         public static void DestroyAllCameras() => RenderingCamera = null;
 
         public static RelationshipGroup AddRelationshipGroup(string name) => new RelationshipGroup(Game.GenerateHash(name));
+
+        /// <summary>After the "wasted" screen a dead player comes back at the hospital: full health, no stars.
+        /// Checked between frames (HostRuntime.RunFrame), so every script ticks at least once while the player is dead.</summary>
+        public const int RespawnMs = 10000;
+        static int playerDiedAt = -1;
+
+        internal static void RespawnPlayer()
+        {
+            Ped me = Game.Player.Character;
+            if (me.IsAlive) playerDiedAt = -1;
+            else if (playerDiedAt < 0) playerDiedAt = Game.GameTime;
+            else if (Game.GameTime - playerDiedAt >= RespawnMs)
+            {
+                me.Health = me.MaxHealth;
+                me.Position = new Vector3(340f, -1400f, 30f);
+                Game.Player.WantedLevel = 0;
+            }
+        }
 
         /// <summary>One frame of movement: attached entities follow their holder; ped tasks move peds or the vehicle they drive.</summary>
         internal static void Update(float seconds)
