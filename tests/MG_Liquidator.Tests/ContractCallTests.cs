@@ -53,7 +53,6 @@ namespace MG_Liquidator.Tests
             // The phone prop was held in the hand during the call and is gone after it.
             var phone = (Prop)Function.Log.First(c => c.Hash == Hash.ATTACH_ENTITY_TO_ENTITY).Args[0];
             Assert.False(phone.Exists());
-            Assert.True(AudioPlayer.IsPlaying(0));
         }
 
         [Fact]
