@@ -314,7 +314,7 @@ namespace MG_Liquidator
             if (!player.IsAlive) return;
 
             MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.DisableCellphone = true;
-            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneRing, 0, false);
+            PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneRing);
             if (!player.IsAlive || target.IsDead) {
                 // Here MG_StopPhoneInteraction is used, while later failures call MG_1198 with the
                 // phone prop taken out below, because no prop exists yet at this point.
@@ -325,7 +325,7 @@ namespace MG_Liquidator
             Prop phone = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(player);
             MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(player);
             MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(player);
-            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneBeep, 0, false);
+            PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneBeep);
             if (!player.IsAlive) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
                 return;
@@ -351,14 +351,14 @@ namespace MG_Liquidator
             }
 
             MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(message, duration);
-            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(voiceLine, 0, false);
+            PlayAndWait(voiceLine);
             if (!player.IsAlive) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
                 return;
             }
 
             if (inVehicle) {
-                MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1170_TypeWantedGroupUICheckerVehicleFunctionBipCallAINotifyPlayAnimationExtraActionShowHelpMessageFinderPedvehiclePlayerPedUIExtraActionWantedBipShowHelpMessagePedCallAIVehiclePlayAnimationAICallWantedGroupPlayAnimationTypeWanted_1170(), 0, false);
+                PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1170_TypeWantedGroupUICheckerVehicleFunctionBipCallAINotifyPlayAnimationExtraActionShowHelpMessageFinderPedvehiclePlayerPedUIExtraActionWantedBipShowHelpMessagePedCallAIVehiclePlayAnimationAICallWantedGroupPlayAnimationTypeWanted_1170());
             }
             if (!player.IsAlive) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
@@ -366,8 +366,8 @@ namespace MG_Liquidator
             }
 
             if (!MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Civilian)) {
-                MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(clueAudio, 0, false);
-                MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(clueAudioFollowUp, 0, false);
+                PlayAndWait(clueAudio);
+                PlayAndWait(clueAudioFollowUp);
             }
             if (!player.IsAlive) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
@@ -381,13 +381,13 @@ namespace MG_Liquidator
                 return;
             }
 
-            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneBeep, 0, false);
+            PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneBeep);
             if (!player.IsAlive || target.IsDead) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
                 return;
             }
 
-            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneBeep, 0, false);
+            PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneBeep);
             // The phone is put away on every path that reaches this point, before the last
             // liveness check.
             MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
@@ -403,6 +403,15 @@ namespace MG_Liquidator
             }
         }
         
+        // Plays one briefing clip on channel 0 and waits until it has started and ended, so the
+        // next clip does not cut it off and the checks between the steps come after each clip.
+        private static void PlayAndWait(string clip)
+        {
+            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(clip, 0, false);
+            while (!MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.IsPlaying(0)) Script.Wait(100);
+            while (MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.IsPlaying(0)) Script.Wait(100);
+        }
+
         // Returns the candidate closest to the player
         private static Ped FindClosestTarget(List<Ped> candidates)
         {
