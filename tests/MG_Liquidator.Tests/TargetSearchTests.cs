@@ -1,0 +1,161 @@
+// Issue 5: arrival, target search and briefing, driven through Main's tick.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+using SelnoBex;
+using Xunit;
+using Finder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
+using Guards = MG_Liquidator.MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550;
+using Squads = MG_Liquidator.MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574;
+
+namespace MG_Liquidator.Tests
+{
+    public class TargetSearchTests
+    {
+        static bool Arrived => Finder.MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674;
+        static bool Found => Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found;
+        static List<Ped> GuardList => Guards.MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591;
+        static List<Ped> SquadList => Squads.MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681;
+
+        static void StartContract(Keys difficulty)
+        {
+            HostRun.Start();
+            Game.Player.Character.Position = new Vector3(5000f, 0f, 0f); // far from every contract point
+            HostRun.Call(difficulty);
+            HostRuntime.RunFor(8000);
+            Assert.True(LiquidatorMission.MissionActive);
+        }
+
+        // The centre of the street block holding the contract point lies under 71 m from it, and
+        // the fallback spawn around it falls on the street grid the same way for a given seed.
+        static Ped ArriveAtBlockCentre()
+        {
+            Vector3 t = LiquidatorMission.TargetLocation;
+            Ped player = Game.Player.Character;
+            player.Position = new Vector3((float)Math.Floor(t.X / 100f) * 100f + 50f, (float)Math.Floor(t.Y / 100f) * 100f + 50f, t.Z);
+            return player;
+        }
+
+        static Ped RunUntilFound()
+        {
+            for (int i = 0; i < 600 && !Found; i++) HostRuntime.RunFrame();
+            Assert.True(Found);
+            return SelnoBex.Target.Ped;
+        }
+
+        [Fact]
+        public void ActiveContractEndsInAFoundBriefedTargetWithItsGuards()
+        {
+            GameState.MinEnemies = 2; // Normal at level 0 draws 0 to 2 guards of a Civilian target
+            try
+            {
+                StartContract(Keys.D2);
+                Vector3 point = LiquidatorMission.TargetLocation;
+                Ped player = Game.Player.Character;
+                player.Position = point + new Vector3(85f, 0f, 0f);
+                HostRuntime.RunFor(3000);
+                Assert.False(Arrived);
+                ArriveAtBlockCentre();
+                player.Position += new Vector3(0f, 0f, 40f); // only the ground plane counts
+                Finder.Seed = 1; // a spawn with no special event
+                Ped target = RunUntilFound();
+
+                Assert.Equal(TargetType.Civilian, SelnoBex.Target.Type);
+                Assert.Contains(HostRuntime.Blips, b => b.Entity == target && (int)b.Sprite == 434);
+                Assert.False(LiquidatorMission.TargetBlip.Exists());
+                Assert.Equal(2, GuardList.Count);
+                foreach (Ped guard in GuardList)
+                {
+                    Assert.Contains(guard.Model.ToString(), PedModelLists.BusinessPedModels.Select(m => m.ToLowerInvariant()));
+                    Assert.Contains(guard.Weapons.Current.Hash, WeaponLists.CivilianWeapons);
+                    Assert.NotNull(guard.AttachedBlip);
+                    Assert.True(guard.Position.DistanceTo(target.Position) < 60f);
+                }
+                string noun = Localization.Get(target.Gender == Gender.Male ? "Man" : "Woman");
+                Assert.Contains("[subtitle] ~g~" + PhoneContactScript.ContactName + Localization.Get("YourTargetIs") + noun + ".", HostRuntime.ScreenLines);
+                Assert.Contains(Function.Log, c => c.Hash == Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE);
+                Assert.Equal("", player.Task.Animation); // the call is over: phone put away
+                Assert.False(AudioPlayer.IsPlaying(0)); // after its clips played out
+
+                HostRuntime.RunFrame(); // TargetChecker now runs each tick
+                Assert.StartsWith(Localization.Get("DistanceAbbr"), HostRuntime.LastSubtitle);
+            }
+            finally { GameState.MinEnemies = 0; }
+        }
+
+        [Fact]
+        public void EachContractGetsItsSquadsAndANonCivilianBriefingCarriesTheClue()
+        {
+            for (int contract = 0; contract < 2; contract++)
+            {
+                StartContract(Keys.D3);
+                Statistics.TargetsEliminated = 10; // Hard from level 10 on: one squad wave is certain
+                ArriveAtBlockCentre();
+                RunUntilFound();
+
+                Assert.NotEmpty(Squads.Vehicles);
+                Assert.All(Squads.Vehicles, v => Assert.True(v.Exists()));
+                Assert.NotEmpty(SquadList);
+                string brief = HostRuntime.ScreenLines.Last(l => l.Contains(Localization.Get("YourTargetIs")));
+                if (SelnoBex.Target.Type != TargetType.Civilian)
+                    Assert.Contains(Sounds.MG_1166_AICallCheckerVehiclePedBipWantedWeaponExtraActionUITypeShowHelpMessageFinderCheckerPedVehicleBipPlayAnimationNotifyFinderAIExtraActionAIShowHelpMessageFinderTypeVehicleWeaponAIVehicleUIFinderShowHelpMessageGroupVehicleCall_1166(), brief);
+            }
+        }
+
+        // Seeds of the fallback spawn's draws that give each event, the player at a block centre.
+        [Theory]
+        [InlineData(1, SpecialEvent.None)]
+        [InlineData(3, SpecialEvent.Millionaire)]
+        [InlineData(7, SpecialEvent.BabaYaga)]
+        [InlineData(12, SpecialEvent.Ambush)]
+        public void WithNoAmbientPedOneIsSpawnedWithItsEvent(int seed, SpecialEvent expected)
+        {
+            StartContract(Keys.D2);
+            GameState.CurrentSpecialEvent = SpecialEvent.None;
+            Ped player = ArriveAtBlockCentre();
+            Finder.Seed = seed;
+            Assert.Single(HostRuntime.Entities.OfType<Ped>());
+            Ped target = RunUntilFound();
+
+            Assert.Equal(expected, GameState.CurrentSpecialEvent);
+            if (expected == SpecialEvent.Millionaire)
+            {
+                Vehicle car = target.CurrentVehicle;
+                Assert.Equal("superdiamond", car.Model.ToString());
+                Assert.Equal(VehicleColor.PureGold, car.Mods.PrimaryColor);
+                Assert.Equal("s_m_y_highsec_01", car.Driver.Model.ToString());
+                Assert.Contains(car.Driver, GuardList);
+                return;
+            }
+            Vector3 spawn = target.Task.Destination; // it wanders around where it was spawned
+            Assert.True(spawn.DistanceTo(player.Position) > 50f);
+            Assert.True(World.GetNextPositionOnSidewalk(spawn).DistanceTo(spawn) < 0.01f);
+            if (expected == SpecialEvent.BabaYaga) Assert.Equal(1000, target.MaxHealth);
+        }
+
+        [Fact]
+        public void MalesComeFirst()
+        {
+            StartContract(Keys.D2);
+            Ped player = ArriveAtBlockCentre();
+            World.CreatePed(new Model("a_f_y_tourist_01"), player.Position + new Vector3(60f, 0f, 0f));
+            Ped man = World.CreatePed(new Model("a_m_y_hipster_01"), player.Position + new Vector3(0f, 120f, 0f));
+            Assert.Same(man, RunUntilFound());
+        }
+
+        [Fact]
+        public void TheNearestCandidateFrom50mOnIsTaken()
+        {
+            StartContract(Keys.D2);
+            Ped player = ArriveAtBlockCentre();
+            World.CreatePed(new Model("a_m_y_hipster_01"), player.Position + new Vector3(40f, 0f, 0f));
+            Ped near = World.CreatePed(new Model("a_m_y_hipster_01"), player.Position + new Vector3(0f, -70f, 0f));
+            World.CreatePed(new Model("a_m_y_hipster_01"), player.Position + new Vector3(-110f, 0f, 0f));
+            Assert.Same(near, RunUntilFound());
+        }
+    }
+}
