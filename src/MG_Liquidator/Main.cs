@@ -161,6 +161,8 @@ namespace MG_Liquidator
             Escort.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
             Blips.Cleanup();
             TargetChecker.ResetCheckFlag();
+            SelnoBex.HelicopterSquad.Cleanup();
+            SelnoBex.MarkedTargets.ClearMarkedPeds();
         }
 
         private static void InitializePlayer()
