@@ -250,7 +250,7 @@ namespace SelnoBex
             {
                 // The vehicle blip is added to EntityTracker.Blips so it is removed with the other
                 // tracked blips; the passenger and target blips below are not added there.
-                var moban = BlipHelper.CreateBlip(Vehicle, false, (BlipSprite)326, BlipColor.Red);
+                var moban = TargetBlip = BlipHelper.CreateBlip(Vehicle, false, (BlipSprite)326, BlipColor.Red);
                 {
                     EntityTracker.VehicleBlips.Add(moban);
                 }

@@ -129,6 +129,12 @@ namespace MG_Liquidator.Tests
                 Assert.Equal(VehicleColor.PureGold, car.Mods.PrimaryColor);
                 Assert.Equal("s_m_y_highsec_01", car.Driver.Model.ToString());
                 Assert.Contains(car.Driver, GuardList);
+                // The car's blip is the target's: releasing the target's vehicle deletes it, also
+                // after a kill, when the distance clean-up keeps the tracked vehicles' blips.
+                Blip carBlip = car.AttachedBlip;
+                Assert.True(carBlip.Exists());
+                SelnoBex.Target.Reset();
+                Assert.False(carBlip.Exists());
                 return;
             }
             Vector3 spawn = target.Task.Destination; // it wanders around where it was spawned
