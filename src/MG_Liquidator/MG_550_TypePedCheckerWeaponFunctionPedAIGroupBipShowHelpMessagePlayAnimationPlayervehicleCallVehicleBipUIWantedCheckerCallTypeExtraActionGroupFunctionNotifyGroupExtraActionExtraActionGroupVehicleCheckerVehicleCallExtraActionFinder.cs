@@ -519,7 +519,7 @@ Ped targetPed)
         /// Picks a guard model from the list for the target type. Unknown types use the first list.
         /// Each list must hold at least one entry for the random pick to work.
         /// </summary>
-        private static string GetRandomGuardModel()
+        internal static string GetRandomGuardModel()
         {
             string[] models;
             switch (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type)

@@ -1,7 +1,5 @@
 using GTA;
 using GTA.Math;
-using SelnoBex;
-using Target = SelnoBex.Target;
 
 namespace MG_Liquidator
 {
@@ -19,23 +17,12 @@ namespace MG_Liquidator
         }
 
         /// <summary>
-        /// A ped model from the list for Target.Type, so Type must be set first.
+        /// A ped model from the list for Target.Type, the one its guards are drawn from, so Type
+        /// must be set first.
         /// </summary>
         public static Model RandomModel()
         {
-            string[] models;
-            switch (Target.Type)
-            {
-                case TargetType.Cop: models = PedModelLists.LawPedModels; break;
-                case TargetType.Gangster: models = PedModelLists.GangPedModels; break;
-                case TargetType.Biker: models = PedModelLists.WorkerPedModels; break;
-                case TargetType.Mercenary: models = PedModelLists.MilitaryPedModels; break;
-                case TargetType.Drifter: models = PedModelLists.CriminalPedModels; break;
-                case TargetType.Professional: models = PedModelLists.ContactPedModels; break;
-                case TargetType.Executive: models = PedModelLists.WealthyPedModels; break;
-                default: models = PedModelLists.BusinessPedModels; break;
-            }
-            return new Model(RandomHelper.RandomElement(models));
+            return new Model(MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.GetRandomGuardModel());
         }
 
         /// <summary>
