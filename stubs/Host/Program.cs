@@ -152,6 +152,7 @@ static class Program
         }
         foreach (Blip b in HostRuntime.Blips)
             Console.WriteLine($"blip #{b.Handle} {(b.Entity != null ? "on #" + b.Entity.Handle : "at")} {Pos(b.Position)} sprite {b.Sprite} color {b.Color}{(b.Name != null ? " name " + b.Name : "")}{(b.ShowRoute ? " route" : "")}");
+        if (World.WaypointPosition != Vector3.Zero) Console.WriteLine($"waypoint {Pos(World.WaypointPosition)}");
     }
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);

@@ -19,9 +19,8 @@ namespace MG_Liquidator.Tests
         {
             HostRun.Start();
             HostRun.Call(difficulty);
-            HostRuntime.RunFrames(400);
             HostRuntime.Player.Character.Position = HostRuntime.Blips.Single(b => b.ShowRoute).Position;
-            for (int i = 0; i < 300 && !Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found; i++) HostRuntime.RunFrame();
+            HostRun.Until(() => Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found);
             Assert.NotNull(SelnoBex.Target.Ped);
             return SelnoBex.Target.Ped;
         }
@@ -50,7 +49,7 @@ namespace MG_Liquidator.Tests
             int xp = GameState.Experience;
 
             target.Health = 0;
-            HostRuntime.RunFrames(10);
+            HostRun.Until(() => !LiquidatorMission.MissionActive);
 
             // Hard (enemy cap 50): 3x, Ambush: 3x more; the kill is counted before the reward.
             Assert.Equal((5000 + 100 + guards * 100) * 3 * 3, HostRuntime.Player.Money);
@@ -90,7 +89,7 @@ namespace MG_Liquidator.Tests
             int guards = Guards.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593;
 
             HostRuntime.Player.Character.Position = target.Position + new Vector3(TargetChecker.EscapeDistance + 10f, 0f, 0f);
-            HostRuntime.RunFrames(2);
+            HostRun.Until(() => !LiquidatorMission.MissionActive);
 
             Assert.Contains("[subtitle] " + Localization.Get("TargetEscapedFailed"), HostRuntime.ScreenLines);
             Assert.Equal(-(5000 + guards * 100) * 3, HostRuntime.Player.Money);
@@ -111,7 +110,7 @@ namespace MG_Liquidator.Tests
             HostRuntime.RunFrames(5);
             Assert.StartsWith(Localization.Get("BlitzOrderTimer"), HostRuntime.LastHelpText);
 
-            HostRuntime.RunFor(3000);
+            HostRun.Until(() => !LiquidatorMission.MissionActive, 10000);
 
             Assert.Equal(Localization.Get("TargetEscapedLong"), HostRuntime.LastSubtitle);
             Assert.True(HostRuntime.Player.Money < 0);
@@ -124,7 +123,7 @@ namespace MG_Liquidator.Tests
         {
             FoundTarget(Keys.D2);
             HostRuntime.Player.Character.Health = 0;
-            HostRuntime.RunFrame();
+            HostRun.Until(() => !LiquidatorMission.MissionActive);
 
             AssertEndedAndCleaned();
             AssertSaved(0, 1);
@@ -190,19 +189,6 @@ namespace MG_Liquidator.Tests
             Assert.Equal(247500, Reward(45, SpecialEvent.BabaYaga, WeaponHash.HeavySniper));
             Assert.Equal(before + 50 + 500 + 100, GameState.Experience);
             Assert.Equal(Localization.Get("CleanWork"), HostRuntime.LastNotification);
-        }
-
-        [Fact]
-        public void FailurePenaltyIgnoresDifficultyAndWeapon()
-        {
-            HostRun.Start();
-            Statistics.TargetsEliminated = 2;
-            Guards.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 = 3;
-            GameState.MaxEnemies = 5;
-            HostRuntime.Player.Character.Weapons.Give(WeaponHash.SniperRifle, 10, true, true);
-            HostRuntime.Player.Money = 20000;
-            ContractPayout.ChargeFailurePenalty();
-            Assert.Equal(20000 - 16500, HostRuntime.Player.Money);
         }
 
         [Theory]

@@ -26,12 +26,22 @@ namespace MG_Liquidator.Tests
             HostRuntime.RunFrame();
         }
 
-        /// <summary>Holds the keys one after another, a second apart, then dials the contact.</summary>
+        /// <summary>Holds the keys one after another, a second apart, dials the contact and runs frames until the call is
+        /// over (the phone put away and the cellphone no longer disabled by the call) and the last key is released.</summary>
         public static void Call(params Keys[] keys)
         {
+            int released = HostRuntime.GameTime + keys.Length * 1000;
             for (int i = 0; i < keys.Length; i++) HostRuntime.ScheduleKey(keys[i], HostRuntime.GameTime + 500 + i * 1000, 300);
             CustomiFruit.Dial(PhoneContactScript.ContactName);
-            HostRuntime.RunFrames(2);
+            Until(() => !PhoneContactScript.Phone.IsOpen && !PlayerState.DisableCellphone && HostRuntime.GameTime >= released);
+        }
+
+        /// <summary>Runs frames until done holds, for at most maxMs of game time.</summary>
+        public static void Until(Func<bool> done, int maxMs = 60000)
+        {
+            int end = HostRuntime.GameTime + maxMs;
+            while (!done() && HostRuntime.GameTime < end) HostRuntime.RunFrame();
+            Xunit.Assert.True(done(), "not reached within " + maxMs + " ms of game time");
         }
     }
 }

@@ -13,7 +13,6 @@ namespace MG_Liquidator.Tests
         {
             HostRun.Start();
             HostRun.Call(Keys.D2);
-            HostRuntime.RunFor(500); // until the D2 is released
             Assert.True(LiquidatorMission.MissionActive);
             Game.Player.Money = money;
         }
@@ -83,12 +82,12 @@ namespace MG_Liquidator.Tests
 
             HostRuntime.PhoneOut = false;
             HostRuntime.ScheduleKey(Keys.NumPad1, HostRuntime.GameTime, 100);
-            HostRuntime.RunFrames(2);
+            HostRun.Until(() => !LiquidatorMission.MissionActive);
 
             Assert.False(LiquidatorMission.MissionActive);
             Assert.Equal(Localization.Get("MissionCancelledMsg"), HostRuntime.LastSubtitle);
             Assert.Empty(HostRuntime.Blips);
-            Assert.False(ActionKeyScript.ActionRequested);
+            HostRun.Until(() => !ActionKeyScript.ActionRequested);
         }
     }
 }

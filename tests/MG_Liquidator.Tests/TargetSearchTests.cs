@@ -42,8 +42,7 @@ namespace MG_Liquidator.Tests
 
         static Ped RunUntilFound()
         {
-            for (int i = 0; i < 600 && !Found; i++) HostRuntime.RunFrame();
-            Assert.True(Found);
+            HostRun.Until(() => Found);
             return SelnoBex.Target.Ped;
         }
 
