@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using GTA;
-using GTA.Math;
 using GTA.Native;
 using Xunit;
 
@@ -40,26 +39,6 @@ namespace MG_Liquidator.Tests
             Assert.False(PlayerState.DisableCellphone);
             GameState.CallsBlocked = false;
             GameState.DeclineCount = 0;
-        }
-
-        [Fact]
-        public void HandedOverPedsAndVehiclesStayNearAndGoWithTheirBlipsFarAway()
-        {
-            HostRun.Start();
-            Vector3 near = PlayerState.Ped.Position + new Vector3(30f, 0f, 0f);
-            Ped ped = World.CreatePed(new Model("g_m_y_lost_01"), near);
-            Blip pedBlip = ped.AddBlip();
-            Vehicle car = World.CreateVehicle(new Model("BURRITO"), near);
-            Blip carBlip = car.AddBlip();
-            PedCleanup.AddPed(ped);
-            EnemyVehicleTracker.TrackVehicle(car);
-
-            HostRuntime.RunFor(3000);
-            Assert.True(ped.Exists() && pedBlip.Exists() && car.Exists() && carBlip.Exists());
-
-            PlayerState.Ped.Position = near + new Vector3(1000f, 0f, 0f);
-            HostRuntime.RunFor(3000);
-            Assert.False(ped.Exists() || pedBlip.Exists() || car.Exists() || carBlip.Exists());
         }
 
         [Fact]

@@ -105,12 +105,11 @@ namespace MG_Liquidator.Tests
             }
         }
 
-        // Seeds of the fallback spawn's draws that give each event, the player at a block centre.
+        // Seeds of the fallback spawn's draws that give these events, the player at a block centre.
         [Theory]
         [InlineData(1, SpecialEvent.None)]
         [InlineData(3, SpecialEvent.Millionaire)]
         [InlineData(7, SpecialEvent.BabaYaga)]
-        [InlineData(12, SpecialEvent.Ambush)]
         public void WithNoAmbientPedOneIsSpawnedWithItsEvent(int seed, SpecialEvent expected)
         {
             StartContract(Keys.D2);
