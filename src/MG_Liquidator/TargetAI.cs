@@ -10,7 +10,8 @@ namespace MG_Liquidator
     /// <summary>
     /// The found target's state during a contract. Until it is alerted the target watches for the
     /// player itself (guards and squads do the same through TargetAwareness); once TargetAlerted is
-    /// set, it reacts once by its Behavior.
+    /// set, it reacts by its Behavior and keeps to that reaction, taking it up again whenever
+    /// something (an extra action's phone call) has cleared its task.
     /// </summary>
     public class TargetAI : Script
     {
@@ -19,9 +20,9 @@ namespace MG_Liquidator
         public static bool IsFleeing { get; private set; }
 
         /// <summary>
-        /// True while a contract's target is found, exists and lives.
+        /// The chase: true once the target has been alerted, while it is not aborted.
         /// </summary>
-        public static bool IsRunning => TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found && !IsAborted;
+        public static bool IsRunning => TargetAlerted && !IsAborted;
 
         /// <summary>
         /// True when no contract is active or the target ped is gone or dead.
@@ -37,36 +38,39 @@ namespace MG_Liquidator
 
         private void OnTick(object sender, EventArgs e)
         {
-            if (!IsRunning) return;
+            if (!TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found || IsAborted) return;
             if (!TargetAlerted)
             {
                 TargetAwareness.CheckSpotted(Target.Ped);
             }
-            else if (!reacted)
+            else
             {
                 React(Target.Ped);
             }
         }
 
+        /// <summary>
+        /// Sets the reaction going, and sets it going again once the target's task no longer runs.
+        /// </summary>
         private static void React(Ped target)
         {
-            reacted = true;
             Ped player = PlayerState.Ped;
-            MG_Log.Write($"Target alerted: reaction={Target.Behavior}");
+            if (!reacted) MG_Log.Write($"Target alerted: reaction={Target.Behavior}");
             switch (Target.Behavior)
             {
                 case Behavior.Fight:
-                    target.Task.Combat(player, TaskCombatFlags.None, (TaskThreatResponseFlags)16);
+                    if (!target.IsInCombat) target.Task.Combat(player, TaskCombatFlags.None, (TaskThreatResponseFlags)16);
                     break;
                 case Behavior.Stay:
                     // The target keeps its current task and ignores the threat.
-                    Function.Call(Hash.SET_BLOCKING_OF_NON_TEMPORARY_EVENTS, target, true);
+                    if (!reacted) Function.Call(Hash.SET_BLOCKING_OF_NON_TEMPORARY_EVENTS, target, true);
                     break;
                 default:
-                    target.Task.FleeFrom(player, -1);
+                    if (!target.IsFleeing) target.Task.FleeFrom(player, -1);
                     IsFleeing = true;
                     break;
             }
+            reacted = true;
         }
 
         public static void Cleanup()

@@ -25,7 +25,7 @@ namespace MG_Liquidator.Tests
             return SelnoBex.Target.Ped;
         }
 
-        static void AssertEndedAndCleaned()
+        internal static void AssertEndedAndCleaned()
         {
             Assert.False(LiquidatorMission.MissionActive);
             Assert.Equal(ContractStatus.None, GameState.ActiveStage);
@@ -33,7 +33,7 @@ namespace MG_Liquidator.Tests
             Assert.DoesNotContain(HostRuntime.Blips, b => b.ShowRoute || b.Name == Localization.Get("TargetName"));
         }
 
-        static void AssertSaved(int eliminated, int started)
+        internal static void AssertSaved(int eliminated, int started)
         {
             string ini = File.ReadAllText(Ini);
             Assert.Contains($"TargetsEliminated = {eliminated}", ini);
@@ -76,28 +76,6 @@ namespace MG_Liquidator.Tests
             HostRuntime.Reset();
             HostRuntime.CreateScripts(typeof(Main).Assembly);
             Assert.Equal(1, GameState.Level);
-        }
-
-        [Fact]
-        public void FleeingTargetBeyondEscapeDistanceFailsWithPenalty()
-        {
-            Ped target = FoundTarget(Keys.D2);
-            SelnoBex.Target.Behavior = SelnoBex.Behavior.Flee;
-            TargetAI.TargetAlerted = true;
-            HostRuntime.RunFrames(2);
-            Assert.True(TargetAI.IsFleeing);
-            int guards = Guards.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593;
-
-            HostRuntime.Player.Character.Position = target.Position + new Vector3(TargetChecker.EscapeDistance + 10f, 0f, 0f);
-            HostRun.Until(() => !LiquidatorMission.MissionActive);
-
-            Assert.Contains("[subtitle] " + Localization.Get("TargetEscapedFailed"), HostRuntime.ScreenLines);
-            Assert.Equal(-(5000 + guards * 100) * 3, HostRuntime.Player.Money);
-            AssertEndedAndCleaned();
-            Assert.Empty(HostRuntime.Blips);
-            Assert.All(HostRuntime.Entities, e => Assert.True(e == HostRuntime.Player.Character || e == target, e.Model.ToString()));
-            AssertSaved(0, 1);
-            Assert.False(TargetAI.IsFleeing);
         }
 
         [Fact]

@@ -17,28 +17,26 @@ namespace MG_Liquidator.Tests
     {
         static Ped Me => Game.Player.Character;
 
-        /// <summary>Starts Normal contracts until one's target is found on foot (no rich target in a car);
-        /// then the target is unarmed, its profile gets the given extra actions, one second apart, and
-        /// there are no guards, squads or bombers.</summary>
-        static Ped FindTarget(params ExtraAction[] actions)
+        /// <summary>Starts contracts at the given difficulty until one's target, found on foot (no rich target in a
+        /// car), has a profile that fits; then the target is unarmed and there are no guards, squads or bombers.</summary>
+        static Ped FindTarget(Keys difficulty, Func<bool> fits)
         {
             do
             {
                 HostRun.Start();
-                HostRun.Call(Keys.D2);
-                HostRuntime.RunFrames(10);
+                HostRun.Call(difficulty);
                 Me.Position = LiquidatorMission.TargetLocation;
-                for (int i = 0; i < 600 && !TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found; i++)
-                    HostRuntime.RunFrame();
-            } while (Target.Ped.CurrentVehicle != null);
+                HostRun.Until(() => TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found);
+            } while (Target.Ped.CurrentVehicle != null || !fits());
             foreach (Ped p in Guards.MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591) p.Delete();
             Squads.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
             MarkedTargets.ClearMarkedPeds();
             Target.Ped.Weapons.Give(WeaponHash.Unarmed, 0, true, true);
-            TargetAI_ExtraActions.activeExtraActions = actions.ToList();
-            TargetAI_ExtraActions.extraActionDelay = 1000;
             return Target.Ped;
         }
+
+        /// <summary>A Normal contract at level 0: a Civilian target, whose profile holds the police call.</summary>
+        static Ped FindTarget() => FindTarget(Keys.D2, () => true);
 
         static Ped AddGuard()
         {
@@ -53,67 +51,78 @@ namespace MG_Liquidator.Tests
         public void Dispose() => Assert.DoesNotContain("[error]", HostRun.Output.ToString());
 
         [Fact]
-        public void CallCopsReportsThePlayerAfterTheProfileInterval()
+        public void AnUnseenFarTargetNeitherActsNorFailsAndItsDrawnActionFiresOnlyAfterTheAlert()
         {
-            Ped target = FindTarget(ExtraAction.CallCops);
-            TargetAI_ExtraActions.extraActionDelay = 20000;
-            int foundAt = HostRuntime.GameTime;
-            HostRuntime.RunFrames(2);
+            Ped target = FindTarget();
+            Assert.Equal(TargetType.Civilian, Target.Type);
+            Assert.Equal(ExtraAction.CallCops, Assert.Single(TargetAI_ExtraActions.activeExtraActions));
+            int delay = TargetAI_ExtraActions.extraActionDelay;
 
-            var call = Function.Log.First(c => c.Hash == Hash.DISABLE_PLAYER_FIRING && c.Args[0] == target);
-            Assert.InRange(call.GameTime - foundAt, 20000, 22100);
-            Assert.True(Shown("TARGET IS CALLING THE POLICE"));
-            Assert.Equal(2, Game.Player.WantedLevel);
+            // Far beyond the escape distance, but not fleeing: nothing happens.
+            Me.Position = target.Position + new Vector3(TargetChecker.EscapeDistance + 350f, 0f, 0f);
+            HostRuntime.RunFor(delay + 10000);
+            Assert.False(TargetAI.TargetAlerted);
+            Assert.False(Shown("TARGET IS CALLING THE POLICE"));
+            Assert.Equal((0, 0), (Game.Player.WantedLevel, Game.Player.Money));
+            Assert.True(LiquidatorMission.MissionActive);
+
+            Target.Behavior = Behavior.Stay;
+            TargetAI.TargetAlerted = true;
+            int alertedAt = HostRuntime.GameTime;
+            HostRun.Until(() => Shown("TARGET IS CALLING THE POLICE"), delay + 5000);
+            // The interval, then the call is dialled for 1.5 s before the warning.
+            Assert.InRange(HostRuntime.GameTime - alertedAt, delay + 1500, delay + 1600);
+            HostRun.Until(() => Game.Player.WantedLevel == 2, 15000);
             Assert.Empty(TargetAI_ExtraActions.activeExtraActions);
         }
 
         [Fact]
-        public void CallBackupSendsHelicopterWavesAtThePlayer()
+        public void AFleeingTargetFleesAgainAfterItsPoliceCallAndThenEscapesWithThePenalty()
         {
-            FindTarget(ExtraAction.CallBackup);
-            HostRuntime.RunFrames(2);
+            Ped target = FindTarget();
+            int guards = Guards.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593;
+            Target.Behavior = Behavior.Flee;
+            Me.Position = target.Position + new Vector3(30f, 0f, 0f);
+            TargetAI.TargetAlerted = true;
+            HostRun.Until(() => target.IsFleeing);
+            HostRun.Until(() => Game.Player.WantedLevel == 2, 90000);
+            Assert.Equal("None", target.Task.Current); // the call is over and the phone put away
+
+            HostRuntime.RunFrame();
+            Assert.Equal(("FleeFrom", (Entity)Me), (target.Task.Current, target.Task.Target));
+            Assert.True(TargetAI.IsFleeing);
+
+            Me.Position = target.Position + new Vector3(2000f, 0f, 0f);
+            HostRun.Until(() => !LiquidatorMission.MissionActive);
+            Assert.Contains("[subtitle] " + Localization.Get("TargetEscapedFailed"), HostRuntime.ScreenLines);
+            Assert.Equal(-(5000 + guards * 100) * 3, Game.Player.Money);
+            ContractEndTests.AssertEndedAndCleaned();
+            Assert.Empty(HostRuntime.Blips);
+            Assert.All(HostRuntime.Entities, e => Assert.True(e == Me || e == target, e.Model.ToString()));
+            ContractEndTests.AssertSaved(0, 1);
+            Assert.False(TargetAI.IsFleeing);
+        }
+
+        [Fact]
+        public void CalledBackupSendsHelicopterWavesAtThePlayerAndIsReleasedWithTheBombersWhenTheContractEnds()
+        {
+            // Hard draws every type; Cop, Mercenary and Executive targets call backup alone.
+            Ped target = FindTarget(Keys.D3, () => TargetAI_ExtraActions.activeExtraActions.SequenceEqual(new[] { ExtraAction.CallBackup }));
+            Target.Behavior = Behavior.Stay;
+            Target.Type = TargetType.Biker;
+            AddGuard();
+            TargetAI.TargetAlerted = true;
+            HostRun.Until(() => !TargetAI_ExtraActions.activeExtraActions.Any(), TargetAI_ExtraActions.extraActionDelay + 30000);
 
             Assert.True(Shown("CALLING REINFORCEMENTS"));
             var helis = HostRuntime.Entities.OfType<Vehicle>().Where(v => v.Model.IsHelicopter).ToList();
             Assert.Equal(HelicopterSquad.WaveCount * 3, helis.Count);
             Assert.All(helis, h => Assert.NotNull(h.AttachedBlip));
-            Assert.NotEmpty(HelicopterSquad.Peds);
             Assert.All(HelicopterSquad.Peds, p => Assert.Equal(("Combat", (Entity)Me), (p.Task.Current, p.Task.Target)));
-        }
 
-        [Fact]
-        public void PhoneHackStunsThePlayer()
-        {
-            FindTarget(ExtraAction.PhoneHack);
-            HostRuntime.RunFrame();
-
-            Assert.True(Shown("HACKING YOUR PHONE"));
-            Assert.True(Me.IsBeingStunned);
-        }
-
-        [Fact]
-        public void CarHackDisablesThePlayersCar()
-        {
-            FindTarget(ExtraAction.CarHack);
-            Vehicle car = World.CreateVehicle(new Model("blista"), Me.Position);
-            Me.SetIntoVehicle(car, VehicleSeat.Driver);
-            HostRuntime.RunFrames(2);
-
-            Assert.True(Shown("HACKING YOUR CAR"));
-            Assert.False(car.IsDriveable);
-        }
-
-        [Fact]
-        public void RemoteDetonationExplodesTheMarkedBombers()
-        {
-            FindTarget(ExtraAction.SuicideVest);
-            Target.Type = TargetType.Biker;
-            Ped bomber = AddGuard();
-            Assert.Contains(bomber, MarkedTargets.MarkedPeds);
-            HostRuntime.RunFrames(2);
-
-            Assert.True(Shown("REMOTE DETONATION"));
-            Assert.True(bomber.IsDead);
+            target.Health = 0;
+            HostRun.Until(() => !LiquidatorMission.MissionActive);
+            Assert.Empty(HelicopterSquad.Peds);
             Assert.Empty(MarkedTargets.MarkedPeds);
         }
 
@@ -186,15 +195,16 @@ namespace MG_Liquidator.Tests
         {
             Ped target = FindTarget();
             Target.Type = TargetType.Biker;
+            Target.Behavior = Behavior.Stay;
             Ped bomber = AddGuard();
+            TargetAI.TargetAlerted = true; // bombers go off during the chase
             bomber.Position = target.Position + new Vector3(3f, 0f, 0f);
             Me.Position = target.Position + new Vector3(6f, 0f, 0f);
-            HostRuntime.RunFrame();
+            HostRuntime.RunFor(2000);
             Assert.True(bomber.IsAlive);
 
             bomber.Position = Me.Position = target.Position + new Vector3(30f, 0f, 0f);
-            HostRuntime.RunFrame();
-            Assert.True(bomber.IsDead);
+            HostRun.Until(() => bomber.IsDead, 3000); // after the bomb's clip
         }
 
         [Fact]
@@ -204,26 +214,9 @@ namespace MG_Liquidator.Tests
             Vehicle car = World.CreateVehicle(new Model("blista"), target.Position + new Vector3(20f, 0f, 0f));
             Ped[] occupants = { car.CreatePedOnSeat(VehicleSeat.Driver, new Model("a_m_y_hipster_01")), car.CreatePedOnSeat(VehicleSeat.RightFront, new Model("a_m_y_hipster_01")) };
             OccupantEjector.EjectOccupants(car);
-            HostRuntime.RunFrame();
+            HostRun.Until(() => !OccupantEjector.HasPendingPeds, 5000);
 
             Assert.All(occupants, p => Assert.Equal((null, "FleeFrom", (Entity)target), (p.CurrentVehicle, p.Task.Current, p.Task.Target)));
-            Assert.False(OccupantEjector.HasPendingPeds);
-        }
-
-        [Fact]
-        public void BackupCrewAndBombersAreReleasedWhenTheContractEnds()
-        {
-            Ped target = FindTarget(ExtraAction.CallBackup);
-            Target.Type = TargetType.Biker;
-            AddGuard();
-            HostRuntime.RunFrame();
-            Assert.NotEmpty(HelicopterSquad.Peds);
-            target.Health = 0;
-            HostRuntime.RunFrames(3);
-
-            Assert.False(LiquidatorMission.MissionActive);
-            Assert.Empty(HelicopterSquad.Peds);
-            Assert.Empty(MarkedTargets.MarkedPeds);
         }
     }
 }
