@@ -338,12 +338,13 @@ public class LiquidatorMission : Script
 
     /// <summary>
     /// Starts a new contract from the contact's menu: the accept half of the call, then the
-    /// contract itself.
+    /// contract itself, only when the accept half got to its end (it returns early, with
+    /// AwaitingArrival unset, when the player dies during the call).
     /// </summary>
     public static void MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248()
     {
         AcceptMission();
-        StartMission();
+        if (AwaitingArrival) StartMission();
     }
 
     /// <summary>

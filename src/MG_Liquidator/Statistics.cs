@@ -4,7 +4,8 @@ namespace MG_Liquidator
 {
     /// <summary>
     /// The player's saved progress. TargetsEliminated is also the level the rest of the mod reads.
-    /// Both counters live in the settings file, section "Statistics".
+    /// Both counters and the experience (GameState.Experience, which gives the rank) live in the
+    /// settings file, section "Statistics".
     /// </summary>
     public static class Statistics
     {
@@ -15,8 +16,8 @@ namespace MG_Liquidator
         public static int MissionsStarted { get; set; }
 
         /// <summary>
-        /// Logs how the contract ended and saves the counters; the counters themselves are
-        /// changed by the callers (a kill is counted before this runs).
+        /// Logs how the contract ended and saves the counters and the experience; they are changed
+        /// by the callers (a kill is counted and paid before this runs).
         /// </summary>
         public static void RecordOutcome(MissionOutcome outcome)
         {
@@ -24,6 +25,7 @@ namespace MG_Liquidator
             ScriptSettings file = ScriptSettings.Load(Settings.FilePath);
             file.SetValue("Statistics", "TargetsEliminated", TargetsEliminated);
             file.SetValue("Statistics", "MissionsStarted", MissionsStarted);
+            file.SetValue("Statistics", "Experience", GameState.Experience);
             file.Save();
         }
 
@@ -32,6 +34,7 @@ namespace MG_Liquidator
             ScriptSettings file = ScriptSettings.Load(Settings.FilePath);
             TargetsEliminated = file.GetValue("Statistics", "TargetsEliminated", 0);
             MissionsStarted = file.GetValue("Statistics", "MissionsStarted", 0);
+            GameState.Experience = file.GetValue("Statistics", "Experience", 0);
         }
     }
 }

@@ -99,10 +99,10 @@ namespace MG_Liquidator.Tests
         }
 
         [Theory]
-        [InlineData("easy", 5)]
-        [InlineData("NORMAL", 15)]
-        [InlineData("Hard", 50)]
-        public void QuickModeFromTheSettingsFileSkipsTheMenu(string value, int maxEnemies)
+        [InlineData("easy", 5, 1, 5, 1)]
+        [InlineData("NORMAL", 15, 2, 15, 3)]
+        [InlineData("Hard", 50, 10, 100, 15)]
+        public void QuickModeFromTheSettingsFileSkipsTheMenu(string value, int maxEnemies, int maxVehicles, int maxVehicleChance, int maxTargets)
         {
             Start();
             File.WriteAllText(Ini, "[Settings]\nQuickModeDifficulty = " + value + "\n");
@@ -110,8 +110,22 @@ namespace MG_Liquidator.Tests
             HostRun.Call();
             File.Delete(Ini);
             Assert.DoesNotContain(HostRuntime.ScreenLines, l => l.Contains("Select contract"));
-            Assert.Equal(maxEnemies, GameState.MaxEnemies);
+            Assert.Equal((maxEnemies, maxVehicles, maxVehicleChance, maxTargets), (GameState.MaxEnemies, GameState.MaxVehicles, GameState.MaxVehicleChance, GameState.MaxTargets));
             Assert.True(LiquidatorMission.MissionActive);
+        }
+
+        [Fact]
+        public void APlayerDeadDuringTheCallGetsNoContract()
+        {
+            Start();
+            HostRuntime.ScheduleKey(Keys.D2, HostRuntime.GameTime + 500, 300);
+            CustomiFruit.Dial(PhoneContactScript.ContactName);
+            HostRuntime.Player.Character.Health = 0;
+            HostRuntime.RunFor(2000);
+
+            Assert.False(LiquidatorMission.MissionActive);
+            Assert.Equal(0, Statistics.MissionsStarted);
+            Assert.Empty(HostRuntime.Blips);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace MG_Liquidator.Tests
         const string Ini = "scripts/MG_Liquidator.ini";
 
         /// <summary>Starts the mod, takes a contract at the given difficulty, drives to the spot and waits for the briefed target.</summary>
-        static Ped FoundTarget(Keys difficulty)
+        internal static Ped FoundTarget(Keys difficulty)
         {
             HostRun.Start();
             HostRun.Call(difficulty);
@@ -67,15 +67,17 @@ namespace MG_Liquidator.Tests
             Assert.Empty(HostRuntime.Blips);
             Assert.All(HostRuntime.Entities, e => Assert.True(e == HostRuntime.Player.Character || e == target, e.Model.ToString()));
 
-            // A new call starts a new contract; the next start loads the saved level.
-            HostRun.Call(Keys.D1);
-            Assert.True(LiquidatorMission.MissionActive);
-            Assert.Equal(2, Statistics.MissionsStarted);
+            // The next start loads the saved level and experience, which the contact's menu shows; a
+            // new call starts a new contract.
             Statistics.TargetsEliminated = 0;
-            LiquidatorMission.MissionActive = false;
+            GameState.Experience = 0;
             HostRuntime.Reset();
             HostRuntime.CreateScripts(typeof(Main).Assembly);
             Assert.Equal(1, GameState.Level);
+            HostRun.Call(Keys.D1);
+            Assert.Contains(HostRuntime.ScreenLines, l => l.Contains($"Rank: {Localization.Get("RankRookie")} | Exp: {xp + 250} |"));
+            Assert.True(LiquidatorMission.MissionActive);
+            Assert.Equal(2, Statistics.MissionsStarted);
         }
 
         [Fact]
@@ -154,18 +156,16 @@ namespace MG_Liquidator.Tests
         [InlineData(SpecialEvent.Millionaire, 5, 300)]
         public void SpecialEventsMultiplyTheRewardAndAddExperience(SpecialEvent ev, int mult, int xp)
         {
-            int before = GameState.Experience;
             Assert.Equal(5500 * mult, Reward(15, ev, WeaponHash.Pistol));
-            Assert.Equal(before + 50 + xp, GameState.Experience);
+            Assert.Equal(50 + xp, GameState.Experience); // the start loaded no saved experience
         }
 
         [Fact]
         public void SniperKillAddsHalfAfterTheEventMultiplier()
         {
-            int before = GameState.Experience;
             // The worked example: (5000 + 200 + 300) * 3 * 10 * 1.5.
             Assert.Equal(247500, Reward(45, SpecialEvent.BabaYaga, WeaponHash.HeavySniper));
-            Assert.Equal(before + 50 + 500 + 100, GameState.Experience);
+            Assert.Equal(50 + 500 + 100, GameState.Experience);
             Assert.Equal(Localization.Get("CleanWork"), HostRuntime.LastNotification);
         }
 

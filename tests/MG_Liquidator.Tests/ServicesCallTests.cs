@@ -56,6 +56,18 @@ namespace MG_Liquidator.Tests
         }
 
         [Fact]
+        public void GpsWithAFoundTargetSetsTheWaypointAtTheTarget()
+        {
+            Ped target = ContractEndTests.FoundTarget(Keys.D2);
+            Game.Player.Money = 3000;
+
+            HostRun.Call(Keys.D2);
+
+            Assert.Equal(1000, Game.Player.Money);
+            Assert.True(World.WaypointPosition.DistanceTo(target.Position) < 20f); // the target walks on after the tip
+        }
+
+        [Fact]
         public void ClosingTheServicesRunsTheCancelStepThatCleansTheContract()
         {
             StartContract(9000);
@@ -88,6 +100,19 @@ namespace MG_Liquidator.Tests
             Assert.Equal(Localization.Get("MissionCancelledMsg"), HostRuntime.LastSubtitle);
             Assert.Empty(HostRuntime.Blips);
             HostRun.Until(() => !ActionKeyScript.ActionRequested);
+        }
+
+        [Fact]
+        public void ActionKeyAfterTheBriefingKeepsTheContract()
+        {
+            Ped target = ContractEndTests.FoundTarget(Keys.D2);
+            target.AttachedBlip.Delete();
+            HostRuntime.ScheduleKey(Keys.NumPad1, HostRuntime.GameTime, 100);
+            HostRuntime.RunFrames(2);
+
+            Assert.True(LiquidatorMission.MissionActive);
+            Assert.NotNull(target.AttachedBlip); // marked again
+            Assert.False(ActionKeyScript.ActionRequested);
         }
     }
 }
