@@ -130,10 +130,9 @@ namespace GTA
             if (weaponAsset.Hash == (int)WeaponHash.StunGun) hit.stunnedUntil = Game.GameTime + 3000;
         }
 
-        /// <summary>Recorded in HostRuntime.Markers for the current frame.</summary>
+        /// <summary>Draws nothing: there is no renderer here, so a marker leaves no trace.</summary>
         public static void DrawMarker(MarkerType type, Vector3 pos, Vector3 dir, Vector3 rot, Vector3 scale, Color color,
-            bool bobUpAndDown = false, bool faceCamera = false, bool rotateY = false, string textueDict = null, string textureName = null, bool drawOnEntity = false)
-            => HostRuntime.Markers.Add((type, pos));
+            bool bobUpAndDown = false, bool faceCamera = false, bool rotateY = false, string textueDict = null, string textureName = null, bool drawOnEntity = false) { }
 
         /// <summary>The script camera being rendered; null means the gameplay camera. No script creates cameras here.</summary>
         public static Camera RenderingCamera { get; set; }
