@@ -69,14 +69,8 @@ namespace GTA
 
         public bool IsAttachedTo(Entity entity) => attachedTo == entity;
 
-        /// <summary>Entities this one passes through.</summary>
-        internal readonly HashSet<Entity> noCollision = new HashSet<Entity>();
-
-        public void SetNoCollision(Entity entity, bool toggle)
-        {
-            if (toggle) noCollision.Add(entity);
-            else noCollision.Remove(entity);
-        }
+        /// <summary>No-op: the world has no collisions, so there is nothing to switch off.</summary>
+        public void SetNoCollision(Entity entity, bool toggle) { }
 
         public void Detach() => attachedTo = null;
 
@@ -151,6 +145,7 @@ namespace GTA
         public bool IsFalling => false;
         public bool IsInParachuteFreeFall => false;
         public bool IsInCover => false;
+        public bool IsAimingFromCover => false;
         public bool IsBeingJacked => false;
         public bool IsInjured => IsDead;
         public bool IsOnFoot => CurrentVehicle == null;
@@ -166,17 +161,12 @@ namespace GTA
         public bool IsRunning => IsAlive && IsOnFoot && Task.Speed >= 3f;
         public bool IsWalking => IsAlive && IsOnFoot && Task.Speed > 0f && Task.Speed < 3f;
 
-        /// <summary>Only the player aims: while the right mouse button is held with a weapon out.</summary>
-        public bool IsAiming => this == Game.Player.Character && Game.Player.IsAiming;
-        public bool IsAimingFromCover => IsAiming && IsInCover;
-
         public void SetIntoVehicle(Vehicle vehicle, VehicleSeat seat)
         {
             CurrentVehicle?.seats.Remove(CurrentVehicle.SeatOf(this));
             CurrentVehicle = null;
             if (vehicle == null || !vehicle.Exists()) return;
-            if (seat == VehicleSeat.Any) seat = vehicle.FreeSeats().DefaultIfEmpty(VehicleSeat.None).First();
-            if (seat == VehicleSeat.None || !vehicle.HasSeat(seat)) return;
+            if (!vehicle.HasSeat(seat)) return;
             if (vehicle.seats.TryGetValue(seat, out Ped old)) old.CurrentVehicle = null;
             vehicle.seats[seat] = this;
             CurrentVehicle = vehicle;
@@ -214,7 +204,6 @@ namespace GTA
         public bool IsDriveable => IsAlive && engineHealth > 0f;
         public Ped Driver => seats.TryGetValue(VehicleSeat.Driver, out Ped p) ? p : null;
         public Ped[] Occupants => seats.OrderBy(s => s.Key).Select(s => s.Value).ToArray();
-        public Ped[] Passengers => seats.Where(s => s.Key != VehicleSeat.Driver).OrderBy(s => s.Key).Select(s => s.Value).ToArray();
 
         /// <summary>Seat count by class: bikes and planes have two, everything else four.</summary>
         internal int SeatCount => Model.IsBike || Model.IsPlane ? 2 : 4;
@@ -310,7 +299,6 @@ namespace GTA
         public int Handle { get; }
         public Ped Leader { get; private set; }
         public Formation Formation { get; set; }
-        internal float Spacing { get; set; } = -1f;
 
         /// <summary>The leader counts as a member, as after SET_PED_AS_GROUP_LEADER in the game.</summary>
         public bool Contains(Ped ped) => ped != null && (Leader == ped || members.Contains(ped));

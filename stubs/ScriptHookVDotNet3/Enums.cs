@@ -3,11 +3,11 @@ using System;
 
 namespace GTA
 {
-    public enum BlipColor { White = 0, Red = 1, Green = 2, Blue = 3, Yellow = 5 }
+    public enum BlipColor { Red = 1, Yellow = 5 }
 
     public enum BlipSprite { Standard = 1 }
 
-    public enum VehicleSeat { None = -3, Any = -2, Driver = -1, RightFront = 0, LeftRear = 1, RightRear = 2 }
+    public enum VehicleSeat { None = -3, Driver = -1, RightFront = 0, LeftRear = 1, RightRear = 2 }
 
     public enum ExplosionType { PlaneRocket = 9 }
 
@@ -21,23 +21,22 @@ namespace GTA
 
     public enum Formation { Default = 0, Circle1 = 1, Circle2 = 2, Line = 3 }
 
-    public enum FiringPattern : uint { Default = 0 }
+    public enum FiringPattern : uint { }
 
-    public enum Control { Attack = 24, Aim = 25 }
+    public enum Control { }
 
     public enum TaskCombatFlags { None = 0 }
 
     public enum TaskThreatResponseFlags { None = 0 }
 
-    public enum WeaponComponentHash : uint { Invalid = 0, AtArAfGrip = 0x15E25BAFU, AtArFlsh = 0xE5102640U, AtPiFlsh = 0x95BDDE17U, AtPiSupp = 0xE888439DU, AtScopeMacro02 = 0xA37B4DD9U, AtScopeMedium = 0x1A394FAEU, AtSrSupp = 0x49B4261BU }
+    public enum WeaponComponentHash : uint { AtArAfGrip = 0x15E25BAFU, AtArFlsh = 0xE5102640U, AtPiFlsh = 0x95BDDE17U, AtPiSupp = 0xE888439DU, AtScopeMacro02 = 0xA37B4DD9U, AtScopeMedium = 0x1A394FAEU, AtSrSupp = 0x49B4261BU }
 
     [Flags]
-    public enum AnimationFlags { None = 0, StayInEndFrame = 2, UpperBodyOnly = 16, AllowRotation = 32 }
+    public enum AnimationFlags { StayInEndFrame = 2, UpperBodyOnly = 16, AllowRotation = 32 }
 
     [Flags]
     public enum VehicleDrivingFlags : uint
     {
-        None = 0,
         StopForVehicles = 1,
         StopForPeds = 2,
         SwerveAroundAllVehicles = 4,

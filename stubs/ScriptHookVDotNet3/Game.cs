@@ -47,7 +47,6 @@ namespace GTA
             Wanted = new Wanted();
         }
 
-        public int Handle => 0;
         public Ped Character { get; }
         public int Money { get; set; }
         public Wanted Wanted { get; }

@@ -28,7 +28,6 @@ namespace GTA.Math
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.X, -a.Y, -a.Z);
         public static Vector3 operator *(Vector3 a, float f) => new Vector3(a.X * f, a.Y * f, a.Z * f);
-        public static Vector3 operator *(float f, Vector3 a) => a * f;
         public static Vector3 operator /(Vector3 a, float f) => new Vector3(a.X / f, a.Y / f, a.Z / f);
         public static bool operator ==(Vector3 a, Vector3 b) => a.Equals(b);
         public static bool operator !=(Vector3 a, Vector3 b) => !a.Equals(b);
@@ -40,7 +39,7 @@ namespace GTA.Math
         public override string ToString() => $"X:{X:0.##} Y:{Y:0.##} Z:{Z:0.##}";
     }
 
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float X, Y;
 
@@ -51,12 +50,5 @@ namespace GTA.Math
         public static float Distance(Vector2 a, Vector2 b) => (a - b).Length();
 
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.X - b.X, a.Y - b.Y);
-        public static bool operator ==(Vector2 a, Vector2 b) => a.Equals(b);
-        public static bool operator !=(Vector2 a, Vector2 b) => !a.Equals(b);
-
-        public bool Equals(Vector2 o) => X == o.X && Y == o.Y;
-        public override bool Equals(object obj) => obj is Vector2 v && Equals(v);
-        public override int GetHashCode() => X.GetHashCode() ^ (Y.GetHashCode() << 2);
-        public override string ToString() => $"X:{X:0.##} Y:{Y:0.##}";
     }
 }

@@ -29,7 +29,6 @@ namespace GTA
         public int Hash { get; }
 
         public static implicit operator Model(string name) => new Model(name);
-        public static implicit operator Model(int hash) => new Model(hash);
 
         internal string Name => names.TryGetValue(Hash, out var n) ? n : null;
 

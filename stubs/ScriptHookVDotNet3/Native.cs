@@ -16,16 +16,10 @@ namespace GTA.Native
 
         public static implicit operator InputArgument(bool v) => new InputArgument(v);
         public static implicit operator InputArgument(int v) => new InputArgument(v);
-        public static implicit operator InputArgument(uint v) => new InputArgument(v);
-        public static implicit operator InputArgument(long v) => new InputArgument(v);
-        public static implicit operator InputArgument(ulong v) => new InputArgument(v);
         public static implicit operator InputArgument(float v) => new InputArgument(v);
-        public static implicit operator InputArgument(double v) => new InputArgument((float)v);
         public static implicit operator InputArgument(string v) => new InputArgument(v);
         public static implicit operator InputArgument(Entity v) => new InputArgument(v);
         public static implicit operator InputArgument(Player v) => new InputArgument(v);
-        public static implicit operator InputArgument(Model v) => new InputArgument(v);
-        public static implicit operator InputArgument(Vector3 v) => new InputArgument(v);
 
         public override string ToString() => Value is Entity e ? "#" + e.Handle : Value is Player ? "player" : Value is string s ? "\"" + s + "\"" : Value?.ToString() ?? "null";
     }
@@ -83,8 +77,6 @@ namespace GTA.Native
                 }
                 case Hash.SET_PED_AS_GROUP_MEMBER: Group(a, 1)?.Add(Ped(a, 0), false); return null;
                 case Hash.SET_PED_AS_GROUP_LEADER: Group(a, 1)?.Add(Ped(a, 0), true); return null;
-                case Hash.SET_GROUP_FORMATION_SPACING: if (Group(a, 0) is PedGroup fg) fg.Spacing = Flt(a, 1); return null;
-                case Hash.SET_RELATIONSHIP_BETWEEN_GROUPS: World.relationships[(Int(a, 1), Int(a, 2))] = Int(a, 0); return null;
                 case Hash.SET_PED_AS_COP:
                     if (Ped(a, 0) is Ped cop) { cop.isCop = Bool(a, 1); if (cop.isCop) cop.RelationshipGroup = new RelationshipGroup(Game.GenerateHash("COP")); }
                     return null;
@@ -131,7 +123,6 @@ namespace GTA.Native
         static int Int(InputArgument[] a, int i)
         {
             object v = Arg(a, i);
-            if (v is ulong u) return unchecked((int)u);
             if (v is Entity e) return e.Handle;
             return v is IConvertible c ? unchecked((int)c.ToInt64(null)) : 0;
         }

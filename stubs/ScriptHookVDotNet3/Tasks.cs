@@ -42,8 +42,6 @@ namespace GTA
             EndsAt = durationMs < 0 ? -1 : Game.GameTime + durationMs;
         }
 
-        internal void SetDestination(Vector3 destination) => Destination = destination;
-
         internal void ClearAll() { Set("None", null, Vector3.Zero, 0f); Animation = ""; }
 
         public void ClearAllImmediately() => ClearAll();

@@ -16,7 +16,7 @@ namespace GTA
         internal WeaponCollection(Ped owner)
         {
             this.owner = owner;
-            Current = new Weapon(WeaponHash.Unarmed, 0);
+            Current = new Weapon(WeaponHash.Unarmed);
         }
 
         public Weapon Current { get; private set; }
@@ -40,28 +40,21 @@ namespace GTA
 
         public Weapon Give(WeaponHash hash, int ammoCount, bool equipNow, bool isAmmoLoaded)
         {
-            if (!weapons.TryGetValue(hash, out Weapon w)) weapons[hash] = w = new Weapon(hash, 0);
-            w.Ammo += ammoCount;
+            if (!weapons.TryGetValue(hash, out Weapon w)) weapons[hash] = w = new Weapon(hash);
             if (equipNow) Current = w;
             return w;
         }
-
-        /// <summary>A weapon given by name, e.g. "WEAPON_PISTOL"; the hash is that of the name.</summary>
-        public Weapon Give(string name, int ammoCount, bool equipNow, bool isAmmoLoaded)
-            => Give((WeaponHash)(uint)Game.GenerateHash(name), ammoCount, equipNow, isAmmoLoaded);
     }
 
     public sealed class Weapon
     {
-        internal Weapon(WeaponHash hash, int ammo)
+        internal Weapon(WeaponHash hash)
         {
             Hash = hash;
-            Ammo = ammo;
             Components = new WeaponComponentCollection();
         }
 
         public WeaponHash Hash { get; }
-        public int Ammo { get; set; }
         public WeaponComponentCollection Components { get; }
     }
 
@@ -69,7 +62,7 @@ namespace GTA
     public sealed class WeaponComponentCollection : IEnumerable<WeaponComponent>
     {
         readonly List<WeaponComponent> items = Enum.GetValues(typeof(WeaponComponentHash)).Cast<WeaponComponentHash>()
-            .Where(h => h != WeaponComponentHash.Invalid).Select(h => new WeaponComponent(h)).ToList();
+            .Select(h => new WeaponComponent(h)).ToList();
 
         public IEnumerator<WeaponComponent> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

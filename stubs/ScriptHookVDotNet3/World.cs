@@ -14,7 +14,6 @@ namespace GTA
         internal static readonly List<Entity> entities = new List<Entity>();
         internal static readonly List<Blip> blips = new List<Blip>();
         internal static readonly List<PedGroup> groups = new List<PedGroup>();
-        internal static readonly Dictionary<(int, int), int> relationships = new Dictionary<(int, int), int>();
         internal static Random Random = new Random(1);
         static int nextHandle;
         static Vector3 waypoint;
@@ -26,7 +25,6 @@ namespace GTA
             entities.Clear();
             blips.Clear();
             groups.Clear();
-            relationships.Clear();
             Random = new Random(1);
             nextHandle = 0;
             playerDiedAt = -1;

@@ -10,7 +10,7 @@ namespace iFruitAddon2
 {
     public delegate void ContactAnsweredEvent(iFruitContact contact);
 
-    public enum ContactIcon { Generic = 0, Skull = 1 }
+    public enum ContactIcon { Skull = 1 }
 
     public class iFruitContactCollection : List<iFruitContact> { }
 
