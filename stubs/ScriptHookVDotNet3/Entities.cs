@@ -70,7 +70,7 @@ namespace GTA
         public bool IsAttachedTo(Entity entity) => attachedTo == entity;
 
         /// <summary>No-op: the world has no collisions, so there is nothing to switch off.</summary>
-        public void SetNoCollision(Entity entity, bool toggle) { }
+        public void SetNoCollision(Entity other, bool on) { }
 
         public void Detach() => attachedTo = null;
 
@@ -260,9 +260,9 @@ namespace GTA
 
         internal PedBoneCollection(Ped ped) { this.ped = ped; }
 
-        public PedBone this[int boneId] => new PedBone(ped, boneId);
+        public PedBone this[int index] => new PedBone(ped, index);
         public PedBone this[Bone bone] => new PedBone(ped, (int)bone);
-        public PedBone this[string boneName] => new PedBone(ped, Game.GenerateHash(boneName) & 0xFFFF);
+        public PedBone this[string name] => new PedBone(ped, Game.GenerateHash(name) & 0xFFFF);
     }
 
     public sealed class Blip
@@ -305,7 +305,7 @@ namespace GTA
 
         public bool Exists() => World.groups.Contains(this);
 
-        public void Add(Ped ped, bool leader, bool teleportWithLeader = true)
+        public void Add(Ped ped, bool leader)
         {
             foreach (PedGroup g in World.groups) if (g != this) g.Remove(ped);
             if (leader) { Leader = ped; members.Remove(ped); }

@@ -23,10 +23,10 @@ namespace GTA
         }
 
         /// <summary>Jenkins one-at-a-time hash of the lower-cased text (what GET_HASH_KEY computes).</summary>
-        public static int GenerateHash(string input)
+        public static int GenerateHash(string text)
         {
             uint h = 0;
-            foreach (char c in (input ?? "").ToLowerInvariant())
+            foreach (char c in (text ?? "").ToLowerInvariant())
             {
                 h += (byte)c;
                 h += h << 10;
@@ -81,9 +81,9 @@ namespace GTA
 
         public int WantedLevel { get; private set; }
 
-        public void SetWantedLevel(int wantedLevel, bool delayLawResponse) => pending = wantedLevel;
+        public void SetWantedLevel(int level, bool delayed) => pending = level;
 
-        public void ApplyWantedLevelChangeNow(bool delayLawResponse)
+        public void ApplyWantedLevelChangeNow(bool delayed)
         {
             if (pending != WantedLevel) changedAt = Game.GameTime;
             WantedLevel = pending;

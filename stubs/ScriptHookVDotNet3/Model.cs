@@ -65,7 +65,7 @@ namespace GTA
 
         public void MarkAsNoLongerNeeded() { }
 
-        public void GetDimensions(out Vector3 minimum, out Vector3 maximum)
+        public void GetDimensions(out Vector3 min, out Vector3 max)
         {
             Vector3 half;
             switch (Kind)
@@ -80,8 +80,8 @@ namespace GTA
                 case "car": half = new Vector3(1f, 2.5f, 0.8f); break;
                 default: half = Vector3.Zero; break;
             }
-            minimum = -half;
-            maximum = half;
+            min = -half;
+            max = half;
         }
 
         public static bool operator ==(Model a, Model b) => a.Hash == b.Hash;

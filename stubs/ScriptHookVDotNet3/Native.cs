@@ -41,11 +41,11 @@ namespace GTA.Native
         /// <summary>Stub only: every native called, in order; cleared by HostRuntime.Reset.</summary>
         public static readonly List<NativeCall> Log = new List<NativeCall>();
 
-        public static void Call(Hash hash, params InputArgument[] arguments) => Invoke(hash, arguments);
+        public static void Call(Hash hash, params InputArgument[] args) => Invoke(hash, args);
 
-        public static T Call<T>(Hash hash, params InputArgument[] arguments)
+        public static T Call<T>(Hash hash, params InputArgument[] args)
         {
-            object r = Invoke(hash, arguments);
+            object r = Invoke(hash, args);
             if (r == null) return default(T);
             if (r is T t) return t;
             return (T)Convert.ChangeType(r, typeof(T));

@@ -46,34 +46,34 @@ namespace GTA
 
         public void ClearAllImmediately() => ClearAll();
 
-        public void ClearAnimation(string animDict, string animName)
+        public void ClearAnimation(string dictionary, string name)
         {
-            if (Animation == animDict + "/" + animName) Animation = "";
+            if (Animation == dictionary + "/" + name) Animation = "";
         }
 
         internal void ClearSecondary() => Animation = "";
 
-        public void PlayAnimation(string animDict, string animName, float blendInSpeed, float blendOutSpeed, int duration, AnimationFlags flags, float playbackRate)
-            => Animation = animDict + "/" + animName;
+        public void PlayAnimation(string dictionary, string name, float blendIn, float blendOut, int duration, AnimationFlags flags, float rate)
+            => Animation = dictionary + "/" + name;
 
-        public void Combat(Ped target, TaskCombatFlags combatFlags = TaskCombatFlags.None, TaskThreatResponseFlags threatResponseFlags = TaskThreatResponseFlags.None)
+        public void Combat(Ped target, TaskCombatFlags flags = TaskCombatFlags.None, TaskThreatResponseFlags response = TaskThreatResponseFlags.None)
             => Set("Combat", target, target?.Position ?? ped.Position, 5f);
 
-        public void FleeFrom(Ped ped, int duration = -1) => Set("FleeFrom", ped, ped?.Position ?? this.ped.Position, 5f, duration);
+        public void FleeFrom(Ped threat, int duration = -1) => Set("FleeFrom", threat, threat?.Position ?? ped.Position, 5f, duration);
 
         public void WanderAround(Vector3 position, float radius) => Set("WanderAround", null, position, 1.5f, -1, radius);
 
-        public void RunTo(Vector3 position, bool ignorePaths = false, int timeout = -1) => Set("RunTo", null, position, 5f, timeout);
+        public void RunTo(Vector3 position) => Set("RunTo", null, position, 5f);
 
         public void FollowNavMeshTo(Vector3 position) => Set("FollowNavMeshTo", null, position, 1.5f);
 
-        public void LeaveVehicle(Vehicle vehicle, bool closeDoor)
+        public void LeaveVehicle(Vehicle vehicle, bool shut)
         {
             if (vehicle == null || ped.CurrentVehicle == vehicle) ped.LeaveVehicle();
             Set("None", null, Vector3.Zero, 0f);
         }
 
-        public void CruiseWithVehicle(Vehicle vehicle, float speed, VehicleDrivingFlags drivingFlags = VehicleDrivingFlags.FollowTraffic)
+        public void CruiseWithVehicle(Vehicle vehicle, float speed, VehicleDrivingFlags flags = VehicleDrivingFlags.FollowTraffic)
             => Set("CruiseWithVehicle", vehicle, vehicle?.Position ?? ped.Position, speed);
     }
 }

@@ -5,29 +5,29 @@ namespace GTA.UI
 {
     public static class Screen
     {
-        public static void ShowSubtitle(string message, int duration = 2500)
+        public static void ShowSubtitle(string text, int duration = 2500)
         {
-            HostRuntime.LastSubtitle = message;
-            HostRuntime.Show("subtitle", message, duration);
+            HostRuntime.LastSubtitle = text;
+            HostRuntime.Show("subtitle", text, duration);
         }
 
         /// <summary>A duration of -1 stands for the game's default of about 5 s.</summary>
-        public static void ShowHelpText(string helpText, int duration = -1, bool beep = true, bool looped = false)
+        public static void ShowHelpText(string text, int duration = -1, bool sound = true, bool repeat = false)
         {
-            HostRuntime.LastHelpText = helpText;
-            HostRuntime.Show("help", helpText, duration < 0 ? 5000 : duration);
+            HostRuntime.LastHelpText = text;
+            HostRuntime.Show("help", text, duration < 0 ? 5000 : duration);
         }
 
         /// <summary>Shown for the current frame only.</summary>
-        public static void ShowHelpTextThisFrame(string helpText) => ShowHelpText(helpText, HostRuntime.FrameMs);
+        public static void ShowHelpTextThisFrame(string text) => ShowHelpText(text, HostRuntime.FrameMs);
     }
 
     public static class Notification
     {
-        public static int Show(string message, bool blinking = false)
+        public static int Show(string text, bool flash = false)
         {
-            HostRuntime.LastNotification = message;
-            HostRuntime.Show("notify", message, 0);
+            HostRuntime.LastNotification = text;
+            HostRuntime.Show("notify", text, 0);
             return HostRuntime.ScreenLines.Count;
         }
     }

@@ -38,10 +38,10 @@ namespace GTA
             }
         }
 
-        public Weapon Give(WeaponHash hash, int ammoCount, bool equipNow, bool isAmmoLoaded)
+        public Weapon Give(WeaponHash hash, int ammo, bool equip, bool loaded)
         {
             if (!weapons.TryGetValue(hash, out Weapon w)) weapons[hash] = w = new Weapon(hash);
-            if (equipNow) Current = w;
+            if (equip) Current = w;
             return w;
         }
     }

@@ -48,7 +48,7 @@ namespace GTA
             return v;
         }
 
-        public static Prop CreateProp(Model model, Vector3 position, bool dynamic, bool placeOnGround)
+        public static Prop CreateProp(Model model, Vector3 position, bool dynamic, bool onGround)
         {
             if (!model.IsProp) return null;
             var p = new Prop(NewHandle(), model, position);
@@ -75,10 +75,10 @@ namespace GTA
 
         public static Prop[] GetAllProps(params Model[] models) => entities.OfType<Prop>().Where(e => models.Length == 0 || models.Contains(e.Model)).ToArray();
 
-        public static float GetDistance(Vector3 origin, Vector3 destination) => origin.DistanceTo(destination);
+        public static float GetDistance(Vector3 from, Vector3 to) => from.DistanceTo(to);
 
         /// <summary>The nearest point on the street grid; a point already on a street stays where it is.</summary>
-        public static Vector3 GetNextPositionOnStreet(Vector3 position, bool unoccupied = false)
+        public static Vector3 GetNextPositionOnStreet(Vector3 position, bool free = false)
         {
             float gx = (float)System.Math.Round(position.X / 100f) * 100f, gy = (float)System.Math.Round(position.Y / 100f) * 100f;
             return System.Math.Abs(position.X - gx) <= System.Math.Abs(position.Y - gy)
@@ -108,7 +108,7 @@ namespace GTA
         }
 
         /// <summary>Kills every ped and destroys every vehicle within the radius; the owner is recorded as the damager.</summary>
-        public static void AddExplosion(Vector3 position, ExplosionType type, float radius, float cameraShake, Ped owner = null, bool aubidble = true, bool invisible = false)
+        public static void AddExplosion(Vector3 position, ExplosionType type, float radius, float shake, Ped owner = null, bool audible = true, bool invisible = false)
         {
             foreach (Entity e in entities.Where(e => (e is Ped || e is Vehicle) && e.IsAlive && e.Position.DistanceTo(position) <= radius).ToList())
             {
@@ -118,19 +118,18 @@ namespace GTA
         }
 
         /// <summary>Hits the living ped nearest to the target point (within 1 m): damage, and a stun gun stuns it for 3 s.</summary>
-        public static void ShootSingleBullet(Vector3 sourcePosition, Vector3 targetPosition, int damage, WeaponAsset weaponAsset, Ped owner = null,
-            bool isAudible = true, bool isInvisible = false, bool ignoreEntity = false, float speed = -1f)
+        public static void ShootSingleBullet(Vector3 from, Vector3 to, int damage, WeaponAsset weapon, Ped owner = null,
+            bool audible = true, bool invisible = false, bool ignore = false, float speed = -1f)
         {
-            Ped hit = entities.OfType<Ped>().Where(p => p.IsAlive && (p.Position + new Vector3(0f, 0f, 0.6f)).DistanceTo(targetPosition) <= 1f)
-                .OrderBy(p => p.Position.DistanceTo(targetPosition)).FirstOrDefault();
+            Ped hit = entities.OfType<Ped>().Where(p => p.IsAlive && (p.Position + new Vector3(0f, 0f, 0.6f)).DistanceTo(to) <= 1f)
+                .OrderBy(p => p.Position.DistanceTo(to)).FirstOrDefault();
             if (hit == null) return;
             hit.Damage(damage, owner);
-            if (weaponAsset.Hash == (int)WeaponHash.StunGun) hit.stunnedUntil = Game.GameTime + 3000;
+            if (weapon.Hash == (int)WeaponHash.StunGun) hit.stunnedUntil = Game.GameTime + 3000;
         }
 
         /// <summary>Draws nothing: there is no renderer here, so a marker leaves no trace.</summary>
-        public static void DrawMarker(MarkerType type, Vector3 pos, Vector3 dir, Vector3 rot, Vector3 scale, Color color,
-            bool bobUpAndDown = false, bool faceCamera = false, bool rotateY = false, string textueDict = null, string textureName = null, bool drawOnEntity = false) { }
+        public static void DrawMarker(MarkerType type, Vector3 position, Vector3 direction, Vector3 rotation, Vector3 scale, Color color) { }
 
         /// <summary>The script camera being rendered; null means the gameplay camera. No script creates cameras here.</summary>
         public static Camera RenderingCamera { get; set; }
