@@ -1,6 +1,8 @@
 // Stand-in for ScriptHookVDotNet 3 (GTA.Native.Hash, GTA.WeaponHash): only the members src names.
 // Values are this stub's own: Jenkins one-at-a-time of the lower-cased name (weapons: of "weapon_" + name),
-// the same as Game.GenerateHash and the GET_HASH_KEY native compute.
+// the same as Game.GenerateHash and the GET_HASH_KEY native compute. The one exception is SET_PED_AS_COP:
+// it keeps the mod's number 0xBB03C38DD3FB7FFD, because the mod also calls that native by casting the
+// number, and so every such call reaches the same handling in Function.
 namespace GTA.Native
 {
     public enum Hash : ulong
@@ -21,7 +23,7 @@ namespace GTA.Native
         SET_BLOCKING_OF_NON_TEMPORARY_EVENTS = 0xDFE34E4AUL,
         SET_ENTITY_ALPHA = 0xAE667CB0UL,
         SET_GROUP_FORMATION_SPACING = 0xB1E086FFUL,
-        SET_PED_AS_COP = 0x84E7DE9FUL,
+        SET_PED_AS_COP = 0xBB03C38DD3FB7FFDUL,
         SET_PED_AS_GROUP_LEADER = 0x7265BEA2UL,
         SET_PED_AS_GROUP_MEMBER = 0x0EE13F92UL,
         SET_PED_CAN_BE_TARGETTED_BY_TEAM = 0xB103A8E1UL,
