@@ -1,5 +1,9 @@
-// Stand-in for ScriptHookVDotNet 3 (GTA.Entity, Ped, Vehicle, Prop, Blip, PedGroup, RelationshipGroup):
-// plain objects living in the in-memory World; every value read back comes from their fields.
+// Stand-in for ScriptHookVDotNet 3 (GTA.Entity, Prop, Ped, Vehicle, Blip, PedGroup, PedBone, Camera,
+// RelationshipGroup): plain objects living in the in-memory World. What they report comes from their own
+// fields or is worked out from them (position, seats, task, stun time, damage taken). The world has no fire,
+// flipping, falling, parachutes, cover, jacking, submarines or collisions, so IsOnFire, IsUpsideDown,
+// IsFalling, IsInParachuteFreeFall, IsInCover, IsAimingFromCover, IsBeingJacked and IsInSub answer false,
+// and SetNoCollision does nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;

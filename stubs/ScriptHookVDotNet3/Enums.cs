@@ -1,4 +1,10 @@
-// Stand-in for ScriptHookVDotNet 3 (GTA enums): only the members src names; values are this stub's own.
+// Stand-in for ScriptHookVDotNet 3 (GTA enums): the members src names, and the few the stand-ins use
+// themselves (BlipSprite.Standard for a new blip, VehicleSeat.None, Gender.Female, Bone.SkelHead,
+// TaskThreatResponseFlags.None). Values are this stub's own, except Bone.SkelHead: it keeps 31086 because
+// the mod asks for the head bone by that number. Formation keeps all four members because src picks one
+// at random from Enum.GetValues. Numbers the mod casts without naming a member (BlipColor 50, 51, 58,
+// BlipSprite 326, 434, 458, 484, TaskThreatResponseFlags 16, VehicleDrivingFlags 6, 2883621) need no
+// member. FiringPattern and Control have none: src only names the types.
 using System;
 
 namespace GTA

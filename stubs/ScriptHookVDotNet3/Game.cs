@@ -1,5 +1,5 @@
 // Stand-in for ScriptHookVDotNet 3 (GTA.Game, Player, Wanted): the game clock, the keyboard as scheduled
-// by the host, and the player with money and wanted level.
+// by the host, label text and name hashes, and the player with money, wanted level and aim.
 using System.Linq;
 using System.Windows.Forms;
 using GTA.Math;

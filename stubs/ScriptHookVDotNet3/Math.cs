@@ -1,4 +1,5 @@
-// Stand-in for ScriptHookVDotNet 3 (GTA.Math): Vector2 and Vector3 with the operations src uses.
+// Stand-in for ScriptHookVDotNet 3 (GTA.Math): Vector2 and Vector3 with the operations src and the
+// other stand-ins use.
 using System;
 
 namespace GTA.Math

@@ -1,5 +1,6 @@
 // Stand-in for ScriptHookVDotNet 3 (GTA.Model): a model hash with its name kept in a registry, so the
-// class (ped, car, bike, helicopter, boat, plane, train, prop) can be decided from a small name table.
+// class (ped, car, bike, helicopter, boat, plane, train, prop), and with it the size, can be decided from
+// a small name table.
 using System;
 using System.Collections.Generic;
 using System.Linq;

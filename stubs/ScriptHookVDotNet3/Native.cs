@@ -1,6 +1,8 @@
-// Stand-in for ScriptHookVDotNet 3 (GTA.Native.Function, InputArgument): native calls by hash. Every call
-// is appended to Function.Log; the natives src reads back or whose effect it reads back are computed
-// from or applied to the in-memory world, all others only log and return the type's default.
+// Stand-in for ScriptHookVDotNet 3 (GTA.Native.Function, InputArgument): native calls by hash, with
+// arguments of the types src passes. Every call is appended to Function.Log; the natives src reads back
+// or whose effect it reads back are computed from or applied to the in-memory world, all others only log
+// and return the type's default. So the two bool natives the mod calls by raw hash, 0x997ABD671D25CA0B
+// and 0x20CE80B0C2BF4ACC, answer false: the world has no such state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -80,7 +82,6 @@ namespace GTA.Native
                 case Hash.SET_PED_AS_COP:
                     if (Ped(a, 0) is Ped cop) { cop.isCop = Bool(a, 1); if (cop.isCop) cop.RelationshipGroup = new RelationshipGroup(Game.GenerateHash("COP")); }
                     return null;
-                case Hash.SET_BLOCKING_OF_NON_TEMPORARY_EVENTS: if (Ped(a, 0) is Ped bp) bp.BlockPermanentEvents = Bool(a, 1); return null;
                 case Hash.CLEAR_PED_TASKS: Ped(a, 0)?.Task.ClearAll(); return null;
                 case Hash.CLEAR_PED_SECONDARY_TASK: Ped(a, 0)?.Task.ClearSecondary(); return null;
                 case Hash.TASK_VEHICLE_FOLLOW:

@@ -1,6 +1,6 @@
 // Stand-in for ScriptHookVDotNet 3 (GTA.TaskInvoker): each task call records itself on the ped; the
 // world's per-frame update then moves the ped (or the vehicle it drives) a little toward or away from
-// the task's target.
+// the task's target. An animation is only recorded by name; leaving a vehicle happens at once.
 using GTA.Math;
 
 namespace GTA

@@ -1,5 +1,5 @@
 // Stand-in for ScriptHookVDotNet 3 (GTA.WeaponCollection, Weapon, WeaponComponent, WeaponAsset): the
-// weapons a ped was given, the equipped one, its components and ammo.
+// weapons a ped was given, the equipped one with the prop held for it, and each weapon's components.
 using System;
 using System.Collections;
 using System.Collections.Generic;

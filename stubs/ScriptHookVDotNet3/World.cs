@@ -1,6 +1,7 @@
 // Stand-in for ScriptHookVDotNet 3 (GTA.World): the in-memory world. It starts with only the player; peds,
 // vehicles, props and blips exist from their creation until deleted. Streets form a 100 m grid: lines
-// x = 100*i are avenues, lines y = 100*j are streets.
+// x = 100*i are avenues, lines y = 100*j are streets. Explosions and bullets deal damage; markers draw
+// nothing, as there is no renderer; each frame moves peds along their tasks and revives a dead player.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

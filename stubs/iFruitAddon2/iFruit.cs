@@ -1,6 +1,7 @@
 // Stand-in for iFruitAddon2: a phone holding contacts. The host dials a contact by name with
 // CustomiFruit.Dial(name); the next Update() of the phone listing that contact, once DialTimeout ms of
-// game time have passed, raises the contact's Answered event.
+// game time have passed, raises the contact's Answered event. The phone stays open from the dial until
+// Close.
 using System;
 using System.Collections.Generic;
 using System.Linq;
