@@ -1,5 +1,9 @@
-// Stand-in for ScriptHookVDotNet 3 (GTA.Entity, Ped, Vehicle, Prop, Blip, PedGroup, RelationshipGroup):
-// plain objects living in the in-memory World; every value read back comes from their fields.
+// Stand-in for ScriptHookVDotNet 3 (GTA.Entity, Prop, Ped, Vehicle, Blip, PedGroup, PedBone, Camera,
+// RelationshipGroup): plain objects living in the in-memory World. What they report comes from their own
+// fields or is worked out from them (position, seats, task, stun time, damage taken). The world has no fire,
+// flipping, falling, parachutes, cover, jacking, submarines or collisions, so IsOnFire, IsUpsideDown,
+// IsFalling, IsInParachuteFreeFall, IsInCover, IsAimingFromCover, IsBeingJacked and IsInSub answer false,
+// and SetNoCollision does nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,14 +73,8 @@ namespace GTA
 
         public bool IsAttachedTo(Entity entity) => attachedTo == entity;
 
-        /// <summary>Entities this one passes through.</summary>
-        internal readonly HashSet<Entity> noCollision = new HashSet<Entity>();
-
-        public void SetNoCollision(Entity entity, bool toggle)
-        {
-            if (toggle) noCollision.Add(entity);
-            else noCollision.Remove(entity);
-        }
+        /// <summary>No-op: the world has no collisions, so there is nothing to switch off.</summary>
+        public void SetNoCollision(Entity other, bool on) { }
 
         public void Detach() => attachedTo = null;
 
@@ -151,6 +149,7 @@ namespace GTA
         public bool IsFalling => false;
         public bool IsInParachuteFreeFall => false;
         public bool IsInCover => false;
+        public bool IsAimingFromCover => false;
         public bool IsBeingJacked => false;
         public bool IsInjured => IsDead;
         public bool IsOnFoot => CurrentVehicle == null;
@@ -166,17 +165,12 @@ namespace GTA
         public bool IsRunning => IsAlive && IsOnFoot && Task.Speed >= 3f;
         public bool IsWalking => IsAlive && IsOnFoot && Task.Speed > 0f && Task.Speed < 3f;
 
-        /// <summary>Only the player aims: while the right mouse button is held with a weapon out.</summary>
-        public bool IsAiming => this == Game.Player.Character && Game.Player.IsAiming;
-        public bool IsAimingFromCover => IsAiming && IsInCover;
-
         public void SetIntoVehicle(Vehicle vehicle, VehicleSeat seat)
         {
             CurrentVehicle?.seats.Remove(CurrentVehicle.SeatOf(this));
             CurrentVehicle = null;
             if (vehicle == null || !vehicle.Exists()) return;
-            if (seat == VehicleSeat.Any) seat = vehicle.FreeSeats().DefaultIfEmpty(VehicleSeat.None).First();
-            if (seat == VehicleSeat.None || !vehicle.HasSeat(seat)) return;
+            if (!vehicle.HasSeat(seat)) return;
             if (vehicle.seats.TryGetValue(seat, out Ped old)) old.CurrentVehicle = null;
             vehicle.seats[seat] = this;
             CurrentVehicle = vehicle;
@@ -214,7 +208,6 @@ namespace GTA
         public bool IsDriveable => IsAlive && engineHealth > 0f;
         public Ped Driver => seats.TryGetValue(VehicleSeat.Driver, out Ped p) ? p : null;
         public Ped[] Occupants => seats.OrderBy(s => s.Key).Select(s => s.Value).ToArray();
-        public Ped[] Passengers => seats.Where(s => s.Key != VehicleSeat.Driver).OrderBy(s => s.Key).Select(s => s.Value).ToArray();
 
         /// <summary>Seat count by class: bikes and planes have two, everything else four.</summary>
         internal int SeatCount => Model.IsBike || Model.IsPlane ? 2 : 4;
@@ -271,9 +264,9 @@ namespace GTA
 
         internal PedBoneCollection(Ped ped) { this.ped = ped; }
 
-        public PedBone this[int boneId] => new PedBone(ped, boneId);
+        public PedBone this[int index] => new PedBone(ped, index);
         public PedBone this[Bone bone] => new PedBone(ped, (int)bone);
-        public PedBone this[string boneName] => new PedBone(ped, Game.GenerateHash(boneName) & 0xFFFF);
+        public PedBone this[string name] => new PedBone(ped, Game.GenerateHash(name) & 0xFFFF);
     }
 
     public sealed class Blip
@@ -310,14 +303,13 @@ namespace GTA
         public int Handle { get; }
         public Ped Leader { get; private set; }
         public Formation Formation { get; set; }
-        internal float Spacing { get; set; } = -1f;
 
         /// <summary>The leader counts as a member, as after SET_PED_AS_GROUP_LEADER in the game.</summary>
         public bool Contains(Ped ped) => ped != null && (Leader == ped || members.Contains(ped));
 
         public bool Exists() => World.groups.Contains(this);
 
-        public void Add(Ped ped, bool leader, bool teleportWithLeader = true)
+        public void Add(Ped ped, bool leader)
         {
             foreach (PedGroup g in World.groups) if (g != this) g.Remove(ped);
             if (leader) { Leader = ped; members.Remove(ped); }

@@ -1,13 +1,19 @@
-// Stand-in for ScriptHookVDotNet 3 (GTA enums): only the members src names; values are this stub's own.
+// Stand-in for ScriptHookVDotNet 3 (GTA enums): the members src names, and the few the stand-ins use
+// themselves (BlipSprite.Standard for a new blip, VehicleSeat.None, Gender.Female, Bone.SkelHead,
+// TaskThreatResponseFlags.None). Values are this stub's own, except Bone.SkelHead: it keeps 31086 because
+// the mod asks for the head bone by that number. Formation keeps all four members because src picks one
+// at random from Enum.GetValues. Numbers the mod casts without naming a member (BlipColor 50, 51, 58,
+// BlipSprite 326, 434, 458, 484, TaskThreatResponseFlags 16, VehicleDrivingFlags 6, 2883621) need no
+// member. FiringPattern and Control have none: src only names the types.
 using System;
 
 namespace GTA
 {
-    public enum BlipColor { White = 0, Red = 1, Green = 2, Blue = 3, Yellow = 5 }
+    public enum BlipColor { Red = 1, Yellow = 5 }
 
     public enum BlipSprite { Standard = 1 }
 
-    public enum VehicleSeat { None = -3, Any = -2, Driver = -1, RightFront = 0, LeftRear = 1, RightRear = 2 }
+    public enum VehicleSeat { None = -3, Driver = -1, RightFront = 0, LeftRear = 1, RightRear = 2 }
 
     public enum ExplosionType { PlaneRocket = 9 }
 
@@ -21,23 +27,22 @@ namespace GTA
 
     public enum Formation { Default = 0, Circle1 = 1, Circle2 = 2, Line = 3 }
 
-    public enum FiringPattern : uint { Default = 0 }
+    public enum FiringPattern : uint { }
 
-    public enum Control { Attack = 24, Aim = 25 }
+    public enum Control { }
 
     public enum TaskCombatFlags { None = 0 }
 
     public enum TaskThreatResponseFlags { None = 0 }
 
-    public enum WeaponComponentHash : uint { Invalid = 0, AtArAfGrip = 0x15E25BAFU, AtArFlsh = 0xE5102640U, AtPiFlsh = 0x95BDDE17U, AtPiSupp = 0xE888439DU, AtScopeMacro02 = 0xA37B4DD9U, AtScopeMedium = 0x1A394FAEU, AtSrSupp = 0x49B4261BU }
+    public enum WeaponComponentHash : uint { AtArAfGrip = 0x15E25BAFU, AtArFlsh = 0xE5102640U, AtPiFlsh = 0x95BDDE17U, AtPiSupp = 0xE888439DU, AtScopeMacro02 = 0xA37B4DD9U, AtScopeMedium = 0x1A394FAEU, AtSrSupp = 0x49B4261BU }
 
     [Flags]
-    public enum AnimationFlags { None = 0, StayInEndFrame = 2, UpperBodyOnly = 16, AllowRotation = 32 }
+    public enum AnimationFlags { StayInEndFrame = 2, UpperBodyOnly = 16, AllowRotation = 32 }
 
     [Flags]
     public enum VehicleDrivingFlags : uint
     {
-        None = 0,
         StopForVehicles = 1,
         StopForPeds = 2,
         SwerveAroundAllVehicles = 4,

@@ -1,5 +1,6 @@
 // Stand-in for ScriptHookVDotNet 3 (GTA.Model): a model hash with its name kept in a registry, so the
-// class (ped, car, bike, helicopter, boat, plane, train, prop) can be decided from a small name table.
+// class (ped, car, bike, helicopter, boat, plane, train, prop), and with it the size, can be decided from
+// a small name table.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +30,6 @@ namespace GTA
         public int Hash { get; }
 
         public static implicit operator Model(string name) => new Model(name);
-        public static implicit operator Model(int hash) => new Model(hash);
 
         internal string Name => names.TryGetValue(Hash, out var n) ? n : null;
 
@@ -66,7 +66,7 @@ namespace GTA
 
         public void MarkAsNoLongerNeeded() { }
 
-        public void GetDimensions(out Vector3 minimum, out Vector3 maximum)
+        public void GetDimensions(out Vector3 min, out Vector3 max)
         {
             Vector3 half;
             switch (Kind)
@@ -81,8 +81,8 @@ namespace GTA
                 case "car": half = new Vector3(1f, 2.5f, 0.8f); break;
                 default: half = Vector3.Zero; break;
             }
-            minimum = -half;
-            maximum = half;
+            min = -half;
+            max = half;
         }
 
         public static bool operator ==(Model a, Model b) => a.Hash == b.Hash;

@@ -1,6 +1,8 @@
-// Stand-in for ScriptHookVDotNet 3 (GTA.Native.Function, InputArgument): native calls by hash. Every call
-// is appended to Function.Log; the natives src reads back or whose effect it reads back are computed
-// from or applied to the in-memory world, all others only log and return the type's default.
+// Stand-in for ScriptHookVDotNet 3 (GTA.Native.Function, InputArgument): native calls by hash, with
+// arguments of the types src passes. Every call is appended to Function.Log; the natives src reads back
+// or whose effect it reads back are computed from or applied to the in-memory world, all others only log
+// and return the type's default. So the two bool natives the mod calls by raw hash, 0x997ABD671D25CA0B
+// and 0x20CE80B0C2BF4ACC, answer false: the world has no such state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,16 +18,10 @@ namespace GTA.Native
 
         public static implicit operator InputArgument(bool v) => new InputArgument(v);
         public static implicit operator InputArgument(int v) => new InputArgument(v);
-        public static implicit operator InputArgument(uint v) => new InputArgument(v);
-        public static implicit operator InputArgument(long v) => new InputArgument(v);
-        public static implicit operator InputArgument(ulong v) => new InputArgument(v);
         public static implicit operator InputArgument(float v) => new InputArgument(v);
-        public static implicit operator InputArgument(double v) => new InputArgument((float)v);
         public static implicit operator InputArgument(string v) => new InputArgument(v);
         public static implicit operator InputArgument(Entity v) => new InputArgument(v);
         public static implicit operator InputArgument(Player v) => new InputArgument(v);
-        public static implicit operator InputArgument(Model v) => new InputArgument(v);
-        public static implicit operator InputArgument(Vector3 v) => new InputArgument(v);
 
         public override string ToString() => Value is Entity e ? "#" + e.Handle : Value is Player ? "player" : Value is string s ? "\"" + s + "\"" : Value?.ToString() ?? "null";
     }
@@ -47,11 +43,11 @@ namespace GTA.Native
         /// <summary>Stub only: every native called, in order; cleared by HostRuntime.Reset.</summary>
         public static readonly List<NativeCall> Log = new List<NativeCall>();
 
-        public static void Call(Hash hash, params InputArgument[] arguments) => Invoke(hash, arguments);
+        public static void Call(Hash hash, params InputArgument[] args) => Invoke(hash, args);
 
-        public static T Call<T>(Hash hash, params InputArgument[] arguments)
+        public static T Call<T>(Hash hash, params InputArgument[] args)
         {
-            object r = Invoke(hash, arguments);
+            object r = Invoke(hash, args);
             if (r == null) return default(T);
             if (r is T t) return t;
             return (T)Convert.ChangeType(r, typeof(T));
@@ -83,12 +79,9 @@ namespace GTA.Native
                 }
                 case Hash.SET_PED_AS_GROUP_MEMBER: Group(a, 1)?.Add(Ped(a, 0), false); return null;
                 case Hash.SET_PED_AS_GROUP_LEADER: Group(a, 1)?.Add(Ped(a, 0), true); return null;
-                case Hash.SET_GROUP_FORMATION_SPACING: if (Group(a, 0) is PedGroup fg) fg.Spacing = Flt(a, 1); return null;
-                case Hash.SET_RELATIONSHIP_BETWEEN_GROUPS: World.relationships[(Int(a, 1), Int(a, 2))] = Int(a, 0); return null;
                 case Hash.SET_PED_AS_COP:
                     if (Ped(a, 0) is Ped cop) { cop.isCop = Bool(a, 1); if (cop.isCop) cop.RelationshipGroup = new RelationshipGroup(Game.GenerateHash("COP")); }
                     return null;
-                case Hash.SET_BLOCKING_OF_NON_TEMPORARY_EVENTS: if (Ped(a, 0) is Ped bp) bp.BlockPermanentEvents = Bool(a, 1); return null;
                 case Hash.CLEAR_PED_TASKS: Ped(a, 0)?.Task.ClearAll(); return null;
                 case Hash.CLEAR_PED_SECONDARY_TASK: Ped(a, 0)?.Task.ClearSecondary(); return null;
                 case Hash.TASK_VEHICLE_FOLLOW:
@@ -131,7 +124,6 @@ namespace GTA.Native
         static int Int(InputArgument[] a, int i)
         {
             object v = Arg(a, i);
-            if (v is ulong u) return unchecked((int)u);
             if (v is Entity e) return e.Handle;
             return v is IConvertible c ? unchecked((int)c.ToInt64(null)) : 0;
         }

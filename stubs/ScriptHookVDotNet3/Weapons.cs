@@ -1,5 +1,5 @@
 // Stand-in for ScriptHookVDotNet 3 (GTA.WeaponCollection, Weapon, WeaponComponent, WeaponAsset): the
-// weapons a ped was given, the equipped one, its components and ammo.
+// weapons a ped was given, the equipped one with the prop held for it, and each weapon's components.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +16,7 @@ namespace GTA
         internal WeaponCollection(Ped owner)
         {
             this.owner = owner;
-            Current = new Weapon(WeaponHash.Unarmed, 0);
+            Current = new Weapon(WeaponHash.Unarmed);
         }
 
         public Weapon Current { get; private set; }
@@ -38,30 +38,23 @@ namespace GTA
             }
         }
 
-        public Weapon Give(WeaponHash hash, int ammoCount, bool equipNow, bool isAmmoLoaded)
+        public Weapon Give(WeaponHash hash, int ammo, bool equip, bool loaded)
         {
-            if (!weapons.TryGetValue(hash, out Weapon w)) weapons[hash] = w = new Weapon(hash, 0);
-            w.Ammo += ammoCount;
-            if (equipNow) Current = w;
+            if (!weapons.TryGetValue(hash, out Weapon w)) weapons[hash] = w = new Weapon(hash);
+            if (equip) Current = w;
             return w;
         }
-
-        /// <summary>A weapon given by name, e.g. "WEAPON_PISTOL"; the hash is that of the name.</summary>
-        public Weapon Give(string name, int ammoCount, bool equipNow, bool isAmmoLoaded)
-            => Give((WeaponHash)(uint)Game.GenerateHash(name), ammoCount, equipNow, isAmmoLoaded);
     }
 
     public sealed class Weapon
     {
-        internal Weapon(WeaponHash hash, int ammo)
+        internal Weapon(WeaponHash hash)
         {
             Hash = hash;
-            Ammo = ammo;
             Components = new WeaponComponentCollection();
         }
 
         public WeaponHash Hash { get; }
-        public int Ammo { get; set; }
         public WeaponComponentCollection Components { get; }
     }
 
@@ -69,7 +62,7 @@ namespace GTA
     public sealed class WeaponComponentCollection : IEnumerable<WeaponComponent>
     {
         readonly List<WeaponComponent> items = Enum.GetValues(typeof(WeaponComponentHash)).Cast<WeaponComponentHash>()
-            .Where(h => h != WeaponComponentHash.Invalid).Select(h => new WeaponComponent(h)).ToList();
+            .Select(h => new WeaponComponent(h)).ToList();
 
         public IEnumerator<WeaponComponent> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -1,6 +1,7 @@
 // Stand-in for ScriptHookVDotNet 3 (GTA.World): the in-memory world. It starts with only the player; peds,
 // vehicles, props and blips exist from their creation until deleted. Streets form a 100 m grid: lines
-// x = 100*i are avenues, lines y = 100*j are streets.
+// x = 100*i are avenues, lines y = 100*j are streets. Explosions and bullets deal damage; markers draw
+// nothing, as there is no renderer; each frame moves peds along their tasks and revives a dead player.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -14,7 +15,6 @@ namespace GTA
         internal static readonly List<Entity> entities = new List<Entity>();
         internal static readonly List<Blip> blips = new List<Blip>();
         internal static readonly List<PedGroup> groups = new List<PedGroup>();
-        internal static readonly Dictionary<(int, int), int> relationships = new Dictionary<(int, int), int>();
         internal static Random Random = new Random(1);
         static int nextHandle;
         static Vector3 waypoint;
@@ -26,7 +26,6 @@ namespace GTA
             entities.Clear();
             blips.Clear();
             groups.Clear();
-            relationships.Clear();
             Random = new Random(1);
             nextHandle = 0;
             playerDiedAt = -1;
@@ -50,7 +49,7 @@ namespace GTA
             return v;
         }
 
-        public static Prop CreateProp(Model model, Vector3 position, bool dynamic, bool placeOnGround)
+        public static Prop CreateProp(Model model, Vector3 position, bool dynamic, bool onGround)
         {
             if (!model.IsProp) return null;
             var p = new Prop(NewHandle(), model, position);
@@ -77,10 +76,10 @@ namespace GTA
 
         public static Prop[] GetAllProps(params Model[] models) => entities.OfType<Prop>().Where(e => models.Length == 0 || models.Contains(e.Model)).ToArray();
 
-        public static float GetDistance(Vector3 origin, Vector3 destination) => origin.DistanceTo(destination);
+        public static float GetDistance(Vector3 from, Vector3 to) => from.DistanceTo(to);
 
         /// <summary>The nearest point on the street grid; a point already on a street stays where it is.</summary>
-        public static Vector3 GetNextPositionOnStreet(Vector3 position, bool unoccupied = false)
+        public static Vector3 GetNextPositionOnStreet(Vector3 position, bool free = false)
         {
             float gx = (float)System.Math.Round(position.X / 100f) * 100f, gy = (float)System.Math.Round(position.Y / 100f) * 100f;
             return System.Math.Abs(position.X - gx) <= System.Math.Abs(position.Y - gy)
@@ -110,7 +109,7 @@ namespace GTA
         }
 
         /// <summary>Kills every ped and destroys every vehicle within the radius; the owner is recorded as the damager.</summary>
-        public static void AddExplosion(Vector3 position, ExplosionType type, float radius, float cameraShake, Ped owner = null, bool aubidble = true, bool invisible = false)
+        public static void AddExplosion(Vector3 position, ExplosionType type, float radius, float shake, Ped owner = null, bool audible = true, bool invisible = false)
         {
             foreach (Entity e in entities.Where(e => (e is Ped || e is Vehicle) && e.IsAlive && e.Position.DistanceTo(position) <= radius).ToList())
             {
@@ -120,21 +119,18 @@ namespace GTA
         }
 
         /// <summary>Hits the living ped nearest to the target point (within 1 m): damage, and a stun gun stuns it for 3 s.</summary>
-        public static void ShootSingleBullet(Vector3 sourcePosition, Vector3 targetPosition, int damage, WeaponAsset weaponAsset, Ped owner = null,
-            bool isAudible = true, bool isInvisible = false, bool ignoreEntity = false, float speed = -1f)
+        public static void ShootSingleBullet(Vector3 from, Vector3 to, int damage, WeaponAsset weapon, Ped owner = null,
+            bool audible = true, bool invisible = false, bool ignore = false, float speed = -1f)
         {
-            Ped hit = entities.OfType<Ped>().Where(p => p.IsAlive && (p.Position + new Vector3(0f, 0f, 0.6f)).DistanceTo(targetPosition) <= 1f)
-                .OrderBy(p => p.Position.DistanceTo(targetPosition)).FirstOrDefault();
+            Ped hit = entities.OfType<Ped>().Where(p => p.IsAlive && (p.Position + new Vector3(0f, 0f, 0.6f)).DistanceTo(to) <= 1f)
+                .OrderBy(p => p.Position.DistanceTo(to)).FirstOrDefault();
             if (hit == null) return;
             hit.Damage(damage, owner);
-            if (weaponAsset.Hash == (int)WeaponHash.StunGun) hit.stunnedUntil = Game.GameTime + 3000;
+            if (weapon.Hash == (int)WeaponHash.StunGun) hit.stunnedUntil = Game.GameTime + 3000;
         }
 
-        /// <summary>A renderer's job: nothing is drawn here.</summary>
-        public static void DrawMarker(MarkerType type, Vector3 pos, Vector3 dir, Vector3 rot, Vector3 scale, Color color,
-            bool bobUpAndDown = false, bool faceCamera = false, bool rotateY = false, string textueDict = null, string textureName = null, bool drawOnEntity = false)
-        {
-        }
+        /// <summary>Draws nothing: there is no renderer here, so a marker leaves no trace.</summary>
+        public static void DrawMarker(MarkerType type, Vector3 position, Vector3 direction, Vector3 rotation, Vector3 scale, Color color) { }
 
         /// <summary>The script camera being rendered; null means the gameplay camera. No script creates cameras here.</summary>
         public static Camera RenderingCamera { get; set; }
