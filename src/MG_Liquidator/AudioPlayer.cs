@@ -1,6 +1,8 @@
-// No sound is output: the machines this mod is built and tested on have no sound card, so the
-// player only keeps time. A clip counts as playing on its channel for the length read from its
-// MP3 frames (NAudio), measured by the game clock, which Script.Wait advances.
+// Each channel plays its clip through NAudio: an MP3 reader (ACM decompression) feeding a
+// WaveOutEvent. Where no output can be opened (a machine without a sound card; under Mono, which
+// has no winmm or msacm32), the failure is logged once and from then on the player only keeps
+// time: a clip counts as playing on its channel for the length read from its MP3 frames,
+// measured by the game clock, which Script.Wait advances.
 namespace MG_Liquidator
 {
     using System;
@@ -17,6 +19,13 @@ namespace MG_Liquidator
         private static readonly bool[] looping = new bool[3];
         private static readonly bool[] playing = new bool[3];
 
+        // Each channel's output and the reader feeding it, while the channel plays through one.
+        private static readonly WaveOutEvent[] outputs = new WaveOutEvent[3];
+        private static readonly Mp3FileReaderBase[] readers = new Mp3FileReaderBase[3];
+
+        // Set once an output could not be opened: every later clip keeps time on the clock.
+        private static bool noOutput;
+
         /// <summary>
         /// Starts a clip on a channel, cutting the one that channel was playing. A clip that
         /// cannot be read is logged and has length 0: it reports playing only at the game time it
@@ -24,23 +33,77 @@ namespace MG_Liquidator
         /// </summary>
         public static void Play(string path, int channel, bool loop)
         {
+            Release(channel);
             lengthMs[channel] = ReadLength(path);
             startedAt[channel] = Game.GameTime;
             looping[channel] = loop;
             playing[channel] = true;
+            if (noOutput || lengthMs[channel] == 0) return;
+            try
+            {
+                readers[channel] = new Mp3FileReaderBase(path.Replace('\\', Path.DirectorySeparatorChar), format => new AcmMp3FrameDecompressor(format));
+                outputs[channel] = new WaveOutEvent();
+                outputs[channel].Init(loop ? new Loop(readers[channel]) : readers[channel]);
+                outputs[channel].Play();
+            }
+            catch (Exception e)
+            {
+                Release(channel);
+                noOutput = true;
+                MG_Log.Write($"ERROR: No sound output, clips only keep time on the game clock: {e.GetType().Name}: {e.Message}");
+            }
         }
 
         /// <summary>
-        /// A looping clip plays until Cleanup; any other until its length has passed.
+        /// A clip on an output plays as long as the output does. On the clock, a looping clip
+        /// plays until Cleanup; any other until its length has passed.
         /// </summary>
         public static bool IsPlaying(int channel)
         {
+            if (outputs[channel] != null) return outputs[channel].PlaybackState == PlaybackState.Playing;
             return playing[channel] && (looping[channel] || Game.GameTime - startedAt[channel] <= lengthMs[channel]);
         }
 
         public static void Cleanup()
         {
+            for (int channel = 0; channel < outputs.Length; channel++) Release(channel);
             Array.Clear(playing, 0, playing.Length);
+        }
+
+        /// <summary>
+        /// Stops the channel's output and releases it and its reader.
+        /// </summary>
+        private static void Release(int channel)
+        {
+            outputs[channel]?.Dispose();
+            readers[channel]?.Dispose();
+            outputs[channel] = null;
+            readers[channel] = null;
+        }
+
+        /// <summary>
+        /// Reads a clip over and over: at its end it rewinds to its start.
+        /// </summary>
+        private sealed class Loop : IWaveProvider
+        {
+            private readonly WaveStream clip;
+
+            public Loop(WaveStream clip) { this.clip = clip; }
+
+            public WaveFormat WaveFormat => clip.WaveFormat;
+
+            public int Read(byte[] buffer, int offset, int count)
+            {
+                int read = 0;
+                while (read < count)
+                {
+                    int n = clip.Read(buffer, offset + read, count - read);
+                    if (n == 0 && clip.Position == 0) break;
+                    if (n == 0) clip.Position = 0;
+                    read += n;
+                }
+                return read;
+            }
         }
 
         /// <summary>

@@ -5,19 +5,21 @@ namespace MG_Liquidator.Tests
 {
     public class SoundTests
     {
+        // Sounds.PhoneBeep is 16 MPEG 2.5 layer III frames of 576 samples at 8 kHz: 1152 ms.
         [Fact]
         public void AClipPlaysForItsLengthOnTheGameClockAndThenEnds()
         {
             HostRun.Start();
             int start = HostRuntime.GameTime;
             AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
-            Assert.True(AudioPlayer.IsPlaying(0));
             Assert.False(AudioPlayer.IsPlaying(1));
-            HostRuntime.RunFrame();
-            Assert.True(AudioPlayer.IsPlaying(0));
-            while (AudioPlayer.IsPlaying(0) && HostRuntime.GameTime < start + 60000) HostRuntime.RunFrame();
+            while (HostRuntime.GameTime - start <= 1152)
+            {
+                Assert.True(AudioPlayer.IsPlaying(0), $"stopped at {HostRuntime.GameTime - start} ms");
+                HostRuntime.RunFrame();
+            }
             Assert.False(AudioPlayer.IsPlaying(0));
-            Assert.InRange(HostRuntime.GameTime - start, 32, 59999);
+            Assert.InRange(HostRuntime.GameTime - start, 1153, 1152 + 16);
         }
     }
 }
