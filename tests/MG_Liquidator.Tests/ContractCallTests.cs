@@ -21,14 +21,6 @@ namespace MG_Liquidator.Tests
             HostRun.Start();
         }
 
-        /// <summary>Starts the mod again, as the game does at the next session, reading the settings file.</summary>
-        static void Restart()
-        {
-            HostRuntime.Reset();
-            HostRuntime.CreateScripts(typeof(Main).Assembly);
-            HostRuntime.RunFrame();
-        }
-
         [Fact]
         public void PickingHardStartsAContractAtAStreetWithARoute()
         {
@@ -92,7 +84,7 @@ namespace MG_Liquidator.Tests
             Assert.Contains("Language = Russian", File.ReadAllText(Ini));
 
             Localization.CurrentLanguage = Language.English;
-            Restart();
+            HostRun.Restart();
             Assert.Equal(Language.Russian, Localization.CurrentLanguage);
             File.Delete(Ini);
             Localization.CurrentLanguage = Language.English;
@@ -106,7 +98,7 @@ namespace MG_Liquidator.Tests
         {
             Start();
             File.WriteAllText(Ini, "[Settings]\nQuickModeDifficulty = " + value + "\n");
-            Restart();
+            HostRun.Restart();
             HostRun.Call();
             File.Delete(Ini);
             Assert.DoesNotContain(HostRuntime.ScreenLines, l => l.Contains("Select contract"));

@@ -71,8 +71,7 @@ namespace MG_Liquidator.Tests
             // new call starts a new contract.
             Statistics.TargetsEliminated = 0;
             GameState.Experience = 0;
-            HostRuntime.Reset();
-            HostRuntime.CreateScripts(typeof(Main).Assembly);
+            HostRun.Restart();
             Assert.Equal(1, GameState.Level);
             HostRun.Call(Keys.D1);
             Assert.Contains(HostRuntime.ScreenLines, l => l.Contains($"Rank: {Localization.Get("RankRookie")} | Exp: {xp + 250} |"));

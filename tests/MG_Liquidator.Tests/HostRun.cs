@@ -21,6 +21,12 @@ namespace MG_Liquidator.Tests
             File.Delete("scripts/MG_Liquidator.ini");
             LiquidatorMission.MissionActive = false;
             Main.CleanupAll();
+            Restart();
+        }
+
+        /// <summary>Starts the mod again, as the game does at the next session, reading the settings file.</summary>
+        public static void Restart()
+        {
             HostRuntime.Reset();
             HostRuntime.CreateScripts(typeof(Main).Assembly);
             HostRuntime.RunFrame();
