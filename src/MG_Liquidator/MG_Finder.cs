@@ -263,6 +263,9 @@ namespace MG_Liquidator
                     BriefTarget(closestTarget);
                     // The found flag is set only after briefing finishes. BriefTarget waits on
                     // audio, so a target death during the briefing still lets this flag be set.
+                    // A contract that ended meanwhile (its clean-up resets the target) gets neither
+                    // the flag nor the notification.
+                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped != closestTarget) return;
                     MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found = true;
                     GTA.UI.Notification.Show(Localization.Get("VipTargetSpotted"), false);
                 }

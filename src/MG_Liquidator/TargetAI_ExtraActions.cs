@@ -68,9 +68,15 @@ namespace MG_Liquidator
                 return;
             }
 
+            List<ExtraAction> actions = activeExtraActions;
             Wait(extraActionDelay);
 
             // The delay can be long, so both peds and the setting are checked again afterwards.
+            // Before them: the chase it waited for (the same target's profile, still running) and
+            // an action to draw.
+            if (actions != activeExtraActions || !TargetAI.IsRunning || !actions.Any())
+                return;
+
             if (actorPed.IsDead)
                 return;
 
@@ -145,7 +151,7 @@ namespace MG_Liquidator
         {
             Ped actorPed = Target.Ped;
 
-            for (int i = 0; i < times && !actorPed.IsDead && !TargetAI.IsAborted; i++)
+            for (int i = 0; i < times && !TargetAI.IsAborted && !actorPed.IsDead; i++)
             {
                 for (int flash = 0; flash < 4; flash++)
                 {

@@ -131,6 +131,9 @@ namespace SelnoBex
                         {
                             Script.Wait(100);
                         }
+                        // Once the contract's clean-up has cleared the marked peds meanwhile, the
+                        // loop goes no further.
+                        if (!MarkedPedsActive) return;
                     }
                     Explode(wantedPed);
                     // Explode has removed the ped, so an empty list here turns tracking off until

@@ -18,6 +18,12 @@ namespace MG_Liquidator.Tests
         internal static Ped FoundTarget(Keys difficulty)
         {
             HostRun.Start();
+            return NextTarget(difficulty);
+        }
+
+        /// <summary>Takes a contract at the given difficulty, drives to the spot and waits for the briefed target.</summary>
+        internal static Ped NextTarget(Keys difficulty)
+        {
             HostRun.Call(difficulty);
             HostRuntime.Player.Character.Position = HostRuntime.Blips.Single(b => b.ShowRoute).Position;
             HostRun.Until(() => Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found);

@@ -99,6 +99,40 @@ namespace MG_Liquidator.Tests
             Assert.False(TargetAI.IsFleeing);
         }
 
+        /// <summary>Alerts the target to flee, then moves the player beyond the escape distance at the given time.</summary>
+        static void EscapeAt(Ped target, int gameTime)
+        {
+            Target.Behavior = Behavior.Flee;
+            TargetAI.TargetAlerted = true;
+            HostRun.Until(() => HostRuntime.GameTime >= gameTime && TargetAI.IsFleeing);
+            Me.Position = target.Position + new Vector3(TargetChecker.EscapeDistance + 350f, 0f, 0f);
+            HostRun.Until(() => !LiquidatorMission.MissionActive);
+        }
+
+        [Fact]
+        public void AContractEscapedWhileItsExtraActionWaitsOrDialsLeavesTheNextContractAlone()
+        {
+            // Escaped during the interval before the police call.
+            Ped first = FindTarget();
+            int end = HostRuntime.GameTime + TargetAI_ExtraActions.extraActionDelay + 2000;
+            EscapeAt(first, 0);
+
+            // The next contract's target, unseen: the old wait ends meanwhile, and no action fires.
+            Ped target = ContractEndTests.NextTarget(Keys.D2);
+            Me.Position = target.Position + new Vector3(TargetChecker.EscapeDistance + 350f, 0f, 0f);
+            HostRuntime.RunFor(Math.Max(30000, end - HostRuntime.GameTime));
+            Assert.False(TargetAI.TargetAlerted);
+            Assert.False(Shown("TARGET IS CALLING THE POLICE"));
+            Assert.Equal(0, Game.Player.WantedLevel);
+            Assert.Equal(ExtraAction.CallCops, Assert.Single(TargetAI_ExtraActions.activeExtraActions));
+
+            // Escaped while the target dials the police, before its warning.
+            Me.Position = target.Position + new Vector3(30f, 0f, 0f);
+            EscapeAt(target, HostRuntime.GameTime + TargetAI_ExtraActions.extraActionDelay + 700);
+            HostRuntime.RunFor(3000);
+            Assert.False(Shown("TARGET IS CALLING THE POLICE"));
+        }
+
         [Fact]
         public void CalledBackupSendsHelicopterWavesAtThePlayerAndIsReleasedWithTheBombersWhenTheContractEnds()
         {
@@ -201,6 +235,25 @@ namespace MG_Liquidator.Tests
 
             bomber.Position = Me.Position = target.Position + new Vector3(30f, 0f, 0f);
             HostRun.Until(() => bomber.IsDead, 3000); // after the bomb's clip
+        }
+
+        [Fact]
+        public void ABombersClipCutByThePlayersDeathEndsTheBomberLoop()
+        {
+            Ped target = FindTarget();
+            Target.Type = TargetType.Biker;
+            Target.Behavior = Behavior.Stay;
+            Me.Position = target.Position + new Vector3(30f, 0f, 0f);
+            Ped[] bombers = { AddGuard(), AddGuard() };
+            bombers[0].Position = Me.Position + new Vector3(6f, 0f, 0f);
+            bombers[1].Position = Me.Position - new Vector3(6f, 0f, 0f);
+            TargetAI.TargetAlerted = true;
+            HostRun.Until(() => AudioPlayer.IsPlaying(0), 1000); // the first bomber's clip
+
+            Me.Health = 0;
+            HostRun.Until(() => !LiquidatorMission.MissionActive);
+            HostRuntime.RunFor(2000);
+            Assert.All(bombers, b => Assert.True(b.IsAlive));
         }
 
         [Fact]

@@ -105,6 +105,32 @@ namespace MG_Liquidator.Tests
             }
         }
 
+        [Fact]
+        public void AContractCancelledWhileItsGuardsSpawnLeavesTheNextContractToFindItsTarget()
+        {
+            StartContract(Keys.D3);
+            // 49 or 50 guards and a squad wave: they take longer to spawn than the cancel step takes.
+            Statistics.TargetsEliminated = 100;
+            GameState.MinEnemies = 49;
+            try
+            {
+                ArriveAtBlockCentre();
+                HostRun.Until(() => SelnoBex.Target.Ped != null); // picked: its guards and squads spawn
+                SelnoBex.Target.Type = TargetType.Civilian; // a briefing with no clue
+                HostRun.Call(Keys.D0);
+                Assert.False(LiquidatorMission.MissionActive);
+            }
+            finally { GameState.MinEnemies = 0; }
+            string brief = PhoneContactScript.ContactName + Localization.Get("YourTargetIs");
+            HostRun.Until(() => HostRuntime.ScreenLines.Any(l => l.Contains(brief)));
+            HostRun.Until(() => !PlayerState.DisableCellphone); // the search's briefing is over
+            HostRuntime.RunFrame();
+
+            Assert.False(Found);
+            Assert.DoesNotContain("[notify] " + Localization.Get("VipTargetSpotted"), HostRuntime.ScreenLines);
+            ContractEndTests.NextTarget(Keys.D2);
+        }
+
         // Seeds of the fallback spawn's draws that give these events, the player at a block centre.
         [Theory]
         [InlineData(1, SpecialEvent.None)]
