@@ -1,5 +1,6 @@
 // Stand-in for the ScriptHookVDotNet host: loads the mod assembly by reflection, creates its scripts
-// through GTA.HostRuntime, runs a first frame, then runs commands read line by line from stdin.
+// through GTA.HostRuntime, runs a first frame, then runs commands read line by line from stdin;
+// at quit or the end of input it stops the scripts.
 using System;
 using System.Globalization;
 using System.IO;
@@ -59,6 +60,8 @@ static class Program
                 Console.WriteLine($"[host] error in '{line}': {e.Message}");
             }
         }
+        // Stops every script, so none is aborted in the middle of a wait as the process ends.
+        HostRuntime.Reset();
         return 0;
     }
 

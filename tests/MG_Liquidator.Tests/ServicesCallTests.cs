@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using GTA;
 using GTA.Math;
+using iFruitAddon2;
 using Xunit;
 
 namespace MG_Liquidator.Tests
@@ -61,10 +62,13 @@ namespace MG_Liquidator.Tests
             Ped target = ContractEndTests.FoundTarget(Keys.D2);
             Game.Player.Money = 3000;
 
-            HostRun.Call(Keys.D2);
+            // Read in the frame that the tip is bought: the target moves on afterwards.
+            HostRuntime.ScheduleKey(Keys.D2, HostRuntime.GameTime + 500, 300);
+            CustomiFruit.Dial(PhoneContactScript.ContactName);
+            HostRun.Until(() => Game.Player.Money == 1000);
 
-            Assert.Equal(1000, Game.Player.Money);
-            Assert.True(World.WaypointPosition.DistanceTo(target.Position) < 20f); // the target walks on after the tip
+            Assert.Equal(target.Position, World.WaypointPosition);
+            Assert.NotEqual(LiquidatorMission.TargetLocation, World.WaypointPosition);
         }
 
         [Fact]
