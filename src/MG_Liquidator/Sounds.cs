@@ -61,7 +61,7 @@ namespace MG_Liquidator
         /// <summary>The written description of the target's type, for its gender.</summary>
         public static string MG_1166_AICallCheckerVehiclePedBipWantedWeaponExtraActionUITypeShowHelpMessageFinderCheckerPedVehicleBipPlayAnimationNotifyFinderAIExtraActionAIShowHelpMessageFinderTypeVehicleWeaponAIVehicleUIFinderShowHelpMessageGroupVehicleCall_1166()
         {
-            return Localization.Get((Target.Ped.Gender == Gender.Male ? "DescMale_" : "DescFemale_") + Descriptions[Target.Type]);
+            return Localization.Get((Target.Gender == Gender.Male ? "DescMale_" : "DescFemale_") + Descriptions[Target.Type]);
         }
 
         /// <summary>The spoken warning that opens the clue, 1 to 5.</summary>

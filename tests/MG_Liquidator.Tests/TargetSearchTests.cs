@@ -109,6 +109,7 @@ namespace MG_Liquidator.Tests
         public void AContractCancelledWhileItsGuardsSpawnLeavesTheNextContractToFindItsTarget()
         {
             StartContract(Keys.D3);
+            string clue;
             // 49 or 50 guards and a squad wave: they take longer to spawn than the cancel step takes.
             Statistics.TargetsEliminated = 100;
             GameState.MinEnemies = 49;
@@ -116,13 +117,14 @@ namespace MG_Liquidator.Tests
             {
                 ArriveAtBlockCentre();
                 HostRun.Until(() => SelnoBex.Target.Ped != null); // picked: its guards and squads spawn
-                SelnoBex.Target.Type = TargetType.Civilian; // a briefing with no clue
+                SelnoBex.Target.Type = TargetType.Cop; // a briefing with a clue
+                clue = (SelnoBex.Target.Ped.Gender == Gender.Male ? "DescMale_" : "DescFemale_") + "Police";
                 HostRun.Call(Keys.D0);
                 Assert.False(LiquidatorMission.MissionActive);
             }
             finally { GameState.MinEnemies = 0; }
             string brief = PhoneContactScript.ContactName + Localization.Get("YourTargetIs");
-            HostRun.Until(() => HostRuntime.ScreenLines.Any(l => l.Contains(brief)));
+            HostRun.Until(() => HostRuntime.ScreenLines.Any(l => l.Contains(brief) && l.Contains(Localization.Get(clue))));
             HostRun.Until(() => !PlayerState.DisableCellphone); // the search's briefing is over
             HostRuntime.RunFrame();
 
