@@ -28,13 +28,14 @@ namespace MG_Liquidator
                 RelationshipGroupHash = World.AddRelationshipGroup("GHOST_TEAM").Hash;
             }
             Leader = ped;
-            // Creation repeats until the engine reports a group for the leader. Each pass
-            // overwrites GroupHandle and PedGroup with the newest group.
-            while (Leader.PedGroup == null)
+            // Creation is tried once: nothing changes in the game between two tries with no wait
+            // between them, so a leader the engine puts in no group (a dead ped, or the group
+            // limit reached) is left without one, and there is no group to configure.
+            if (Leader.PedGroup == null)
             {
                 CreatePedGroup(Leader);
             }
-            ConfigureGroup(Leader);
+            if (Leader.PedGroup != null) ConfigureGroup(Leader);
             SetCopRelationship();
         }
 

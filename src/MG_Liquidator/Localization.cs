@@ -60,12 +60,10 @@ namespace MG_Liquidator
                 case "BlitzOrder": return CurrentLanguage == Language.Russian ? "~r~БЛИЦ-ЗАКАЗ!~w~ У вас 2 минуты, пока цель не покинула город!" : CurrentLanguage == Language.Italian ? "~r~ORDINE BLITZ!~w~ Hai 2 minuti prima che il bersaglio lasci la città!" : CurrentLanguage == Language.French ? "~r~ORDRE BLITZ !~w~ Vous avez 2 minutes avant que la cible ne quitte la ville !" : CurrentLanguage == Language.Korean ? "~r~블리츠 명령!~w~ 목표가 도시를 떠나기 전까지 2분이 남았습니다!" : "~r~BLITZ ORDER!~w~ You have 2 minutes before the target leaves the city!";
                 case "CheckingArea": return CurrentLanguage == Language.Russian ? "Проверяем территорию... " : CurrentLanguage == Language.Italian ? "Controllo dell'area... " : CurrentLanguage == Language.French ? "Vérification de la zone... " : CurrentLanguage == Language.Korean ? "구역 확인 중... " : "Checking the area... ";
                 // The _Colored variants wrap the word in orange and then reset to white.
-                // He_Colored and She_Colored carry no colour tokens and return the same text as
-                // "He" and "She".
                 case "Man_Colored": return CurrentLanguage == Language.Russian ? "~o~мужчина~w~" : CurrentLanguage == Language.Italian ? "~o~uomo~w~" : CurrentLanguage == Language.French ? "~o~homme~w~" : CurrentLanguage == Language.Korean ? "~o~남성~w~" : "~o~man~w~";
                 case "Woman_Colored": return CurrentLanguage == Language.Russian ? "~o~женщина~w~" : CurrentLanguage == Language.Italian ? "~o~donna~w~" : CurrentLanguage == Language.French ? "~o~femme~w~" : CurrentLanguage == Language.Korean ? "~o~여성~w~" : "~o~woman~w~";
-                case "He_Colored": return CurrentLanguage == Language.Russian ? "он" : CurrentLanguage == Language.Italian ? "lui" : CurrentLanguage == Language.French ? "il" : CurrentLanguage == Language.Korean ? "그" : "he";
-                case "She_Colored": return CurrentLanguage == Language.Russian ? "она" : CurrentLanguage == Language.Italian ? "lei" : CurrentLanguage == Language.French ? "elle" : CurrentLanguage == Language.Korean ? "그녀" : "she";
+                case "He_Colored": return CurrentLanguage == Language.Russian ? "~o~он~w~" : CurrentLanguage == Language.Italian ? "~o~lui~w~" : CurrentLanguage == Language.French ? "~o~il~w~" : CurrentLanguage == Language.Korean ? "~o~그~w~" : "~o~he~w~";
+                case "She_Colored": return CurrentLanguage == Language.Russian ? "~o~она~w~" : CurrentLanguage == Language.Italian ? "~o~lei~w~" : CurrentLanguage == Language.French ? "~o~elle~w~" : CurrentLanguage == Language.Korean ? "~o~그녀~w~" : "~o~she~w~";
                 // This starts with ~w~ and a colon so that it can follow a coloured speaker name
                 // that the caller puts in front of it.
                 case "YourTargetIs_Colored": return CurrentLanguage == Language.Russian ? "~w~: Ваша ~r~цель~w~ — " : CurrentLanguage == Language.Italian ? "~w~: Il tuo ~r~bersaglio~w~ è " : CurrentLanguage == Language.French ? "~w~: Votre ~r~cible~w~ est " : CurrentLanguage == Language.Korean ? "~w~: 당신의 ~r~목표~w~는 " : "~w~: Your ~r~target~w~ is ";
@@ -141,9 +139,8 @@ namespace MG_Liquidator
                 case "HardColored": return CurrentLanguage == Language.Russian ? "~r~Сложный~w~" : CurrentLanguage == Language.Italian ? "~r~Difficile~w~" : CurrentLanguage == Language.French ? "~r~Difficile~w~" : CurrentLanguage == Language.Korean ? "~r~어려움~w~" : "~r~Hard~w~";
 
                 // Each tutorial and agent line puts the speaker name in {0}, in green, so it must
-                // be formatted before it is shown. The Russian branch here holds no text and no
-                // {0}.
-                case "Tutorial_Hello": return CurrentLanguage == Language.Russian ? "" : CurrentLanguage == Language.Italian ? "~g~{0}~w~: Ciao, collaboratore." : CurrentLanguage == Language.French ? "~g~{0}~w~ : Bonjour, entrepreneur." : CurrentLanguage == Language.Korean ? "~g~{0}~w~: 안녕하십니까, 요원님." : "~g~{0}~w~: Hello, contractor.";
+                // be formatted before it is shown.
+                case "Tutorial_Hello": return CurrentLanguage == Language.Russian ? "~g~{0}~w~: Здравствуйте, подрядчик." : CurrentLanguage == Language.Italian ? "~g~{0}~w~: Ciao, collaboratore." : CurrentLanguage == Language.French ? "~g~{0}~w~ : Bonjour, entrepreneur." : CurrentLanguage == Language.Korean ? "~g~{0}~w~: 안녕하십니까, 요원님." : "~g~{0}~w~: Hello, contractor.";
                 case "Tutorial_Cancel": return CurrentLanguage == Language.Russian ? "~g~{0}~w~: Если миссия активна, вы также можете её отменить. Просто нажмите ту же кнопку во время активной миссии." : CurrentLanguage == Language.Italian ? "~g~{0}~w~: Se una missione è attiva, puoi anche annullarla. Premi lo stesso tasto durante una missione attiva." : CurrentLanguage == Language.French ? "~g~{0}~w~ : Si une mission est active, vous pouvez aussi l'annuler. Appuyez simplement sur la même touche pendant une mission active." : CurrentLanguage == Language.Korean ? "~g~{0}~w~: 미션이 활성화된 상태에서 동일한 버튼을 눌러 취소할 수도 있습니다." : "~g~{0}~w~: If a mission is active, you can also cancel it. Just press the same button during an active mission.";
                 case "Tutorial_Unprofessional": return CurrentLanguage == Language.Russian ? "~g~{0}~w~: Но не делайте это часто. Это будет ~r~очень непрофессионально~w~." : CurrentLanguage == Language.Italian ? "~g~{0}~w~: Ma non farlo spesso. Sarebbe ~r~molto poco professionale~w~." : CurrentLanguage == Language.French ? "~g~{0}~w~ : Mais ne le faites pas souvent. Ce serait ~r~très peu professionnel~w~." : CurrentLanguage == Language.Korean ? "~g~{0}~w~: 하지만 너무 자주 하지는 마십시오. ~r~매우 비전문적~w~으로 보일 수 있습니다." : "~g~{0}~w~: But don't do it often. It would be ~r~very unprofessional~w~.";
                 case "Tutorial_Luck": return CurrentLanguage == Language.Russian ? "~g~{0}~w~: Понял? Удачи." : CurrentLanguage == Language.Italian ? "~g~{0}~w~: Capito? Buona fortuna." : CurrentLanguage == Language.French ? "~g~{0}~w~ : Compris ? Bonne chance." : CurrentLanguage == Language.Korean ? "~g~{0}~w~: 이해하셨습니까? 행운을 빕니다." : "~g~{0}~w~: Got it? Good luck.";
@@ -198,7 +195,7 @@ namespace MG_Liquidator
                 // unit. Italian, French and English get the last branch, "m~w~.", which has no
                 // space, so a distance of 120 reads "120m." there and "120 м." in Russian. The ~w~
                 // closes the colour that a caller opened before the number.
-                case "MetersAbbr": return CurrentLanguage == Language.Russian ? " м.~w~." : CurrentLanguage == Language.Korean ? " m.~w~." : "m~w~.";
+                case "MetersAbbr": return CurrentLanguage == Language.Russian ? " м~w~." : CurrentLanguage == Language.Korean ? " m~w~." : "m~w~.";
                 // Only Russian and Korean have their own branch. Every other language gets "
                 // sec.".
                 case "SecondsAbbr": return CurrentLanguage == Language.Russian ? " сек." : CurrentLanguage == Language.Korean ? " 초." : " sec.";

@@ -25,8 +25,8 @@ namespace MG_Liquidator
             Experience += amount;
             MG_Log.Write($"AddExperience: +{amount} XP. Total XP={Experience}, Rank={GetRankName()}");
 
-            // Refroidissement naturel à chaque palier de 100 XP
-            if (Experience % 100 == 0)
+            // Refroidissement naturel à chaque palier de 100 XP franchi
+            for (int step = (Experience - amount) / 100; step < Experience / 100; step++)
             {
                 // Clamped so heat never goes below zero.
                 HeatLevel = Math.Max(0f, HeatLevel - 5f);

@@ -69,8 +69,8 @@ namespace MG_Liquidator
         /// </summary>
         private static int seatedInVehicleCount = 0;
         /// <summary>
-        /// Vehicles already tried as seats for a guard. A vehicle is skipped once it is in this
-        /// list, so each one is tried at most once.
+        /// Vehicles that took their third guard as seats. A vehicle is skipped once it is in this
+        /// list.
         /// </summary>
         private static List<Vehicle> usedVehicles = new List<Vehicle>();
 
@@ -132,9 +132,10 @@ namespace MG_Liquidator
                         // into or out of a vehicle partway through a pass can therefore get guards
                         // of both kinds.
                         var guard = MG_1214_TypeBipCheckerUIFunctionPlayAnimationPedCallExtraActionWantedPedVehicleWeaponGroupBipPlayAnimationBipPlayAnimationShowHelpMessageWantedAICallCallvehicleCallFunctionPlayerFinderUIWeaponGroupPlayAnimationWeaponExtraActionBip_1214(MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.RelationshipGroupHash, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.PedGroup);
-                        // The guard is added only after it is fully built. The seating search in
-                        // the next call sees it among the candidates from then on.
-                        MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Add(guard);
+                        // The guard is added only after it is fully built, and not at all when it
+                        // could not be created (its model did not load). The seating search in the
+                        // next call sees it among the candidates from then on.
+                        if (guard != null) MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Add(guard);
                     }
                     MG_Log.Write("Spawning bodyguards completed.");
                 }
@@ -177,11 +178,10 @@ int groupIndex, PedGroup pedGroup)
                         if (candidate.CurrentVehicle != null)
                         {
                             vehicle = candidate.CurrentVehicle;
-                            // A vehicle already tried is never offered again, even if the seating
-                            // call failed for it earlier.
+                            // A vehicle that took its third guard is never offered again.
                             if (!usedVehicles.Contains(vehicle))
                             {
-                                if (seatedInVehicleCount < 3)
+                                if (seatedInVehicleCount >= 2)
                                 {
                                     usedVehicles.Add(vehicle);
                                 }
@@ -238,8 +238,9 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + MG_562_NotifyPedG
             // Runs on both paths, so foot and vehicle guards get the same equipment and stats.
             ConfigureGuard(guard, targetPed);
             // A vehicle guard that is not in the target's own vehicle is given a car chase. One
-            // that is not in any vehicle first gets a fallback vehicle.
-            if (targetInVehicle && !guard.IsInVehicle(targetPed.CurrentVehicle))
+            // that is not in any vehicle first gets a fallback vehicle. A guard that could not be
+            // created gets neither.
+            if (guard != null && targetInVehicle && !guard.IsInVehicle(targetPed.CurrentVehicle))
             {
                 if (guard.CurrentVehicle == null)
                 {
@@ -299,7 +300,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + MG_562_NotifyPedG
                 }
             }
             Vehicles.Clear();
-            // Clearing the tried list lets the same vehicles be offered as seats again in a new
+            // Clearing the list lets the same vehicles be offered as seats again in a new
             // mission.
             usedVehicles.Clear();
             followTickCounter = 0;

@@ -49,29 +49,29 @@ namespace MG_Liquidator
         public static void ReleaseEjectedPeds()
         {
             List<Ped> p = new List<Ped>();
-            // If any one ped is still in a vehicle, ragdolling, getting up, being jacked or
-            // stunned, the whole pass ends here, and the list is not pruned until a later pass.
+            // A ped still in a vehicle (unless dead there), ragdolling, getting up, being jacked or
+            // stunned is skipped until a later pass; the others are released in this one.
             foreach (Ped s in EjectedPeds)
             {
-                if (s.CurrentVehicle != null)
+                if (s.CurrentVehicle != null && s.IsAlive)
                 {
-                    return;
+                    continue;
                 }
                 if (s.IsRagdoll)
                 {
-                    return;
+                    continue;
                 }
                 if (s.IsGettingUp)
                 {
-                    return;
+                    continue;
                 }
                 if (s.IsBeingJacked)
                 {
-                    return;
+                    continue;
                 }
                 if (s.IsBeingStunned)
                 {
-                    return;
+                    continue;
                 }
                 s.IsPersistent = false;
                 s.Task.FleeFrom(MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped, -1);

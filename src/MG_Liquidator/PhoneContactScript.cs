@@ -79,7 +79,7 @@ namespace MG_Liquidator
             // 0 means no choice yet, -1 means close, and 1 to 3 mean Easy, Normal and Hard. 0 is
             // also what gets logged if a contract starts with no selection made.
             int difficulty = 0;
-            // Set for the whole call. It is cleared only on the normal path at the end, not by the
+            // Set for the whole call. It is cleared on the normal path at the end, and before the
             // early return.
             IsCallActive = true;
 
@@ -299,10 +299,12 @@ namespace MG_Liquidator
                         difficulty = 2;
                     // Backing out of the difficulty menu declines the offer, and DeclineMission
                     // ends the call. Returning here exits before the cleanup at the end of the
-                    // method, so IsCallActive stays true after the player backs out.
+                    // method, so the phone is closed and the call marked over before it.
                     if (difficulty == -1)
                     {
                         MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.DeclineMission();
+                        Phone.Close(0);
+                        IsCallActive = false;
                         return;
                     }
 

@@ -322,6 +322,10 @@ namespace MG_Liquidator
             while (targetPed.CurrentVehicle != null && targetPed.IsAlive)
                 Wait(1500);
 
+            // A target killed or a chase aborted during that wait fires no shot.
+            if (actorPed.IsDead || TargetAI.IsAborted)
+                return;
+
             Vector3 headPosition = Compatibility.GetBoneCoord(targetPed, 31086);
             World.ShootSingleBullet(headPosition + new Vector3(0f, 0f, 0.1f), headPosition, 0, new WeaponAsset(WeaponHash.StunGun), actorPed, true, true, true, -1f);
 

@@ -92,7 +92,8 @@ namespace SelnoBex
             }
             int seated = 0;
             // Seat at most four crew per helicopter, and stop early once the vehicle reports no
-            // free seat. Only non-null crew count toward the four.
+            // free seat or a crew member cannot be created. Only non-null crew count toward the
+            // four.
             while (seated < 4 && Spawner.MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(helicopter))
             {
                 string crewModel = PickCrewModel();
@@ -100,6 +101,7 @@ namespace SelnoBex
                 Wait(100);
                 if (crewMember == null)
                 {
+                    break;
                 }
                 else
                 {
@@ -199,10 +201,11 @@ namespace SelnoBex
             {
                 if (ped.IsDead)
                 {
-                    // The crew member's marker goes away as they leave the list. From then on
-                    // Cleanup no longer releases them.
+                    // The crew member's marker goes away as they leave the list, and they are
+                    // handed over to the distance clean-up, as Cleanup does with the rest.
                     Compatibility.CurrentBlip(ped)?.Delete();
                     Peds.Remove(ped);
+                    Despawner.AddPed(ped);
                 }
             }
         }

@@ -220,10 +220,11 @@ namespace SelnoBex
                 GTA.UI.Screen.ShowHelpText("ERROR SetGroup _ped == null");
                 return;
             }
-            // Loops until the leader reports a group; each pass creates a new group from
-            // relationshipGroupHash and makes the leader both member and leader of it. If the
-            // leader never gets a group, this never exits and blocks the script.
-            while (leader.PedGroup == null)
+            // A leader without a group gets a new one from relationshipGroupHash, as its member
+            // and leader. This is tried once: nothing changes in the game between two tries with
+            // no wait between them, so a leader the game puts in no group is left without one, and
+            // the ped joins none.
+            if (leader.PedGroup == null)
             {
                 GTA.UI.Screen.ShowHelpText("ERROR _leader.PedGroup RESOLVING!!!!!!!!");
                 // groupId is overwritten here, so the team passed to
@@ -234,7 +235,7 @@ namespace SelnoBex
                 Function.Call(Hash.SET_PED_AS_GROUP_LEADER, leader, groupId);
             }
             // Added as a follower, not a leader, so the leader keeps control of the group.
-            leader.PedGroup.Add(ped, leader: false);
+            leader.PedGroup?.Add(ped, leader: false);
             // Stops members of team groupId from targeting the ped.
             Function.Call(Hash.SET_PED_CAN_BE_TARGETTED_BY_TEAM, ped, groupId, false);
             // Runs after joining the group, so the ped ends in relationshipGroupHash whatever

@@ -198,9 +198,10 @@ namespace SelnoBex
             // Clear the vehicle's persistent state
             if (Vehicle != null)
             {
-                // Vehicle keeps its reference after losing persistence; AddBlips still checks
-                // IsAlive on it before marking it.
+                // The reference goes with the persistence, so AddBlips no longer marks the
+                // released vehicle.
                 Vehicle.IsPersistent = false;
+                Vehicle = null;
             }
         }
 
@@ -312,7 +313,7 @@ namespace SelnoBex
 
                     // 让乘客生活在组中
                     // Let passengers live in the group
-                    TargetGroup.PedGroup.Add(Occupantspedset, false);
+                    TargetGroup.PedGroup?.Add(Occupantspedset, false);
 
                     // 将NPC添加到列表中
                     // Add NPC to the list

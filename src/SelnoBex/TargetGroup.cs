@@ -24,14 +24,15 @@ namespace SelnoBex
             // The counter and random number make the name unique for each setup, so a new
             // relationship group is created instead of reusing an old one.
             RelationshipGroupHash = World.AddRelationshipGroup(@"TARGET_TEAM" + MissionGroup.Counter.ToString() + Utils.Next()).Hash;
-            // Retries until the game reports a group for the target. Each attempt replaces
-            // GroupHandle, and the loop never ends if the target never gets a group.
-            while (target.PedGroup == null)
+            // Tried once: nothing changes in the game between two tries with no wait between
+            // them, so a target the game puts in no group (an invalid or dead ped) is left
+            // without one, and there is no group to configure.
+            if (target.PedGroup == null)
             {
                 CreateGroup(target);
             }
-            // Must run after the loop, because it reads ped.PedGroup and GroupHandle.
-            ConfigureGroup(target);
+            // Must run after the creation, because it reads ped.PedGroup and GroupHandle.
+            if (target.PedGroup != null) ConfigureGroup(target);
             SetCopRelationships();
         }
         private static void CreateGroup(Ped ped)

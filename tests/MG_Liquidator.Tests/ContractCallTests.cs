@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -27,12 +28,25 @@ namespace MG_Liquidator.Tests
             Start();
             GameState.DeclineCount = 2;
             int started = Statistics.MissionsStarted;
-
-            HostRun.Call(Keys.D3);
+            // When each step of the accept half first shows: the choice, the briefing, the GPS coordinates.
+            string[] steps = { "difficulty selected", Localization.Get("CallWhenThere"), Localization.Get("Received") };
+            var shownAt = new Dictionary<string, int>();
+            HostRuntime.ScheduleKey(Keys.D3, HostRuntime.GameTime + 500, 300);
+            CustomiFruit.Dial(PhoneContactScript.ContactName);
+            HostRun.Until(() =>
+            {
+                foreach (string step in steps)
+                    if (!shownAt.ContainsKey(step) && HostRuntime.ScreenLines.Any(l => l.Contains(step))) shownAt[step] = HostRuntime.GameTime;
+                return !PhoneContactScript.Phone.IsOpen && !PlayerState.DisableCellphone;
+            });
 
             Assert.Equal(PhoneContactScript.ContactName, PhoneContactScript.Phone.Contacts.Single().Name);
             Assert.Equal((50, 10, 100, 15), (GameState.MaxEnemies, GameState.MaxVehicles, GameState.MaxVehicleChance, GameState.MaxTargets));
             Assert.Contains(HostRuntime.ScreenLines, l => l.Contains("Hard~w~ difficulty selected"));
+            // Each clip is 1152 ms long and plays out before the next: the beep and the ring, then the
+            // briefing's two parts.
+            Assert.InRange(shownAt[steps[1]] - shownAt[steps[0]], 2 * 1152, 2 * 1152 + 300);
+            Assert.InRange(shownAt[steps[2]] - shownAt[steps[1]], 2 * 1152, 2 * 1152 + 300);
             string street = MapLocation.GetStreetName(LiquidatorMission.TargetLocation);
             Assert.Contains(street, HostRuntime.LastSubtitle);
             Assert.Contains(street, HostRuntime.LastNotification);
@@ -62,6 +76,7 @@ namespace MG_Liquidator.Tests
             Start();
             HostRun.Call(Keys.D0);
             Assert.False(PhoneContactScript.Phone.IsOpen);
+            Assert.False(PhoneContactScript.IsCallActive);
             Assert.False(LiquidatorMission.MissionActive);
             Assert.Empty(HostRuntime.Blips);
         }

@@ -150,10 +150,35 @@ namespace MG_Liquidator.Tests
             Assert.All(helis, h => Assert.NotNull(h.AttachedBlip));
             Assert.All(HelicopterSquad.Peds, p => Assert.Equal(("Combat", (Entity)Me), (p.Task.Current, p.Task.Target)));
 
+            // A crew member killed in the fight goes, by the distance clean-up, once the player is away.
+            Ped shot = HelicopterSquad.Peds[0];
+            shot.Health = 0;
+            Me.Position = shot.Position + new Vector3(150f, 0f, 0f);
+            HostRun.Until(() => !shot.Exists(), 3000);
+
             target.Health = 0;
             HostRun.Until(() => !LiquidatorMission.MissionActive);
             Assert.Empty(HelicopterSquad.Peds);
             Assert.Empty(MarkedTargets.MarkedPeds);
+        }
+
+        [Fact]
+        public void BackupWhoseCrewCannotBeCreatedStillEndsTheAction()
+        {
+            Ped target = FindTarget(Keys.D3, () => TargetAI_ExtraActions.activeExtraActions.SequenceEqual(new[] { ExtraAction.CallBackup }));
+            Target.Behavior = Behavior.Stay;
+            Target.Type = TargetType.Biker; // its crew come from the worker models
+            string[] models = PedModelLists.WorkerPedModels, saved = (string[])models.Clone();
+            for (int i = 0; i < models.Length; i++) models[i] = "no_such_model";
+            try
+            {
+                TargetAI.TargetAlerted = true;
+                // The spawn of the waves returns: the action is done.
+                HostRun.Until(() => !TargetAI_ExtraActions.activeExtraActions.Any(), TargetAI_ExtraActions.extraActionDelay + 30000);
+                Assert.True(Shown("CALLING REINFORCEMENTS"));
+                Assert.Empty(HelicopterSquad.Peds);
+            }
+            finally { Array.Copy(saved, models, saved.Length); }
         }
 
         static void Hit(Ped ped) => World.ShootSingleBullet(ped.Position, ped.Position + new Vector3(0f, 0f, 0.6f), 1, new WeaponAsset(WeaponHash.Pistol), Me);

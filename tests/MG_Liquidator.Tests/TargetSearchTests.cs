@@ -161,12 +161,41 @@ namespace MG_Liquidator.Tests
                 Assert.True(carBlip.Exists());
                 SelnoBex.Target.Reset();
                 Assert.False(carBlip.Exists());
+                // Released, the car is no longer the target's: marking the target again leaves it be.
+                SelnoBex.Target.AddBlips();
+                Assert.Null(car.AttachedBlip);
                 return;
             }
             Vector3 spawn = target.Task.Destination; // it wanders around where it was spawned
             Assert.True(spawn.DistanceTo(player.Position) > 50f);
             Assert.True(World.GetNextPositionOnSidewalk(spawn).DistanceTo(spawn) < 0.01f);
             if (expected == SpecialEvent.BabaYaga) Assert.Equal(1000, target.MaxHealth);
+        }
+
+        [Fact]
+        public void GuardsWhoseModelFailsToLoadAreLeftOutAndTheTargetInItsCarIsFoundAndAlerted()
+        {
+            string[] models = PedModelLists.BusinessPedModels, saved = (string[])models.Clone();
+            GameState.MinEnemies = 2; // two guards of the Civilian target, at Normal and level 0
+            try
+            {
+                StartContract(Keys.D2);
+                Ped player = ArriveAtBlockCentre();
+                Vehicle car = World.CreateVehicle(new Model("blista"), player.Position + new Vector3(60f, 0f, 0f));
+                Ped driver = car.CreatePedOnSeat(VehicleSeat.Driver, new Model("a_m_y_hipster_01"));
+                for (int i = 0; i < models.Length; i++) models[i] = "no_such_model";
+                Assert.Same(driver, RunUntilFound());
+                Assert.Empty(GuardList);
+
+                TargetAI.TargetAlerted = true; // the guards' orders go out
+                HostRuntime.RunFrames(2);
+                Assert.DoesNotContain("[error]", HostRun.Output.ToString());
+            }
+            finally
+            {
+                Array.Copy(saved, models, saved.Length);
+                GameState.MinEnemies = 0;
+            }
         }
 
         [Fact]
