@@ -44,16 +44,8 @@ public class LiquidatorMission : Script
             PhoneAnimations.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
             r = PhoneAnimations.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
             // Each clip on channel 0 plays out before the next one starts on it.
-            AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
-            while (AudioPlayer.IsPlaying(0))
-            {
-                GTA.Script.Wait(100);
-            }
-            AudioPlayer.Play(Sounds.PhoneRing, 0, false);
-            while (AudioPlayer.IsPlaying(0))
-            {
-                GTA.Script.Wait(100);
-            }
+            TargetFinder.PlayAndWait(Sounds.PhoneBeep);
+            TargetFinder.PlayAndWait(Sounds.PhoneRing);
             if (! p.IsAlive)
             {
                 PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
@@ -65,11 +57,7 @@ public class LiquidatorMission : Script
         TargetLocation = Locations.GetRandomPosition(CurrentArea);
         string s = Locations.GetStreetName(TargetLocation);
         Messages.ShowSubtitle("~g~" + Contact.ContactName + Localization.Get("ReachLocation") + s + Localization.Get("CallWhenThere"), 6500);
-        AudioPlayer.Play(Sounds.BriefingPart1, 0, false);
-        while (AudioPlayer.IsPlaying(0))
-        {
-            GTA.Script.Wait(100);
-        }
+        TargetFinder.PlayAndWait(Sounds.BriefingPart1);
         AudioPlayer.Play(Sounds.BriefingPart2, 0, false);
         if (! Config.DisableAnimations)
         {

@@ -406,9 +406,9 @@ namespace MG_Liquidator
             }
         }
         
-        // Plays one briefing clip on channel 0 and waits until it has started and ended, so the
+        // Plays one clip of a call on channel 0 and waits until it has started and ended, so the
         // next clip does not cut it off and the checks between the steps come after each clip.
-        private static void PlayAndWait(string clip)
+        internal static void PlayAndWait(string clip)
         {
             MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(clip, 0, false);
             while (!MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.IsPlaying(0)) Script.Wait(100);
