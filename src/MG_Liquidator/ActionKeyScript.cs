@@ -1,8 +1,5 @@
 using System.Windows.Forms;
 using GTA;
-using MissionManager = MG_Liquidator.LiquidatorMission;
-using PlayerInfo = MG_Liquidator.PlayerState;
-using ContactMenu = MG_Liquidator.PhoneContactScript;
 
 namespace MG_Liquidator;
 
@@ -20,7 +17,7 @@ internal class ActionKeyScript : Script
     {
         // Sets the flag only while it is clear, so repeated presses never queue more than one
         // request.
-        if (e.KeyCode == ActionKey && MissionManager.MissionActive && !PlayerInfo.IsUsingCellphone && !ActionBlocked && !ContactMenu.IsCallActive && !ActionRequested)
+        if (e.KeyCode == ActionKey && LiquidatorMission.MissionActive && !PlayerState.IsUsingCellphone && !ActionBlocked && !PhoneContactScript.IsCallActive && !ActionRequested)
         {
             ActionRequested = true;
         }

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GTA;
 using GTA.Math;
-using CurrentTarget = SelnoBex.Target;
-using PlayerInfo = MG_Liquidator.PlayerState;
-using TargetManager = MG_Liquidator.PedCleanup;
+using SelnoBex;
 
 namespace MG_Liquidator;
 
@@ -37,7 +35,7 @@ public class EnemyVehicleTracker : Script
     public static void ClearVehicles()
     {
         // When the target was just eliminated, the vehicles and the set are kept as they are.
-        bool targetEliminated = TargetManager.TargetEliminatedJustNow;
+        bool targetEliminated = PedCleanup.TargetEliminatedJustNow;
         if (!targetEliminated)
         {
             // Clear list safely by iterating over a copy
@@ -106,8 +104,8 @@ public class EnemyVehicleTracker : Script
                     {
                         // An occupant counts as an enemy only while a current target ped is set
                         // and the occupant is not one of the managed targets.
-                        if (occupant != null && occupant.Exists() && CurrentTarget.Ped != null &&
-                            !TargetManager.Contains(occupant) &&
+                        if (occupant != null && occupant.Exists() && Target.Ped != null &&
+                            !PedCleanup.Contains(occupant) &&
                             occupant.IsAlive)
                         {
                             // Found at least one alive enemy
@@ -118,7 +116,7 @@ public class EnemyVehicleTracker : Script
                 }
 
                 // Remove once the player is far enough away
-                if (shouldRemove && Vector2.Distance((Vector2)vehicle.Position, (Vector2)PlayerInfo.Ped.Position) > distanceToClear)
+                if (shouldRemove && Vector2.Distance((Vector2)vehicle.Position, (Vector2)PlayerState.Ped.Position) > distanceToClear)
                 {
                     // Remove blip immediately
                     if (vehicle.CurrentBlip() != null)

@@ -3,16 +3,7 @@ namespace MG_Liquidator
 using GTA;
 using GTA.Math;
 using GTA.Native;
-using Locations = MG_Liquidator.MapLocation;
-using Messages = SelnoBex.MessageDisplay;
-using Blips = SelnoBex.BlipHelper;
-using PhoneAnimations = MG_Liquidator.MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547;
-using Config = MG_Liquidator.Settings;
-using Contact = MG_Liquidator.PhoneContactScript;
-using MissionState = MG_Liquidator.GameState;
-using IncomingCall = MG_Liquidator.CallManager;
-using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
-
+using SelnoBex;
 public class LiquidatorMission : Script
 {
     /// <summary>
@@ -34,32 +25,32 @@ public class LiquidatorMission : Script
     /// </summary>
     public static void AcceptMission()
     {
-        IncomingCall.EndCall();
+        CallManager.EndCall();
         Ped p = PlayerState.Ped;
         PlayerState.DisableCellphone = true;
         Prop r = null;
-        if (! Config.DisableAnimations)
+        if (! Settings.DisableAnimations)
         {
-            PhoneAnimations.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
-            PhoneAnimations.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
-            r = PhoneAnimations.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
+            r = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
             // Each clip on channel 0 plays out before the next one starts on it.
-            TargetFinder.PlayAndWait(Sounds.PhoneBeep);
-            TargetFinder.PlayAndWait(Sounds.PhoneRing);
+            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.PlayAndWait(Sounds.PhoneBeep);
+            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.PlayAndWait(Sounds.PhoneRing);
             if (! p.IsAlive)
             {
-                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 return;
             }
         }
         // The target is chosen from CurrentArea, so CurrentArea must be set before a call is
         // accepted.
-        TargetLocation = Locations.GetRandomPosition(CurrentArea);
-        string s = Locations.GetStreetName(TargetLocation);
-        Messages.ShowSubtitle("~g~" + Contact.ContactName + Localization.Get("ReachLocation") + s + Localization.Get("CallWhenThere"), 6500);
-        TargetFinder.PlayAndWait(Sounds.BriefingPart1);
+        TargetLocation = MapLocation.GetRandomPosition(CurrentArea);
+        string s = MapLocation.GetStreetName(TargetLocation);
+        MessageDisplay.ShowSubtitle("~g~" + PhoneContactScript.ContactName + Localization.Get("ReachLocation") + s + Localization.Get("CallWhenThere"), 6500);
+        MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.PlayAndWait(Sounds.BriefingPart1);
         AudioPlayer.Play(Sounds.BriefingPart2, 0, false);
-        if (! Config.DisableAnimations)
+        if (! Settings.DisableAnimations)
         {
             while (AudioPlayer.IsPlaying(0))
             {
@@ -67,28 +58,28 @@ public class LiquidatorMission : Script
             }
             if (! p.IsAlive)
             {
-                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 return;
             }
             AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
         }
-        Messages.ShowNotification(Localization.Get("GpsCoordinates") + s + Localization.Get("Received"));
+        MessageDisplay.ShowNotification(Localization.Get("GpsCoordinates") + s + Localization.Get("Received"));
         // The blip is kept in TargetBlip so that Cleanup can remove it when the job is cancelled
         // or finished.
-        TargetBlip = Blips.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
-        if (! Config.DisableAnimations)
+        TargetBlip = BlipHelper.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
+        if (! Settings.DisableAnimations)
         {
-            PhoneAnimations.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
             if (! p.IsAlive)
             {
-                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 return;
             }
             // r is only assigned when animations are enabled, so it is only used inside the same
             // DisableAnimations check.
             r.Detach();
             r.Delete();
-            PhoneAnimations.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
         }
         AwaitingArrival = true;
         PlayerState.DisableCellphone = false;
@@ -96,23 +87,23 @@ public class LiquidatorMission : Script
 
     public static void DeclineMission()
     {
-        MissionState.DeclineCount++;
-        if (MissionState.DeclineCount > 3)
+        GameState.DeclineCount++;
+        if (GameState.DeclineCount > 3)
         {
-            MissionState.CallsBlocked = true;
+            GameState.CallsBlocked = true;
             CallManager.EndCall();
-            MissionState.BlockCalls();
+            GameState.BlockCalls();
         }
         else
         {
             PlayerState.DisableCellphone = true;
             Ped p = PlayerState.Ped;
             Prop r = null;
-            if (! Config.DisableAnimations)
+            if (! Settings.DisableAnimations)
             {
-                PhoneAnimations.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
-                PhoneAnimations.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
-                r = PhoneAnimations.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
+                r = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
                 GTA.Script.Wait(500);
                 AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
                 // Each play is followed by a wait until channel 0 reports playing and then, where
@@ -136,11 +127,11 @@ public class LiquidatorMission : Script
                 }
                 if (! p.IsAlive)
                 {
-                    PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                     return;
                 }
             }
-            Messages.ShowSubtitle("~g~" + Contact.ContactName + Localization.Get("MissionDeclined"), 6000);
+            MessageDisplay.ShowSubtitle("~g~" + PhoneContactScript.ContactName + Localization.Get("MissionDeclined"), 6000);
             AudioPlayer.Play(Sounds.DeclinedReply, 0, false);
             while (! AudioPlayer.IsPlaying(0))
             {
@@ -152,7 +143,7 @@ public class LiquidatorMission : Script
                 GTA.Script.Wait(100);
             }
             // From the second decline onward a random remark is added after the declined reply.
-            if (MissionState.DeclineCount > 1)
+            if (GameState.DeclineCount > 1)
             {
                 while (AudioPlayer.IsPlaying(0))
                 {
@@ -171,13 +162,13 @@ public class LiquidatorMission : Script
             GTA.Script.Wait(1000);
             // r is null when animations are disabled, so death cleanup is guarded by the same
             // setting.
-            if (! Config.DisableAnimations && ! p.IsAlive)
+            if (! Settings.DisableAnimations && ! p.IsAlive)
             {
-                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 return;
             }
             // The third decline makes the player shout an insult; the first two get a thanks.
-            if (MissionState.DeclineCount > 2)
+            if (GameState.DeclineCount > 2)
             {
                 Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, PlayerState.Ped, "GENERIC_INSULT_HIGH", "SPEECH_PARAMS_FORCE_SHOUTED_CRITICAL");
             }
@@ -186,7 +177,7 @@ public class LiquidatorMission : Script
                 Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, PlayerState.Ped, "GENERIC_THANKS", "SPEECH_PARAMS_FORCE_SHOUTED_CRITICAL");
             }
             GTA.Script.Wait(1500);
-            if (! Config.DisableAnimations)
+            if (! Settings.DisableAnimations)
             {
                 AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
                 while (! AudioPlayer.IsPlaying(0))
@@ -196,14 +187,14 @@ public class LiquidatorMission : Script
                 GTA.Script.Wait(500);
                 if (! p.IsAlive)
                 {
-                    PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                     return;
                 }
-                PhoneAnimations.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
                 GTA.Script.Wait(450);
                 r.Detach();
                 r.Delete();
-                PhoneAnimations.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
             }
             CallManager.EndCall();
             PlayerState.DisableCellphone = false;
@@ -220,9 +211,9 @@ public class LiquidatorMission : Script
     {
         PlayerState.DisableCellphone = true;
         Ped p = PlayerState.Ped;
-        PhoneAnimations.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
-        PhoneAnimations.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
-        Prop r = PhoneAnimations.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
+        MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
+        MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
+        Prop r = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
         GTA.Script.Wait(500);
         AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
         while (! AudioPlayer.IsPlaying(0))
@@ -242,7 +233,7 @@ public class LiquidatorMission : Script
         }
         if (! p.IsAlive)
         {
-            PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
         }
         else
         {
@@ -258,7 +249,7 @@ public class LiquidatorMission : Script
             GTA.Script.Wait(1000);
             if (! p.IsAlive)
             {
-                PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
             }
             else
             {
@@ -272,15 +263,15 @@ public class LiquidatorMission : Script
                 GTA.Script.Wait(500);
                 if (! p.IsAlive)
                 {
-                    PhoneAnimations.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
                 }
                 else
                 {
-                    PhoneAnimations.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
+                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
                     GTA.Script.Wait(450);
                     r.Detach();
                     r.Delete();
-                    PhoneAnimations.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
+                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
                     PlayerState.DisableCellphone = false;
                 }
             }
@@ -293,7 +284,7 @@ public class LiquidatorMission : Script
     /// </summary>
     public static void StartMission()
     {
-        MissionState.DeclineCount = 0;
+        GameState.DeclineCount = 0;
         MissionActive = true;
         Statistics.MissionsStarted++;
     }
@@ -308,7 +299,7 @@ public class LiquidatorMission : Script
         // play (the clean-up stops every audio channel).
         Main.CleanupAll();
         MissionController.ResetMission();
-        Messages.ShowSubtitle(Localization.Get("MissionCancelledMsg"), 5000);
+        MessageDisplay.ShowSubtitle(Localization.Get("MissionCancelledMsg"), 5000);
         if (! Sounds.Muted)
         {
             // The cancel notice plays on channel 1, so it is not cut by the reply on channel 0;
@@ -385,7 +376,7 @@ public class LiquidatorMission : Script
     /// <summary>
     /// An action-key request before the target is found and briefed cancels the contract.
     /// </summary>
-    public static bool IsCancelled => MissionActive && ! TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found;
+    public static bool IsCancelled => MissionActive && ! MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found;
 
     /// <summary>
     /// An action-key request after the briefing keeps the contract going: the target is marked
@@ -416,9 +407,9 @@ public class LiquidatorMission : Script
         {
             return;
         }
-        if (! TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found && (TargetBlip == null || ! TargetBlip.Exists()))
+        if (! MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found && (TargetBlip == null || ! TargetBlip.Exists()))
         {
-            TargetBlip = Blips.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
+            TargetBlip = BlipHelper.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
         }
         TrackTarget();
     }
@@ -433,7 +424,7 @@ public class LiquidatorMission : Script
         PlayerState.DisableCellphone = false;
         if (TargetBlip != null)
         {
-            Blips.RemoveBlip(TargetBlip);
+            BlipHelper.RemoveBlip(TargetBlip);
         }
     }
 }

@@ -1,8 +1,7 @@
 using GTA;
 using GTA.Native;
 using GTA.Math;
-using MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539 = SelnoBex.PhoneAnimations;
-using MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552 = MG_Liquidator.PlayerState;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -21,7 +20,7 @@ namespace MG_Liquidator
         {
             // The player's character is left alone unless the MG_1606 flag is set. Other peds are
             // always processed.
-            if (ped == Game.Player.Character && !MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.DisableCellphone) return;
+            if (ped == Game.Player.Character && !PlayerState.DisableCellphone) return;
             // The native is only issued when the check on the ped returns false, the same guard as
             // in MG_1192.
             if (!Function.Call<bool>((Hash)0x997ABD671D25CA0B, ped))
@@ -33,12 +32,12 @@ namespace MG_Liquidator
         }
         public static void MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(Ped ped)
         {
-            if (ped == Game.Player.Character && !MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.DisableCellphone) return;
+            if (ped == Game.Player.Character && !PlayerState.DisableCellphone) return;
             // Firing is turned off before the upper-body animation starts. MG_1195 turns it back
             // on.
             Function.Call(Hash.DISABLE_PLAYER_FIRING, ped, true);
-            ped.Task.PlayAnimation(MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539.Dictionary,
-                                   MG_539_ShowHelpMessageNotifyvehicleExtraActionCheckerFunctionBipGroupWeaponTypeWantedPedCallVehicleAIShowHelpMessagevehicleVehicleFunctionFinderNotifyTypeWeaponVehiclePlayAnimationExtraActionFunctionGroupvehicleTypeCallVehicleFunction_539.CallInName,
+            ped.Task.PlayAnimation(PhoneAnimations.Dictionary,
+                                   PhoneAnimations.CallInName,
                                    8f, 8f, -1, AnimationFlags.StayInEndFrame | AnimationFlags.UpperBodyOnly | AnimationFlags.AllowRotation, 0f);
         }
         public static void MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(Ped ped)
@@ -57,7 +56,7 @@ namespace MG_Liquidator
         {
             // When the player's own character is passed and the MG_1606 flag is clear, no phone is
             // created and null is returned. Callers must handle that null.
-            if (ped == Game.Player.Character && !MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.DisableCellphone) return null;
+            if (ped == Game.Player.Character && !PlayerState.DisableCellphone) return null;
 
             // The phone is created four units in front of the ped and then attached to the hand.
             // The spawn point only matters if attaching fails.
@@ -151,7 +150,7 @@ namespace MG_Liquidator
         {
             // The MG_1606 flag is cleared before the null check, so it is reset even when the ped
             // is null or gone.
-            MG_552_BipWeaponCheckerExtraActionTypeVehiclePlayervehicleUIWantedFunctionAIFinderPedShowHelpMessageNotifyGroupVehicleGroupCallNotifyAIUICheckerPedBipUIBipVehicleFinderPlayAnimationvehicleBipShowHelpMessageFunctionAINotifyFunction_552.DisableCellphone = false;
+            PlayerState.DisableCellphone = false;
             if (ped == null || !ped.Exists()) return;
             // Both the primary and the secondary task queues are cleared, so the phone animation
             // stops whichever queue it is running in.

@@ -4,7 +4,6 @@ using GTA.Native;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534 = MG_Liquidator.EnemyVehicleTracker;
 
 namespace MG_Liquidator
 {
@@ -63,7 +62,7 @@ namespace MG_Liquidator
 			// The model is released only after the vehicle exists, since the created vehicle keeps
 			// its own reference.
 			model.MarkAsNoLongerNeeded();
-			MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534.TrackVehicle(vehicle);
+			EnemyVehicleTracker.TrackVehicle(vehicle);
 			return vehicle;
 		}
 
@@ -114,7 +113,7 @@ namespace MG_Liquidator
 				ped = vehicle.CreatePedOnSeat(seat, model);
 			}
 			model.MarkAsNoLongerNeeded();
-			MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534.TrackVehicle(vehicle);
+			EnemyVehicleTracker.TrackVehicle(vehicle);
 			return ped;
 		}
 	}

@@ -1,11 +1,10 @@
 using GTA;
 using GTA.UI;
-using ContractType = TargetType;
-using CurrentContract = SelnoBex.Target;
-using PlayerProgress = MG_Liquidator.Statistics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -48,7 +47,7 @@ namespace MG_Liquidator
 
         public static int GetEnemyCount()
         {
-            int level = PlayerProgress.Level;
+            int level = Statistics.Level;
             int num;
 
             if (level > 1)
@@ -70,23 +69,23 @@ namespace MG_Liquidator
             // The upper bound is exclusive, hence the + 1.
             num = RandomHelper.Next(MinEnemies, CurrentMaxEnemies + 1);
 
-            ContractType type = CurrentContract.Type;
+            TargetType type = Target.Type;
 
             // The contract kind adds a fixed bonus, and the total is then clamped back to
             // MaxEnemies.
-            if (type.Equals(ContractType.Gangster))
+            if (type.Equals(TargetType.Gangster))
             {
                 num += 5;
             }
-            else if (type.Equals(ContractType.Mercenary))
+            else if (type.Equals(TargetType.Mercenary))
             {
                 num += 10;
             }
-            else if (type.Equals(ContractType.Professional))
+            else if (type.Equals(TargetType.Professional))
             {
                 num += 12;
             }
-            else if (type.Equals(ContractType.Executive))
+            else if (type.Equals(TargetType.Executive))
             {
                 num += 2;
             }
@@ -98,7 +97,7 @@ namespace MG_Liquidator
 
         public static int GetVehicleCount()
         {
-            int level = PlayerProgress.Level;
+            int level = Statistics.Level;
 
             // Below level 15 the previous CurrentMaxVehicles value is kept. For example, level 30
             // gives a maximum of 2 vehicles.
@@ -138,7 +137,7 @@ namespace MG_Liquidator
 
         public static int GetTargetCount()
         {
-            int level = PlayerProgress.Level;
+            int level = Statistics.Level;
 
             // Below level 15 the previous CurrentMaxTargets value stays in use, starting at 1.
             // Level 30 gives 1 + 2 = 3, so 1 to 3 targets are chosen.
@@ -159,65 +158,65 @@ namespace MG_Liquidator
         /// weights. Kinds whose minimum level is not reached are taken out of the list before the
         /// draw.
         /// </summary>
-        public static ContractType PickContractType()
+        public static TargetType PickContractType()
         {
-            int level = PlayerProgress.Level;
-            var values = Enum.GetValues(typeof(ContractType)).Cast<ContractType>();
-            List<ContractType> exclude = values.ToList();
+            int level = Statistics.Level;
+            var values = Enum.GetValues(typeof(TargetType)).Cast<TargetType>();
+            List<TargetType> exclude = values.ToList();
 
             if (!AllTypesUnlocked 
                 && MaxEnemies < 40)
             {
                 // This walks a copy because the loop adds to and removes from the list itself.
-                foreach (ContractType element in exclude.ToArray())
+                foreach (TargetType element in exclude.ToArray())
                 {
                     switch (element)
                     {
-                        case ContractType.Civilian:
+                        case TargetType.Civilian:
                             // Two extra Standard entries give Standard three chances in the draw
                             // while the locked path applies.
                             for (int i = 0; i < 2; i++)
                             {
-                                exclude.Add(ContractType.Civilian);
+                                exclude.Add(TargetType.Civilian);
                             }
                             continue;
-                        case ContractType.Cop:
+                        case TargetType.Cop:
                             if (level < ArmedMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Biker:
+                        case TargetType.Biker:
                             if (level < CartelMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Executive:
+                        case TargetType.Executive:
                             if (level < BodyguardsMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Mercenary:
+                        case TargetType.Mercenary:
                             if (level < MilitaryMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Drifter:
+                        case TargetType.Drifter:
                             if (level < ConvoyMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Professional:
+                        case TargetType.Professional:
                             if (level < BossMinLevel)
                             {
                                 exclude.Remove(element);
                             }
                             continue;
-                        case ContractType.Gangster:
+                        case TargetType.Gangster:
                             break;
                         default:
                             continue;
@@ -237,7 +236,7 @@ namespace MG_Liquidator
                 // removed.
                 for (int i = 0; i < 5; i++)
                 {
-                    exclude.Add(ContractType.Civilian);
+                    exclude.Add(TargetType.Civilian);
                 }
             }
             // The list is never empty here, because Standard is always kept.

@@ -6,22 +6,7 @@ using System.Linq;
 using GTA.Math;
 using System.Drawing;
 using System.Windows.Forms;
-using MG_120_VehicleWeaponAIFinderExtraActionFunctionWantedBipPlayerNotifyPedUIShowHelpMessagePedPlayAnimationCallWeaponWantedAICheckerPlayAnimationUIWeaponFunctionFinderVehicleFunctionPlayAnimationAIvehicleCheckervehiclevehiclePlayAnimation_120 = SelnoBex.Behavior;
-using MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148 = TargetType;
-using MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534 = MG_Liquidator.EnemyVehicleTracker;
-using MG_538_VehicleFinderCheckerShowHelpMessagePlayAnimationPlayerWeaponCallFunctionUIvehiclePedPedBipNotifyTypeGroupAIWantedvehicleCheckerWantedVehicleFinderPlayAnimationCallvehiclePlayerAITypeCallShowHelpMessageShowHelpMessageCallvehicle_538 = SelnoBex.MarkedTargets;
-using MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540 = SelnoBex.PedModelLists;
-using MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543 = SelnoBex.WeaponLists;
-using MG_545_BipWeaponPedAIvehicleCheckerFunctionPlayAnimationTypeVehicleFinderShowHelpMessagePedPlayerWantedUIGroupGroupWantedBipBipPlayerAICheckerPlayAnimationWantedShowHelpMessageCallUIFunctionCheckerShowHelpMessageNotifyFunctionBipCall_545 = SelnoBex.GroupHelper;
-using MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549 = MG_Liquidator.GameState;
-using MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558 = MG_Liquidator.PlayerState;
-using MG_561_PedFinderWantedShowHelpMessageCheckerPedCallTypeExtraActionNotifyPlayAnimationAIvehicleUITypeBipUIUIUICheckerNotifyAIExtraActionBipShowHelpMessagePlayAnimationWantedVehicleCallPlayerFunctionvehicleFinderAIPedCheckerExtraAction_561 = MG_Liquidator.TargetAwareness;
-using MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562 = MG_Liquidator.RandomHelper;
-using MG_566_WeaponExtraActionUITypePedShowHelpMessageGroupBipAIWantedPlayAnimationCheckerCallFindervehicleNotifyVehicleFunctionPlayAnimationWeaponWantedFinderGroupCallShowHelpMessageWeaponCheckerExtraActionPlayAnimationFinderFinderType_566 = MG_Liquidator.PedCleanup;
-using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567 = SelnoBex.Target;
-using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567AI = MG_Liquidator.TargetAI;
-using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group = SelnoBex.TargetGroup;
-using MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573 = MG_Liquidator.Settings;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -89,7 +74,7 @@ namespace MG_Liquidator
         {
             if (MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592)
             {
-                if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567AI.TargetAlerted)
+                if (TargetAI.TargetAlerted)
                 {
                     // The one-time guard stops tasks from being re-issued every frame, which would
                     // restart them constantly.
@@ -124,14 +109,14 @@ namespace MG_Liquidator
                     {
                         // Shows a debug note for every fifth guard when the debug flag is on. With
                         // 12 guards it shows for guards 1, 6 and 11 (indices 0, 5 and 10).
-                        if (guardIndex % 5 == 0 && MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680)
+                        if (guardIndex % 5 == 0 && Settings.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680)
                         {
                             GTA.UI.Notification.Show("Mission Debug: Spawning guard " + (guardIndex + 1).ToString() + "/" + MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593.ToString());
                         }
                         // Each spawn reads the target's state at that moment. A target that gets
                         // into or out of a vehicle partway through a pass can therefore get guards
                         // of both kinds.
-                        var guard = MG_1214_TypeBipCheckerUIFunctionPlayAnimationPedCallExtraActionWantedPedVehicleWeaponGroupBipPlayAnimationBipPlayAnimationShowHelpMessageWantedAICallCallvehicleCallFunctionPlayerFinderUIWeaponGroupPlayAnimationWeaponExtraActionBip_1214(MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.RelationshipGroupHash, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.PedGroup);
+                        var guard = MG_1214_TypeBipCheckerUIFunctionPlayAnimationPedCallExtraActionWantedPedVehicleWeaponGroupBipPlayAnimationBipPlayAnimationShowHelpMessageWantedAICallCallvehicleCallFunctionPlayerFinderUIWeaponGroupPlayAnimationWeaponExtraActionBip_1214(Target.Ped, TargetGroup.RelationshipGroupHash, TargetGroup.PedGroup);
                         // The guard is added only after it is fully built, and not at all when it
                         // could not be created (its model did not load). The seating search in the
                         // next call sees it among the candidates from then on.
@@ -228,7 +213,7 @@ int groupIndex, PedGroup pedGroup)
                 // Spawn point: a random point 15 plus the helper's random value (called with 25)
                 // units from the target, moved to the next sidewalk. Heading is 0.
                 guard = World.CreatePed(pedModel, 
-World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.Next(25))), 0f);
+World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next(25))), 0f);
                 // Releases the model request now that the ped exists. The ped keeps its model.
                 model.MarkAsNoLongerNeeded();
             }
@@ -282,7 +267,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + MG_562_NotifyPedG
             // sees every entry before the list is cleared.
             foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591)
             {
-                MG_566_WeaponExtraActionUITypePedShowHelpMessageGroupBipAIWantedPlayAnimationCheckerCallFindervehicleNotifyVehicleFunctionPlayAnimationWeaponWantedFinderGroupCallShowHelpMessageWeaponCheckerExtraActionPlayAnimationFinderFinderType_566.AddPed(guard);
+                PedCleanup.AddPed(guard);
             }
             // Cleared only after the loop, because clearing a list while enumerating it throws.
             MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Clear();
@@ -334,7 +319,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + MG_562_NotifyPedG
                             vehicleBlip.Color = (BlipColor)51;
                             // Vehicle blips are also recorded in the shared blip list, so they can
                             // be found later. Guard blips are not recorded there.
-                            MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534.VehicleBlips.Add(vehicleBlip);
+                            EnemyVehicleTracker.VehicleBlips.Add(vehicleBlip);
                         }
                     }
                     else if (vehicle != null)
@@ -378,7 +363,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + MG_562_NotifyPedG
                 {
                     if (guard.IsAlive)
                     {
-                        MG_561_PedFinderWantedShowHelpMessageCheckerPedCallTypeExtraActionNotifyPlayAnimationAIvehicleUITypeBipUIUIUICheckerNotifyAIExtraActionBipShowHelpMessagePlayAnimationWantedVehicleCallPlayerFunctionvehicleFinderAIPedCheckerExtraAction_561.CheckSpotted(guard);
+                        TargetAwareness.CheckSpotted(guard);
                     }
                 }
                 else if (guard != null)
@@ -402,7 +387,7 @@ Ped targetPed)
             // Persistent so the game does not despawn the guard mid-mission. RemoveDeadGuards
             // clears the flag on death.
             guard.IsPersistent = true;
-            int difficultyLevel = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxEnemies;
+            int difficultyLevel = GameState.MaxEnemies;
             // At difficulty 40 or above, guards get fixed high stats. MaxHealth is set before
             // Health so that 200 is not capped by the old maximum.
             if (difficultyLevel >= 40)
@@ -416,7 +401,7 @@ Ped targetPed)
             {
                 // Below 40, only accuracy changes, drawn from the helper with bounds 10 and 35.
                 // Health and armor keep the model's defaults.
-                guard.Accuracy = MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.Next(10, 35);
+                guard.Accuracy = RandomHelper.Next(10, 35);
             }
             // Sets prop slot 0 to index 0 and texture 0 on every guard.
             Function.Call(Hash.SET_PED_PROP_INDEX,
@@ -427,7 +412,7 @@ Ped targetPed)
                 0);
             // Adds the guard to the mission group through the group helper, using the two group
             // values of the mission-AI class.
-            MG_545_BipWeaponPedAIvehicleCheckerFunctionPlayAnimationTypeVehicleFinderShowHelpMessagePedPlayerWantedUIGroupGroupWantedBipBipPlayerAICheckerPlayAnimationWantedShowHelpMessageCallUIFunctionCheckerShowHelpMessageNotifyFunctionBipCall_545.SetGroup(guard, targetPed, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.RelationshipGroupHash, MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Group.GroupHandle);
+            GroupHelper.SetGroup(guard, targetPed, TargetGroup.RelationshipGroupHash, TargetGroup.GroupHandle);
             Function.Call(Hash.SET_PED_COMBAT_RANGE,
                 guard,
                 2);
@@ -444,12 +429,12 @@ Ped targetPed)
             // 50 rounds of one weapon chosen by target type, equipped in hand right away.
             guard.Weapons.Give(GetRandomWeapon(), 50, true, true);
             // This type gets the extra setup from the helper.
-            if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Biker))
+            if (Target.Type.Equals(TargetType.Biker))
             {
-                MG_538_VehicleFinderCheckerShowHelpMessagePlayAnimationPlayerWeaponCallFunctionUIvehiclePedPedBipNotifyTypeGroupAIWantedvehicleCheckerWantedVehicleFinderPlayAnimationCallvehiclePlayerAITypeCallShowHelpMessageShowHelpMessageCallvehicle_538.AddMarkedPed(guard);
+                MarkedTargets.AddMarkedPed(guard);
             }
             // This type gets the extra native call with true on the guard.
-            if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Cop))
+            if (Target.Type.Equals(TargetType.Cop))
             {
                 Function.Call(unchecked((Hash)(-4970914549772615683L)),
                     guard,
@@ -464,8 +449,8 @@ Ped targetPed)
         /// </summary>
         private static void AssignGuardTasks()
         {
-            var player = MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped;
-            var target = MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped;
+            var player = PlayerState.Ped;
+            var target = Target.Ped;
             bool targetInVehicle = target.CurrentVehicle != null;
             Vehicle targetVehicle = null;
             if (targetInVehicle)
@@ -483,17 +468,17 @@ Ped targetPed)
                     // in their own vehicles fall to the combat branch.
                     if (guard.IsInVehicle(targetVehicle))
                     {
-                        switch (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Behavior)
+                        switch (Target.Behavior)
                         {
-                            case MG_120_VehicleWeaponAIFinderExtraActionFunctionWantedBipPlayerNotifyPedUIShowHelpMessagePedPlayAnimationCallWeaponWantedAICheckerPlayAnimationUIWeaponFunctionFinderVehicleFunctionPlayAnimationAIvehicleCheckervehiclevehiclePlayAnimation_120.Flee:
+                            case Behavior.Flee:
                                 // A flee duration of -1 makes the flee last until another task
                                 // replaces it.
                                 guard.Task.FleeFrom(player, -1);
                                 break;
-                            case MG_120_VehicleWeaponAIFinderExtraActionFunctionWantedBipPlayerNotifyPedUIShowHelpMessagePedPlayAnimationCallWeaponWantedAICheckerPlayAnimationUIWeaponFunctionFinderVehicleFunctionPlayAnimationAIvehicleCheckervehiclevehiclePlayAnimation_120.Stay:
+                            case Behavior.Stay:
                                 guard.Task.FleeFrom(player, -1);
                                 break;
-                            case MG_120_VehicleWeaponAIFinderExtraActionFunctionWantedBipPlayerNotifyPedUIShowHelpMessagePedPlayAnimationCallWeaponWantedAICheckerPlayAnimationUIWeaponFunctionFinderVehicleFunctionPlayAnimationAIvehicleCheckervehiclevehiclePlayAnimation_120.Fight:
+                            case Behavior.Fight:
                                 // The only mode in which passengers of the target's vehicle fight.
                                 // Every other mode, including unknown ones, makes them flee.
                                 guard.Task.Combat(player, (TaskCombatFlags)0, (TaskThreatResponseFlags)16);
@@ -523,38 +508,38 @@ Ped targetPed)
         internal static string GetRandomGuardModel()
         {
             string[] models;
-            switch (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type)
+            switch (Target.Type)
             {
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Civilian:
-                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.BusinessPedModels;
+                case TargetType.Civilian:
+                    models = PedModelLists.BusinessPedModels;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Executive:
-                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.WealthyPedModels;
+                case TargetType.Executive:
+                    models = PedModelLists.WealthyPedModels;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Biker:
-                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.WorkerPedModels;
+                case TargetType.Biker:
+                    models = PedModelLists.WorkerPedModels;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Cop:
-                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.LawPedModels;
+                case TargetType.Cop:
+                    models = PedModelLists.LawPedModels;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Drifter:
-                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.CriminalPedModels;
+                case TargetType.Drifter:
+                    models = PedModelLists.CriminalPedModels;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Professional:
-                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.ContactPedModels;
+                case TargetType.Professional:
+                    models = PedModelLists.ContactPedModels;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Mercenary:
-                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.MilitaryPedModels;
+                case TargetType.Mercenary:
+                    models = PedModelLists.MilitaryPedModels;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Gangster:
-                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.GangPedModels;
+                case TargetType.Gangster:
+                    models = PedModelLists.GangPedModels;
                     break;
                 default:
-                    models = MG_540_FunctionAIPlayAnimationShowHelpMessagePedWantedNotifyvehicleExtraActionGroupTypeCallPedFinderBipUICheckerFinderExtraActionWantedvehicleWeaponWeaponGroupFinderUINotifyCheckerFunctionNotifyCallAIPlayerAIWantedPlayerVehiclePlayer_540.BusinessPedModels;
+                    models = PedModelLists.BusinessPedModels;
                     break;
             }
             // Uniform random pick. Two guards of the same type can share a model.
-            return MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.RandomElement(models);
+            return RandomHelper.RandomElement(models);
         }
 
         /// <summary>
@@ -564,37 +549,37 @@ Ped targetPed)
         private static string GetRandomVehicleModel()
         {
             string[] vehicleModels;
-            switch (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type)
+            switch (Target.Type)
             {
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Civilian:
+                case TargetType.Civilian:
                     vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Executive:
+                case TargetType.Executive:
                     vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1530_FunctionGroupShowHelpMessagevehicleTypePedUIPlayAnimationPedNotifyFinderWantedExtraActionWeaponNotifyCheckerUIWantedVehicleWeaponvehicleVehicleShowHelpMessageExtraActionBipExtraActionWantedvehicleWeaponVehicleFunctionShowHelpMessage_1530;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Biker:
+                case TargetType.Biker:
                     vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1536_PlayAnimationPedTypeWantedWeaponBipVehiclePlayerCheckerGroupFinderFunctionUIPedExtraActionvehicleCallNotifyShowHelpMessageFinderAIPlayerFunctionPlayerTypePedShowHelpMessageBipUIWantedFunctionBipCheckerUIExtraActionPlayAnimation_1536;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Cop:
+                case TargetType.Cop:
                     vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1531_UIBipVehiclePedExtraActionPedFinderPlayerAICallPlayAnimationShowHelpMessageWantedGroupTypevehiclePlayerGroupExtraActionCallFunctionPlayerAIAIFinderNotifyFunctionWantedPlayAnimationPlayervehiclePlayAnimationBipGroupNotifyUI_1531;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Drifter:
+                case TargetType.Drifter:
                     vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1532_CallTypeFinderPedVehicleNotifyWeaponAIvehicleShowHelpMessagePlayerWantedPedBipShowHelpMessageTypeCheckerUIPlayAnimationPedWantedvehiclevehicleVehicleUIAICallCheckerBipNotifyPlayAnimationCallWantedAIShowHelpMessageExtraAction_1532;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Professional:
+                case TargetType.Professional:
                     vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1533_ShowHelpMessagevehicleWeaponUIBipTypePlayAnimationGroupPedNotifyAICallFunctionExtraActionPlayerCheckervehicleWantedAIGroupPedPedVehicleFunctionUIAIvehicleShowHelpMessageShowHelpMessagePlayerVehicleGroupvehicleWeaponShowHelpMessage_1533;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Mercenary:
+                case TargetType.Mercenary:
                     vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1534_vehicleCheckerExtraActionVehiclePlayAnimationNotifyUIAIPedShowHelpMessageTypeFinderWeaponPlayerBipShowHelpMessageAIPedFinderTypeVehicleFinderPedAIWantedPlayAnimationGroupvehiclevehicleFunctionUIVehicleAIUIWantedGroupChecker_1534;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Gangster:
+                case TargetType.Gangster:
                     vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1535_CheckerFunctionvehicleCallWeaponPlayerNotifyBipFinderShowHelpMessagePedUIExtraActionPlayAnimationVehicleFinderPlayAnimationPlayAnimationUIFunctionExtraActionFunctionCheckerPlayAnimationFunctionShowHelpMessageShowHelpMessage_1535;
                     break;
                 default:
                     vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
                     break;
             }
-            return MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.RandomElement(vehicleModels);
+            return RandomHelper.RandomElement(vehicleModels);
         }
 
         /// <summary>
@@ -603,37 +588,37 @@ Ped targetPed)
         private static WeaponHash GetRandomWeapon()
         {
             WeaponHash[] weapons;
-            switch (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type)
+            switch (Target.Type)
             {
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Civilian:
-                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.CivilianWeapons;
+                case TargetType.Civilian:
+                    weapons = WeaponLists.CivilianWeapons;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Executive:
-                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.SpecialWeapons;
+                case TargetType.Executive:
+                    weapons = WeaponLists.SpecialWeapons;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Biker:
-                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.DriverWeapons;
+                case TargetType.Biker:
+                    weapons = WeaponLists.DriverWeapons;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Cop:
-                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.PoliceWeapons;
+                case TargetType.Cop:
+                    weapons = WeaponLists.PoliceWeapons;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Drifter:
-                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.RandomWeapons;
+                case TargetType.Drifter:
+                    weapons = WeaponLists.RandomWeapons;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Professional:
-                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.EliteWeapons;
+                case TargetType.Professional:
+                    weapons = WeaponLists.EliteWeapons;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Mercenary:
-                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.MilitaryWeapons;
+                case TargetType.Mercenary:
+                    weapons = WeaponLists.MilitaryWeapons;
                     break;
-                case MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Gangster:
-                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.GangsterWeapons;
+                case TargetType.Gangster:
+                    weapons = WeaponLists.GangsterWeapons;
                     break;
                 default:
-                    weapons = MG_543_UIExtraActionvehiclePlayerVehicleWeaponWantedBipShowHelpMessagePlayAnimationFunctionAIFinderFunctionUIPlayerFunctionPlayAnimationWantedShowHelpMessageCheckerShowHelpMessageExtraActionNotifyWantedShowHelpMessageFinderAIShowHelpMessage_543.CivilianWeapons;
+                    weapons = WeaponLists.CivilianWeapons;
                     break;
             }
-            return MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.RandomElement(weapons);
+            return RandomHelper.RandomElement(weapons);
         }
 
         /// <summary>
@@ -678,7 +663,7 @@ Ped targetPed)
                 // Reset before the loop, so the next check waits a full cycle no matter how the
                 // loop ends.
                 followTickCounter = 0;
-                Ped target = MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped;
+                Ped target = Target.Ped;
                 foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToArray())
                 {
                     if (guard != null && guard.Exists())

@@ -4,9 +4,7 @@ using GTA;
 using GTA.Math;
 using GTA.Native;
 using GTA.UI;
-using MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549 = MG_Liquidator.GameState;
-using MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560 = MG_Liquidator.Statistics;
-using MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535 = SelnoBex.MessageDisplay;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -27,7 +25,7 @@ namespace MG_Liquidator
             int baseReward = 5000;
             // Heat is read once into this local. The multiplier, the heal tier and the text colour
             // below all use this value.
-            int heat = (int)MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+            int heat = (int)GameState
                 .MaxEnemies;
             float mult = 1.0f;
             // The tiers are: 40 or more gives 3x, 5 or less gives 0.5x, and anything in between
@@ -45,7 +43,7 @@ namespace MG_Liquidator
             // Worked example: with the two counters at 2 and 3 and a heat of 45, the reward is
             // (5000 + 200 + 300) * 3 = 16500. The cast drops any fraction.
             int reward = (int)((baseReward +
-                                MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560
+                                Statistics
                                     .TargetsEliminated *
                                 100 +
                                 MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550
@@ -54,7 +52,7 @@ namespace MG_Liquidator
 
             int xp = 50;
             // The events are exclusive, so only the first match applies.
-            if (MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+            if (GameState
                 .CurrentSpecialEvent == SpecialEvent.BabaYaga)
             {
                 // A sniper kill during this event stacks both bonuses: 16500 * 10 * 1.5 = 247500.
@@ -62,14 +60,14 @@ namespace MG_Liquidator
                 xp += 500;
                 Screen.ShowSubtitle(Localization.Get("LegendFallen"), 8000);
             }
-            else if (MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+            else if (GameState
                      .CurrentSpecialEvent == SpecialEvent.Ambush)
             {
                 reward *= 3;
                 xp += 200;
                 Screen.ShowSubtitle(Localization.Get("AmbushSurvivor"), 8000);
             }
-            else if (MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+            else if (GameState
                      .CurrentSpecialEvent == SpecialEvent.Millionaire)
             {
                 reward *= 5;
@@ -86,22 +84,22 @@ namespace MG_Liquidator
                 Notification.Show(Localization.Get("CleanWork"));
             }
 
-            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+            GameState
                 .TotalKills++;
-            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+            GameState
                 .AddExperience(xp);
             // Heat is clamped so it never drops below zero.
-            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+            GameState
                 .HeatLevel = Math.Max(0f,
-                MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+                GameState
                     .HeatLevel - 2f);
 
             Game.Player.Money += reward;
             // Resetting here lets each special event pay out on one kill only.
-            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+            GameState
                     .CurrentSpecialEvent =
                 SpecialEvent.None;
-            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549
+            GameState
                 .IsBlitzMission = false;
 
             // Healing uses the same heat tiers. At 40 or more the player gets full health and 100
@@ -124,7 +122,7 @@ namespace MG_Liquidator
             if (heat >= 40) col = "~r~";
             else if (heat <= 5) col = "~g~";
 
-            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535
+            MessageDisplay
                 .ShowSubtitle(
                 Localization.Get("TargetNeutralized") + "\n" + Localization.Get("Reward") + col + "$" +
                 reward.ToString(), 5000);
@@ -139,7 +137,7 @@ namespace MG_Liquidator
             ChargeFailurePenalty()
         {
             int fee = 5000;
-            fee += (MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560
+            fee += (Statistics
                        .TargetsEliminated *
                     100);
             fee += (MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550

@@ -5,15 +5,7 @@ using System.Windows.Forms;
 using GTA;
 using GTA.Math;
 using GTA.Native;
-using MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534 = MG_Liquidator.EnemyVehicleTracker;
-using MG_545_BipWeaponPedAIvehicleCheckerFunctionPlayAnimationTypeVehicleFinderShowHelpMessagePedPlayerWantedUIGroupGroupWantedBipBipPlayerAICheckerPlayAnimationWantedShowHelpMessageCallUIFunctionCheckerShowHelpMessageNotifyFunctionBipCall_545 = SelnoBex.GroupHelper;
-using MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558 = MG_Liquidator.PlayerState;
-using MG_561_PedFinderWantedShowHelpMessageCheckerPedCallTypeExtraActionNotifyPlayAnimationAIvehicleUITypeBipUIUIUICheckerNotifyAIExtraActionBipShowHelpMessagePlayAnimationWantedVehicleCallPlayerFunctionvehicleFinderAIPedCheckerExtraAction_561 = MG_Liquidator.TargetAwareness;
-using MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562 = MG_Liquidator.RandomHelper;
-using MG_566_WeaponExtraActionUITypePedShowHelpMessageGroupBipAIWantedPlayAnimationCheckerCallFindervehicleNotifyVehicleFunctionPlayAnimationWeaponWantedFinderGroupCallShowHelpMessageWeaponCheckerExtraActionPlayAnimationFinderFinderType_566 = MG_Liquidator.PedCleanup;
-using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567 = SelnoBex.Target;
-using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567AI = MG_Liquidator.TargetAI;
-using MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group = MG_Liquidator.GhostTeamGroup;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -38,7 +30,7 @@ namespace MG_Liquidator
                 // already in combat.
                 if (!_playerEngaged)
                 {
-                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567AI.TargetAlerted)
+                    if (TargetAI.TargetAlerted)
                     {
                         EngagePlayer();
                     }
@@ -87,7 +79,7 @@ namespace MG_Liquidator
             // leave no references to pass.
             foreach (Ped ped in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
             {
-                MG_566_WeaponExtraActionUITypePedShowHelpMessageGroupBipAIWantedPlayAnimationCheckerCallFindervehicleNotifyVehicleFunctionPlayAnimationWeaponWantedFinderGroupCallShowHelpMessageWeaponCheckerExtraActionPlayAnimationFinderFinderType_566.AddPed(ped);
+                PedCleanup.AddPed(ped);
             }
             MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
                 .Clear();
@@ -123,9 +115,9 @@ namespace MG_Liquidator
                     // 1292(100).
                     squadVehicle = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
                         .CreateVehicle(
-                            MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped
+                            PlayerState.Ped
                                 .Position,
-                            200f + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                            200f + RandomHelper
                                 .Next(
                                     100), model);
                     Vehicles.Add(squadVehicle);
@@ -141,7 +133,7 @@ namespace MG_Liquidator
                     // leader. Later squads join the same group until 1183 clears the flag.
                     if (!_groupLeaderAssigned)
                     {
-                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group.Initialize(
+                        GhostTeamGroup.Initialize(
                             squadMember);
                         _groupLeaderAssigned = true;
                     }
@@ -160,14 +152,14 @@ namespace MG_Liquidator
             // 1207 decides who that is. 786603.GetHashCode() is just 786603, because an int's hash
             // code is its own value.
             Function.Call(Hash.TASK_VEHICLE_FOLLOW, squadVehicle.Driver, squadVehicle,
-                MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped,
+                Target.Ped,
                 20f, 786603.GetHashCode(), 100);
         }
 
         private static void SpawnSwatTransport()
         {
             var transportModel =
-                MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                RandomHelper
                     .RandomElement(MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
                         .MG_1563_NotifyFunctionWeaponShowHelpMessageTypevehicleExtraActionAIPlayAnimationVehiclePlayerPedBipWantedShowHelpMessageFinderAIFunctionTypeAIBipNotifyUIPlayAnimationGroupPedShowHelpMessageGroupFinderExtraActionVehicleFinderFinder_1563
                             .ToList());
@@ -177,9 +169,9 @@ namespace MG_Liquidator
             var swatTransportVehicle =
                 MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
                     .CreateVehicle(
-                        MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped
+                        PlayerState.Ped
                             .Position,
-                        200f + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                        200f + RandomHelper
                             .Next(
                                 100), transportModel);
             Vehicles.Add(swatTransportVehicle);
@@ -199,7 +191,7 @@ namespace MG_Liquidator
 
             Function.Call(Hash.TASK_VEHICLE_FOLLOW, swatTransportVehicle.Driver,
                 swatTransportVehicle,
-                MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped,
+                Target.Ped,
                 20f, 786603.GetHashCode(), 100);
         }
 
@@ -207,7 +199,7 @@ namespace MG_Liquidator
         private static void SpawnSwatTransportWhileSeatsFree()
         {
             var transportModel =
-                MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                RandomHelper
                     .RandomElement(MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
                         .MG_1563_NotifyFunctionWeaponShowHelpMessageTypevehicleExtraActionAIPlayAnimationVehiclePlayerPedBipWantedShowHelpMessageFinderAIFunctionTypeAIBipNotifyUIPlayAnimationGroupPedShowHelpMessageGroupFinderExtraActionVehicleFinderFinder_1563
                             .ToList());
@@ -217,9 +209,9 @@ namespace MG_Liquidator
             var swatTransportVehicle =
                 MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
                     .CreateVehicle(
-                        MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped
+                        PlayerState.Ped
                             .Position,
-                        200f + MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                        200f + RandomHelper
                             .Next(
                                 100), transportModel);
             Vehicles.Add(swatTransportVehicle);
@@ -243,7 +235,7 @@ namespace MG_Liquidator
 
             Function.Call(Hash.TASK_VEHICLE_FOLLOW, swatTransportVehicle.Driver,
                 swatTransportVehicle,
-                MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped,
+                Target.Ped,
                 20f, 786603.GetHashCode(), 100);
         }
 
@@ -251,7 +243,7 @@ namespace MG_Liquidator
         {
             // Each call picks one whole template, so the vehicle and its crew always come from the
             // same entry.
-            return MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+            return RandomHelper
                 .RandomElement(_squadTempate);
         }
 
@@ -261,7 +253,7 @@ namespace MG_Liquidator
             {
                 // Dead members cannot trigger engagement. Any living member passing 561.1287 is
                 // enough.
-                if ((ped.IsAlive) && MG_561_PedFinderWantedShowHelpMessageCheckerPedCallTypeExtraActionNotifyPlayAnimationAIvehicleUITypeBipUIUIUICheckerNotifyAIExtraActionBipShowHelpMessagePlayAnimationWantedVehicleCallPlayerFunctionvehicleFinderAIPedCheckerExtraAction_561
+                if ((ped.IsAlive) && TargetAwareness
                     .HasNoticedPlayer(
                         ped))
                 {
@@ -290,20 +282,20 @@ namespace MG_Liquidator
             // Accuracy is drawn from 1292(40, 50) for each member, so squads differ slightly.
             squadMember
                     .Accuracy =
-                MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                RandomHelper
                     .Next(
                         40, 50);
             squadMember
                     .CanSufferCriticalHits =
                 false;
-            MG_545_BipWeaponPedAIvehicleCheckerFunctionPlayAnimationTypeVehicleFinderShowHelpMessagePedPlayerWantedUIGroupGroupWantedBipBipPlayerAICheckerPlayAnimationWantedShowHelpMessageCallUIFunctionCheckerShowHelpMessageNotifyFunctionBipCall_545
+            GroupHelper
                     .SetGroup(
                         squadMember,
-                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group
+                        GhostTeamGroup
                             .Leader,
-                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group
+                        GhostTeamGroup
                             .RelationshipGroupHash,
-                        MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574Group
+                        GhostTeamGroup
                             .GroupHandle);
             Function.Call(Hash.SET_PED_COMBAT_RANGE,
                 squadMember,
@@ -333,7 +325,7 @@ namespace MG_Liquidator
         private static void
             EngagePlayer()
         {
-            var playerEntity = MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558
+            var playerEntity = PlayerState
                 .Ped;
 
             // This can run more than once while one spotting pass is underway, because
@@ -402,7 +394,7 @@ namespace MG_Liquidator
             // The index must stay below Length, so 1292 has to treat its upper bound as exclusive
             // here.
             var templateIndex =
-                MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562
+                RandomHelper
                     .Next(
                         0,
                         _weaponTemplates
@@ -474,7 +466,7 @@ namespace MG_Liquidator
 
                     // Vehicle blips are collected in 534.1458. Member blips are not collected;
                     // they are found again through Compatibility.CurrentBlip when the member dies.
-                    MG_534_WantedTypeGroupvehicleVehiclePlayerPedUIExtraActionFinderAINotifyPlayAnimationCallWeaponFunctionBipCheckerWeaponPlayerCallPlayerGroupNotifyAIPedAIFinderWeaponFunctionvehicleWantedUIUIWeaponWeaponWantedvehicleFunctionGroupPlayer_534
+                    EnemyVehicleTracker
                         .VehicleBlips
                             .Add(vehicleBlip);
                 }

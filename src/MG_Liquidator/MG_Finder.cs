@@ -7,18 +7,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GTA.UI;
-using MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148 = TargetType;
-using MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535 = SelnoBex.MessageDisplay;
-using MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536 = MG_Liquidator.Sounds;
-using MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537 = MG_Liquidator.AudioPlayer;
-using MG_544_WantedPedvehicleCheckerBipCallNotifyFinderExtraActionAIGroupPlayerShowHelpMessageUITypeVehiclePedWeaponPlayAnimationAIVehicleAITypeBipPlayAnimationPlayAnimationVehiclePedFunctionFinderTypeShowHelpMessageCallGroupCheckerFunction_544 = SelnoBex.BlipHelper;
-using MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549 = MG_Liquidator.GameState;
-using MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555 = MG_Liquidator.LiquidatorMission;
-using MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558 = MG_Liquidator.PlayerState;
-using MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562 = MG_Liquidator.RandomHelper;
-using MG_564_BipShowHelpMessageExtraActionWeaponCheckerUITypeFinderFunctionPlayerNotifyCallvehicleFunctionBipPlayerWeaponWantedWeaponExtraActionNotifyCallAIvehicleGroupAIWantedFunctionvehicleCallAIFunctionShowHelpMessageAIPedFunctionPlayer_564 = MG_Liquidator.PhoneContactScript;
-using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567 = SelnoBex.Target;
-using MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573 = MG_Liquidator.Settings;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -46,21 +35,21 @@ namespace MG_Liquidator
         {
             Ped p = Game.Player.Character;
             Vector3 r = p.Position;
-            Vector3 s = MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.TargetLocation;
+            Vector3 s = LiquidatorMission.TargetLocation;
             // Only X and Y are compared, so a point on a rooftop or an overpass still counts as
             // reached from directly below.
             float t = Vector2.Distance(new Vector2(r.X, r.Y), new Vector2(s.X, s.Y));
 
-            if (MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680 && t < 1000f) GTA.UI.Screen.ShowHelpTextThisFrame("Distance to mission point: " + ((int)t).ToString() + "m");
+            if (Settings.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680 && t < 1000f) GTA.UI.Screen.ShowHelpTextThisFrame("Distance to mission point: " + ((int)t).ToString() + "m");
             // z shows whether the player is within 50 m, which differs from the 80 m arrival
             // threshold.
-            if(MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680) { string y = Localization.Get("Distance"); bool z = t < 50f; MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(y + ((int)t).ToString() + Localization.Get("AtPosition") + z.ToString(), 3000); }
+            if(Settings.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680) { string y = Localization.Get("Distance"); bool z = t < 50f; MessageDisplay.ShowSubtitle(y + ((int)t).ToString() + Localization.Get("AtPosition") + z.ToString(), 3000); }
             bool u = t < 80f;
             // This is always covered by the check above and never changes u.
             if (t < 30f) u = true;
             if (u || MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675) {
                 MG_Log.Write($"Arrival Triggered: Dist={t}m, Pos={r}"); MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674 = true;
-                if(MG_573_WantedPedvehicleNotifyCheckerCallFinderPlayerAIPedTypeUIGroupPlayAnimationFunctionExtraActionVehicleShowHelpMessageAIFinderShowHelpMessageFinderNotifyGroupCheckerNotifyVehiclePlayAnimationNotifyGroupTypeExtraActionPlayAnimation_573.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680) Notification.Show("Mission: Point reached. Starting target search...", false);
+                if(Settings.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680) Notification.Show("Mission: Point reached. Starting target search...", false);
                 if (MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675) { MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675 = false; }
             }
         }
@@ -152,7 +141,7 @@ namespace MG_Liquidator
                              int eventChance = rng.Next(100);
                              if (eventChance < 8) // 8% chance for Baba Yaga (Ultra Rare)
                              {
-                                 MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.CurrentSpecialEvent = SpecialEvent.BabaYaga;
+                                 GameState.CurrentSpecialEvent = SpecialEvent.BabaYaga;
                                  // MaxHealth is raised before Health because the health value is
                                  // limited by the maximum.
                                  spawnedPed.MaxHealth = 1000;
@@ -163,11 +152,11 @@ namespace MG_Liquidator
                              }
                              else if (eventChance < 18) // 10% chance for Ambush
                              {
-                                 MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.CurrentSpecialEvent = SpecialEvent.Ambush;
+                                 GameState.CurrentSpecialEvent = SpecialEvent.Ambush;
                              } 
                              else if (eventChance < 26) // 8% chance for Millionaire
                              {
-                                 MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.CurrentSpecialEvent = SpecialEvent.Millionaire;
+                                 GameState.CurrentSpecialEvent = SpecialEvent.Millionaire;
                                  // Spawn Luxury Car (Super Diamond for Millionaire)
                                  Vector3 carPosition = World.GetNextPositionOnStreet(spawnPosition); 
                                  // If no street node is found, the car is placed at the ped's own
@@ -220,18 +209,18 @@ namespace MG_Liquidator
                 {
                      // Reached only when neither an ambient ped nor a spawned ped is available,
                      // for example when the model failed to load or CreatePed returned null.
-                     if(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519)
+                     if(Sounds.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519)
                      {
-                        MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519 = false;
+                        Sounds.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519 = false;
                         // When the gate flag is set it is cleared here so this branch runs once
                         // per reset. If the other flag is false, the first audio is queued and the
                         // two loops then wait in 100 ms steps, first until channel 1 reports it is
                         // playing and then until it stops, so the second clip on channel 2 does
                         // not overlap it. If channel 1 never starts, the first loop never ends and
                         // the search stays flagged as running.
-                        if (!MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.Muted) { MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1479_FunctionExtraActionCheckerPedPlayerWantedVehiclePlayAnimationFinderBipvehicleShowHelpMessageTypeWeaponPedUIWantedWantedNotifyExtraActionShowHelpMessageCheckerAITypeBipNotifyPedNotifyCallUITypeTypeVehicleExtraActionPlayerPlayer_1479, 1, false); while(!MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.IsPlaying(1)){Script.Wait(100);} while(MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.IsPlaying(1)){Script.Wait(100);}}
-                        MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1484_BipCallNotifyWantedCheckervehicleTypePedPlayerWeaponPedAIPlayAnimationvehiclePlayAnimationWeaponCallPlayerPlayerExtraActionNotifyPedExtraActionPlayerUINotifyCheckerShowHelpMessagePlayerWantedAIVehiclePlayAnimationFunctionAI_1484, 2, false); }
-                     MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(Localization.Get("CheckingArea"));
+                        if (!Sounds.Muted) { AudioPlayer.Play(Sounds.MG_1479_FunctionExtraActionCheckerPedPlayerWantedVehiclePlayAnimationFinderBipvehicleShowHelpMessageTypeWeaponPedUIWantedWantedNotifyExtraActionShowHelpMessageCheckerAITypeBipNotifyPedNotifyCallUITypeTypeVehicleExtraActionPlayerPlayer_1479, 1, false); while(!AudioPlayer.IsPlaying(1)){Script.Wait(100);} while(AudioPlayer.IsPlaying(1)){Script.Wait(100);}}
+                        AudioPlayer.Play(Sounds.MG_1484_BipCallNotifyWantedCheckervehicleTypePedPlayerWeaponPedAIPlayAnimationvehiclePlayAnimationWeaponCallPlayerPlayerExtraActionNotifyPedExtraActionPlayerUINotifyCheckerShowHelpMessagePlayerWantedAIVehiclePlayAnimationFunctionAI_1484, 2, false); }
+                     MessageDisplay.ShowSubtitle(Localization.Get("CheckingArea"));
                      // The failure count is raised and the method returns without choosing a
                      // target, so the caller is expected to call it again later.
                      failedSearchCount++;
@@ -249,23 +238,23 @@ namespace MG_Liquidator
                     // The profile (type, stats, behaviour, extra actions) is drawn before the ped is
                     // assigned, because AssignTarget applies the accuracy and armour drawn here.
                     TargetGenerator.Generate();
-                    MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.AssignTarget(closestTarget);
+                    Target.AssignTarget(closestTarget);
                     MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216();
-                    MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.AddBlips();
+                    Target.AddBlips();
                     // Guard count and squad waves come from the difficulty and level, once the
                     // target's type is known.
-                    MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.GetEnemyCount();
-                    MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574.MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650 = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.GetVehicleCount();
+                    MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 = GameState.GetEnemyCount();
+                    MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574.MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650 = GameState.GetVehicleCount();
                     MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1213_ExtraActionVehicleWantedShowHelpMessagePlayerBipvehicleAICheckerFunctionTypeWeaponFinderGroupPedUIvehicleVehiclevehicleGroupPlayerFunctionFindervehiclePlayerCallCallVehicleUIAITypeFinderNotifyFunctionAIVehicleFinderPedPlayer_1213();
                     MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574.MG_1381_vehicleGroupPedNotifyFinderVehicleFunctionPedBipExtraActionTypePlayerAIPlayAnimationShowHelpMessageCallCheckerWeaponPlayerTypeCheckerPlayervehicleAIPlayAnimationvehicleFunctionBipPlayAnimationWeaponShowHelpMessageCheckerCall_1381();
 
-                    MG_544_WantedPedvehicleCheckerBipCallNotifyFinderExtraActionAIGroupPlayerShowHelpMessageUITypeVehiclePedWeaponPlayAnimationAIVehicleAITypeBipPlayAnimationPlayAnimationVehiclePedFunctionFinderTypeShowHelpMessageCallGroupCheckerFunction_544.RemoveBlip(MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.TargetBlip);
+                    BlipHelper.RemoveBlip(LiquidatorMission.TargetBlip);
                     BriefTarget(closestTarget);
                     // The found flag is set only after briefing finishes. BriefTarget waits on
                     // audio, so a target death during the briefing still lets this flag be set.
                     // A contract that ended meanwhile (its clean-up resets the target) gets neither
                     // the flag nor the notification.
-                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped != closestTarget) return;
+                    if (Target.Ped != closestTarget) return;
                     MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found = true;
                     GTA.UI.Notification.Show(Localization.Get("VipTargetSpotted"), false);
                 }
@@ -281,8 +270,8 @@ namespace MG_Liquidator
             MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674 = false;
             MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675 = false;
             MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found = false;
-            MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519 = true;
-            MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1520_PlayAnimationFunctionWeaponExtraActionShowHelpMessageTypeCallPedvehicleVehiclePlayerWantedUICheckerPedNotifyCheckerVehicleFunctionTypeWeaponShowHelpMessageUIAIWeaponUIPlayAnimationShowHelpMessagePlayAnimationShowHelpMessage_1520 = true;
+            Sounds.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519 = true;
+            Sounds.MG_1520_PlayAnimationFunctionWeaponExtraActionShowHelpMessageTypeCallPedvehicleVehiclePlayerWantedUICheckerPedNotifyCheckerVehicleFunctionTypeWeaponShowHelpMessageUIAIWeaponUIPlayAnimationShowHelpMessagePlayAnimationShowHelpMessage_1520 = true;
         }
 
         // Describes the selected target to the player over the phone
@@ -290,10 +279,10 @@ namespace MG_Liquidator
         {
             Gender gender = target.Gender;
             bool inVehicle = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.IsInVehicle(target);
-            Ped player = MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped;
+            Ped player = PlayerState.Ped;
             // MG_1292 with no arguments is compared with 89. Its range is not shown here, so the
             // share of detailed lines cannot be worked out from this file.
-            bool detailed = MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.Next() > 89;
+            bool detailed = RandomHelper.Next() > 89;
 
             string noun, pronoun;
             if (gender == Gender.Male) {
@@ -316,8 +305,8 @@ namespace MG_Liquidator
             // phone is put away before returning.
             if (!player.IsAlive) return;
 
-            MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.DisableCellphone = true;
-            PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneRing);
+            PlayerState.DisableCellphone = true;
+            PlayAndWait(Sounds.PhoneRing);
             if (!player.IsAlive || target.IsDead) {
                 // Here MG_StopPhoneInteraction is used, while later failures call MG_1198 with the
                 // phone prop taken out below, because no prop exists yet at this point.
@@ -328,32 +317,32 @@ namespace MG_Liquidator
             Prop phone = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(player);
             MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(player);
             MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(player);
-            PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneBeep);
+            PlayAndWait(Sounds.PhoneBeep);
             if (!player.IsAlive) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
                 return;
             }
 
             int duration = 6000;
-            string voiceLine = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1169_ShowHelpMessageNotifyPedFunctionCheckerCallPedBipVehiclevehicleFinderAIWeaponGroupUIPlayAnimationWantedTypeExtraActionWeaponWantedNotifyPedUINotifyFunctionAIExtraActionNotifyBipShowHelpMessageNotifyPlayAnimationWeaponCallExtraAction_1169(detailed);
+            string voiceLine = Sounds.MG_1169_ShowHelpMessageNotifyPedFunctionCheckerCallPedBipVehiclevehicleFinderAIWeaponGroupUIPlayAnimationWantedTypeExtraActionWeaponWantedNotifyPedUINotifyFunctionAIExtraActionNotifyBipShowHelpMessageNotifyPlayAnimationWeaponCallExtraAction_1169(detailed);
             string clueAudio = "";
             string clueAudioFollowUp = "";
-            string message = "~g~" + MG_564_BipShowHelpMessageExtraActionWeaponCheckerUITypeFinderFunctionPlayerNotifyCallvehicleFunctionBipPlayerWeaponWantedWeaponExtraActionNotifyCallAIvehicleGroupAIWantedFunctionvehicleCallAIFunctionShowHelpMessageAIPedFunctionPlayer_564.ContactName + Localization.Get("YourTargetIs") + noun + vehicleText + ".";
+            string message = "~g~" + PhoneContactScript.ContactName + Localization.Get("YourTargetIs") + noun + vehicleText + ".";
 
             // For every type except MG_150, the message is longer, stays on screen for 9000 ms
             // instead of 6000 ms, and carries a clue. clueIndex comes from MG_1292(1, 6), and the
             // same index selects both the clue audio and the clue text so the two match.
-            if (!MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Civilian)) {
+            if (!Target.Type.Equals(TargetType.Civilian)) {
                 duration = 9000;
-                int clueIndex = MG_562_NotifyPedGroupPlayerCheckerPedBipExtraActionAITypePlayAnimationUIWantedCallFinderVehicleWeaponPlayerPlayAnimationExtraActionWantedUIAIExtraActionWantedExtraActionWeaponNotifyFinderPlayerCallExtraActionAIVehicleVehicleNotify_562.Next(1, 6);
-                clueAudioFollowUp = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1165_FunctionPlayervehicleCallVehicleShowHelpMessageFinderExtraActionNotifyUICheckerPedPlayAnimationGroupPedBipWeaponBipCallCallTypePlayerVehiclePlayerAIUIFunctionTypePlayerCallPlayerTypePlayAnimationBipAIExtraActionPlayerGroup_1165();
-                string clueSuffix = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1166_AICallCheckerVehiclePedBipWantedWeaponExtraActionUITypeShowHelpMessageFinderCheckerPedVehicleBipPlayAnimationNotifyFinderAIExtraActionAIShowHelpMessageFinderTypeVehicleWeaponAIVehicleUIFinderShowHelpMessageGroupVehicleCall_1166();
-                clueAudio = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1167_PlayAnimationNotifyVehicleShowHelpMessageWeaponWantedAIFinderPedCheckerExtraActionFunctionUICallGroupTypePlayerBipPedBipvehicleWeaponNotifyBipPlayAnimationvehicleTypeFinderBipWantedExtraActionWeaponCallTypeCallVehicleFunction_1167(clueIndex);
-                string clueText = MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1168_FunctionPedWantedShowHelpMessageCheckerNotifyPlayervehicleTypeAIVehicleUICallWeaponExtraActionVehicleUIUIWantedVehicleWeaponPlayerNotifyVehiclePlayerFinderFunctionPlayAnimationUIBipPlayAnimationPedPedvehicleShowHelpMessage_1168(clueIndex);
+                int clueIndex = RandomHelper.Next(1, 6);
+                clueAudioFollowUp = Sounds.MG_1165_FunctionPlayervehicleCallVehicleShowHelpMessageFinderExtraActionNotifyUICheckerPedPlayAnimationGroupPedBipWeaponBipCallCallTypePlayerVehiclePlayerAIUIFunctionTypePlayerCallPlayerTypePlayAnimationBipAIExtraActionPlayerGroup_1165();
+                string clueSuffix = Sounds.MG_1166_AICallCheckerVehiclePedBipWantedWeaponExtraActionUITypeShowHelpMessageFinderCheckerPedVehicleBipPlayAnimationNotifyFinderAIExtraActionAIShowHelpMessageFinderTypeVehicleWeaponAIVehicleUIFinderShowHelpMessageGroupVehicleCall_1166();
+                clueAudio = Sounds.MG_1167_PlayAnimationNotifyVehicleShowHelpMessageWeaponWantedAIFinderPedCheckerExtraActionFunctionUICallGroupTypePlayerBipPedBipvehicleWeaponNotifyBipPlayAnimationvehicleTypeFinderBipWantedExtraActionWeaponCallTypeCallVehicleFunction_1167(clueIndex);
+                string clueText = Sounds.MG_1168_FunctionPedWantedShowHelpMessageCheckerNotifyPlayervehicleTypeAIVehicleUICallWeaponExtraActionVehicleUIUIWantedVehicleWeaponPlayerNotifyVehiclePlayerFinderFunctionPlayAnimationUIBipPlayAnimationPedPedvehicleShowHelpMessage_1168(clueIndex);
                 message = message + " " + clueText + clueSuffix;
             }
 
-            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(message, duration);
+            MessageDisplay.ShowSubtitle(message, duration);
             PlayAndWait(voiceLine);
             if (!player.IsAlive) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
@@ -361,14 +350,14 @@ namespace MG_Liquidator
             }
 
             if (inVehicle) {
-                PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.MG_1170_TypeWantedGroupUICheckerVehicleFunctionBipCallAINotifyPlayAnimationExtraActionShowHelpMessageFinderPedvehiclePlayerPedUIExtraActionWantedBipShowHelpMessagePedCallAIVehiclePlayAnimationAICallWantedGroupPlayAnimationTypeWanted_1170());
+                PlayAndWait(Sounds.MG_1170_TypeWantedGroupUICheckerVehicleFunctionBipCallAINotifyPlayAnimationExtraActionShowHelpMessageFinderPedvehiclePlayerPedUIExtraActionWantedBipShowHelpMessagePedCallAIVehiclePlayAnimationAICallWantedGroupPlayAnimationTypeWanted_1170());
             }
             if (!player.IsAlive) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
                 return;
             }
 
-            if (!MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Civilian)) {
+            if (!Target.Type.Equals(TargetType.Civilian)) {
                 PlayAndWait(clueAudio);
                 PlayAndWait(clueAudioFollowUp);
             }
@@ -378,31 +367,31 @@ namespace MG_Liquidator
             }
 
             // The player ped is made to shout a thanks line as the call closes.
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped, "GENERIC_THANKS", "SPEECH_PARAMS_FORCE_SHOUTED_CRITICAL");
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, PlayerState.Ped, "GENERIC_THANKS", "SPEECH_PARAMS_FORCE_SHOUTED_CRITICAL");
             if (!player.IsAlive) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
                 return;
             }
 
-            PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneBeep);
+            PlayAndWait(Sounds.PhoneBeep);
             if (!player.IsAlive || target.IsDead) {
                 MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
                 return;
             }
 
-            PlayAndWait(MG_536_PlayAnimationExtraActionCallBipFunctionUINotifyAICheckervehicleShowHelpMessageVehicleWantedPlayerCheckerUIAIFunctionFunctionNotifyExtraActionGroupPlayerUIFinderShowHelpMessageFunctionvehicleBipExtraActionFunctionTypeNotifyAI_536.PhoneBeep);
+            PlayAndWait(Sounds.PhoneBeep);
             // The phone is put away on every path that reaches this point, before the last
             // liveness check.
             MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
             if (!player.IsAlive || target.IsDead) return;
 
             // The MG_550 and MG_567 refresh calls are skipped for types MG_151, MG_155 and MG_152.
-            bool refresh = !MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Executive)
-                && !MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Professional)
-                && !MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Type.Equals(MG_148_NotifyvehicleShowHelpMessagePedPlayerVehicleCheckerWeaponFunctionBipExtraActionPedFinderWantedAITypeUIShowHelpMessageExtraActionShowHelpMessagePlayerTypeShowHelpMessagePedPlayAnimationVehiclePlayAnimationPlayerCallCallPlayer_148.Biker);
+            bool refresh = !Target.Type.Equals(TargetType.Executive)
+                && !Target.Type.Equals(TargetType.Professional)
+                && !Target.Type.Equals(TargetType.Biker);
             if (refresh) {
                 MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216();
-                MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.AddBlips();
+                Target.AddBlips();
             }
         }
         
@@ -410,16 +399,16 @@ namespace MG_Liquidator
         // next clip does not cut it off and the checks between the steps come after each clip.
         internal static void PlayAndWait(string clip)
         {
-            MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.Play(clip, 0, false);
-            while (!MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.IsPlaying(0)) Script.Wait(100);
-            while (MG_537_PedTypeAIPlayerPlayAnimationvehicleVehicleWantedCallShowHelpMessagePedFinderExtraActionGroupWeaponNotifyCheckerBipUIFinderPlayAnimationShowHelpMessageAIBipAICheckerPlayerUIWantedTypeNotifyBipPlayAnimationvehicleShowHelpMessage_537.IsPlaying(0)) Script.Wait(100);
+            AudioPlayer.Play(clip, 0, false);
+            while (!AudioPlayer.IsPlaying(0)) Script.Wait(100);
+            while (AudioPlayer.IsPlaying(0)) Script.Wait(100);
         }
 
         // Returns the candidate closest to the player
         private static Ped FindClosestTarget(List<Ped> candidates)
         {
             Ped closest = null;
-            Ped player = MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped;
+            Ped player = PlayerState.Ped;
             float closestDistance = float.MaxValue;
 
             foreach(var candidate in candidates)

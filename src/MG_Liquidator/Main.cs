@@ -1,23 +1,7 @@
 using System;
 using GTA;
 using GTA.Native;
-using Config = MG_Liquidator.Settings;
-using MissionState = MG_Liquidator.GameState;
-using Stage = MG_Liquidator.ContractStatus;
-using PhoneContact = MG_Liquidator.PhoneContactScript;
-using Phone = MG_Liquidator.ActionKeyScript;
-using Job = MG_Liquidator.LiquidatorMission;
-using Contract = MG_Liquidator.LiquidatorMission;
-using Blips = MG_Liquidator.LiquidatorMission;
-using Briefing = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
-using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
-using Targets = SelnoBex.Target;
-using TargetAIActions = MG_Liquidator.TargetAI_ExtraActions;
-using VehicleManager = MG_Liquidator.EnemyVehicleTracker;
-using Props = MG_Liquidator.MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547;
-using Audio = MG_Liquidator.AudioPlayer;
-using Squads = MG_Liquidator.MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574;
-using Escort = MG_Liquidator.MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -31,20 +15,20 @@ namespace MG_Liquidator
 
         public Main()
         {
-            Config.Load();
+            Settings.Load();
             InitializePlayer();
             // Saved progress must load before the contact is flagged available, since availability
             // depends on a level above zero.
-            MissionState.Load();
-            if (MissionState.Level > 0)
+            GameState.Load();
+            if (GameState.Level > 0)
             {
-                PhoneContact.PhoneEnabled = true;
+                PhoneContactScript.PhoneEnabled = true;
             }
             // Phone, menu and contact are created in this order; the contact is registered after
             // the phone exists.
-            Phone.RegisterKeyHandler();
+            ActionKeyScript.RegisterKeyHandler();
             Menu.Create();
-            PhoneContact.Initialize();
+            PhoneContactScript.Initialize();
 
             Tick += new EventHandler(OnTick);
 
@@ -57,10 +41,10 @@ namespace MG_Liquidator
         {
             if (!PlayerState.IsAlive())
             {
-                if (Job.MissionActive && !MissionState.IsCompleted)
+                if (LiquidatorMission.MissionActive && !GameState.IsCompleted)
                 {
-                    MissionState.SetStage(Stage.Failed);
-                    Job.Fail();
+                    GameState.SetStage(ContractStatus.Failed);
+                    LiquidatorMission.Fail();
                 }
 
                 if (!DeathHandler.WasDead)
@@ -70,64 +54,64 @@ namespace MG_Liquidator
             }
             else
             {
-                if (Phone.ActionRequested && !Phone.ActionBlocked)
+                if (ActionKeyScript.ActionRequested && !ActionKeyScript.ActionBlocked)
                 {
                     // Marks the call as handled so the branch runs once per request; both flags
                     // are cleared afterwards even when the player is on the phone and nothing
                     // happens.
-                    Phone.ActionBlocked = true;
+                    ActionKeyScript.ActionBlocked = true;
 
                     if (!PlayerState.IsUsingCellphone)
                     {
                         // Cancellation wins over resuming; an active job is only resumed once the
                         // briefing was accepted.
-                        if (Contract.IsCancelled)
+                        if (LiquidatorMission.IsCancelled)
                         {
-                            Job.CancelMission();
+                            LiquidatorMission.CancelMission();
                         }
-                        else if (Job.MissionActive)
+                        else if (LiquidatorMission.MissionActive)
                         {
-                            if (Briefing.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found)
+                            if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found)
                             {
-                                MissionState.SetStage(Stage.Accepted);
-                                Job.Continue();
+                                GameState.SetStage(ContractStatus.Accepted);
+                                LiquidatorMission.Continue();
                             }
                         }
                         else
                         {
-                            Job.MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248();
+                            LiquidatorMission.MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248();
                         }
                     }
 
-                    Phone.ActionBlocked = false;
-                    Phone.ActionRequested = false;
+                    ActionKeyScript.ActionBlocked = false;
+                    ActionKeyScript.ActionRequested = false;
                 }
 
-                if (MissionState.IsCompleted)
+                if (GameState.IsCompleted)
                 {
-                    Job.Finish();
+                    LiquidatorMission.Finish();
                 }
-                else if (Job.MissionActive)
+                else if (LiquidatorMission.MissionActive)
                 {
-                    if (TargetFinder.MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674)
+                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674)
                     {
-                        if (TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found)
+                        if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found)
                         {
                             TargetChecker.CheckTarget();
                         }
-                        else if (Contract.HasTarget)
+                        else if (LiquidatorMission.HasTarget)
                         {
-                            Contract.TrackTarget();
+                            LiquidatorMission.TrackTarget();
                         }
                         else if (Game.GameTime > lastSearchTime + 1000)
                         {
-                            TargetFinder.MG_1365_FinderPlayerExtraActionAIShowHelpMessageGroupUITypeBipFunctionvehicleVehiclePedWantedWeaponNotifyCallFinderUIVehicleCheckerWeaponvehiclePlayerTypevehicleCallGroupPedWeaponBipPlayAnimationShowHelpMessageBipBipPlayerWeaponUI_1365();
+                            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1365_FinderPlayerExtraActionAIShowHelpMessageGroupUITypeBipFunctionvehicleVehiclePedWantedWeaponNotifyCallFinderUIVehicleCheckerWeaponvehiclePlayerTypevehicleCallGroupPedWeaponBipPlayAnimationShowHelpMessageBipBipPlayerWeaponUI_1365();
                             lastSearchTime = Game.GameTime;
                         }
                     }
                     else if (Game.GameTime > lastSearchTime + 1000)
                     {
-                        TargetFinder.MG_1364_BipWantedNotifyShowHelpMessagePedFunctionCheckerPlayerUITypePedFinderWeaponCallVehicleAICheckerUINotifyPlayervehicleBipUIShowHelpMessageUINotifyAIPlayAnimationUIShowHelpMessageFinderPedFinderPlayerPlayerShowHelpMessageFinder_1364();
+                        MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1364_BipWantedNotifyShowHelpMessagePedFunctionCheckerPlayerUITypePedFinderWeaponCallVehicleAICheckerUINotifyPlayervehicleBipUIShowHelpMessageUINotifyAIPlayAnimationUIShowHelpMessageFinderPedFinderPlayerPlayerShowHelpMessageFinder_1364();
                         lastSearchTime = Game.GameTime;
                     }
                 }
@@ -138,7 +122,7 @@ namespace MG_Liquidator
                 {
                     DeathHandler.OnRespawn();
                     DeathHandler.WasDead = false;
-                    Blips.Restore();
+                    LiquidatorMission.Restore();
                 }
                 else
                 {
@@ -149,23 +133,23 @@ namespace MG_Liquidator
 
         public static void CleanupAll()
         {
-            Job.Cleanup();
-            TargetFinder.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
-            Targets.Reset();
+            LiquidatorMission.Cleanup();
+            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
+            Target.Reset();
             TargetAI.Cleanup();
-            TargetAIActions.ClearExtraActions();
-            VehicleManager.Cleanup();
-            Props.MG_StopPhoneInteraction(PlayerState.Ped);
-            Audio.Cleanup();
+            TargetAI_ExtraActions.ClearExtraActions();
+            EnemyVehicleTracker.Cleanup();
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(PlayerState.Ped);
+            AudioPlayer.Cleanup();
             DeathHandler.Cleanup();
             CameraManager.Cleanup();
-            Escort.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
-            Blips.Cleanup();
+            MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
+            LiquidatorMission.Cleanup();
             TargetChecker.ResetCheckFlag();
             // Squads, helicopter crews, ambushers, guards and passengers are handed to PedCleanup;
             // its clean-up runs last (after a kill it keeps them for the distance check and clears
             // the kill flag).
-            Squads.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
+            MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
             SelnoBex.HelicopterSquad.Cleanup();
             SelnoBex.MarkedTargets.ClearMarkedPeds();
             AmbushSquad.Update();

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GTA;
 using GTA.Native;
-using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567 = SelnoBex.Target;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -74,7 +74,7 @@ namespace MG_Liquidator
                     continue;
                 }
                 s.IsPersistent = false;
-                s.Task.FleeFrom(MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped, -1);
+                s.Task.FleeFrom(Target.Ped, -1);
                 // Without this, the flee task could be dropped once the ped is no longer
                 // persistent.
                 s.KeepTaskWhenMarkedAsNoLongerNeeded = true;

@@ -3,7 +3,6 @@ using GTA.Math;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558 = MG_Liquidator.PlayerState;
 
 namespace MG_Liquidator
 {
@@ -66,7 +65,7 @@ namespace MG_Liquidator
                     {
                         // Distance is measured on the horizontal plane only, so height differences
                         // never keep a ped alive.
-                        float distance = Vector2.Distance((Vector2)MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.Ped.Position, (Vector2)ped.Position);
+                        float distance = Vector2.Distance((Vector2)PlayerState.Ped.Position, (Vector2)ped.Position);
                         if (ped.IsAlive)
                         {
                             if (distance > Distance_to_delete_alive)

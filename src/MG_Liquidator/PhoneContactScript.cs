@@ -6,15 +6,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using iFruitAddon2;
-using MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549 = MG_Liquidator.GameState;
-using MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551 = MG_Liquidator.LiquidatorMission;
-using MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558 = MG_Liquidator.PlayerState;
-using MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535 = SelnoBex.MessageDisplay;
-using MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567 = SelnoBex.Target;
-using MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555 = MG_Liquidator.LiquidatorMission;
-using MG_553_AIExtraActionvehicleFinderBipVehicleWantedPedPlayerShowHelpMessagePedPlayAnimationCallWeaponGroupNotifyFunctionTypeUIAICallWantedPedFunctionGroupExtraActionNotifyFunctionCheckerVehicleBipWantedCallWeaponTypevehicleTypeUINotify_553 = MG_Liquidator.Settings;
-using MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560 = MG_Liquidator.Statistics;
-using MG_101_WantedNotifyGroupBipvehiclePlayerPlayAnimationShowHelpMessageCheckerWeaponAITypeFinderCallUINotifyWantedGroupGroupCallBipCheckerAIGroupFunctionCheckerFunctionWantedExtraActionvehicleBipUIGroupvehiclePlayerExtraActionVehicle_101 = MG_Liquidator.MissionOutcome;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -84,21 +76,21 @@ namespace MG_Liquidator
             IsCallActive = true;
 
             // While calls are blocked the contact offers nothing and only insults the player.
-            if (MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.CallsBlocked)
+            if (GameState.CallsBlocked)
             {
-                MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.InsultCall();
+                LiquidatorMission.InsultCall();
             }
             // When the first flag is set, every menu is skipped and the call goes straight to
             // cleanup.
-            else if (!MG_558_ExtraActionPedFinderVehiclePedCheckerAICallvehicleWeaponPlayAnimationGroupShowHelpMessagePlayerNotifyUIUIWeaponUINotifyAIExtraActionGroupPedPlayerPedvehicleCheckerNotifyAIAIAIPlayAnimationUIvehiclePlayerUIGroupShowHelpMessage_558.DisableCellphone)
+            else if (!PlayerState.DisableCellphone)
             {
-                string rankName = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.GetRankName();
-                int experience = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.Experience;
-                float heatLevel = MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.HeatLevel;
+                string rankName = GameState.GetRankName();
+                int experience = GameState.Experience;
+                float heatLevel = GameState.HeatLevel;
 
                 // Read once here. This value picks between the services menu and the difficulty
                 // menu for the whole call.
-                bool missionActive = MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551.MissionActive;
+                bool missionActive = LiquidatorMission.MissionActive;
                 MG_Log.Write(string.Format("iFruit Contact called. MissionActive={0}, Rank={1}, XP={2}, Heat={3}%", missionActive, rankName, experience, heatLevel));
 
                 if (missionActive)
@@ -112,7 +104,7 @@ namespace MG_Liquidator
                     // choice at 0 and buys nothing.
                     while (elapsed < 10000 && choice == 0)
                     {
-                        MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
+                        MessageDisplay.ShowSubtitle(
                             string.Format(Localization.Get("ServicesMenu"), rankName)
                             , 200);
 
@@ -156,7 +148,7 @@ namespace MG_Liquidator
                         if (Game.Player.Money >= 2000)
                         {
                             Game.Player.Money -= 2000;
-                            Ped target = MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567.Ped;
+                            Ped target = Target.Ped;
                             // The target can be null or already despawned, so it is checked before
                             // its position is read.
                             if (target != null && target.Exists())
@@ -173,7 +165,7 @@ namespace MG_Liquidator
                         MG_Log.Write("iFruit: Player closed services menu.");
                     }
                 }
-                else if (!MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.AwaitingArrival)
+                else if (!LiquidatorMission.AwaitingArrival)
                 {
                     // Difficulty Selection Menu
                     difficulty = 0;
@@ -203,7 +195,7 @@ namespace MG_Liquidator
                     {
                         if (menuPage == 0)
                         {
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
+                            MessageDisplay.ShowSubtitle(
                                 string.Format(Localization.Get("BaneMenu"), rankName, experience, heatLevel)
                                 , 150);
 
@@ -240,7 +232,7 @@ namespace MG_Liquidator
                         else if (menuPage == 1)
                         {
                             // Open Language Selection, but keep the prompt alive
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
+                            MessageDisplay.ShowSubtitle(
                                 Localization.Get("LanguageMenu")
                                 , 150);
 
@@ -272,7 +264,7 @@ namespace MG_Liquidator
                             else if (Game.IsKeyPressed(Keys.NumPad6) || Game.IsKeyPressed(Keys.D6))
                             {
                                 // Save the chosen language
-                                MG_553_AIExtraActionvehicleFinderBipVehicleWantedPedPlayerShowHelpMessagePedPlayAnimationCallWeaponGroupNotifyFunctionTypeUIAICallWantedPedFunctionGroupExtraActionNotifyFunctionCheckerVehicleBipWantedCallWeaponTypevehicleTypeUINotify_553.MG_1242_UIFinderFunctionNotifyPedvehiclePlayerExtraActionGroupWeaponBipCheckerPedTypeWantedShowHelpMessageCallAIShowHelpMessageFinderWantedShowHelpMessageAIVehiclePlayAnimationUIAIGroupPedvehicleNotifyFunctionShowHelpMessageTypeUI_1242("Settings", "Language", Localization.CurrentLanguage.ToString());
+                                Settings.MG_1242_UIFinderFunctionNotifyPedvehiclePlayerExtraActionGroupWeaponBipCheckerPedTypeWantedShowHelpMessageCallAIShowHelpMessageFinderWantedShowHelpMessageAIVehiclePlayAnimationUIAIGroupPedvehicleNotifyFunctionShowHelpMessageTypeUI_1242("Settings", "Language", Localization.CurrentLanguage.ToString());
                                 // After saving, the new language becomes the baseline, so a later
                                 // cancel with 0 keeps it and does not revert.
                                 previousLanguage = Localization.CurrentLanguage;
@@ -302,7 +294,7 @@ namespace MG_Liquidator
                     // method, so the phone is closed and the call marked over before it.
                     if (difficulty == -1)
                     {
-                        MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.DeclineMission();
+                        LiquidatorMission.DeclineMission();
                         Phone.Close(0);
                         IsCallActive = false;
                         return;
@@ -314,29 +306,29 @@ namespace MG_Liquidator
                     switch (difficulty)
                     {
                         case 1:
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxEnemies = 5;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicles = 1;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicleChance = 5;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxTargets = 1;
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
+                            GameState.MaxEnemies = 5;
+                            GameState.MaxVehicles = 1;
+                            GameState.MaxVehicleChance = 5;
+                            GameState.MaxTargets = 1;
+                            MessageDisplay.ShowSubtitle(
                                 string.Format(Localization.Get("DifficultySelected"), Localization.Get("EasyColored"))
                                 , 4000);
                             break;
                         case 2:
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxEnemies = 15;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicles = 2;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicleChance = 15;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxTargets = 3;
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
+                            GameState.MaxEnemies = 15;
+                            GameState.MaxVehicles = 2;
+                            GameState.MaxVehicleChance = 15;
+                            GameState.MaxTargets = 3;
+                            MessageDisplay.ShowSubtitle(
                                 string.Format(Localization.Get("DifficultySelected"), Localization.Get("NormalColored"))
                                 , 4000);
                             break;
                         case 3:
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxEnemies = 50;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicles = 10;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxVehicleChance = 100;
-                            MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.MaxTargets = 15;
-                            MG_535_BipShowHelpMessagePedAINotifyWantedvehicleExtraActionWeaponPedFinderCallPlayAnimationGroupUIPlayerBipCallShowHelpMessageVehicleShowHelpMessageNotifyCheckerGroupvehicleUIUIFunctionFunctionExtraActionFunctionCallPlayerNotifyExtraAction_535.ShowSubtitle(
+                            GameState.MaxEnemies = 50;
+                            GameState.MaxVehicles = 10;
+                            GameState.MaxVehicleChance = 100;
+                            GameState.MaxTargets = 15;
+                            MessageDisplay.ShowSubtitle(
                                 string.Format(Localization.Get("DifficultySelected"), Localization.Get("HardColored"))
                                 , 4000);
                             break;
@@ -346,24 +338,24 @@ namespace MG_Liquidator
                 // This re-reads the active-contract flag after the menus. If a contract was active
                 // when the call was answered, the cancel path runs here even after a service was
                 // bought above.
-                if (MG_551_FinderBipAICallPlayAnimationVehicleGroupTypeWeaponExtraActionWantedShowHelpMessagePlayerFinderPlayerCheckerTypePlayAnimationPlayerWeaponTypeCallUIPlayAnimationGroupCheckervehiclePlayAnimationFinderCheckerWeaponExtraActionType_551.MissionActive)
+                if (LiquidatorMission.MissionActive)
                 {
                     MG_Log.Write("iFruit: Player accessed menu during active contract. Showing cancel menu.");
-                    MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1250_vehicleAIShowHelpMessagePlayAnimationTypeGroupPedCheckerFinderNotifyPlayerPedBipVehicleCallExtraActionNotifyVehiclePedFinderBipFinderPlayAnimationAICheckerExtraActionExtraActionVehiclePlayerShowHelpMessageExtraActionCallPlayer_1250();
+                    LiquidatorMission.MG_1250_vehicleAIShowHelpMessagePlayAnimationTypeGroupPedCheckerFinderNotifyPlayerPedBipVehicleCallExtraActionNotifyVehiclePedFinderBipFinderPlayAnimationAICheckerExtraActionExtraActionVehiclePlayerShowHelpMessageExtraActionCallPlayer_1250();
                 }
-                else if (MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.AwaitingArrival)
+                else if (LiquidatorMission.AwaitingArrival)
                 {
-                    if (MG_549_PedPedWeaponAIWantedVehicleCheckerExtraActionShowHelpMessageUINotifyTypePlayAnimationShowHelpMessageGroupShowHelpMessageFunctionExtraActionPlayAnimationNotifyPedVehiclePlayAnimationExtraActionPlayerExtraActionShowHelpMessage_549.IsCompleted)
+                    if (GameState.IsCompleted)
                     {
                         MG_Log.Write("iFruit: Player completed contract. Saving statistics.");
-                        MG_560_FunctionvehiclePedWantedWeaponBipCheckerVehiclePlayAnimationPlayerCallNotifyPedTypeExtraActionGroupUIFinderAIGroupVehicleWantedAICallExtraActionGroupFunctionWantedVehicleNotifyFinderFinderCheckerFinderTypePlayAnimationGroup_560.RecordOutcome(MG_101_WantedNotifyGroupBipvehiclePlayerPlayAnimationShowHelpMessageCheckerWeaponAITypeFinderCallUINotifyWantedGroupGroupCallBipCheckerAIGroupFunctionCheckerFunctionWantedExtraActionvehicleBipUIGroupvehiclePlayerExtraActionVehicle_101.Success);
-                        MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.Cleanup();
+                        Statistics.RecordOutcome(MissionOutcome.Success);
+                        LiquidatorMission.Cleanup();
                     }
                 }
                 else
                 {
                     MG_Log.Write(string.Format("iFruit: Starting new contract. Difficulty chosen={0} (1=Easy, 2=Normal, 3=Hard).", difficulty));
-                    MG_555_BipFunctionPlayAnimationAIPlayerUICheckerPedShowHelpMessageWantedvehicleWeaponCallGroupVehiclePedAIShowHelpMessageCallPlayAnimationUITypeGroupPlayervehicleWeaponNotifyFunctionGroupShowHelpMessageFunctionCheckerNotifyBipWeapon_555.MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248();
+                    LiquidatorMission.MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248();
                 }
             }
 

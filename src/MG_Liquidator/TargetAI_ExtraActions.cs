@@ -4,15 +4,7 @@ using GTA.Math;
 using GTA.Native;
 using System.Linq;
 using System.Collections.Generic;
-using Explosives = SelnoBex.MarkedTargets;
-using Extensions = MG_Liquidator.RandomHelper;
-using Liquidator = MG_Liquidator.PlayerState;
-using PhoneInteraction = MG_Liquidator.MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547;
-using Reinforcements = SelnoBex.HelicopterSquad;
-using Sound = MG_Liquidator.AudioPlayer;
-using Subtitle = SelnoBex.MessageDisplay;
-using Target = SelnoBex.Target;
-using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -33,7 +25,7 @@ namespace MG_Liquidator
             // Runs on every tick, but the Waits inside Start block this script, so only one action
             // sequence runs at a time and the next one is picked only after the previous one
             // finishes.
-            if (TargetFinder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found && TargetAI.IsRunning)
+            if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found && TargetAI.IsRunning)
             {
                 Start();
             }
@@ -47,7 +39,7 @@ namespace MG_Liquidator
         public static void Start()
         {
             Ped actorPed = Target.Ped;
-            Ped targetPed = Liquidator.Ped;
+            Ped targetPed = PlayerState.Ped;
 
             if (actorPed == null || targetPed == null)
                 return;
@@ -124,7 +116,7 @@ namespace MG_Liquidator
 
         private static ExtraAction RandomAction()
         {
-            return Extensions.RandomElement(activeExtraActions);
+            return RandomHelper.RandomElement(activeExtraActions);
         }
 
         /// <summary>
@@ -158,7 +150,7 @@ namespace MG_Liquidator
                     if (flash > 0 && (actorPed.IsDead || TargetAI.IsAborted))
                         return;
 
-                    Subtitle.ShowSubtitle((flash % 2 == 0 ? "~w~" : "~r~") + text);
+                    MessageDisplay.ShowSubtitle((flash % 2 == 0 ? "~w~" : "~r~") + text);
                     Wait(250);
                 }
             }
@@ -170,7 +162,7 @@ namespace MG_Liquidator
             MG_Log.Write("ExtraAction: Target is calling the Police.");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = Liquidator.Ped;
+            Ped targetPed = PlayerState.Ped;
 
             while (!checkPedState())
                 Wait(1000);
@@ -181,21 +173,21 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
-            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             // On abort the phone is put away and every remaining action is cleared, so nothing
             // else fires during this chase.
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
                 activeExtraActions.Clear();
                 return;
             }
 
             Wait(1500);
 
-            Sound.Play(callSoundPath, 1, false);
+            AudioPlayer.Play(callSoundPath, 1, false);
             FlashWarning(Localization.Get("WarningCallingPolice"), 7);
 
             while (!checkPedState())
@@ -203,7 +195,7 @@ namespace MG_Liquidator
 
             // The phone is put away before the death and abort checks so that it is removed on
             // every path from here on.
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
 
             if (targetPed.IsDead)
                 return;
@@ -219,7 +211,7 @@ namespace MG_Liquidator
                 return;
             }
 
-            Liquidator.ReportToPolice();
+            PlayerState.ReportToPolice();
             activeExtraActions.Remove(CurrentAction);
         }
 
@@ -228,7 +220,7 @@ namespace MG_Liquidator
             MG_Log.Write("ExtraAction: Target is calling backup reinforcements.");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = Liquidator.Ped;
+            Ped targetPed = PlayerState.Ped;
 
             while (!checkPedState())
                 Wait(1000);
@@ -239,12 +231,12 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
-            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
                 activeExtraActions.Clear();
                 return;
             }
@@ -254,7 +246,7 @@ namespace MG_Liquidator
             while (!checkPedState())
                 Wait(1000);
 
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
 
             if (targetPed.IsDead)
                 return;
@@ -268,7 +260,7 @@ namespace MG_Liquidator
                 return;
             }
 
-            Reinforcements.Spawn();
+            HelicopterSquad.Spawn();
             activeExtraActions.Remove(CurrentAction);
         }
 
@@ -277,7 +269,7 @@ namespace MG_Liquidator
             MG_Log.Write("ExtraAction: Target initiated phone hack.");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = Liquidator.Ped;
+            Ped targetPed = PlayerState.Ped;
 
             while (!checkPedState())
                 Wait(1000);
@@ -288,12 +280,12 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
-            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
                 activeExtraActions.Clear();
                 return;
             }
@@ -303,7 +295,7 @@ namespace MG_Liquidator
             while (!checkPedState())
                 Wait(1000);
 
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
 
             if (targetPed.IsDead)
                 return;
@@ -340,7 +332,7 @@ namespace MG_Liquidator
             MG_Log.Write("ExtraAction: Target initiated vehicle hack.");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = Liquidator.Ped;
+            Ped targetPed = PlayerState.Ped;
 
             // Waits until the hunter is in a vehicle. That vehicle is captured before the call, so
             // it is the one disabled even if the hunter leaves it during the warning.
@@ -358,12 +350,12 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
-            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
                 activeExtraActions.Clear();
                 return;
             }
@@ -373,7 +365,7 @@ namespace MG_Liquidator
             while (!checkPedState())
                 Wait(1000);
 
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
 
             if (targetPed.IsDead)
                 return;
@@ -408,10 +400,10 @@ namespace MG_Liquidator
         {
             MG_Log.Write("ExtraAction: Target activated suicide vest!");
 
-            Subtitle.ShowSubtitle("A 1");
+            MessageDisplay.ShowSubtitle("A 1");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = Liquidator.Ped;
+            Ped targetPed = PlayerState.Ped;
 
             while (!checkPedState())
                 Wait(1000);
@@ -422,13 +414,13 @@ namespace MG_Liquidator
             if (targetPed.IsDead)
                 return;
 
-            Subtitle.ShowSubtitle("A 2");
-            PhoneInteraction.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
-            Prop phone = PhoneInteraction.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
+            MessageDisplay.ShowSubtitle("A 2");
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(actorPed);
+            Prop phone = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(actorPed);
 
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
                 activeExtraActions.Clear();
                 return;
             }
@@ -438,7 +430,7 @@ namespace MG_Liquidator
             while (!checkPedState())
                 Wait(1000);
 
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(actorPed);
 
             if (targetPed.IsDead)
                 return;
@@ -454,7 +446,7 @@ namespace MG_Liquidator
 
             // The detonation comes only after the full warning and only while both peds are alive
             // and the chase is still running.
-            Explosives.ExplodeTrackedPeds();
+            MarkedTargets.ExplodeTrackedPeds();
 
             if (actorPed.IsDead)
                 return;

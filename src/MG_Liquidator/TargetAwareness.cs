@@ -3,11 +3,7 @@ using GTA.Math;
 using GTA.Native;
 using System;
 using System.Windows.Forms;
-using ContractAI = MG_Liquidator.TargetAI;
-using ContractGroup = SelnoBex.TargetGroup;
-using Notifier = SelnoBex.MessageDisplay;
-using PlayerInfo = MG_Liquidator.PlayerState;
-using ReactionType = SelnoBex.Behavior;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -23,7 +19,7 @@ namespace MG_Liquidator
          Ped target
         )
         {
-            Ped player = PlayerInfo.Ped;
+            Ped player = PlayerState.Ped;
             float distance =
              World.GetDistance(player.Position, target.Position);
             bool ragdollNearby =
@@ -35,8 +31,8 @@ namespace MG_Liquidator
             bool vehicleContact =
               player.CurrentVehicle != null && target.CurrentVehicle != null && player.CurrentVehicle.IsTouching(target.CurrentVehicle);
             bool damaged =
-              target.HasBeenDamagedBy(PlayerInfo.Ped);
-            bool policeAlerted = Game.Player.Wanted.WantedLevel > 0 && ! Function.Call<bool>(Hash.ARE_PLAYER_STARS_GREYED_OUT, PlayerInfo.Player) && ! Function.Call<bool>(Hash.ARE_PLAYER_FLASHING_STARS_ABOUT_TO_DROP, PlayerInfo.Player) && distance < 20f;
+              target.HasBeenDamagedBy(PlayerState.Ped);
+            bool policeAlerted = Game.Player.Wanted.WantedLevel > 0 && ! Function.Call<bool>(Hash.ARE_PLAYER_STARS_GREYED_OUT, PlayerState.Player) && ! Function.Call<bool>(Hash.ARE_PLAYER_FLASHING_STARS_ABOUT_TO_DROP, PlayerState.Player) && distance < 20f;
             bool weaponSeen =
               IsWeaponSeen(
              Settings.WeaponSpotDistance, target
@@ -75,7 +71,7 @@ namespace MG_Liquidator
 
             if (reason.Length > 1)
             {
-                Notifier.ShowNotification(
+                MessageDisplay.ShowNotification(
                     Localization.Get("YouveBeenSpotted") + reason);
             }
 
@@ -91,14 +87,14 @@ namespace MG_Liquidator
          Ped target
         )
         {
-            Ped player = PlayerInfo.Ped;
+            Ped player = PlayerState.Ped;
             bool vehicleContact =
               player.CurrentVehicle != null && target.CurrentVehicle != null && player.CurrentVehicle.IsTouching(target.CurrentVehicle);
             bool damaged =
-              target.HasBeenDamagedBy(PlayerInfo.Ped);
+              target.HasBeenDamagedBy(PlayerState.Ped);
             // Unlike CheckSpotted, this has no 20 m limit and ignores ragdoll, panic and weapon
             // checks.
-            bool policeAlerted = Game.Player.Wanted.WantedLevel > 0 && ! Function.Call<bool>(Hash.ARE_PLAYER_STARS_GREYED_OUT, PlayerInfo.Player) && ! Function.Call<bool>(Hash.ARE_PLAYER_FLASHING_STARS_ABOUT_TO_DROP, PlayerInfo.Player);
+            bool policeAlerted = Game.Player.Wanted.WantedLevel > 0 && ! Function.Call<bool>(Hash.ARE_PLAYER_STARS_GREYED_OUT, PlayerState.Player) && ! Function.Call<bool>(Hash.ARE_PLAYER_FLASHING_STARS_ABOUT_TO_DROP, PlayerState.Player);
 
             if (vehicleContact || damaged || policeAlerted)
             {
@@ -112,13 +108,13 @@ namespace MG_Liquidator
         {
             // The Vector2 casts drop height, and Convert.ToInt32 rounds half to even, so 12.5
             // shows as 12.
-            Notifier.ShowSubtitle(
+            MessageDisplay.ShowSubtitle(
                 Localization.Get("DistanceAbbr") + Convert.ToInt32(Vector2.Distance((Vector2)from.Position, (Vector2)target.Position)) + Localization.Get("MetersAbbr"), 1000);
         }
 
         private static bool IsWeaponSeen(float range, Ped target)
         {
-            Ped player = PlayerInfo.Ped;
+            Ped player = PlayerState.Ped;
             // The line-of-sight check runs from the target, so the player must be in front of it.
             if (GetWeaponVisibilityDistance(target) < range && Function.Call<bool>(Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT, target, player))
             {
@@ -129,18 +125,18 @@ namespace MG_Liquidator
 
         private static float GetWeaponVisibilityDistance(Ped target)
         {
-            Ped player = PlayerInfo.Ped;
+            Ped player = PlayerState.Ped;
             // Penalties shrink the effective distance so a weapon is seen from farther away, and
             // cover bonuses grow it. At 15 m with drawn and aiming penalties of 5 each, the result
             // is 5.
             float distance =
              World.GetDistance(player.Position, target.Position);
 
-            Prop weaponObject = PlayerInfo.Ped.Weapons.CurrentWeaponObject;
+            Prop weaponObject = PlayerState.Ped.Weapons.CurrentWeaponObject;
             if (! Function.Call<bool>(Hash.IS_PED_IN_ANY_VEHICLE, player) && weaponObject != null)
             {
                 distance -= Settings.WeaponDrawnPenalty;
-                if (PlayerInfo.Player.IsAiming)
+                if (PlayerState.Player.IsAiming)
                 {
                     // A target that is already stunned, injured, fighting or fleeing returns -1
                     // while the player aims, which is below any positive range, so only line of
@@ -168,24 +164,24 @@ namespace MG_Liquidator
                 distance =
                  Settings.MaxDistance;
             }
-            else if (Function.Call<bool>((Hash)0x20CE80B0C2BF4ACC, PlayerInfo.Ped))
+            else if (Function.Call<bool>((Hash)0x20CE80B0C2BF4ACC, PlayerState.Ped))
             {
                 distance -= Settings.PedStatePenalty;
-                Function.Call((Hash)0xF0B67A4DE6AB5F98, PlayerInfo.Ped);
+                Function.Call((Hash)0xF0B67A4DE6AB5F98, PlayerState.Ped);
             }
             return distance;
         }
 
         private static void MakeTargetFlee(Ped target)
         {
-            ContractAI.TargetAlerted = true;
+            TargetAI.TargetAlerted = true;
             switch (SelnoBex.Target.Behavior)
             {
-                case ReactionType.Flee:
+                case Behavior.Flee:
                     Function.Call(Hash.SET_BLOCKING_OF_NON_TEMPORARY_EVENTS, target, true);
                     Function.Call(Hash.SET_PED_FLEE_ATTRIBUTES, target, 0, true);
                     break;
-                case ReactionType.Stay:
+                case Behavior.Stay:
                     Function.Call(Hash.SET_BLOCKING_OF_NON_TEMPORARY_EVENTS, target, true);
                     break;
             }
@@ -193,7 +189,7 @@ namespace MG_Liquidator
             // These flags and the relationship change apply for every reaction type, including
             // ones with no case in the switch.
             target.VehicleDrivingFlags = VehicleDrivingFlags.YieldToPeds | VehicleDrivingFlags.AvoidVehicles;
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, ContractGroup.RelationshipGroupHash, PlayerInfo.Ped.RelationshipGroup.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, TargetGroup.RelationshipGroupHash, PlayerState.Ped.RelationshipGroup.Hash);
         }
     }
 }

@@ -3,16 +3,7 @@ using GTA.Math;
 using GTA.UI;
 using System;
 using System.Windows.Forms;
-using CurrentTarget = SelnoBex.Target;
-using MissionState = MG_Liquidator.GameState;
-using ContractBoard = MG_Liquidator.GameState;
-using TargetTypes = TargetType;
-using EscortManager = MG_Liquidator.MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550;
-using Payment = MG_Liquidator.ContractPayout;
-using PlayerInfo = MG_Liquidator.PlayerState;
-using PursuitHandler = MG_Liquidator.TargetAwareness;
-using MissionEvents = MG_Liquidator.PedCleanup;
-using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
+using SelnoBex;
 
 namespace MG_Liquidator
 {
@@ -28,7 +19,7 @@ namespace MG_Liquidator
 
         public static void CheckTarget()
         {
-            Ped p = CurrentTarget.Ped;
+            Ped p = Target.Ped;
             // A missing or deleted target ends the tick quietly, with no payout and no failure.
             if (p == null || !p.Exists()) return;
             // Order matters here: the ambush spawns and the wanted level is set before
@@ -36,7 +27,7 @@ namespace MG_Liquidator
             // until the reset is done.
             if (p.IsDead)
             {
-                if (MissionState.CurrentSpecialEvent == SpecialEvent.Ambush)
+                if (GameState.CurrentSpecialEvent == SpecialEvent.Ambush)
                 {
                     GTA.UI.Screen.ShowSubtitle(Localization.Get("Ambush"), 6000);
                     Vector3 pPos = Game.Player.Character.Position;
@@ -68,34 +59,34 @@ namespace MG_Liquidator
 
                 // Notoriety thresholds: 40 and above gives three stars, 15 to 39 two, anything
                 // lower one, so a kill always leaves at least one star.
-                if (MissionState.Notoriety >= 40)
+                if (GameState.Notoriety >= 40)
                 { Game.Player.Wanted.SetWantedLevel(3, false); Game.Player.Wanted.ApplyWantedLevelChangeNow(false); }
-                else if (MissionState.Notoriety >= 15)
+                else if (GameState.Notoriety >= 15)
                 { Game.Player.Wanted.SetWantedLevel(2, false); Game.Player.Wanted.ApplyWantedLevelChangeNow(false); }
                 else
                 { Game.Player.Wanted.SetWantedLevel(1, false); Game.Player.Wanted.ApplyWantedLevelChangeNow(false); }
                 // The escort is released and given half a second before the reward and cleanup
                 // run.
-                if (CurrentTarget.Type.Equals(TargetTypes.Executive)) { EscortManager.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183(); GTA.Script.Wait(500); }
+                if (Target.Type.Equals(TargetType.Executive)) { MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183(); GTA.Script.Wait(500); }
                 GTA.UI.Screen.ShowSubtitle(Localization.Get("TargetEliminatedMsg"), 4000);
                 Compatibility.CurrentBlip(p)?.Delete();
                 MG_Log.Write($"Target Eliminated: {p.Handle}");
                 Statistics.TargetsEliminated++;
-                Payment.RewardTargetKill();
-                ContractBoard.CompleteContract();
+                ContractPayout.RewardTargetKill();
+                GameState.CompleteContract();
                 Statistics.RecordOutcome(MissionOutcome.Success);
-                ContractBoard.ActiveStage = 0;
-                MissionEvents.TargetEliminatedJustNow = true;
+                GameState.ActiveStage = 0;
+                PedCleanup.TargetEliminatedJustNow = true;
                 Main.CleanupAll();
                 GTA.Script.Wait(5000);
                 // The total is read after the increment above, so it already counts this kill.
                 GTA.UI.Screen.ShowSubtitle(Localization.Get("TotalTargetsMsg") + Statistics.TargetsEliminated.ToString() + "~w~.", 5000);
-                MissionState.IsBlitzMission = false;
-                MissionState.BlitzTimer = 0;
-                MissionState.CurrentSpecialEvent = SpecialEvent.None;
+                GameState.IsBlitzMission = false;
+                GameState.BlitzTimer = 0;
+                GameState.CurrentSpecialEvent = SpecialEvent.None;
                 MissionController.ResetMission(); return;
             }
-            var r = p.Position.DistanceTo(PlayerInfo.Ped.Position);
+            var r = p.Position.DistanceTo(PlayerState.Ped.Position);
             // Escape only counts while the target is fleeing; the distance alone never fails the
             // mission.
             if (TargetAI.IsFleeing && r > EscapeDistance)
@@ -105,32 +96,32 @@ namespace MG_Liquidator
             }
             // Only types other than Standard, Escorted and Fugitive get the optional marker, the
             // blitz timer and the random police recognition.
-            if (!(CurrentTarget.Type.Equals(TargetTypes.Civilian) || CurrentTarget.Type.Equals(TargetTypes.Executive) || CurrentTarget.Type.Equals(TargetTypes.Drifter)))
+            if (!(Target.Type.Equals(TargetType.Civilian) || Target.Type.Equals(TargetType.Executive) || Target.Type.Equals(TargetType.Drifter)))
             {
                 if (ShowTargetMarker) World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, 31086) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
-                if (MissionState.IsBlitzMission)
+                if (GameState.IsBlitzMission)
                 {
                     // The timer loses one unit per second of game time, whatever the frame rate.
                     if (Game.GameTime > lastBlitzTick + 1000)
                     {
-                        MissionState.BlitzTimer--;
+                        GameState.BlitzTimer--;
                         lastBlitzTick = Game.GameTime;
                         // At zero the mission fails, and the "escaped long" subtitle is shown
                         // after FailMission's own message.
-                        if (MissionState.BlitzTimer <= 0)
+                        if (GameState.BlitzTimer <= 0)
                         {
                             FailMission();
                             GTA.UI.Screen.ShowSubtitle(Localization.Get("TargetEscapedLong"), 5000);
                             return;
                         }
                     }
-                    GTA.UI.Screen.ShowHelpTextThisFrame(Localization.Get("BlitzOrderTimer") + MissionState.BlitzTimer.ToString() + Localization.Get("SecondsAbbr"));
+                    GTA.UI.Screen.ShowHelpTextThisFrame(Localization.Get("BlitzOrderTimer") + GameState.BlitzTimer.ToString() + Localization.Get("SecondsAbbr"));
                 }
 
-                if (MissionState.HeatLevel > 50f && Game.Player.WantedLevel == 0)
+                if (GameState.HeatLevel > 50f && Game.Player.WantedLevel == 0)
                 {
                     // Five in 10000 per tick while heat is above 50 and the player has no stars.
-                    if (TargetFinder.rng.Next(10000) < 5)
+                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.rng.Next(10000) < 5)
                     {
                         Game.Player.WantedLevel = 1;
                         GTA.UI.Notification.Show(Localization.Get("RecognizedByPolice"));
@@ -141,14 +132,14 @@ namespace MG_Liquidator
             {
                 if (TargetAI.IsFleeing)
                 {
-                    CurrentTarget.AddBlips();
+                    Target.AddBlips();
                     // In this branch a fleeing target always gets a marker, whatever
                     // ShowTargetMarker says.
                     AmbushSquad.Update(); World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, 31086) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
                 }
                 else
                 {
-                    PursuitHandler.ShowDistance(PlayerInfo.Ped, p);
+                    TargetAwareness.ShowDistance(PlayerState.Ped, p);
                 }
             }
         }
@@ -164,15 +155,15 @@ namespace MG_Liquidator
         {
             GTA.UI.Screen.ShowSubtitle(Localization.Get("TargetEscapedFailed"), 4000);
             MG_Log.Write("Target Escaped. Mission Failed.");
-            MissionState.IsBlitzMission = false;
-            MissionState.BlitzTimer = 0;
-            MissionState.CurrentSpecialEvent = SpecialEvent.None;
-            Ped p = CurrentTarget.Ped;
+            GameState.IsBlitzMission = false;
+            GameState.BlitzTimer = 0;
+            GameState.CurrentSpecialEvent = SpecialEvent.None;
+            Ped p = Target.Ped;
             // The blip is removed only when a target ped is still referenced.
             if (p == null) { } else Compatibility.CurrentBlip(p)?.Delete();
-            Payment.ChargeFailurePenalty();
+            ContractPayout.ChargeFailurePenalty();
             Statistics.RecordOutcome(MissionOutcome.Failure);
-            ContractBoard.ActiveStage = 0;
+            GameState.ActiveStage = 0;
             Main.CleanupAll();
             GTA.Script.Wait(5000);
             MissionController.ResetMission();

@@ -1,7 +1,4 @@
 using SelnoBex;
-using Reaction = SelnoBex.Behavior;
-using Target = SelnoBex.Target;
-using TargetFinder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
 
 namespace MG_Liquidator
 {
@@ -12,7 +9,7 @@ namespace MG_Liquidator
             // Order matters: each later step reads a Target field set above it. Priority must come
             // before Skill, Skill before Accuracy and Alertness, ArmorLevel before Armor, and
             // Alertness before the interval.
-            TargetFinder.Seed = RandomHelper.RandomSeed();
+            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.Seed = RandomHelper.RandomSeed();
             Target.Type = Randomizer.RandomType();
             Target.Priority = RandomPriority();
             Target.Skill = RandomSkill();
@@ -415,11 +412,11 @@ namespace MG_Liquidator
         /// <summary>
         /// AlwaysFlee overrides FightChance completely.
         /// </summary>
-        private static Reaction RandomReaction()
+        private static Behavior RandomReaction()
         {
             if (Settings.AlwaysFlee)
             {
-                return Reaction.Flee;
+                return Behavior.Flee;
             }
             
             // FightChance is compared with the argumentless RandomHelper.Next(), so it must be on
@@ -427,10 +424,10 @@ namespace MG_Liquidator
             // fight.
             if (RandomHelper.Next() <= Settings.FightChance)
             {
-                return Reaction.Fight;
+                return Behavior.Fight;
             }
             
-            return Reaction.Flee;
+            return Behavior.Flee;
         }
 
         /// <summary>

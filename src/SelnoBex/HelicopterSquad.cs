@@ -7,16 +7,6 @@ using GTA.Math;
 using GTA.Native;
 using GTA.UI;
 using MG_Liquidator;
-using BlipTracker = MG_Liquidator.EnemyVehicleTracker;
-using Contract = SelnoBex.Target;
-using ContractGroups = SelnoBex.TargetGroup;
-using ContractType = TargetType;
-using CrewModels = SelnoBex.PedModelLists;
-using Despawner = MG_Liquidator.PedCleanup;
-using PedStyler = SelnoBex.MarkedTargets;
-using Relationships = SelnoBex.GroupHelper;
-using Spawner = MG_Liquidator.MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548;
-using Utils = MG_Liquidator.RandomHelper;
 
 namespace SelnoBex
 {
@@ -69,7 +59,7 @@ namespace SelnoBex
             // starts from an empty list.
             foreach (Ped ped in Peds)
             {
-                Despawner.AddPed(ped);
+                PedCleanup.AddPed(ped);
             }
             Peds.Clear();
             isActive = false;
@@ -81,23 +71,23 @@ namespace SelnoBex
             Ped player = PlayerState.Ped;
             if (player == null) return;
             // The helicopter spawns offset from the player by 100 plus a random amount.
-            Vehicle helicopter = Spawner.CreateVehicle(player.Position, 100f + Utils.Next(100), heliModel);
+            Vehicle helicopter = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.CreateVehicle(player.Position, 100f + RandomHelper.Next(100), heliModel);
             if (helicopter == null) return;
             Blip blip = helicopter.AddBlip();
             if (blip != null)
             {
                 blip.Sprite = (BlipSprite)326;
                 blip.Color = BlipColor.Yellow;
-                BlipTracker.VehicleBlips.Add(blip);
+                EnemyVehicleTracker.VehicleBlips.Add(blip);
             }
             int seated = 0;
             // Seat at most four crew per helicopter, and stop early once the vehicle reports no
             // free seat or a crew member cannot be created. Only non-null crew count toward the
             // four.
-            while (seated < 4 && Spawner.MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(helicopter))
+            while (seated < 4 && MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(helicopter))
             {
                 string crewModel = PickCrewModel();
-                Ped crewMember = Spawner.MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(helicopter, crewModel);
+                Ped crewMember = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(helicopter, crewModel);
                 Wait(100);
                 if (crewMember == null)
                 {
@@ -110,7 +100,7 @@ namespace SelnoBex
                     if (crewMember.CurrentVehicle == null)
                     {
                         string bikeModel = "NEMESIS";
-                        Vehicle bike = Spawner.CreateVehicle(player.Position, 50f + Utils.Next(30), bikeModel);
+                        Vehicle bike = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.CreateVehicle(player.Position, 50f + RandomHelper.Next(30), bikeModel);
                         if (bike != null)
                         {
                             blip = bike.AddBlip();
@@ -118,7 +108,7 @@ namespace SelnoBex
                             {
                                 blip.Sprite = (BlipSprite)326;
                                 blip.Color = (BlipColor)51;
-                                BlipTracker.VehicleBlips.Add(blip);
+                                EnemyVehicleTracker.VehicleBlips.Add(blip);
                             }
                             crewMember.SetIntoVehicle(bike, VehicleSeat.Driver);
                         }
@@ -137,7 +127,7 @@ namespace SelnoBex
             // Keep the ped from being removed by the game while it is still tracked in Peds.
             ped.IsPersistent = true;
             Function.Call(Hash.SET_PED_PROP_INDEX, ped, 0, 0, 0, 0);
-            Relationships.SetGroup(ped, Contract.Ped, ContractGroups.RelationshipGroupHash, ContractGroups.GroupHandle);
+            GroupHelper.SetGroup(ped, Target.Ped, TargetGroup.RelationshipGroupHash, TargetGroup.GroupHandle);
             ped.AddBlip().Color = BlipColor.Yellow;
             Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, 2);
             Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 2);
@@ -145,25 +135,25 @@ namespace SelnoBex
             ped.VehicleDrivingFlags = VehicleDrivingFlags.StopForVehicles | VehicleDrivingFlags.SwerveAroundAllVehicles | VehicleDrivingFlags.SteerAroundObjects | VehicleDrivingFlags.UseShortCutLinks | VehicleDrivingFlags.ChangeLanesAroundObstructions | VehicleDrivingFlags.UseSwitchedOffNodes;
             // This branch and the next each draw a separate random roll, so the shotgun chance
             // depends on both draws. Ammo counts differ per weapon class.
-            if (Utils.Next() > 50)
+            if (RandomHelper.Next() > 50)
             {
-                ped.Weapons.Give(Utils.RandomElement(WeaponLists.Handguns), 35, true, true);
+                ped.Weapons.Give(RandomHelper.RandomElement(WeaponLists.Handguns), 35, true, true);
             }
-            else if (Utils.Next() > 35)
+            else if (RandomHelper.Next() > 35)
             {
-                ped.Weapons.Give(Utils.RandomElement(WeaponLists.Shotguns), 12, true, true);
+                ped.Weapons.Give(RandomHelper.RandomElement(WeaponLists.Shotguns), 12, true, true);
             }
             else
             {
-                ped.Weapons.Give(Utils.RandomElement(WeaponLists.AssaultRifles), 60, true, true);
+                ped.Weapons.Give(RandomHelper.RandomElement(WeaponLists.AssaultRifles), 60, true, true);
             }
             // Extra styling and the extra native call apply only to Cartel and Agency contracts
             // respectively.
-            if (Contract.Type.Equals(ContractType.Biker))
+            if (Target.Type.Equals(TargetType.Biker))
             {
-                PedStyler.AddMarkedPed(ped);
+                MarkedTargets.AddMarkedPed(ped);
             }
-            if (Contract.Type.Equals(ContractType.Cop))
+            if (Target.Type.Equals(TargetType.Cop))
             {
                 Function.Call((Hash)0xBB03C38DD3FB7FFD, ped, true);
             }
@@ -205,7 +195,7 @@ namespace SelnoBex
                     // handed over to the distance clean-up, as Cleanup does with the rest.
                     Compatibility.CurrentBlip(ped)?.Delete();
                     Peds.Remove(ped);
-                    Despawner.AddPed(ped);
+                    PedCleanup.AddPed(ped);
                 }
             }
         }
@@ -213,67 +203,67 @@ namespace SelnoBex
         private static string PickCrewModel()
         {
             string[] models;
-            switch (Contract.Type)
+            switch (Target.Type)
             {
-                case ContractType.Civilian:
-                    models = CrewModels.BusinessPedModels;
+                case TargetType.Civilian:
+                    models = PedModelLists.BusinessPedModels;
                     break;
-                case ContractType.Executive:
-                    models = CrewModels.WealthyPedModels;
+                case TargetType.Executive:
+                    models = PedModelLists.WealthyPedModels;
                     break;
-                case ContractType.Biker:
-                    models = CrewModels.WorkerPedModels;
+                case TargetType.Biker:
+                    models = PedModelLists.WorkerPedModels;
                     break;
-                case ContractType.Cop:
-                    models = CrewModels.LawPedModels;
+                case TargetType.Cop:
+                    models = PedModelLists.LawPedModels;
                     break;
-                case ContractType.Drifter:
-                    models = CrewModels.CriminalPedModels;
+                case TargetType.Drifter:
+                    models = PedModelLists.CriminalPedModels;
                     break;
-                case ContractType.Professional:
-                    models = CrewModels.ContactPedModels;
+                case TargetType.Professional:
+                    models = PedModelLists.ContactPedModels;
                     break;
-                case ContractType.Mercenary:
-                    models = CrewModels.MilitaryPedModels;
+                case TargetType.Mercenary:
+                    models = PedModelLists.MilitaryPedModels;
                     break;
-                case ContractType.Gangster:
-                    models = CrewModels.GangPedModels;
+                case TargetType.Gangster:
+                    models = PedModelLists.GangPedModels;
                     break;
                 // Unlisted contract types fall back to the Mercenaries crew models.
                 default:
-                    models = CrewModels.BusinessPedModels;
+                    models = PedModelLists.BusinessPedModels;
                     break;
             }
-            return Utils.RandomElement(models);
+            return RandomHelper.RandomElement(models);
         }
 
         private static string PickHelicopterModel()
         {
             string[] models;
-            switch (Contract.Type)
+            switch (Target.Type)
             {
-                case ContractType.Civilian:
+                case TargetType.Civilian:
                     models = HelicopterModels.Mercenaries;
                     break;
-                case ContractType.Executive:
+                case TargetType.Executive:
                     models = HelicopterModels.Military;
                     break;
-                case ContractType.Biker:
+                case TargetType.Biker:
                     models = HelicopterModels.Cartel;
                     break;
-                case ContractType.Cop:
+                case TargetType.Cop:
                     models = HelicopterModels.Agency;
                     break;
-                case ContractType.Drifter:
+                case TargetType.Drifter:
                     models = HelicopterModels.Gang;
                     break;
-                case ContractType.Professional:
+                case TargetType.Professional:
                     models = HelicopterModels.Triad;
                     break;
-                case ContractType.Mercenary:
+                case TargetType.Mercenary:
                     models = HelicopterModels.Police;
                     break;
-                case ContractType.Gangster:
+                case TargetType.Gangster:
                     models = HelicopterModels.Bikers;
                     break;
                 // Unlisted contract types fall back to the Mercenaries helicopters, matching the
@@ -282,7 +272,7 @@ namespace SelnoBex
                     models = HelicopterModels.Mercenaries;
                     break;
             }
-            return Utils.RandomElement(models);
+            return RandomHelper.RandomElement(models);
         }
     }
 }

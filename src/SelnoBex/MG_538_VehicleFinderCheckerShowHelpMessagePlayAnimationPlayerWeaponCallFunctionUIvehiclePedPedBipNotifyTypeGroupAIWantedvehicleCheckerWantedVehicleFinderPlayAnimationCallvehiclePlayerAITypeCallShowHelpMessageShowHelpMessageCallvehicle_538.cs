@@ -6,10 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using MG_Liquidator;
-using Companion = SelnoBex.Target;
-using CompanionAI = MG_Liquidator.TargetAI;
-using PlayerInfo = MG_Liquidator.PlayerState;
-using SoundPlayer = MG_Liquidator.AudioPlayer;
 
 namespace SelnoBex
 {
@@ -21,7 +17,7 @@ namespace SelnoBex
         }
         private void OnTick(object sender, EventArgs e)
         {
-            if (MarkedPedsActive && CompanionAI.IsRunning)
+            if (MarkedPedsActive && TargetAI.IsRunning)
             {
                 ProcessMarkedPeds();
             }
@@ -66,15 +62,15 @@ namespace SelnoBex
         }
         public static void ExplodeNearbyVehicles()
         {
-            Ped companionPed = Companion.Ped;
-            foreach (Vehicle veh in World.GetNearbyVehicles(PlayerInfo.Ped.Position, 250f))
+            Ped companionPed = Target.Ped;
+            foreach (Vehicle veh in World.GetNearbyVehicles(PlayerState.Ped.Position, 250f))
             {
                 // Stops the whole sweep once the companion dies, because every vehicle is measured
                 // against the companion's position.
                 if (companionPed.IsDead) break;
                 // Only live road vehicles not driven by the player or companion, more than 25
                 // units from the companion, and only above level 25.
-                if (veh != null && veh.IsAlive && !veh.Model.IsTrain && !veh.Model.IsHelicopter && !veh.Model.IsPlane && !veh.Model.IsBoat && veh.Driver != PlayerInfo.Ped && veh.Driver != Companion.Ped && Vector2.Distance((Vector2)companionPed.Position, (Vector2)veh.Position) > 25f && Settings.GetLevel() > 25)
+                if (veh != null && veh.IsAlive && !veh.Model.IsTrain && !veh.Model.IsHelicopter && !veh.Model.IsPlane && !veh.Model.IsBoat && veh.Driver != PlayerState.Ped && veh.Driver != Target.Ped && Vector2.Distance((Vector2)companionPed.Position, (Vector2)veh.Position) > 25f && Settings.GetLevel() > 25)
                 {
                     Explode(veh);
                     Script.Wait(500);
@@ -101,7 +97,7 @@ namespace SelnoBex
             // MarkedPeds during the loop.
             foreach (Ped wantedPed in MarkedPeds.ToList())
             {
-                if (IsWithinTriggerDistance(wantedPed, PlayerInfo.Ped) || wantedPed.IsDead)
+                if (IsWithinTriggerDistance(wantedPed, PlayerState.Ped) || wantedPed.IsDead)
                 {
                     if (wantedPed.IsDead)
                     {
@@ -118,16 +114,16 @@ namespace SelnoBex
                         // A live marked ped that is also within trigger distance of the companion
                         // is skipped this tick and stays marked, so the blast never goes off
                         // beside the companion.
-                        if (IsWithinTriggerDistance(wantedPed, Companion.Ped)) continue;
-                        SoundPlayer.Play(BombSoundPath, 0, false);
+                        if (IsWithinTriggerDistance(wantedPed, Target.Ped)) continue;
+                        AudioPlayer.Play(BombSoundPath, 0, false);
                         // First waits for playback to start, then for it to end, so the explosion
                         // follows the whole sound; if channel 0 never reports playing, this loop
                         // never exits.
-                        while (!SoundPlayer.IsPlaying(0))
+                        while (!AudioPlayer.IsPlaying(0))
                         {
                             Script.Wait(100);
                         }
-                        while (SoundPlayer.IsPlaying(0))
+                        while (AudioPlayer.IsPlaying(0))
                         {
                             Script.Wait(100);
                         }

@@ -8,13 +8,6 @@ using GTA.Math;
 using GTA.Native;
 using Control = GTA.Control;
 using MG_Liquidator;
-using Contact = MG_Liquidator.PlayerState;
-using EntityTracker = MG_Liquidator.EnemyVehicleTracker;
-using PedSetup = SelnoBex.MarkedTargets;
-using RandomUtils = MG_Liquidator.RandomHelper;
-using TargetModel = GTA.Model;
-using WeaponChoice = MG_Liquidator.WeaponClass;
-using WeaponLevel = WeaponLoadout;
 
 namespace SelnoBex
 {
@@ -31,11 +24,11 @@ namespace SelnoBex
 
         // NPC武器
         // NPC weapon
-        public static WeaponLevel WeaponLevel { get; set; }
+        public static WeaponLoadout WeaponLevel { get; set; }
 
         // NPC类型
         // NPC Type
-        public static TargetModel TargetModel { get; set; }
+        public static Model TargetModel { get; set; }
 
         // NPC载具
         // NPC vehicle
@@ -44,7 +37,7 @@ namespace SelnoBex
 
         // NPC随机武器
         // NPC random weapon
-        public static WeaponChoice WeaponChoice { get; set; }
+        public static WeaponClass WeaponChoice { get; set; }
 
 
         // NPC随机武器
@@ -99,7 +92,7 @@ namespace SelnoBex
         public static void AssignTarget(Ped ped)
         {
             MG_Log.Write($"Assassination Target Registered: Handle={ped.Handle}, Model={ped.Model.Hash}, Gender={ped.Gender}, IsInVehicle={ped.CurrentVehicle != null}");
-            Function.Call(unchecked((Hash)0xF0B67A4DE6AB5F98), Contact.Ped);
+            Function.Call(unchecked((Hash)0xF0B67A4DE6AB5F98), PlayerState.Ped);
             Ped = ped;
             Gender = ped.Gender;
             ped.IsPersistent = true;
@@ -111,7 +104,7 @@ namespace SelnoBex
             {
                 // 传入载具
                 // Pass the vehicle
-                EntityTracker.TrackVehicle(ped.CurrentVehicle);
+                EnemyVehicleTracker.TrackVehicle(ped.CurrentVehicle);
                 // Runs before SetupPassengers, which reads ped.CurrentVehicle again;
                 // SetTargetVehicle first releases any previously held vehicle and its blip, so one
                 // target owns at most one persistent vehicle.
@@ -145,14 +138,14 @@ namespace SelnoBex
 
             // Accuracy and Armor are applied before this branch regardless of WeaponLevel, so an
             // unarmed target still gets the configured hit rate and armor.
-            if (WeaponLevel.Equals(WeaponLevel.Heavy))
+            if (WeaponLevel.Equals(WeaponLoadout.Heavy))
             {
                 Ped.Weapons.Give(GetRandomWeapon(), 50, true, true); // 武器
                 Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 2); // 设置战斗移动方式为2
                 Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, 2); // 设置战斗距离为2
                 Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 62, true);
             }
-            else if (WeaponLevel.Equals(WeaponLevel.Light))
+            else if (WeaponLevel.Equals(WeaponLoadout.Light))
             {
                 Ped.Weapons.Give(GetRandomWeapon(), 50, true, true); // 武器
                 Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 1); // 设置战斗移动方式为1
@@ -253,7 +246,7 @@ namespace SelnoBex
                 // tracked blips; the passenger and target blips below are not added there.
                 var moban = TargetBlip = BlipHelper.CreateBlip(Vehicle, false, (BlipSprite)326, BlipColor.Red);
                 {
-                    EntityTracker.VehicleBlips.Add(moban);
+                    EnemyVehicleTracker.VehicleBlips.Add(moban);
                 }
             }
 
@@ -333,7 +326,7 @@ namespace SelnoBex
                 // also runs on the target ped after its own combat settings were set.
                 foreach (var item in moban)
                 {
-                    PedSetup.AddMarkedPed(item);
+                    MarkedTargets.AddMarkedPed(item);
                 }
             }
         }
@@ -379,7 +372,7 @@ namespace SelnoBex
             }
             // Called once per armed ped, so the target and each passenger can get different
             // weapons from the same type list.
-            return RandomUtils.RandomElement(weapons);
+            return RandomHelper.RandomElement(weapons);
         }
     }
 }

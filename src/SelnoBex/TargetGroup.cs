@@ -5,8 +5,7 @@ using System.Windows.Forms;
 using GTA;
 using GTA.Math;
 using GTA.Native;
-using BodyguardGroup = MG_Liquidator.GhostTeamGroup;
-using Utils = MG_Liquidator.RandomHelper;
+using MG_Liquidator;
 
 namespace SelnoBex
 {
@@ -23,7 +22,7 @@ namespace SelnoBex
         {
             // The counter and random number make the name unique for each setup, so a new
             // relationship group is created instead of reusing an old one.
-            RelationshipGroupHash = World.AddRelationshipGroup(@"TARGET_TEAM" + MissionGroup.Counter.ToString() + Utils.Next()).Hash;
+            RelationshipGroupHash = World.AddRelationshipGroup(@"TARGET_TEAM" + MissionGroup.Counter.ToString() + RandomHelper.Next()).Hash;
             // Tried once: nothing changes in the game between two tries with no wait between
             // them, so a target the game puts in no group (an invalid or dead ped) is left
             // without one, and there is no group to configure.
@@ -48,7 +47,7 @@ namespace SelnoBex
             Function.Call(Hash.SET_PED_CAN_BE_TARGETTED_BY_TEAM, ped, GroupHandle, false);
             Function.Call(Hash.SET_GROUP_FORMATION_SPACING, GroupHandle, 20f, 20f, 20f);
             List<Formation> p = Enum.GetValues(typeof(Formation)).Cast<Formation>().ToList();
-            ped.PedGroup.Formation = Utils.RandomElement(p);
+            ped.PedGroup.Formation = RandomHelper.RandomElement(p);
         }
         private static void SetCopRelationships()
         {
@@ -61,8 +60,8 @@ namespace SelnoBex
                     Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, p, RelationshipGroupHash);
                     // Uses the bodyguard hash as it is at this moment, so it only links to
                     // bodyguards set up before this call.
-                    Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, RelationshipGroupHash, BodyguardGroup.RelationshipGroupHash);
-                    Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, BodyguardGroup.RelationshipGroupHash, RelationshipGroupHash);
+                    Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, RelationshipGroupHash, GhostTeamGroup.RelationshipGroupHash);
+                    Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, GhostTeamGroup.RelationshipGroupHash, RelationshipGroupHash);
                     break;
                 default:
                     break;
