@@ -31,15 +31,15 @@ public class LiquidatorMission : Script
         Prop r = null;
         if (! Settings.DisableAnimations)
         {
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
-            r = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
+            PhoneInteraction.TakeOutPhone(p);
+            PhoneInteraction.PlayTalkAnimation(p);
+            r = PhoneInteraction.AttachPhone(p);
             // Each clip on channel 0 plays out before the next one starts on it.
-            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.PlayAndWait(Sounds.PhoneBeep);
-            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.PlayAndWait(Sounds.PhoneRing);
+            TargetFinder.PlayAndWait(Sounds.PhoneBeep);
+            TargetFinder.PlayAndWait(Sounds.PhoneRing);
             if (! p.IsAlive)
             {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                PhoneInteraction.ReleasePhone(p, r);
                 return;
             }
         }
@@ -48,7 +48,7 @@ public class LiquidatorMission : Script
         TargetLocation = MapLocation.GetRandomPosition(CurrentArea);
         string s = MapLocation.GetStreetName(TargetLocation);
         MessageDisplay.ShowSubtitle("~g~" + PhoneContactScript.ContactName + Localization.Get("ReachLocation") + s + Localization.Get("CallWhenThere"), 6500);
-        MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.PlayAndWait(Sounds.BriefingPart1);
+        TargetFinder.PlayAndWait(Sounds.BriefingPart1);
         AudioPlayer.Play(Sounds.BriefingPart2, 0, false);
         if (! Settings.DisableAnimations)
         {
@@ -58,7 +58,7 @@ public class LiquidatorMission : Script
             }
             if (! p.IsAlive)
             {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                PhoneInteraction.ReleasePhone(p, r);
                 return;
             }
             AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
@@ -69,17 +69,17 @@ public class LiquidatorMission : Script
         TargetBlip = BlipHelper.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
         if (! Settings.DisableAnimations)
         {
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
+            PhoneInteraction.PutAwayPhone(p);
             if (! p.IsAlive)
             {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                PhoneInteraction.ReleasePhone(p, r);
                 return;
             }
             // r is only assigned when animations are enabled, so it is only used inside the same
             // DisableAnimations check.
             r.Detach();
             r.Delete();
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
+            PhoneInteraction.StopTalkAnimation(p);
         }
         AwaitingArrival = true;
         PlayerState.DisableCellphone = false;
@@ -101,9 +101,9 @@ public class LiquidatorMission : Script
             Prop r = null;
             if (! Settings.DisableAnimations)
             {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
-                r = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
+                PhoneInteraction.TakeOutPhone(p);
+                PhoneInteraction.PlayTalkAnimation(p);
+                r = PhoneInteraction.AttachPhone(p);
                 GTA.Script.Wait(500);
                 AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
                 // Each play is followed by a wait until channel 0 reports playing and then, where
@@ -127,7 +127,7 @@ public class LiquidatorMission : Script
                 }
                 if (! p.IsAlive)
                 {
-                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                    PhoneInteraction.ReleasePhone(p, r);
                     return;
                 }
             }
@@ -164,7 +164,7 @@ public class LiquidatorMission : Script
             // setting.
             if (! Settings.DisableAnimations && ! p.IsAlive)
             {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                PhoneInteraction.ReleasePhone(p, r);
                 return;
             }
             // The third decline makes the player shout an insult; the first two get a thanks.
@@ -187,14 +187,14 @@ public class LiquidatorMission : Script
                 GTA.Script.Wait(500);
                 if (! p.IsAlive)
                 {
-                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                    PhoneInteraction.ReleasePhone(p, r);
                     return;
                 }
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
+                PhoneInteraction.PutAwayPhone(p);
                 GTA.Script.Wait(450);
                 r.Detach();
                 r.Delete();
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
+                PhoneInteraction.StopTalkAnimation(p);
             }
             CallManager.EndCall();
             PlayerState.DisableCellphone = false;
@@ -211,9 +211,9 @@ public class LiquidatorMission : Script
     {
         PlayerState.DisableCellphone = true;
         Ped p = PlayerState.Ped;
-        MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(p);
-        MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(p);
-        Prop r = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(p);
+        PhoneInteraction.TakeOutPhone(p);
+        PhoneInteraction.PlayTalkAnimation(p);
+        Prop r = PhoneInteraction.AttachPhone(p);
         GTA.Script.Wait(500);
         AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
         while (! AudioPlayer.IsPlaying(0))
@@ -233,7 +233,7 @@ public class LiquidatorMission : Script
         }
         if (! p.IsAlive)
         {
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+            PhoneInteraction.ReleasePhone(p, r);
         }
         else
         {
@@ -249,7 +249,7 @@ public class LiquidatorMission : Script
             GTA.Script.Wait(1000);
             if (! p.IsAlive)
             {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                PhoneInteraction.ReleasePhone(p, r);
             }
             else
             {
@@ -263,15 +263,15 @@ public class LiquidatorMission : Script
                 GTA.Script.Wait(500);
                 if (! p.IsAlive)
                 {
-                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(p, r);
+                    PhoneInteraction.ReleasePhone(p, r);
                 }
                 else
                 {
-                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(p);
+                    PhoneInteraction.PutAwayPhone(p);
                     GTA.Script.Wait(450);
                     r.Detach();
                     r.Delete();
-                    MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(p);
+                    PhoneInteraction.StopTalkAnimation(p);
                     PlayerState.DisableCellphone = false;
                 }
             }
@@ -337,7 +337,7 @@ public class LiquidatorMission : Script
     /// contract itself, only when the accept half got to its end (it returns early, with
     /// AwaitingArrival unset, when the player dies during the call).
     /// </summary>
-    public static void MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248()
+    public static void StartNewContract()
     {
         AcceptMission();
         if (AwaitingArrival) StartMission();
@@ -346,7 +346,7 @@ public class LiquidatorMission : Script
     /// <summary>
     /// The cancel step of a call made during a contract; it ends in CancelMission.
     /// </summary>
-    public static void MG_1250_vehicleAIShowHelpMessagePlayAnimationTypeGroupPedCheckerFinderNotifyPlayerPedBipVehicleCallExtraActionNotifyVehiclePedFinderBipFinderPlayAnimationAICheckerExtraActionExtraActionVehiclePlayerShowHelpMessageExtraActionCallPlayer_1250()
+    public static void CancelByPhone()
     {
         MG_Log.Write("Contract cancelled by the player over the phone.");
         CancelMission();
@@ -376,7 +376,7 @@ public class LiquidatorMission : Script
     /// <summary>
     /// An action-key request before the target is found and briefed cancels the contract.
     /// </summary>
-    public static bool IsCancelled => MissionActive && ! MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found;
+    public static bool IsCancelled => MissionActive && ! TargetFinder.TargetFound;
 
     /// <summary>
     /// An action-key request after the briefing keeps the contract going: the target is marked
@@ -407,7 +407,7 @@ public class LiquidatorMission : Script
         {
             return;
         }
-        if (! MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found && (TargetBlip == null || ! TargetBlip.Exists()))
+        if (! TargetFinder.TargetFound && (TargetBlip == null || ! TargetBlip.Exists()))
         {
             TargetBlip = BlipHelper.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
         }

@@ -71,7 +71,7 @@ namespace MG_Liquidator
                         }
                         else if (LiquidatorMission.MissionActive)
                         {
-                            if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found)
+                            if (TargetFinder.TargetFound)
                             {
                                 GameState.SetStage(ContractStatus.Accepted);
                                 LiquidatorMission.Continue();
@@ -79,7 +79,7 @@ namespace MG_Liquidator
                         }
                         else
                         {
-                            LiquidatorMission.MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248();
+                            LiquidatorMission.StartNewContract();
                         }
                     }
 
@@ -93,9 +93,9 @@ namespace MG_Liquidator
                 }
                 else if (LiquidatorMission.MissionActive)
                 {
-                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674)
+                    if (TargetFinder.AreaReached)
                     {
-                        if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found)
+                        if (TargetFinder.TargetFound)
                         {
                             TargetChecker.CheckTarget();
                         }
@@ -105,13 +105,13 @@ namespace MG_Liquidator
                         }
                         else if (Game.GameTime > lastSearchTime + 1000)
                         {
-                            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1365_FinderPlayerExtraActionAIShowHelpMessageGroupUITypeBipFunctionvehicleVehiclePedWantedWeaponNotifyCallFinderUIVehicleCheckerWeaponvehiclePlayerTypevehicleCallGroupPedWeaponBipPlayAnimationShowHelpMessageBipBipPlayerWeaponUI_1365();
+                            TargetFinder.SearchTarget();
                             lastSearchTime = Game.GameTime;
                         }
                     }
                     else if (Game.GameTime > lastSearchTime + 1000)
                     {
-                        MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1364_BipWantedNotifyShowHelpMessagePedFunctionCheckerPlayerUITypePedFinderWeaponCallVehicleAICheckerUINotifyPlayervehicleBipUIShowHelpMessageUINotifyAIPlayAnimationUIShowHelpMessageFinderPedFinderPlayerPlayerShowHelpMessageFinder_1364();
+                        TargetFinder.CheckArrival();
                         lastSearchTime = Game.GameTime;
                     }
                 }
@@ -134,22 +134,22 @@ namespace MG_Liquidator
         public static void CleanupAll()
         {
             LiquidatorMission.Cleanup();
-            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
+            TargetFinder.Cleanup();
             Target.Reset();
             TargetAI.Cleanup();
             TargetAI_ExtraActions.ClearExtraActions();
             EnemyVehicleTracker.Cleanup();
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(PlayerState.Ped);
+            PhoneInteraction.MG_StopPhoneInteraction(PlayerState.Ped);
             AudioPlayer.Cleanup();
             DeathHandler.Cleanup();
             CameraManager.Cleanup();
-            MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
+            Bodyguards.Cleanup();
             LiquidatorMission.Cleanup();
             TargetChecker.ResetCheckFlag();
             // Squads, helicopter crews, ambushers, guards and passengers are handed to PedCleanup;
             // its clean-up runs last (after a kill it keeps them for the distance check and clears
             // the kill flag).
-            MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
+            Squads.Cleanup();
             SelnoBex.HelicopterSquad.Cleanup();
             SelnoBex.MarkedTargets.ClearMarkedPeds();
             AmbushSquad.Update();

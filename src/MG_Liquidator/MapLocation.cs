@@ -19,12 +19,12 @@ namespace MG_Liquidator
             // The X bounds are the same for every area; only the Y bounds depend on the area.
             int r = RandomHelper.Next(-1305, 1100);
             int s;
-            if (area.Equals(TargetArea.MG_2_FunctionWeaponCheckerWantedAIExtraActionShowHelpMessagePedBipvehicleTypePlayerNotifyGroupPlayAnimationFunctionGroupVehicleBipFinderVehiclePedWeaponNotifyFinderFinderFinderGroupWeaponCallCallVehiclePlayAnimationWantedExtraAction_2))
+            if (area.Equals(TargetArea.Anywhere))
             {
                 // This Y range, -2251 to 7000, spans both of the other two ranges.
                 s = RandomHelper.Next(-2251, 7000);
             }
-            else if (area.Equals(TargetArea.MG_1_WantedPlayerNotifyFunctionCheckervehicleVehicleCallTypePlayAnimationBipFinderWeaponPedGroupWantedShowHelpMessageGroupNotifyWeaponPlayerCallGroupNotifyVehiclevehicleTypeWantedCheckerGroupCheckerPlayerAIBipUINotifyAIvehicleAIExtraAction_1))
+            else if (area.Equals(TargetArea.North))
             {
                 // The Y range starts at 473, where the fallback range ends, so the two meet at 473
                 // without a gap.

@@ -264,7 +264,7 @@ namespace MG_Liquidator
                             else if (Game.IsKeyPressed(Keys.NumPad6) || Game.IsKeyPressed(Keys.D6))
                             {
                                 // Save the chosen language
-                                Settings.MG_1242_UIFinderFunctionNotifyPedvehiclePlayerExtraActionGroupWeaponBipCheckerPedTypeWantedShowHelpMessageCallAIShowHelpMessageFinderWantedShowHelpMessageAIVehiclePlayAnimationUIAIGroupPedvehicleNotifyFunctionShowHelpMessageTypeUI_1242("Settings", "Language", Localization.CurrentLanguage.ToString());
+                                Settings.SaveValue("Settings", "Language", Localization.CurrentLanguage.ToString());
                                 // After saving, the new language becomes the baseline, so a later
                                 // cancel with 0 keeps it and does not revert.
                                 previousLanguage = Localization.CurrentLanguage;
@@ -341,7 +341,7 @@ namespace MG_Liquidator
                 if (LiquidatorMission.MissionActive)
                 {
                     MG_Log.Write("iFruit: Player accessed menu during active contract. Showing cancel menu.");
-                    LiquidatorMission.MG_1250_vehicleAIShowHelpMessagePlayAnimationTypeGroupPedCheckerFinderNotifyPlayerPedBipVehicleCallExtraActionNotifyVehiclePedFinderBipFinderPlayAnimationAICheckerExtraActionExtraActionVehiclePlayerShowHelpMessageExtraActionCallPlayer_1250();
+                    LiquidatorMission.CancelByPhone();
                 }
                 else if (LiquidatorMission.AwaitingArrival)
                 {
@@ -355,7 +355,7 @@ namespace MG_Liquidator
                 else
                 {
                     MG_Log.Write(string.Format("iFruit: Starting new contract. Difficulty chosen={0} (1=Easy, 2=Normal, 3=Hard).", difficulty));
-                    LiquidatorMission.MG_1248_UIFinderBipExtraActionAIPlayAnimationPedNotifyFunctionWeaponTypeWantedCallGroupShowHelpMessagePedPlayerShowHelpMessageAIPlayAnimationWantedFunctionvehicleBipFinderCheckerCheckerGroupFinderCheckerExtraActionPedTypeCallUIWeapon_1248();
+                    LiquidatorMission.StartNewContract();
                 }
             }
 

@@ -33,7 +33,7 @@ namespace MG_Liquidator
         /// </summary>
         public static void Reset()
         {
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(Ped);
+            PhoneInteraction.MG_StopPhoneInteraction(Ped);
             DisableCellphone = false;
         }
 

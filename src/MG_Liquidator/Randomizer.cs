@@ -22,7 +22,7 @@ namespace MG_Liquidator
         /// </summary>
         public static Model RandomModel()
         {
-            return new Model(MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.GetRandomGuardModel());
+            return new Model(Bodyguards.GetRandomGuardModel());
         }
 
         /// <summary>

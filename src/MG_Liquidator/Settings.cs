@@ -36,7 +36,7 @@ namespace MG_Liquidator
         /// <summary>
         /// Debug switch: distance read-outs and spawn notices on screen.
         /// </summary>
-        public static bool MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680 { get; set; } = false;
+        public static bool DebugMode { get; set; } = false;
 
         /// <summary>
         /// Reads the file and applies it: the saved language, the quick-mode difficulty and the
@@ -51,7 +51,7 @@ namespace MG_Liquidator
             }
             PhoneContactScript.MG_QuickModeDifficulty = file.GetValue("Settings", "QuickModeDifficulty", "null") ?? "null";
             DisableAnimations = file.GetValue("Settings", "DisableAnimations", DisableAnimations);
-            MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680 = file.GetValue("Settings", "Debug", false);
+            DebugMode = file.GetValue("Settings", "Debug", false);
             ExtraActionsEnabled = file.GetValue("Settings", "ExtraActionsEnabled", ExtraActionsEnabled);
             AlwaysFlee = file.GetValue("Settings", "AlwaysFlee", AlwaysFlee);
             FightChance = file.GetValue("Settings", "FightChance", FightChance);
@@ -69,7 +69,7 @@ namespace MG_Liquidator
         /// <summary>
         /// Saves one value to the settings file at once.
         /// </summary>
-        public static void MG_1242_UIFinderFunctionNotifyPedvehiclePlayerExtraActionGroupWeaponBipCheckerPedTypeWantedShowHelpMessageCallAIShowHelpMessageFinderWantedShowHelpMessageAIVehiclePlayAnimationUIAIGroupPedvehicleNotifyFunctionShowHelpMessageTypeUI_1242(string section, string key, object value)
+        public static void SaveValue(string section, string key, object value)
         {
             ScriptSettings file = ScriptSettings.Load(FilePath);
             file.SetValue(section, key, value.ToString());

@@ -22,16 +22,16 @@ namespace MG_Liquidator
         public static string CancelReply { get; } = Folder + "CancelReply.mp3";
 
         // The two lines played when the search finds no one in the area.
-        public static string MG_1479_FunctionExtraActionCheckerPedPlayerWantedVehiclePlayAnimationFinderBipvehicleShowHelpMessageTypeWeaponPedUIWantedWantedNotifyExtraActionShowHelpMessageCheckerAITypeBipNotifyPedNotifyCallUITypeTypeVehicleExtraActionPlayerPlayer_1479 { get; } = Folder + "AreaEmpty1.mp3";
-        public static string MG_1484_BipCallNotifyWantedCheckervehicleTypePedPlayerWeaponPedAIPlayAnimationvehiclePlayAnimationWeaponCallPlayerPlayerExtraActionNotifyPedExtraActionPlayerUINotifyCheckerShowHelpMessagePlayerWantedAIVehiclePlayAnimationFunctionAI_1484 { get; } = Folder + "AreaEmpty2.mp3";
+        public static string AreaEmpty1 { get; } = Folder + "AreaEmpty1.mp3";
+        public static string AreaEmpty2 { get; } = Folder + "AreaEmpty2.mp3";
 
         private static readonly string[] Remarks = { Folder + "Remark1.mp3", Folder + "Remark2.mp3", Folder + "Remark3.mp3" };
 
         public static bool Muted { get; set; }
 
         // The gate for the search's one-time area lines, and its companion; both re-armed for each
-        // contract by MG_567Finder's reset.
-        public static bool MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519 { get; set; } = true;
+        // contract by TargetFinder's reset.
+        public static bool PlayAreaLines { get; set; } = true;
         public static bool MG_1520_PlayAnimationFunctionWeaponExtraActionShowHelpMessageTypeCallPedvehicleVehiclePlayerWantedUICheckerPedNotifyCheckerVehicleFunctionTypeWeaponShowHelpMessageUIAIWeaponUIPlayAnimationShowHelpMessagePlayAnimationShowHelpMessage_1520 { get; set; } = true;
 
         // What each type that gets a clue (every type but Civilian) is, as the "Desc" keys of
@@ -53,37 +53,37 @@ namespace MG_Liquidator
         }
 
         /// <summary>The spoken description of the target's type.</summary>
-        public static string MG_1165_FunctionPlayervehicleCallVehicleShowHelpMessageFinderExtraActionNotifyUICheckerPedPlayAnimationGroupPedBipWeaponBipCallCallTypePlayerVehiclePlayerAIUIFunctionTypePlayerCallPlayerTypePlayAnimationBipAIExtraActionPlayerGroup_1165()
+        public static string TypeDescriptionClip()
         {
             return Folder + "Desc_" + Descriptions[Target.Type] + ".mp3";
         }
 
         /// <summary>The written description of the target's type, for its gender.</summary>
-        public static string MG_1166_AICallCheckerVehiclePedBipWantedWeaponExtraActionUITypeShowHelpMessageFinderCheckerPedVehicleBipPlayAnimationNotifyFinderAIExtraActionAIShowHelpMessageFinderTypeVehicleWeaponAIVehicleUIFinderShowHelpMessageGroupVehicleCall_1166()
+        public static string TypeDescriptionText()
         {
             return Localization.Get((Target.Gender == Gender.Male ? "DescMale_" : "DescFemale_") + Descriptions[Target.Type]);
         }
 
         /// <summary>The spoken warning that opens the clue, 1 to 5.</summary>
-        public static string MG_1167_PlayAnimationNotifyVehicleShowHelpMessageWeaponWantedAIFinderPedCheckerExtraActionFunctionUICallGroupTypePlayerBipPedBipvehicleWeaponNotifyBipPlayAnimationvehicleTypeFinderBipWantedExtraActionWeaponCallTypeCallVehicleFunction_1167(int clueIndex)
+        public static string AttentionClip(int clueIndex)
         {
             return Folder + "Attention" + clueIndex + ".mp3";
         }
 
         /// <summary>The written warning that opens the clue, 1 to 5.</summary>
-        public static string MG_1168_FunctionPedWantedShowHelpMessageCheckerNotifyPlayervehicleTypeAIVehicleUICallWeaponExtraActionVehicleUIUIWantedVehicleWeaponPlayerNotifyVehiclePlayerFinderFunctionPlayAnimationUIBipPlayAnimationPedPedvehicleShowHelpMessage_1168(int clueIndex)
+        public static string AttentionText(int clueIndex)
         {
             return Localization.Get("Attention" + clueIndex);
         }
 
         /// <summary>The spoken "your target is" line, in its detailed form or the plain one.</summary>
-        public static string MG_1169_ShowHelpMessageNotifyPedFunctionCheckerCallPedBipVehiclevehicleFinderAIWeaponGroupUIPlayAnimationWantedTypeExtraActionWeaponWantedNotifyPedUINotifyFunctionAIExtraActionNotifyBipShowHelpMessageNotifyPlayAnimationWeaponCallExtraAction_1169(bool detailed)
+        public static string TargetClip(bool detailed)
         {
             return Folder + (detailed ? "TargetDetailed.mp3" : "Target.mp3");
         }
 
         /// <summary>The spoken line that the target is in a vehicle.</summary>
-        public static string MG_1170_TypeWantedGroupUICheckerVehicleFunctionBipCallAINotifyPlayAnimationExtraActionShowHelpMessageFinderPedvehiclePlayerPedUIExtraActionWantedBipShowHelpMessagePedCallAIVehiclePlayAnimationAICallWantedGroupPlayAnimationTypeWanted_1170()
+        public static string InVehicleClip()
         {
             return Folder + "InVehicle.mp3";
         }

@@ -36,7 +36,7 @@ namespace MG_Liquidator
 
         private void OnTick(object sender, EventArgs e)
         {
-            if (!MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found || IsAborted) return;
+            if (!TargetFinder.TargetFound || IsAborted) return;
             if (!TargetAlerted)
             {
                 TargetAwareness.CheckSpotted(Target.Ped);

@@ -6,7 +6,7 @@ namespace MG_Liquidator
     /// </summary>
     public enum TargetArea
     {
-        MG_1_WantedPlayerNotifyFunctionCheckervehicleVehicleCallTypePlayAnimationBipFinderWeaponPedGroupWantedShowHelpMessageGroupNotifyWeaponPlayerCallGroupNotifyVehiclevehicleTypeWantedCheckerGroupCheckerPlayerAIBipUINotifyAIvehicleAIExtraAction_1 = 1,
-        MG_2_FunctionWeaponCheckerWantedAIExtraActionShowHelpMessagePedBipvehicleTypePlayerNotifyGroupPlayAnimationFunctionGroupVehicleBipFinderVehiclePedWeaponNotifyFinderFinderFinderGroupWeaponCallCallVehiclePlayAnimationWantedExtraAction_2 = 2
+        North = 1,
+        Anywhere = 2
     }
 }

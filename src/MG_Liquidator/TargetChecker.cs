@@ -67,7 +67,7 @@ namespace MG_Liquidator
                 { Game.Player.Wanted.SetWantedLevel(1, false); Game.Player.Wanted.ApplyWantedLevelChangeNow(false); }
                 // The escort is released and given half a second before the reward and cleanup
                 // run.
-                if (Target.Type.Equals(TargetType.Executive)) { MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183(); GTA.Script.Wait(500); }
+                if (Target.Type.Equals(TargetType.Executive)) { Bodyguards.Cleanup(); GTA.Script.Wait(500); }
                 GTA.UI.Screen.ShowSubtitle(Localization.Get("TargetEliminatedMsg"), 4000);
                 Compatibility.CurrentBlip(p)?.Delete();
                 MG_Log.Write($"Target Eliminated: {p.Handle}");
@@ -121,7 +121,7 @@ namespace MG_Liquidator
                 if (GameState.HeatLevel > 50f && Game.Player.WantedLevel == 0)
                 {
                     // Five in 10000 per tick while heat is above 50 and the player has no stars.
-                    if (MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.rng.Next(10000) < 5)
+                    if (TargetFinder.rng.Next(10000) < 5)
                     {
                         Game.Player.WantedLevel = 1;
                         GTA.UI.Notification.Show(Localization.Get("RecognizedByPolice"));

@@ -9,7 +9,7 @@ namespace MG_Liquidator
             // Order matters: each later step reads a Target field set above it. Priority must come
             // before Skill, Skill before Accuracy and Alertness, ArmorLevel before Armor, and
             // Alertness before the interval.
-            MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder.Seed = RandomHelper.RandomSeed();
+            TargetFinder.Seed = RandomHelper.RandomSeed();
             Target.Type = Randomizer.RandomType();
             Target.Priority = RandomPriority();
             Target.Skill = RandomSkill();

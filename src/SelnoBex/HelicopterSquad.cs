@@ -71,7 +71,7 @@ namespace SelnoBex
             Ped player = PlayerState.Ped;
             if (player == null) return;
             // The helicopter spawns offset from the player by 100 plus a random amount.
-            Vehicle helicopter = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.CreateVehicle(player.Position, 100f + RandomHelper.Next(100), heliModel);
+            Vehicle helicopter = VehicleSpawner.CreateVehicle(player.Position, 100f + RandomHelper.Next(100), heliModel);
             if (helicopter == null) return;
             Blip blip = helicopter.AddBlip();
             if (blip != null)
@@ -84,10 +84,10 @@ namespace SelnoBex
             // Seat at most four crew per helicopter, and stop early once the vehicle reports no
             // free seat or a crew member cannot be created. Only non-null crew count toward the
             // four.
-            while (seated < 4 && MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(helicopter))
+            while (seated < 4 && VehicleSpawner.HasFreeSeat(helicopter))
             {
                 string crewModel = PickCrewModel();
-                Ped crewMember = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(helicopter, crewModel);
+                Ped crewMember = VehicleSpawner.CreatePassenger(helicopter, crewModel);
                 Wait(100);
                 if (crewMember == null)
                 {
@@ -100,7 +100,7 @@ namespace SelnoBex
                     if (crewMember.CurrentVehicle == null)
                     {
                         string bikeModel = "NEMESIS";
-                        Vehicle bike = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.CreateVehicle(player.Position, 50f + RandomHelper.Next(30), bikeModel);
+                        Vehicle bike = VehicleSpawner.CreateVehicle(player.Position, 50f + RandomHelper.Next(30), bikeModel);
                         if (bike != null)
                         {
                             blip = bike.AddBlip();

@@ -5,9 +5,6 @@ using System.Windows.Forms;
 using GTA;
 using GTA.Math;
 using Xunit;
-using Finder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
-using Guards = MG_Liquidator.MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550;
-
 namespace MG_Liquidator.Tests
 {
     public class ContractEndTests
@@ -26,7 +23,7 @@ namespace MG_Liquidator.Tests
         {
             HostRun.Call(difficulty);
             HostRuntime.Player.Character.Position = HostRuntime.Blips.Single(b => b.ShowRoute).Position;
-            HostRun.Until(() => Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found);
+            HostRun.Until(() => TargetFinder.TargetFound);
             Assert.NotNull(SelnoBex.Target.Ped);
             return SelnoBex.Target.Ped;
         }
@@ -51,7 +48,7 @@ namespace MG_Liquidator.Tests
         {
             Ped target = FoundTarget(Keys.D3);
             GameState.CurrentSpecialEvent = SpecialEvent.Ambush;
-            int guards = Guards.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593;
+            int guards = Bodyguards.GuardCount;
             int xp = GameState.Experience;
 
             target.Health = 0;
@@ -134,7 +131,7 @@ namespace MG_Liquidator.Tests
             HostRun.Start();
             HostRuntime.Player.Character.Health = 100;
             Statistics.TargetsEliminated = 2;
-            Guards.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 = 3;
+            Bodyguards.GuardCount = 3;
             GameState.MaxEnemies = enemyCap;
             GameState.CurrentSpecialEvent = ev;
             HostRuntime.Player.Character.Weapons.Give(weapon, 10, true, true);

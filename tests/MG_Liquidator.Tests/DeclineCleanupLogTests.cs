@@ -49,10 +49,10 @@ namespace MG_Liquidator.Tests
             try { throw new InvalidOperationException("no candidate"); }
             catch (Exception e) { error = e; }
 
-            MG_Log.Error("Error in MG_1365", error);
+            MG_Log.Error("Error in SearchTarget", error);
 
             string log = File.ReadAllText(file);
-            Assert.Contains("ERROR: Error in MG_1365 | Exception: no candidate" + Environment.NewLine + error.StackTrace, log);
+            Assert.Contains("ERROR: Error in SearchTarget | Exception: no candidate" + Environment.NewLine + error.StackTrace, log);
         }
     }
 }

@@ -6,10 +6,6 @@ using GTA.Math;
 using GTA.Native;
 using SelnoBex;
 using Xunit;
-using Target = SelnoBex.Target;
-using Guards = MG_Liquidator.MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550;
-using Squads = MG_Liquidator.MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574;
-
 namespace MG_Liquidator.Tests
 {
     public class TargetAITests : IDisposable
@@ -24,8 +20,8 @@ namespace MG_Liquidator.Tests
             {
                 ContractEndTests.FoundTarget(difficulty);
             } while (Target.Ped.CurrentVehicle != null || !fits());
-            foreach (Ped p in Guards.MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591) p.Delete();
-            Squads.MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183();
+            foreach (Ped p in Bodyguards.Guards) p.Delete();
+            Squads.Cleanup();
             MarkedTargets.ClearMarkedPeds();
             Target.Ped.Weapons.Give(WeaponHash.Unarmed, 0, true, true);
             return Target.Ped;
@@ -36,8 +32,8 @@ namespace MG_Liquidator.Tests
 
         static Ped AddGuard()
         {
-            Ped guard = Guards.MG_1214_TypeBipCheckerUIFunctionPlayAnimationPedCallExtraActionWantedPedVehicleWeaponGroupBipPlayAnimationBipPlayAnimationShowHelpMessageWantedAICallCallvehicleCallFunctionPlayerFinderUIWeaponGroupPlayAnimationWeaponExtraActionBip_1214(Target.Ped, TargetGroup.RelationshipGroupHash, TargetGroup.PedGroup);
-            Guards.MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Add(guard);
+            Ped guard = Bodyguards.CreateGuard(Target.Ped, TargetGroup.RelationshipGroupHash, TargetGroup.PedGroup);
+            Bodyguards.Guards.Add(guard);
             return guard;
         }
 
@@ -76,7 +72,7 @@ namespace MG_Liquidator.Tests
         public void AFleeingTargetFleesAgainAfterItsPoliceCallAndThenEscapesWithThePenalty()
         {
             Ped target = FindTarget();
-            int guards = Guards.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593;
+            int guards = Bodyguards.GuardCount;
             Target.Behavior = Behavior.Flee;
             Me.Position = target.Position + new Vector3(30f, 0f, 0f);
             TargetAI.TargetAlerted = true;
@@ -234,9 +230,9 @@ namespace MG_Liquidator.Tests
         public void SquadEngagesWithSirensAndBlipsOnceAMemberNoticesThePlayer()
         {
             FindTarget();
-            Squads.MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650 = 1;
-            Squads.MG_1381_vehicleGroupPedNotifyFinderVehicleFunctionPedBipExtraActionTypePlayerAIPlayAnimationShowHelpMessageCallCheckerWeaponPlayerTypeCheckerPlayervehicleAIPlayAnimationvehicleFunctionBipPlayAnimationWeaponShowHelpMessageCheckerCall_1381();
-            var squad = Squads.MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681;
+            Squads.WaveCount = 1;
+            Squads.SpawnSquads();
+            var squad = Squads.Members;
             Hit(squad[0]);
             HostRuntime.RunFrame();
 

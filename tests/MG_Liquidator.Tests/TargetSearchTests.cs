@@ -8,18 +8,14 @@ using GTA.Math;
 using GTA.Native;
 using SelnoBex;
 using Xunit;
-using Finder = MG_Liquidator.MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder;
-using Guards = MG_Liquidator.MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550;
-using Squads = MG_Liquidator.MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574;
-
 namespace MG_Liquidator.Tests
 {
     public class TargetSearchTests
     {
-        static bool Arrived => Finder.MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674;
-        static bool Found => Finder.MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found;
-        static List<Ped> GuardList => Guards.MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591;
-        static List<Ped> SquadList => Squads.MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681;
+        static bool Arrived => TargetFinder.AreaReached;
+        static bool Found => TargetFinder.TargetFound;
+        static List<Ped> GuardList => Bodyguards.Guards;
+        static List<Ped> SquadList => Squads.Members;
 
         static void StartContract(Keys difficulty)
         {
@@ -60,7 +56,7 @@ namespace MG_Liquidator.Tests
                 Assert.False(Arrived);
                 ArriveAtBlockCentre();
                 player.Position += new Vector3(0f, 0f, 40f); // only the ground plane counts
-                Finder.Seed = 1; // a spawn with no special event
+                TargetFinder.Seed = 1; // a spawn with no special event
                 Ped target = RunUntilFound();
 
                 Assert.Equal(TargetType.Civilian, SelnoBex.Target.Type);
@@ -101,7 +97,7 @@ namespace MG_Liquidator.Tests
                 Assert.NotEmpty(SquadList);
                 string brief = HostRuntime.ScreenLines.Last(l => l.Contains(Localization.Get("YourTargetIs")));
                 if (SelnoBex.Target.Type != TargetType.Civilian)
-                    Assert.Contains(Sounds.MG_1166_AICallCheckerVehiclePedBipWantedWeaponExtraActionUITypeShowHelpMessageFinderCheckerPedVehicleBipPlayAnimationNotifyFinderAIExtraActionAIShowHelpMessageFinderTypeVehicleWeaponAIVehicleUIFinderShowHelpMessageGroupVehicleCall_1166(), brief);
+                    Assert.Contains(Sounds.TypeDescriptionText(), brief);
             }
         }
 
@@ -143,7 +139,7 @@ namespace MG_Liquidator.Tests
             StartContract(Keys.D2);
             GameState.CurrentSpecialEvent = SpecialEvent.None;
             Ped player = ArriveAtBlockCentre();
-            Finder.Seed = seed;
+            TargetFinder.Seed = seed;
             Assert.Single(HostRuntime.Entities.OfType<Ped>());
             Ped target = RunUntilFound();
 

@@ -9,13 +9,13 @@ using SelnoBex;
 
 namespace MG_Liquidator
 {
-    public class MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574 : Script
+    public class Squads : Script
     {
         private const int SquadDrivingStyle = 2883621;
         private const int CombatDrivingStyle = 6;
         private const int CombatThreatResponse = 16;
 
-        public MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574()
+        public Squads()
         {
             Tick += OnTick;
         }
@@ -24,7 +24,7 @@ namespace MG_Liquidator
         {
             // Nothing runs until 1381 has spawned the squads. Cleanup of lost members runs every
             // tick while active, even after the player is engaged.
-            if (MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592)
+            if (IsSpawned)
             {
                 // The spotting check stops once the player is engaged, because all units are
                 // already in combat.
@@ -44,18 +44,18 @@ namespace MG_Liquidator
             }
         }
 
-        public static void MG_1381_vehicleGroupPedNotifyFinderVehicleFunctionPedBipExtraActionTypePlayerAIPlayAnimationShowHelpMessageCallCheckerWeaponPlayerTypeCheckerPlayervehicleAIPlayAnimationvehicleFunctionBipPlayAnimationWeaponShowHelpMessageCheckerCall_1381()
+        public static void SpawnSquads()
         {
             // This guard makes repeated calls do nothing until 1183 clears the flag, so squads are
             // not stacked.
-            if (!MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592)
+            if (!IsSpawned)
             {
                 // When the count is zero or negative, nothing spawns, but the flag below is still
                 // set. OnTick then runs with an empty roster until 1183 resets it.
-                if (MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650 > 0)
+                if (WaveCount > 0)
                 {
                     for (var wave = 0;
-                        wave < MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650;
+                        wave < WaveCount;
                         wave++)
                     {
                         // Each wave adds one template squad vehicle and two transports. For
@@ -69,19 +69,19 @@ namespace MG_Liquidator
                 // Blips are reset before the flag is raised, so the next engagement marks the
                 // newly spawned units.
                 _blipsAdded = false;
-                MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 = true;
+                IsSpawned = true;
             }
         }
 
-        public static void MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183()
+        public static void Cleanup()
         {
             // Each ped is handed to 566.1314 before the list is cleared. Clearing first would
             // leave no references to pass.
-            foreach (Ped ped in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
+            foreach (Ped ped in Members)
             {
                 PedCleanup.AddPed(ped);
             }
-            MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+            Members
                 .Clear();
 
             // Vehicles are only dropped from the list here; nothing in this method acts on them in
@@ -95,7 +95,7 @@ namespace MG_Liquidator
             // leader and fresh spotting.
             _groupLeaderAssigned = false;
             _playerEngaged = false;
-            MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 = false;
+            IsSpawned = false;
         }
 
         private static void
@@ -113,7 +113,7 @@ namespace MG_Liquidator
                     // member seated in it. This makes the order of the template significant. The
                     // spawn point is the player's position shifted by 200 plus the value from
                     // 1292(100).
-                    squadVehicle = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                    squadVehicle = VehicleSpawner
                         .CreateVehicle(
                             PlayerState.Ped
                                 .Position,
@@ -126,8 +126,8 @@ namespace MG_Liquidator
                 else
                 {
                     var squadMember =
-                        MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
-                            .MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(
+                        VehicleSpawner
+                            .CreatePassenger(
                                 squadVehicle, model);
                     // Only the first crew member created since the last reset becomes the group
                     // leader. Later squads join the same group until 1183 clears the flag.
@@ -160,14 +160,14 @@ namespace MG_Liquidator
         {
             var transportModel =
                 RandomHelper
-                    .RandomElement(MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                        .MG_1563_NotifyFunctionWeaponShowHelpMessageTypevehicleExtraActionAIPlayAnimationVehiclePlayerPedBipWantedShowHelpMessageFinderAIFunctionTypeAIBipNotifyUIPlayAnimationGroupPedShowHelpMessageGroupFinderExtraActionVehicleFinderFinder_1563
+                    .RandomElement(SquadLists
+                        .SwatTransports
                             .ToList());
 
             var swatModel = "S_M_Y_SWAT_01";
 
             var swatTransportVehicle =
-                MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                VehicleSpawner
                     .CreateVehicle(
                         PlayerState.Ped
                             .Position,
@@ -181,8 +181,8 @@ namespace MG_Liquidator
             for (var count = 0; count < 4; count++)
             {
                 var swatTrooper =
-                    MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
-                        .MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(
+                    VehicleSpawner
+                        .CreatePassenger(
                             swatTransportVehicle, swatModel);
                 Script.Wait(100);
                 SetupSquadMember(
@@ -200,14 +200,14 @@ namespace MG_Liquidator
         {
             var transportModel =
                 RandomHelper
-                    .RandomElement(MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                        .MG_1563_NotifyFunctionWeaponShowHelpMessageTypevehicleExtraActionAIPlayAnimationVehiclePlayerPedBipWantedShowHelpMessageFinderAIFunctionTypeAIBipNotifyUIPlayAnimationGroupPedShowHelpMessageGroupFinderExtraActionVehicleFinderFinder_1563
+                    .RandomElement(SquadLists
+                        .SwatTransports
                             .ToList());
 
             var swatModel = "S_M_Y_SWAT_01";
 
             var swatTransportVehicle =
-                MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+                VehicleSpawner
                     .CreateVehicle(
                         PlayerState.Ped
                             .Position,
@@ -219,13 +219,13 @@ namespace MG_Liquidator
             var count = 0;
             // This loop adds at most four troopers and stops as soon as 1205 reports the transport
             // has no room. It can therefore end with fewer than four.
-            while (count < 4 && MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
-                       .MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(
+            while (count < 4 && VehicleSpawner
+                       .HasFreeSeat(
                            swatTransportVehicle))
             {
                 var swatTrooper =
-                    MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
-                        .MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(
+                    VehicleSpawner
+                        .CreatePassenger(
                             swatTransportVehicle, swatModel);
                 Script.Wait(100);
                 SetupSquadMember(
@@ -249,7 +249,7 @@ namespace MG_Liquidator
 
         private static void CheckForSpottedPlayer()
         {
-            foreach (Ped ped in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
+            foreach (Ped ped in Members)
             {
                 // Dead members cannot trigger engagement. Any living member passing 561.1287 is
                 // enough.
@@ -318,7 +318,7 @@ namespace MG_Liquidator
 
             // Members are added only after full setup, so every tracked ped has its weapons, flags
             // and group settings applied.
-            MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+            Members
                 .Add(squadMember);
         }
 
@@ -331,7 +331,7 @@ namespace MG_Liquidator
             // This can run more than once while one spotting pass is underway, because
             // CheckForSpottedPlayer keeps looping after the first hit. Reissuing the tasks does no
             // harm, and the blips are still added only once because of _blipsAdded.
-            foreach (Ped ped in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
+            foreach (Ped ped in Members)
             {
                 // Every tracked ped is retasked, including ones that never spotted the player, so
                 // a single sighting turns the whole squad hostile.
@@ -359,7 +359,7 @@ namespace MG_Liquidator
             // The loop runs over a copy because Remove changes the live list during iteration.
             // Removing from the list directly would throw an InvalidOperationException.
             foreach (Ped ped in
-                     MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+                     Members
                          .ToList())
             {
                 // Peds that still exist stay tracked while alive. Dead ones have their blip
@@ -373,13 +373,13 @@ namespace MG_Liquidator
                             Compatibility.CurrentBlip(ped)?.Delete();
                         }
 
-                        MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+                        Members
                             .Remove(ped);
                     }
                 }
                 else if (ped != null)
                 {
-                    MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681
+                    Members
                         .Remove(ped);
                 }
             }
@@ -472,7 +472,7 @@ namespace MG_Liquidator
                 }
             }
 
-            foreach (var squadMember in MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681)
+            foreach (var squadMember in Members)
             {
                 // Only living members get a marker. Members added after this call get none until
                 // the next spawn.
@@ -491,7 +491,7 @@ namespace MG_Liquidator
         /// The roster of live squad members. Spotting, engagement, blips and cleanup all read it.
         /// Only SetupSquadMember adds to it.
         /// </summary>
-        public static List<Ped> MG_1681_NotifyFinderShowHelpMessageVehicleFunctionCallPedvehiclePlayAnimationExtraActionBipWantedPedCheckerAITypeGroupvehiclevehicleGroupWeaponFunctionBipTypeVehicleVehicleUITypePlayerFunctionNotifyTypeShowHelpMessageWeaponWantedCall_1681 { get; set; } = new List<Ped>();
+        public static List<Ped> Members { get; set; } = new List<Ped>();
 
         public static List<Vehicle> Vehicles { get; set; } = new List<Vehicle>();
 
@@ -499,14 +499,14 @@ namespace MG_Liquidator
         /// True from spawn until 1183. It gates both OnTick and 1381.
         /// </summary>
         public static bool
-            MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 { get; set; } =
+            IsSpawned { get; set; } =
                 false;
 
         /// <summary>
         /// The number of spawn waves 1381 runs.
         /// </summary>
         public static int
-            MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650 { get; set; } = 0;
+            WaveCount { get; set; } = 0;
 
         private static bool
             _blipsAdded =
@@ -526,33 +526,33 @@ namespace MG_Liquidator
         /// </summary>
         private static List<string[]> _squadTempate = new List<string[]>
         {
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1549_ExtraActionTypeCallPedUINotifyFunctionPlayerCheckerShowHelpMessageFindervehicleWeaponAIvehicleTypeAICallFinderExtraActionUIGroupNotifyBipPedFinderExtraActionVehicleExtraActionTypeGroupUIFinderPlayAnimationVehicleUIExtraAction_1549,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1550_PedWantedPedNotifyvehicleCheckerFunctionExtraActionFinderGroupCallVehiclePlayAnimationAIAIGroupVehicleCallvehicleBipWantedExtraActionUIShowHelpMessageExtraActionGroupPedAITypeShowHelpMessageGroupExtraActionPlayerUICheckerPlayer_1550,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1551_BipWeaponGroupPedPlayerWantedTypeCheckerUICallPedvehicleFunctionVehicleNotifyExtraActionCheckerNotifyvehicleUIFinderPlayerExtraActionGroupWeaponWantedvehiclePlayAnimationPedExtraActionAIGroupShowHelpMessageWeaponTypeNotify_1551,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1557_WeaponFunctionAIPedUIShowHelpMessagePlayAnimationFinderBipTypevehiclePlayerCheckerWantedPedShowHelpMessageFunctionUITypeShowHelpMessageWeaponVehicleFunctionCallNotifyCallAICheckerAIPlayAnimationFinderPlayAnimationWeaponPed_1557,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1558_ExtraActionvehiclePedShowHelpMessageTypeWeaponBipVehicleNotifyPlayerFunctionCallPlayAnimationGroupUIPedAICheckerFinderCheckerPedTypeExtraActionVehicleUICallAITypeWantedPlayAnimationNotifyvehicleVehicleGroupBipWeaponExtraAction_1558,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1559_FunctionVehicleCallPlayAnimationPedUIPedGroupExtraActionTypeAIvehicleWeaponNotifyShowHelpMessagePlayerBipWantedUICallPlayAnimationPedTypeTypeWeaponFunctionShowHelpMessagePlayAnimationNotifyFinderPlayerWeaponGroupUIVehicleUI_1559,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1560_BipVehicleCallCheckerExtraActionAIPedFinderWantedPlayAnimationFunctionUIPlayerNotifyBipGroupTypevehicleGroupUIUIWeaponVehicleUIvehicleBipVehiclePedTypeExtraActionPlayAnimationNotifyWantedNotifyAIBipPlayerNotifyGroupvehicle_1560,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1561_CallUIPlayAnimationWeaponvehiclePedPedNotifyPlayerExtraActionAITypeFindervehicleNotifyWantedTypeShowHelpMessagevehiclePedBipExtraActionAIVehicleFunctionvehiclePlayAnimationWantedWeaponWantedGroupAICallPlayerCallVehicleWeapon_1561
+            SquadLists
+                .FibAgents,
+            SquadLists
+                .FibSwat,
+            SquadLists
+                .PoliceOfficers,
+            SquadLists
+                .SheriffDeputies,
+            SquadLists
+                .ParkRangers,
+            SquadLists
+                .Marines,
+            SquadLists
+                .BlackOps,
+            SquadLists
+                .SecurityAgents
         };
 
 
         private static WeaponHash[][] _weaponTemplates = new[]
         {
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1564_WantedShowHelpMessageUIAIGroupWeaponExtraActionPlayAnimationCallCheckerFinderTypeNotifyPlayerBipPedFunctionvehicleWantedVehiclePedShowHelpMessageExtraActionCallTypeUIPlayerBipShowHelpMessageAIFinderCheckerShowHelpMessageAI_1564,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1566_TypeCallPlayAnimationShowHelpMessageGroupUIPedPlayerWeaponBipVehicleAIExtraActionNotifyCheckerExtraActionUICallvehiclePedPedGroupFinderPedShowHelpMessagePedCheckerWeaponCallWantedWantedCheckerAIVehicleCheckerPlayerPlayAnimation_1566,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1568_PedShowHelpMessagePlayerNotifyExtraActionPlayAnimationWeaponAIWantedGroupBipFunctionUITypePedVehiclevehicleFinderCheckerVehicleCallExtraActionFunctionvehiclevehicleShowHelpMessagePlayAnimationWantedPedGroupGroupFinderUINotify_1568
+            SquadLists
+                .CarbineSet,
+            SquadLists
+                .SmgSet,
+            SquadLists
+                .ShotgunSet
         };
 
         /// <summary>
@@ -561,12 +561,12 @@ namespace MG_Liquidator
         /// </summary>
         private static GTA.WeaponComponentHash[][][] _weaponComponentTemplates = new[]
         {
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1564_WantedShowHelpMessageUIAIGroupWeaponExtraActionPlayAnimationCallCheckerFinderTypeNotifyPlayerBipPedFunctionvehicleWantedVehiclePedShowHelpMessageExtraActionCallTypeUIPlayerBipShowHelpMessageAIFinderCheckerShowHelpMessageAI_1564_A,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1566_TypeCallPlayAnimationShowHelpMessageGroupUIPedPlayerWeaponBipVehicleAIExtraActionNotifyCheckerExtraActionUICallvehiclePedPedGroupFinderPedShowHelpMessagePedCheckerWeaponCallWantedWantedCheckerAIVehicleCheckerPlayerPlayAnimation_1566_A,
-            MG_542_FunctionCallAIvehicleGroupCheckerNotifyBipTypePlayerVehicleUIPlayAnimationGroupPlayerFunctionGroupPedBipFunctionPlayAnimationVehicleFunctionFunctionFinderNotifyUIWeaponPedvehicleCheckerTypeFunctionFunctionExtraActionAIFunction_542
-                .MG_1568_PedShowHelpMessagePlayerNotifyExtraActionPlayAnimationWeaponAIWantedGroupBipFunctionUITypePedVehiclevehicleFinderCheckerVehicleCallExtraActionFunctionvehiclevehicleShowHelpMessagePlayAnimationWantedPedGroupGroupFinderUINotify_1568_A
+            SquadLists
+                .CarbineSetComponents,
+            SquadLists
+                .SmgSetComponents,
+            SquadLists
+                .ShotgunSetComponents
         };
     }
 }

@@ -121,7 +121,7 @@ namespace SelnoBex
         })();
 
         /// <summary>
-        /// Per-type lists, one for each target type (Target.cs and the guards of MG_550 pick from
+        /// Per-type lists, one for each target type (Target.cs and the guards of Bodyguards pick from
         /// them), built once from the lists above.
         /// </summary>
         public static readonly WeaponHash[] CivilianWeapons = MeleeWeapons.Concat(Handguns).ToArray();

@@ -46,8 +46,8 @@ namespace MG_Liquidator
                                 Statistics
                                     .TargetsEliminated *
                                 100 +
-                                MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550
-                                    .MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 *
+                                Bodyguards
+                                    .GuardCount *
                                 100) * mult);
 
             int xp = 50;
@@ -140,8 +140,8 @@ namespace MG_Liquidator
             fee += (Statistics
                        .TargetsEliminated *
                     100);
-            fee += (MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550
-                           .MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 *
+            fee += (Bodyguards
+                           .GuardCount *
                         100);
             fee *= 3;
             Game.Player.Money -= fee;

@@ -14,13 +14,13 @@ namespace MG_Liquidator
     /// Script that spawns, marks, steers and removes the target's guards. All state is static, so
     /// it is shared by every caller and lasts until the cleanup method resets it.
     /// </summary>
-    public class MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550 : Script
+    public class Bodyguards : Script
     {
         /// <summary>
         /// Live guard list. Every loop that can remove an entry iterates over a copy, because
         /// removing from a List during its own foreach throws.
         /// </summary>
-        public static List<Ped> MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591 { get; set; } = new List<Ped>();
+        public static List<Ped> Guards { get; set; } = new List<Ped>();
         
         /// <summary>
         /// Vehicles created for guards. Cleanup releases them, and the blip method drops entries
@@ -32,12 +32,12 @@ namespace MG_Liquidator
         /// nothing until it is set, and the spawn method refuses to run again until cleanup clears
         /// it.
         /// </summary>
-        public static bool MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 { get; set; } = false;
+        public static bool IsSpawned { get; set; } = false;
         /// <summary>
         /// Number of guards to create on the next spawn pass. Zero or less spawns nobody but still
         /// marks the pass as done.
         /// </summary>
-        public static int MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 { get; set; } = 0;
+        public static int GuardCount { get; set; } = 0;
 
         /// <summary>
         /// Makes the task assignment in OnTick happen once per mission rather than every tick.
@@ -59,7 +59,7 @@ namespace MG_Liquidator
         /// </summary>
         private static List<Vehicle> usedVehicles = new List<Vehicle>();
 
-        public MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550()
+        public Bodyguards()
         {
             // All per-frame work is in OnTick. The static methods below are called from elsewhere.
             Tick += OnTick;
@@ -72,7 +72,7 @@ namespace MG_Liquidator
         /// </summary>
         private void OnTick(object sender, EventArgs e)
         {
-            if (MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592)
+            if (IsSpawned)
             {
                 if (TargetAI.TargetAlerted)
                 {
@@ -98,35 +98,35 @@ namespace MG_Liquidator
         /// Spawns the requested number of guards around the current target once. A second call does
         /// nothing until cleanup clears the spawned flag.
         /// </summary>
-        public static void MG_1213_ExtraActionVehicleWantedShowHelpMessagePlayerBipvehicleAICheckerFunctionTypeWeaponFinderGroupPedUIvehicleVehiclevehicleGroupPlayerFunctionFindervehiclePlayerCallCallVehicleUIAITypeFinderNotifyFunctionAIVehicleFinderPedPlayer_1213()
+        public static void SpawnGuards()
         {
-            if (!MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592)
+            if (!IsSpawned)
             {
-                if (MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 > 0)
+                if (GuardCount > 0)
                 {
-                    MG_Log.Write($"Spawning bodyguards: requested count={MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593}");
-                    for (int guardIndex = 0; guardIndex < MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593; guardIndex++)
+                    MG_Log.Write($"Spawning bodyguards: requested count={GuardCount}");
+                    for (int guardIndex = 0; guardIndex < GuardCount; guardIndex++)
                     {
                         // Shows a debug note for every fifth guard when the debug flag is on. With
                         // 12 guards it shows for guards 1, 6 and 11 (indices 0, 5 and 10).
-                        if (guardIndex % 5 == 0 && Settings.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680)
+                        if (guardIndex % 5 == 0 && Settings.DebugMode)
                         {
-                            GTA.UI.Notification.Show("Mission Debug: Spawning guard " + (guardIndex + 1).ToString() + "/" + MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593.ToString());
+                            GTA.UI.Notification.Show("Mission Debug: Spawning guard " + (guardIndex + 1).ToString() + "/" + GuardCount.ToString());
                         }
                         // Each spawn reads the target's state at that moment. A target that gets
                         // into or out of a vehicle partway through a pass can therefore get guards
                         // of both kinds.
-                        var guard = MG_1214_TypeBipCheckerUIFunctionPlayAnimationPedCallExtraActionWantedPedVehicleWeaponGroupBipPlayAnimationBipPlayAnimationShowHelpMessageWantedAICallCallvehicleCallFunctionPlayerFinderUIWeaponGroupPlayAnimationWeaponExtraActionBip_1214(Target.Ped, TargetGroup.RelationshipGroupHash, TargetGroup.PedGroup);
+                        var guard = CreateGuard(Target.Ped, TargetGroup.RelationshipGroupHash, TargetGroup.PedGroup);
                         // The guard is added only after it is fully built, and not at all when it
                         // could not be created (its model did not load). The seating search in the
                         // next call sees it among the candidates from then on.
-                        if (guard != null) MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Add(guard);
+                        if (guard != null) Guards.Add(guard);
                     }
                     MG_Log.Write("Spawning bodyguards completed.");
                 }
                 // Set whether or not any guard was spawned, so a zero count still ends the spawn
                 // phase.
-                MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 = true;
+                IsSpawned = true;
             }
         }
 
@@ -136,7 +136,7 @@ namespace MG_Liquidator
         /// created on foot near a sidewalk close to the target. The group arguments are not used in
         /// this method body.
         /// </summary>
-        public static Ped MG_1214_TypeBipCheckerUIFunctionPlayAnimationPedCallExtraActionWantedPedVehicleWeaponGroupBipPlayAnimationBipPlayAnimationShowHelpMessageWantedAICallCallvehicleCallFunctionPlayerFinderUIWeaponGroupPlayAnimationWeaponExtraActionBip_1214(Ped targetPed,
+        public static Ped CreateGuard(Ped targetPed,
 int groupIndex, PedGroup pedGroup)
         {
             // The vehicle state is read once. The check after configuration reads CurrentVehicle
@@ -148,7 +148,7 @@ int groupIndex, PedGroup pedGroup)
             {
                 // Candidate vehicles are those of the existing guards plus the target's own. The
                 // list is a copy, so the live list can change while this method yields.
-                List<Ped> candidates = MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToList();
+                List<Ped> candidates = Guards.ToList();
                 candidates.Add(targetPed);
                 bool needsNewVehicle = true;
                 Vehicle vehicle = null;
@@ -172,7 +172,7 @@ int groupIndex, PedGroup pedGroup)
                                 }
                                 // The seating helper's result decides reuse. When it returns
                                 // false, the search moves on to the next candidate.
-                                if (MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(vehicle))
+                                if (VehicleSpawner.HasFreeSeat(vehicle))
                                 {
                                     // One more guard counts toward the 3-per-vehicle limit.
                                     // Example: three successful reuses bring the count to 3, so
@@ -192,7 +192,7 @@ int groupIndex, PedGroup pedGroup)
                     string vehicleModel = GetRandomVehicleModel();
                     // The new vehicle is created through the helper at the target's position with
                     // the 150f argument. Where exactly it appears depends on that helper.
-                    vehicle = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.CreateVehicle(targetPed.Position, 150f, vehicleModel);
+                    vehicle = VehicleSpawner.CreateVehicle(targetPed.Position, 150f, vehicleModel);
                     // Kept persistent so the game does not despawn it while guards use it. Cleanup
                     // clears this flag again.
                     vehicle.IsPersistent = true;
@@ -202,7 +202,7 @@ int groupIndex, PedGroup pedGroup)
                 }
                 // Creates the guard inside `vehicle` through the helper. After this, the guard's
                 // vehicle state decides whether the fallback below runs.
-                guard = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(vehicle, pedModel);
+                guard = VehicleSpawner.CreatePassenger(vehicle, pedModel);
             }
             else
             {
@@ -231,7 +231,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
                 {
                     // Fixed model used when seating failed, independent of the target type.
                     string fallbackVehicleModel = "NEMESIS";
-                    Vehicle fallbackVehicle = MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548.CreateVehicle(targetPed.Position, 150f, fallbackVehicleModel);
+                    Vehicle fallbackVehicle = VehicleSpawner.CreateVehicle(targetPed.Position, 150f, fallbackVehicleModel);
                     fallbackVehicle.IsPersistent = true;
                     Vehicles.Add(fallbackVehicle);
                     // The fallback vehicle is new and empty, so the shared-seat count restarts.
@@ -260,17 +260,17 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
         /// Ends the mission state. Guards go through the removal helper, vehicles lose their blips
         /// and persistence, and the flags reset so a new spawn pass can run.
         /// </summary>
-        public static void MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183()
+        public static void Cleanup()
         {
             MG_Log.Write("Cleanup: Clearing guards, vehicles and resetting mission state variables.");
             // Every guard is passed to the helper, including dead or missing ones, so the helper
             // sees every entry before the list is cleared.
-            foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591)
+            foreach (Ped guard in Guards)
             {
                 PedCleanup.AddPed(guard);
             }
             // Cleared only after the loop, because clearing a list while enumerating it throws.
-            MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Clear();
+            Guards.Clear();
             foreach (Vehicle vehicle in Vehicles)
             {
                 // A vehicle that no longer exists is only dropped from the list. Its blip is not
@@ -292,7 +292,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
             guardTasksAssigned = false;
             // Cleared last. OnTick stops acting on guards from here, and the spawn method can run
             // again.
-            MG_1592_PedPedNotifyWeaponBipVehicleUICheckerAIGroupShowHelpMessagePlayerFunctionvehiclePlayAnimationTypeExtraActionCallWantedShowHelpMessageFunctionBipPlayAnimationvehicleAIvehicleWantedTypeExtraActionBipPedFinderPlayerUINotifyExtraAction_1592 = false;
+            IsSpawned = false;
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
         /// no longer exist. Repeated calls add no second blip, because only entities without an
         /// attached blip get one.
         /// </summary>
-        public static void MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216()
+        public static void AddBlips()
         {
             if (Vehicles.Any())
             {
@@ -330,9 +330,9 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
                     }
                 }
             }
-            if (MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Any())
+            if (Guards.Any())
             {
-                foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToList())
+                foreach (Ped guard in Guards.ToList())
                 {
                     if (guard != null && guard.Exists())
                     {
@@ -345,7 +345,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
                     }
                     else if (guard != null)
                     {
-                        MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                        Guards.Remove(guard);
                     }
                 }
             }
@@ -357,7 +357,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
         /// </summary>
         private static void UpdateGuards()
         {
-            foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToList())
+            foreach (Ped guard in Guards.ToList())
             {
                 if (guard != null && guard.Exists())
                 {
@@ -368,7 +368,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
                 }
                 else if (guard != null)
                 {
-                    MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                    Guards.Remove(guard);
                 }
             }
         }
@@ -457,7 +457,7 @@ Ped targetPed)
             {
                 targetVehicle = target.CurrentVehicle;
             }
-            foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591)
+            foreach (Ped guard in Guards)
             {
                 // Overwrites the spawn-time driving style for every guard, including those on
                 // foot.
@@ -552,31 +552,31 @@ Ped targetPed)
             switch (Target.Type)
             {
                 case TargetType.Civilian:
-                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
+                    vehicleModels = VehicleModelLists.BusinessVehicleModels;
                     break;
                 case TargetType.Executive:
-                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1530_FunctionGroupShowHelpMessagevehicleTypePedUIPlayAnimationPedNotifyFinderWantedExtraActionWeaponNotifyCheckerUIWantedVehicleWeaponvehicleVehicleShowHelpMessageExtraActionBipExtraActionWantedvehicleWeaponVehicleFunctionShowHelpMessage_1530;
+                    vehicleModels = VehicleModelLists.WealthyVehicleModels;
                     break;
                 case TargetType.Biker:
-                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1536_PlayAnimationPedTypeWantedWeaponBipVehiclePlayerCheckerGroupFinderFunctionUIPedExtraActionvehicleCallNotifyShowHelpMessageFinderAIPlayerFunctionPlayerTypePedShowHelpMessageBipUIWantedFunctionBipCheckerUIExtraActionPlayAnimation_1536;
+                    vehicleModels = VehicleModelLists.WorkerVehicleModels;
                     break;
                 case TargetType.Cop:
-                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1531_UIBipVehiclePedExtraActionPedFinderPlayerAICallPlayAnimationShowHelpMessageWantedGroupTypevehiclePlayerGroupExtraActionCallFunctionPlayerAIAIFinderNotifyFunctionWantedPlayAnimationPlayervehiclePlayAnimationBipGroupNotifyUI_1531;
+                    vehicleModels = VehicleModelLists.LawVehicleModels;
                     break;
                 case TargetType.Drifter:
-                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1532_CallTypeFinderPedVehicleNotifyWeaponAIvehicleShowHelpMessagePlayerWantedPedBipShowHelpMessageTypeCheckerUIPlayAnimationPedWantedvehiclevehicleVehicleUIAICallCheckerBipNotifyPlayAnimationCallWantedAIShowHelpMessageExtraAction_1532;
+                    vehicleModels = VehicleModelLists.CriminalVehicleModels;
                     break;
                 case TargetType.Professional:
-                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1533_ShowHelpMessagevehicleWeaponUIBipTypePlayAnimationGroupPedNotifyAICallFunctionExtraActionPlayerCheckervehicleWantedAIGroupPedPedVehicleFunctionUIAIvehicleShowHelpMessageShowHelpMessagePlayerVehicleGroupvehicleWeaponShowHelpMessage_1533;
+                    vehicleModels = VehicleModelLists.ContactVehicleModels;
                     break;
                 case TargetType.Mercenary:
-                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1534_vehicleCheckerExtraActionVehiclePlayAnimationNotifyUIAIPedShowHelpMessageTypeFinderWeaponPlayerBipShowHelpMessageAIPedFinderTypeVehicleFinderPedAIWantedPlayAnimationGroupvehiclevehicleFunctionUIVehicleAIUIWantedGroupChecker_1534;
+                    vehicleModels = VehicleModelLists.MilitaryVehicleModels;
                     break;
                 case TargetType.Gangster:
-                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1535_CheckerFunctionvehicleCallWeaponPlayerNotifyBipFinderShowHelpMessagePedUIExtraActionPlayAnimationVehicleFinderPlayAnimationPlayAnimationUIFunctionExtraActionFunctionCheckerPlayAnimationFunctionShowHelpMessageShowHelpMessage_1535;
+                    vehicleModels = VehicleModelLists.GangVehicleModels;
                     break;
                 default:
-                    vehicleModels = MG_541_FunctionExtraActionPlayAnimationNotifyPlayerVehicleBipPedFinderCheckerWeaponWantedAIPedTypeCheckerShowHelpMessageFunctionBipPedvehicleGroupVehicleUIWantedWantedUINotifyAIPedWeaponFindervehicleTypeCheckerBipUIFinderCheckerChecker_541.MG_1529_PlayerCheckerVehicleWantedBipTypePlayAnimationExtraActionPedvehicleFunctionGroupFinderPedUICallWeaponShowHelpMessageFunctionAIAICallPlayAnimationPedUIFinderCallShowHelpMessagePlayerExtraActionvehicleAIWantedWantedFinderFunction_1529;
+                    vehicleModels = VehicleModelLists.BusinessVehicleModels;
                     break;
             }
             return RandomHelper.RandomElement(vehicleModels);
@@ -627,7 +627,7 @@ Ped targetPed)
         /// </summary>
         private static void RemoveDeadGuards()
         {
-            foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToList())
+            foreach (Ped guard in Guards.ToList())
             {
                 if (guard != null && guard.Exists())
                 {
@@ -636,7 +636,7 @@ Ped targetPed)
                         // The blip goes first, while the ped still exists, so no marker is left on
                         // the map.
                         Compatibility.CurrentBlip(guard)?.Delete();
-                        MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                        Guards.Remove(guard);
                         // Persistence is dropped before release, so the game can clean up the body
                         // on its own schedule.
                         guard.IsPersistent = false;
@@ -645,7 +645,7 @@ Ped targetPed)
                 }
                 else if (guard != null)
                 {
-                    MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                    Guards.Remove(guard);
                 }
             }
         }
@@ -664,7 +664,7 @@ Ped targetPed)
                 // loop ends.
                 followTickCounter = 0;
                 Ped target = Target.Ped;
-                foreach (Ped guard in MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.ToArray())
+                foreach (Ped guard in Guards.ToArray())
                 {
                     if (guard != null && guard.Exists())
                     {
@@ -691,7 +691,7 @@ Ped targetPed)
                     {
                         // Guards whose ped is gone are dropped here too, so all three per-tick
                         // loops keep the list free of them.
-                        MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Remove(guard);
+                        Guards.Remove(guard);
                     }
                 }
             }

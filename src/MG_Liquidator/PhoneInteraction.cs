@@ -5,10 +5,10 @@ using SelnoBex;
 
 namespace MG_Liquidator
 {
-    public class MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547 : Script
+    public class PhoneInteraction : Script
     {
 
-        public static void MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(Ped ped)
+        public static void PutAwayPhone(Ped ped)
         {
             // The native below is only called when this check on the ped returns false.
             if (!Function.Call<bool>((Hash)0x997ABD671D25CA0B, ped))
@@ -16,35 +16,35 @@ namespace MG_Liquidator
                 Function.Call((Hash)0x0725A4CCFDED9A70, ped, true, true, false, false);
             }
         }
-        public static void MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(Ped ped)
+        public static void TakeOutPhone(Ped ped)
         {
-            // The player's character is left alone unless the MG_1606 flag is set. Other peds are
+            // The player's character is left alone unless the DisableCellphone flag is set. Other peds are
             // always processed.
             if (ped == Game.Player.Character && !PlayerState.DisableCellphone) return;
             // The native is only issued when the check on the ped returns false, the same guard as
-            // in MG_1192.
+            // in PutAwayPhone.
             if (!Function.Call<bool>((Hash)0x997ABD671D25CA0B, ped))
             {
-                // This call differs from MG_1192 only in its second argument, false instead of
+                // This call differs from PutAwayPhone only in its second argument, false instead of
                 // true.
                 Function.Call((Hash)0x0725A4CCFDED9A70, ped, false, true, false, false);
             }
         }
-        public static void MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(Ped ped)
+        public static void PlayTalkAnimation(Ped ped)
         {
             if (ped == Game.Player.Character && !PlayerState.DisableCellphone) return;
-            // Firing is turned off before the upper-body animation starts. MG_1195 turns it back
+            // Firing is turned off before the upper-body animation starts. StopTalkAnimation turns it back
             // on.
             Function.Call(Hash.DISABLE_PLAYER_FIRING, ped, true);
             ped.Task.PlayAnimation(PhoneAnimations.Dictionary,
                                    PhoneAnimations.CallInName,
                                    8f, 8f, -1, AnimationFlags.StayInEndFrame | AnimationFlags.UpperBodyOnly | AnimationFlags.AllowRotation, 0f);
         }
-        public static void MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(Ped ped)
+        public static void StopTalkAnimation(Ped ped)
         {
 
-            // Firing is turned back on for every ped, including the player, even though MG_1194
-            // skips the player while MG_1606 is set.
+            // Firing is turned back on for every ped, including the player, even though PlayTalkAnimation
+            // skips the player while DisableCellphone is set.
             Function.Call(Hash.DISABLE_PLAYER_FIRING, ped, false);
             ped.Task.ClearAnimation(
                 "random@mugging3",
@@ -52,9 +52,9 @@ namespace MG_Liquidator
             );
         }
 
-        public static Prop MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(Ped ped)
+        public static Prop AttachPhone(Ped ped)
         {
-            // When the player's own character is passed and the MG_1606 flag is clear, no phone is
+            // When the player's own character is passed and the DisableCellphone flag is clear, no phone is
             // created and null is returned. Callers must handle that null.
             if (ped == Game.Player.Character && !PlayerState.DisableCellphone) return null;
 
@@ -72,7 +72,7 @@ namespace MG_Liquidator
                 // drawn fully opaque.
                 Function.Call(Hash.SET_ENTITY_ALPHA, p, 255, false);
                 // The phone ignores collision with its holder, so it does not push against the
-                // ped's own body. MG_1198 turns this back on before releasing the phone.
+                // ped's own body. ReleasePhone turns this back on before releasing the phone.
                 p.SetNoCollision(ped, true);
                 Vector3 min, max;
                 p.Model.GetDimensions(out min, out max);
@@ -103,7 +103,7 @@ namespace MG_Liquidator
                 -1f, false, false, false, 2, true
             );
         }
-        public static void MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(Ped ped, Prop phone)
+        public static void ReleasePhone(Ped ped, Prop phone)
         {
 
             // The phone is detached first so it does not stay on the hand while tasks and
@@ -112,12 +112,12 @@ namespace MG_Liquidator
             {
                 phone.Detach();
             }
-            // The order is: release the hands-up state, then run MG_1192, then return the phone to
+            // The order is: release the hands-up state, then run PutAwayPhone, then return the phone to
             // the world.
-            MG_1195_AIWantedPlayerBipGroupShowHelpMessageTypeUIPlayAnimationCheckerNotifyvehiclePedvehiclePlayerWantedBipPedTypevehicleWantedShowHelpMessageNotifyVehicleFindervehicleAICheckerCallCallExtraActionWeaponVehicleTypeGroupBipVehicle_1195(ped);
-            MG_1192_UICheckerWeaponPlayAnimationPlayerGroupFinderFunctionTypevehicleCallPedExtraActionTypeAIPlayAnimationCallNotifyPedWeaponCheckerCallVehicleFinderWantedNotifyAICheckerWeaponWantedTypeBipNotifyExtraActionVehicleTypeGroupExtraAction_1192(ped);
+            StopTalkAnimation(ped);
+            PutAwayPhone(ped);
             // A null phone is allowed and just skips the prop cleanup, so this is safe to call
-            // when MG_1196 returned null.
+            // when AttachPhone returned null.
             if (phone != null)
             {
                 phone.SetNoCollision(ped, false);
@@ -132,15 +132,15 @@ namespace MG_Liquidator
             // in.
             return ped.CurrentVehicle != null;
         }
-        public static void MG_1200_FunctionPlayAnimationWantedShowHelpMessageVehicleFinderBipWeaponAIGroupvehicleCheckerPedUICallPlayerVehicleFindervehicleNotifyUICallUIVehicleGroupTypeTypevehiclePlayAnimationFunctionvehicleCheckerPlayAnimationPedvehicleFunction_1200(Ped ped, CombatAttributes attribute, bool enabled)
+        public static void SetCombatAttribute(Ped ped, CombatAttributes attribute, bool enabled)
         {
             Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, (int)attribute, enabled);
         }
-        public static void MG_1201_ShowHelpMessageFunctionGroupCheckerNotifyUIPedPedTypevehiclePlayAnimationExtraActionWantedAIWeaponBipVehicleFinderPlayerFunctionCallPlayAnimationNotifyPlayerPlayerAIWeaponvehicleBipBipPedCheckerTypeNotifyExtraActionFinderAI_1201(Ped ped, int movement)
+        public static void SetCombatMovement(Ped ped, int movement)
         {
             Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, movement);
         }
-        public static void MG_1202_BipVehicleShowHelpMessageCallTypeExtraActionNotifyPedPlayerCheckerAIPedGroupPlayAnimationvehicleWeaponFinderFunctionAIFinderCallNotifyShowHelpMessageUIPlayerCheckerVehicleShowHelpMessageShowHelpMessageExtraActionUIPedPlayer_1202(Ped ped, FiringPattern pattern)
+        public static void SetFiringPattern(Ped ped, FiringPattern pattern)
         {
             // The pattern is set through the property, so the native combat calls above are not
             // used for it.
@@ -148,7 +148,7 @@ namespace MG_Liquidator
         }
         public static void MG_StopPhoneInteraction(Ped ped)
         {
-            // The MG_1606 flag is cleared before the null check, so it is reset even when the ped
+            // The DisableCellphone flag is cleared before the null check, so it is reset even when the ped
             // is null or gone.
             PlayerState.DisableCellphone = false;
             if (ped == null || !ped.Exists()) return;
@@ -162,7 +162,7 @@ namespace MG_Liquidator
             Prop[] p = World.GetAllProps();
             foreach (Prop o in p)
             {
-                // Both phone models are matched here, including "prop_npc_phone", which MG_1196
+                // Both phone models are matched here, including "prop_npc_phone", which AttachPhone
                 // creates.
                 if (o.Model == new Model("prop_npc_phone") || o.Model == new Model("prop_amb_phone_01"))
                 {

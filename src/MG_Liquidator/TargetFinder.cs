@@ -11,12 +11,12 @@ using SelnoBex;
 
 namespace MG_Liquidator
 {
-    public class MG_567_FunctionTypeGroupAIVehiclePedCheckerUIPlayerFinderShowHelpMessagevehiclePedWeaponNotifyCheckerWeaponNotifyFinderPlayerUIvehiclePlayAnimationExtraActionvehicleVehicleNotifyPedNotifyNotifyUIUIvehicleFunctionNotifyPlayAnimation_567Finder : Script
+    public class TargetFinder : Script
     {
         private static int failedSearchCount = 0;
-        public static bool MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674 { get; set; } = false;
-        public static bool MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675 { get; set; } = false;
-        public static bool MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found { get; set; } = false;
+        public static bool AreaReached { get; set; } = false;
+        public static bool ForceArrival { get; set; } = false;
+        public static bool TargetFound { get; set; } = false;
         public static bool MG_1677_CheckerTypePlayerFunctionCallExtraActionNotifyUIWantedPedBipFinderAIVehiclevehicleShowHelpMessagePedWeaponGroupShowHelpMessagevehicleVehiclePlayerFunctionExtraActionFunctionShowHelpMessageFunctionFunctionAIPedShowHelpMessage_1677 { get; set; } = false;
 
         public static Random rng = new Random();
@@ -28,10 +28,10 @@ namespace MG_Liquidator
 
         /// <summary>
         /// Runs the arrival check: horizontal distance from the player to the mission point,
-        /// ignoring height. Arrival happens under 80 m, or when the MG_1675 flag forces it. The
+        /// ignoring height. Arrival happens under 80 m, or when the ForceArrival flag forces it. The
         /// forcing flag is cleared after one use.
         /// </summary>
-        public static void MG_1364_BipWantedNotifyShowHelpMessagePedFunctionCheckerPlayerUITypePedFinderWeaponCallVehicleAICheckerUINotifyPlayervehicleBipUIShowHelpMessageUINotifyAIPlayAnimationUIShowHelpMessageFinderPedFinderPlayerPlayerShowHelpMessageFinder_1364()
+        public static void CheckArrival()
         {
             Ped p = Game.Player.Character;
             Vector3 r = p.Position;
@@ -40,17 +40,17 @@ namespace MG_Liquidator
             // reached from directly below.
             float t = Vector2.Distance(new Vector2(r.X, r.Y), new Vector2(s.X, s.Y));
 
-            if (Settings.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680 && t < 1000f) GTA.UI.Screen.ShowHelpTextThisFrame("Distance to mission point: " + ((int)t).ToString() + "m");
+            if (Settings.DebugMode && t < 1000f) GTA.UI.Screen.ShowHelpTextThisFrame("Distance to mission point: " + ((int)t).ToString() + "m");
             // z shows whether the player is within 50 m, which differs from the 80 m arrival
             // threshold.
-            if(Settings.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680) { string y = Localization.Get("Distance"); bool z = t < 50f; MessageDisplay.ShowSubtitle(y + ((int)t).ToString() + Localization.Get("AtPosition") + z.ToString(), 3000); }
+            if(Settings.DebugMode) { string y = Localization.Get("Distance"); bool z = t < 50f; MessageDisplay.ShowSubtitle(y + ((int)t).ToString() + Localization.Get("AtPosition") + z.ToString(), 3000); }
             bool u = t < 80f;
             // This is always covered by the check above and never changes u.
             if (t < 30f) u = true;
-            if (u || MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675) {
-                MG_Log.Write($"Arrival Triggered: Dist={t}m, Pos={r}"); MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674 = true;
-                if(Settings.MG_1680_PlayerVehicleBipPlayAnimationShowHelpMessageFunctionvehicleCallNotifyPedWeaponTypeGroupCheckerNotifyBipCheckerNotifyFunctionUINotifyShowHelpMessageUIWantedWantedCallCallBipAICallGroupCallCallWantedBipBipPedUIPedWantedTypeVehicle_1680) Notification.Show("Mission: Point reached. Starting target search...", false);
-                if (MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675) { MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675 = false; }
+            if (u || ForceArrival) {
+                MG_Log.Write($"Arrival Triggered: Dist={t}m, Pos={r}"); AreaReached = true;
+                if(Settings.DebugMode) Notification.Show("Mission: Point reached. Starting target search...", false);
+                if (ForceArrival) { ForceArrival = false; }
             }
         }
 
@@ -58,7 +58,7 @@ namespace MG_Liquidator
         /// Tries to find a suitable ambient NPC nearby to kill.
         /// Checks distance and existence.
         /// </summary>
-        public static void MG_1365_FinderPlayerExtraActionAIShowHelpMessageGroupUITypeBipFunctionvehicleVehiclePedWantedWeaponNotifyCallFinderUIVehicleCheckerWeaponvehiclePlayerTypevehicleCallGroupPedWeaponBipPlayAnimationShowHelpMessageBipBipPlayerWeaponUI_1365()
+        public static void SearchTarget()
         {
             if (isSearching) return;
             isSearching = true;
@@ -179,10 +179,10 @@ namespace MG_Liquidator
                                          // nearby gunfire.
                                          driver.BlockPermanentEvents = true;
                                          driver.Task.CruiseWithVehicle(car, 20f, VehicleDrivingFlags.StopForVehicles | VehicleDrivingFlags.StopForPeds | VehicleDrivingFlags.SwerveAroundAllVehicles | VehicleDrivingFlags.SteerAroundStationaryVehicles | VehicleDrivingFlags.SteerAroundPeds | VehicleDrivingFlags.SteerAroundObjects | VehicleDrivingFlags.StopAtTrafficLights | VehicleDrivingFlags.GoOffRoadWhenAvoiding);
-                                         // The driver is added to the MG_550 collection. Any
+                                         // The driver is added to the Bodyguards collection. Any
                                          // collection, clear or release step on that class then
                                          // covers this ped as well.
-                                         MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1591_CheckerPedWantedPedShowHelpMessagePlayerCallAINotifyGroupUIPlayAnimationvehicleWeaponVehicleTypePlayerAIGroupCallNotifyCheckervehicleNotifyUIGroupWantedWeaponPlayAnimationWantedBipPedShowHelpMessageAIShowHelpMessageUIShowHelpMessage_1591.Add(driver); 
+                                         Bodyguards.Guards.Add(driver); 
                                      }
                                      GTA.UI.Screen.ShowSubtitle(Localization.Get("VipTargetSpotted"), 8000);
                                  }
@@ -209,17 +209,17 @@ namespace MG_Liquidator
                 {
                      // Reached only when neither an ambient ped nor a spawned ped is available,
                      // for example when the model failed to load or CreatePed returned null.
-                     if(Sounds.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519)
+                     if(Sounds.PlayAreaLines)
                      {
-                        Sounds.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519 = false;
+                        Sounds.PlayAreaLines = false;
                         // When the gate flag is set it is cleared here so this branch runs once
                         // per reset. If the other flag is false, the first audio is queued and the
                         // two loops then wait in 100 ms steps, first until channel 1 reports it is
                         // playing and then until it stops, so the second clip on channel 2 does
                         // not overlap it. If channel 1 never starts, the first loop never ends and
                         // the search stays flagged as running.
-                        if (!Sounds.Muted) { AudioPlayer.Play(Sounds.MG_1479_FunctionExtraActionCheckerPedPlayerWantedVehiclePlayAnimationFinderBipvehicleShowHelpMessageTypeWeaponPedUIWantedWantedNotifyExtraActionShowHelpMessageCheckerAITypeBipNotifyPedNotifyCallUITypeTypeVehicleExtraActionPlayerPlayer_1479, 1, false); while(!AudioPlayer.IsPlaying(1)){Script.Wait(100);} while(AudioPlayer.IsPlaying(1)){Script.Wait(100);}}
-                        AudioPlayer.Play(Sounds.MG_1484_BipCallNotifyWantedCheckervehicleTypePedPlayerWeaponPedAIPlayAnimationvehiclePlayAnimationWeaponCallPlayerPlayerExtraActionNotifyPedExtraActionPlayerUINotifyCheckerShowHelpMessagePlayerWantedAIVehiclePlayAnimationFunctionAI_1484, 2, false); }
+                        if (!Sounds.Muted) { AudioPlayer.Play(Sounds.AreaEmpty1, 1, false); while(!AudioPlayer.IsPlaying(1)){Script.Wait(100);} while(AudioPlayer.IsPlaying(1)){Script.Wait(100);}}
+                        AudioPlayer.Play(Sounds.AreaEmpty2, 2, false); }
                      MessageDisplay.ShowSubtitle(Localization.Get("CheckingArea"));
                      // The failure count is raised and the method returns without choosing a
                      // target, so the caller is expected to call it again later.
@@ -239,14 +239,14 @@ namespace MG_Liquidator
                     // assigned, because AssignTarget applies the accuracy and armour drawn here.
                     TargetGenerator.Generate();
                     Target.AssignTarget(closestTarget);
-                    MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216();
+                    Bodyguards.AddBlips();
                     Target.AddBlips();
                     // Guard count and squad waves come from the difficulty and level, once the
                     // target's type is known.
-                    MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1593_FunctionNotifyFinderPedCheckerBipPedAIVehicleTypePlayerWeaponvehiclePlayAnimationvehicleExtraActionUIPlayervehicleUIGroupTypeNotifyCheckervehicleCallExtraActionPedExtraActionWeaponAIFunctionExtraActionBipExtraActionPedPlayer_1593 = GameState.GetEnemyCount();
-                    MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574.MG_1650_PlayerGroupBipPedWeaponVehicleAIFunctionTypevehicleUIWantedPedNotifyFinderShowHelpMessagePlayAnimationWeaponPlayerAIShowHelpMessagePlayerUIAIShowHelpMessageBipExtraActionWeaponFinderWeaponNotifyAITypeWeaponAIFunctionPlayer_1650 = GameState.GetVehicleCount();
-                    MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1213_ExtraActionVehicleWantedShowHelpMessagePlayerBipvehicleAICheckerFunctionTypeWeaponFinderGroupPedUIvehicleVehiclevehicleGroupPlayerFunctionFindervehiclePlayerCallCallVehicleUIAITypeFinderNotifyFunctionAIVehicleFinderPedPlayer_1213();
-                    MG_574_ShowHelpMessageFunctionExtraActionAIWeaponPedGroupBipWantedCheckerPlayAnimationNotifyTypePedFinderCallPlayerVehiclevehicleNotifyCheckerFunctionNotifyCallExtraActionPedCallCheckerPedShowHelpMessageVehicleTypeGroupvehicleAIExtraAction_574.MG_1381_vehicleGroupPedNotifyFinderVehicleFunctionPedBipExtraActionTypePlayerAIPlayAnimationShowHelpMessageCallCheckerWeaponPlayerTypeCheckerPlayervehicleAIPlayAnimationvehicleFunctionBipPlayAnimationWeaponShowHelpMessageCheckerCall_1381();
+                    Bodyguards.GuardCount = GameState.GetEnemyCount();
+                    Squads.WaveCount = GameState.GetVehicleCount();
+                    Bodyguards.SpawnGuards();
+                    Squads.SpawnSquads();
 
                     BlipHelper.RemoveBlip(LiquidatorMission.TargetBlip);
                     BriefTarget(closestTarget);
@@ -255,22 +255,22 @@ namespace MG_Liquidator
                     // A contract that ended meanwhile (its clean-up resets the target) gets neither
                     // the flag nor the notification.
                     if (Target.Ped != closestTarget) return;
-                    MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found = true;
+                    TargetFound = true;
                     GTA.UI.Notification.Show(Localization.Get("VipTargetSpotted"), false);
                 }
                 return;
-            } catch(Exception e) { MG_Log.Error("Error in MG_1365", e); } finally { isSearching = false; }
+            } catch(Exception e) { MG_Log.Error("Error in SearchTarget", e); } finally { isSearching = false; }
         }
         /// <summary>
         /// Resets the state for a new mission. It clears the arrival, force and found flags and
-        /// re-arms the two MG_536 flags, including the gate for the one-time audio in the search.
+        /// re-arms the two Sounds flags, including the gate for the one-time audio in the search.
         /// </summary>
-        public static void MG_1183_ExtraActionCheckerPlayAnimationvehicleWantedPlayerShowHelpMessageGroupBipPedTypeAICallVehicleExtraActionTypeAIVehicleVehicleFunctionCheckerFindervehicleUIvehicleShowHelpMessageAIVehicleNotifyUIExtraActionFunctionGroupExtraAction_1183()
+        public static void Cleanup()
         {
-            MG_1674_BipCallFunctionAIPedNotifyVehiclevehicleGroupWeaponUIFinderShowHelpMessageWantedTypePedPlayAnimationCheckerExtraActionTypeNotifyvehicleCheckerUIExtraActionAIPlayerWantedPlayerCheckerFunctionPlayAnimationNotifyWantedvehicle_1674 = false;
-            MG_1675_VehicleGroupWeaponWantedvehicleExtraActionFinderPedCallTypeBipUIAIPedCheckerFunctionPlayerBipShowHelpMessageVehicleShowHelpMessagePedvehicleTypeNotifyWantedWantedShowHelpMessageCallPlayerWantedShowHelpMessagePlayAnimationAI_1675 = false;
-            MG_1599_NotifyPedTypeBipPlayAnimationFinderCallvehicleWantedExtraActionShowHelpMessageAIPlayerFinderFunctionCheckerPlayerPedAIvehicleFunctionVehicleNotifyTypeWantedCallExtraActionShowHelpMessageGroupVehicleGroupCheckerPedPedCallChecker_1599Found = false;
-            Sounds.MG_1519_vehicleWeaponBipPlayAnimationVehicleGroupTypeNotifyUIShowHelpMessageFinderPedCheckerFunctionPlayerExtraActionWantedCallExtraActionGroupBipFinderTypeShowHelpMessageExtraActionFinderGroupCallTypeExtraActionPlayAnimationCallAI_1519 = true;
+            AreaReached = false;
+            ForceArrival = false;
+            TargetFound = false;
+            Sounds.PlayAreaLines = true;
             Sounds.MG_1520_PlayAnimationFunctionWeaponExtraActionShowHelpMessageTypeCallPedvehicleVehiclePlayerWantedUICheckerPedNotifyCheckerVehicleFunctionTypeWeaponShowHelpMessageUIAIWeaponUIPlayAnimationShowHelpMessagePlayAnimationShowHelpMessage_1520 = true;
         }
 
@@ -278,9 +278,9 @@ namespace MG_Liquidator
         private static void BriefTarget(Ped target)
         {
             Gender gender = target.Gender;
-            bool inVehicle = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.IsInVehicle(target);
+            bool inVehicle = PhoneInteraction.IsInVehicle(target);
             Ped player = PlayerState.Ped;
-            // MG_1292 with no arguments is compared with 89. Its range is not shown here, so the
+            // RandomHelper.Next with no arguments is compared with 89. Its range is not shown here, so the
             // share of detailed lines cannot be worked out from this file.
             bool detailed = RandomHelper.Next() > 89;
 
@@ -308,52 +308,52 @@ namespace MG_Liquidator
             PlayerState.DisableCellphone = true;
             PlayAndWait(Sounds.PhoneRing);
             if (!player.IsAlive || target.IsDead) {
-                // Here MG_StopPhoneInteraction is used, while later failures call MG_1198 with the
+                // Here MG_StopPhoneInteraction is used, while later failures call ReleasePhone with the
                 // phone prop taken out below, because no prop exists yet at this point.
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
+                PhoneInteraction.MG_StopPhoneInteraction(player);
                 return;
             }
 
-            Prop phone = MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1196_AIPlayAnimationWantedPlayerExtraActionFinderCallPedPedShowHelpMessageCheckerVehiclevehicleGroupBipUINotifyFunctionTypeShowHelpMessageNotifyPedPedWeaponCallVehicleFunctionPedTypeTypeCallvehicleUITypeShowHelpMessageBipvehicle_1196(player);
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1194_PedCallExtraActionWeaponTypePlayAnimationFunctionBipUIGroupNotifyvehicleVehicleWantedPlayerCheckerShowHelpMessagePedAIPlayerPlayervehiclePlayAnimationNotifyCheckerTypeFunctionGroupvehicleShowHelpMessagePlayAnimationExtraAction_1194(player);
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1193_WantedPlayerFunctionPlayAnimationExtraActionFinderNotifyUIWeaponCallPedGroupAIPedShowHelpMessagevehicleVehicleGroupPedUITypeVehicleGroupWantedFunctionPedvehiclePlayAnimationWeaponNotifyGroupShowHelpMessageAIExtraActionFinder_1193(player);
+            Prop phone = PhoneInteraction.AttachPhone(player);
+            PhoneInteraction.PlayTalkAnimation(player);
+            PhoneInteraction.TakeOutPhone(player);
             PlayAndWait(Sounds.PhoneBeep);
             if (!player.IsAlive) {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                PhoneInteraction.ReleasePhone(player, phone);
                 return;
             }
 
             int duration = 6000;
-            string voiceLine = Sounds.MG_1169_ShowHelpMessageNotifyPedFunctionCheckerCallPedBipVehiclevehicleFinderAIWeaponGroupUIPlayAnimationWantedTypeExtraActionWeaponWantedNotifyPedUINotifyFunctionAIExtraActionNotifyBipShowHelpMessageNotifyPlayAnimationWeaponCallExtraAction_1169(detailed);
+            string voiceLine = Sounds.TargetClip(detailed);
             string clueAudio = "";
             string clueAudioFollowUp = "";
             string message = "~g~" + PhoneContactScript.ContactName + Localization.Get("YourTargetIs") + noun + vehicleText + ".";
 
-            // For every type except MG_150, the message is longer, stays on screen for 9000 ms
-            // instead of 6000 ms, and carries a clue. clueIndex comes from MG_1292(1, 6), and the
+            // For every type except TargetType.Civilian, the message is longer, stays on screen for 9000 ms
+            // instead of 6000 ms, and carries a clue. clueIndex comes from RandomHelper.Next(1, 6), and the
             // same index selects both the clue audio and the clue text so the two match.
             if (!Target.Type.Equals(TargetType.Civilian)) {
                 duration = 9000;
                 int clueIndex = RandomHelper.Next(1, 6);
-                clueAudioFollowUp = Sounds.MG_1165_FunctionPlayervehicleCallVehicleShowHelpMessageFinderExtraActionNotifyUICheckerPedPlayAnimationGroupPedBipWeaponBipCallCallTypePlayerVehiclePlayerAIUIFunctionTypePlayerCallPlayerTypePlayAnimationBipAIExtraActionPlayerGroup_1165();
-                string clueSuffix = Sounds.MG_1166_AICallCheckerVehiclePedBipWantedWeaponExtraActionUITypeShowHelpMessageFinderCheckerPedVehicleBipPlayAnimationNotifyFinderAIExtraActionAIShowHelpMessageFinderTypeVehicleWeaponAIVehicleUIFinderShowHelpMessageGroupVehicleCall_1166();
-                clueAudio = Sounds.MG_1167_PlayAnimationNotifyVehicleShowHelpMessageWeaponWantedAIFinderPedCheckerExtraActionFunctionUICallGroupTypePlayerBipPedBipvehicleWeaponNotifyBipPlayAnimationvehicleTypeFinderBipWantedExtraActionWeaponCallTypeCallVehicleFunction_1167(clueIndex);
-                string clueText = Sounds.MG_1168_FunctionPedWantedShowHelpMessageCheckerNotifyPlayervehicleTypeAIVehicleUICallWeaponExtraActionVehicleUIUIWantedVehicleWeaponPlayerNotifyVehiclePlayerFinderFunctionPlayAnimationUIBipPlayAnimationPedPedvehicleShowHelpMessage_1168(clueIndex);
+                clueAudioFollowUp = Sounds.TypeDescriptionClip();
+                string clueSuffix = Sounds.TypeDescriptionText();
+                clueAudio = Sounds.AttentionClip(clueIndex);
+                string clueText = Sounds.AttentionText(clueIndex);
                 message = message + " " + clueText + clueSuffix;
             }
 
             MessageDisplay.ShowSubtitle(message, duration);
             PlayAndWait(voiceLine);
             if (!player.IsAlive) {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                PhoneInteraction.ReleasePhone(player, phone);
                 return;
             }
 
             if (inVehicle) {
-                PlayAndWait(Sounds.MG_1170_TypeWantedGroupUICheckerVehicleFunctionBipCallAINotifyPlayAnimationExtraActionShowHelpMessageFinderPedvehiclePlayerPedUIExtraActionWantedBipShowHelpMessagePedCallAIVehiclePlayAnimationAICallWantedGroupPlayAnimationTypeWanted_1170());
+                PlayAndWait(Sounds.InVehicleClip());
             }
             if (!player.IsAlive) {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                PhoneInteraction.ReleasePhone(player, phone);
                 return;
             }
 
@@ -362,35 +362,35 @@ namespace MG_Liquidator
                 PlayAndWait(clueAudioFollowUp);
             }
             if (!player.IsAlive) {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                PhoneInteraction.ReleasePhone(player, phone);
                 return;
             }
 
             // The player ped is made to shout a thanks line as the call closes.
             Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, PlayerState.Ped, "GENERIC_THANKS", "SPEECH_PARAMS_FORCE_SHOUTED_CRITICAL");
             if (!player.IsAlive) {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_1198_AIExtraActionPedUIGroupPedBipShowHelpMessageNotifyPlayerPlayAnimationCallWeaponCheckerTypePedPedvehicleUIExtraActionWeaponVehiclePlayerWantedUIBipBipShowHelpMessageGroupShowHelpMessageWantedPlayAnimationPedCheckerAIShowHelpMessage_1198(player, phone);
+                PhoneInteraction.ReleasePhone(player, phone);
                 return;
             }
 
             PlayAndWait(Sounds.PhoneBeep);
             if (!player.IsAlive || target.IsDead) {
-                MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
+                PhoneInteraction.MG_StopPhoneInteraction(player);
                 return;
             }
 
             PlayAndWait(Sounds.PhoneBeep);
             // The phone is put away on every path that reaches this point, before the last
             // liveness check.
-            MG_547_WantedPedNotifyFunctionCallVehicleCheckerAIWeaponUITypeExtraActionPedShowHelpMessageWeaponvehicleFunctionCallGroupFunctionPedNotifyAIExtraActionPlayerFinderPlayAnimationWantedvehicleExtraActionFinderExtraActionNotifyvehicle_547.MG_StopPhoneInteraction(player);
+            PhoneInteraction.MG_StopPhoneInteraction(player);
             if (!player.IsAlive || target.IsDead) return;
 
-            // The MG_550 and MG_567 refresh calls are skipped for types MG_151, MG_155 and MG_152.
+            // The Bodyguards and Target refresh calls are skipped for types TargetType.Executive, TargetType.Professional and TargetType.Biker.
             bool refresh = !Target.Type.Equals(TargetType.Executive)
                 && !Target.Type.Equals(TargetType.Professional)
                 && !Target.Type.Equals(TargetType.Biker);
             if (refresh) {
-                MG_550_TypePedCheckerWeaponFunctionPedAIGroupBipShowHelpMessagePlayAnimationPlayervehicleCallVehicleBipUIWantedCheckerCallTypeExtraActionGroupFunctionNotifyGroupExtraActionExtraActionGroupVehicleCheckerVehicleCallExtraActionFinder_550.MG_1216_TypeWeaponCallBipGroupPedFunctionExtraActionvehicleNotifyShowHelpMessageVehiclePedCheckerAIWantedUIPlayerFinderGroupCheckerTypeAIExtraActionAIGroupFinderCallCheckerTypeFunctionExtraActionWeaponvehiclePlayAnimationTypeFunction_1216();
+                Bodyguards.AddBlips();
                 Target.AddBlips();
             }
         }

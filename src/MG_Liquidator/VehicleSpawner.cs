@@ -7,9 +7,9 @@ using System.Linq;
 
 namespace MG_Liquidator
 {
-	public static class MG_548_CheckerVehicleWantedWeaponPedTypeUIvehicleNotifyFunctionAIFinderPlayerExtraActionBipPlayAnimationPedGroupCallTypeExtraActionBipPlayAnimationNotifyCallShowHelpMessageUITypeWantedWantedPlayerGroupWantedUIWantedPlayerCallAIvehicle_548
+	public static class VehicleSpawner
 	{
-		public static Vehicle MG_1203_FinderNotifyShowHelpMessageGroupCallBipAIPlayAnimationFunctionExtraActionPedVehicleWeaponUIvehiclePlayerTypeCheckerPedFunctionTypeWantedFinderShowHelpMessagePedBipWeaponNotifyAIWantedAIAIShowHelpMessagevehicleFinderPedPlayAnimation_1203(Ped ped, Ped otherPed)
+		public static Vehicle FindNearerVehicle(Ped ped, Ped otherPed)
 		{
 			// Only cars within 100 units of ped are considered, so bestDistance starting at 9999
 			// is never the limiting factor; null is returned when nothing qualifies.
@@ -66,7 +66,7 @@ namespace MG_Liquidator
 			return vehicle;
 		}
 
-		public static bool MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(Vehicle vehicle)
+		public static bool HasFreeSeat(Vehicle vehicle)
 		{
 			return Function.Call<bool>(Hash.ARE_ANY_VEHICLE_SEATS_FREE, new InputArgument[]
 			{
@@ -74,12 +74,12 @@ namespace MG_Liquidator
 			});
 		}
 
-		public static List<VehicleSeat> MG_1206_WeaponFunctionGroupPedTypeCallPedAIExtraActionBipVehicleNotifyPlayAnimationCheckerNotifyPlayerShowHelpMessageBipPlayAnimationPlayerVehicleAIWeaponPedPlayAnimationPedVehicleBipvehiclePedGroupFunctionPlayAnimationPedNotifyFunction_1206(Vehicle vehicle)
+		public static List<VehicleSeat> GetFreeSeats(Vehicle vehicle)
 		{
 			List<VehicleSeat> freeSeats = new List<VehicleSeat>();
 			// When the native reports no free seats, the seat checks are skipped and an empty list
 			// is returned.
-			if (MG_1205_PlayAnimationBipvehicleGroupPlayerWantedNotifyExtraActionFinderCheckerVehicleTypeUICallAIWeaponPedPedUICallCheckerWeaponvehiclePlayerFinderFinderFunctionUIFinderPlayAnimationCallGroupAIWantedFunctionTypePlayerPlayAnimation_1205(vehicle))
+			if (HasFreeSeat(vehicle))
 			{
 				// Seats are checked in this fixed order, so the driver seat comes first whenever
 				// it is free, then the rear seats, then the front passenger seat.
@@ -99,11 +99,11 @@ namespace MG_Liquidator
 			return freeSeats;
 		}
 
-		public static Ped MG_1207_BipGroupVehiclePlayAnimationPedShowHelpMessageCallCheckerWeaponUIPlayerWantedExtraActionFunctionFunctionShowHelpMessageTypeFunctionPlayAnimationPlayAnimationFinderBipBipExtraActionAIAIWeaponWeaponvehicleCallFinderExtraAction_1207(Vehicle vehicle, string modelName)
+		public static Ped CreatePassenger(Vehicle vehicle, string modelName)
 		{
 			Model model = new Model(modelName);
 			model.Request(500);
-			List<VehicleSeat> freeSeats = MG_1206_WeaponFunctionGroupPedTypeCallPedAIExtraActionBipVehicleNotifyPlayAnimationCheckerNotifyPlayerShowHelpMessageBipPlayAnimationPlayerVehicleAIWeaponPedPlayAnimationPedVehicleBipvehiclePedGroupFunctionPlayAnimationPedNotifyFunction_1206(vehicle);
+			List<VehicleSeat> freeSeats = GetFreeSeats(vehicle);
 			Ped ped = null;
 			// With no free seat no character is created and null is returned, but the model is
 			// still released and the car still goes through the final call.
