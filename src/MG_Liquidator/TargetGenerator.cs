@@ -17,8 +17,8 @@ namespace MG_Liquidator
             Target.ArmorLevel = RandomArmorLevel();
             Target.Armor = RandomArmor();
             Target.Alertness = RandomAlertness();
-            // RandomIntervalSeconds returns seconds and Interval is stored in milliseconds. For
-            // example, a draw of 12 becomes 12000.
+            // RandomIntervalSeconds returns seconds and extraActionDelay is stored in milliseconds.
+            // For example, a draw of 12 becomes 12000.
             TargetAI_ExtraActions.extraActionDelay = RandomIntervalSeconds() * 1000;
             TargetAI_ExtraActions.activeExtraActions = RandomExtraActions();
             Target.TargetModel = Randomizer.RandomModel();
