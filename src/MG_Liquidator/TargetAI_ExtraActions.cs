@@ -39,9 +39,9 @@ namespace MG_Liquidator
         public static void Start()
         {
             Ped actorPed = Target.Ped;
-            Ped targetPed = PlayerState.Ped;
+            Ped playerPed = PlayerState.Ped;
 
-            if (actorPed == null || targetPed == null)
+            if (actorPed == null || playerPed == null)
                 return;
 
             // While the target is dead, this backs off for 3 seconds before the next tick tries
@@ -72,7 +72,7 @@ namespace MG_Liquidator
             if (actorPed.IsDead)
                 return;
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             if (!Settings.ExtraActionsEnabled)
@@ -126,12 +126,12 @@ namespace MG_Liquidator
         /// </summary>
         private static bool checkPedState()
         {
-            Ped player = Target.Ped;
-            if (player == null || player.IsDead)
+            Ped target = Target.Ped;
+            if (target == null || target.IsDead)
             {
                 return true;
             }
-            return !player.IsRagdoll;
+            return !target.IsRagdoll;
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace MG_Liquidator
             MG_Log.Write("ExtraAction: Target is calling the Police.");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = PlayerState.Ped;
+            Ped playerPed = PlayerState.Ped;
 
             while (!checkPedState())
                 Wait(1000);
@@ -170,7 +170,7 @@ namespace MG_Liquidator
             if (actorPed.IsDead)
                 return;
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             PhoneInteraction.PlayTalkAnimation(actorPed);
@@ -197,7 +197,7 @@ namespace MG_Liquidator
             // every path from here on.
             PhoneInteraction.MG_StopPhoneInteraction(actorPed);
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             if (actorPed.IsDead)
@@ -220,7 +220,7 @@ namespace MG_Liquidator
             MG_Log.Write("ExtraAction: Target is calling backup reinforcements.");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = PlayerState.Ped;
+            Ped playerPed = PlayerState.Ped;
 
             while (!checkPedState())
                 Wait(1000);
@@ -228,7 +228,7 @@ namespace MG_Liquidator
             if (actorPed.IsDead)
                 return;
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             PhoneInteraction.PlayTalkAnimation(actorPed);
@@ -248,7 +248,7 @@ namespace MG_Liquidator
 
             PhoneInteraction.MG_StopPhoneInteraction(actorPed);
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             if (actorPed.IsDead)
@@ -269,7 +269,7 @@ namespace MG_Liquidator
             MG_Log.Write("ExtraAction: Target initiated phone hack.");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = PlayerState.Ped;
+            Ped playerPed = PlayerState.Ped;
 
             while (!checkPedState())
                 Wait(1000);
@@ -277,7 +277,7 @@ namespace MG_Liquidator
             if (actorPed.IsDead)
                 return;
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             PhoneInteraction.PlayTalkAnimation(actorPed);
@@ -297,7 +297,7 @@ namespace MG_Liquidator
 
             PhoneInteraction.MG_StopPhoneInteraction(actorPed);
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             if (actorPed.IsDead)
@@ -311,14 +311,14 @@ namespace MG_Liquidator
 
             // The stun shot is held back while the hunter is in a vehicle. The shot is fired from
             // 10 cm above the head bone straight down onto it.
-            while (targetPed.CurrentVehicle != null && targetPed.IsAlive)
+            while (playerPed.CurrentVehicle != null && playerPed.IsAlive)
                 Wait(1500);
 
             // A target killed or a chase aborted during that wait fires no shot.
             if (actorPed.IsDead || TargetAI.IsAborted)
                 return;
 
-            Vector3 headPosition = Compatibility.GetBoneCoord(targetPed, 31086);
+            Vector3 headPosition = Compatibility.GetBoneCoord(playerPed, 31086);
             World.ShootSingleBullet(headPosition + new Vector3(0f, 0f, 0.1f), headPosition, 0, new WeaponAsset(WeaponHash.StunGun), actorPed, true, true, true, -1f);
 
             if (actorPed.IsDead)
@@ -332,14 +332,14 @@ namespace MG_Liquidator
             MG_Log.Write("ExtraAction: Target initiated vehicle hack.");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = PlayerState.Ped;
+            Ped playerPed = PlayerState.Ped;
 
             // Waits until the hunter is in a vehicle. That vehicle is captured before the call, so
             // it is the one disabled even if the hunter leaves it during the warning.
-            while (targetPed.CurrentVehicle == null && targetPed.IsAlive)
+            while (playerPed.CurrentVehicle == null && playerPed.IsAlive)
                 Wait(1500);
 
-            Vehicle targetVehicle = targetPed.CurrentVehicle;
+            Vehicle playerVehicle = playerPed.CurrentVehicle;
 
             while (!checkPedState())
                 Wait(1000);
@@ -347,7 +347,7 @@ namespace MG_Liquidator
             if (actorPed.IsDead)
                 return;
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             PhoneInteraction.PlayTalkAnimation(actorPed);
@@ -367,7 +367,7 @@ namespace MG_Liquidator
 
             PhoneInteraction.MG_StopPhoneInteraction(actorPed);
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             if (actorPed.IsDead)
@@ -380,14 +380,14 @@ namespace MG_Liquidator
             }
 
             // The vehicle is null only when the hunter died before entering one.
-            if (targetVehicle != null)
+            if (playerVehicle != null)
             {
                 // The engine is wrecked and switched off, the tank is emptied and the handbrake is
                 // locked, so that the vehicle cannot simply be restarted.
-                Function.Call(Hash.SET_VEHICLE_ENGINE_HEALTH, targetVehicle, -4000);
-                Function.Call(Hash.SET_VEHICLE_ENGINE_ON, targetVehicle, false, true, false);
-                Function.Call(Hash.SET_VEHICLE_PETROL_TANK_HEALTH, targetVehicle, 0);
-                Function.Call(Hash.SET_VEHICLE_HANDBRAKE, targetVehicle, true);
+                Function.Call(Hash.SET_VEHICLE_ENGINE_HEALTH, playerVehicle, -4000);
+                Function.Call(Hash.SET_VEHICLE_ENGINE_ON, playerVehicle, false, true, false);
+                Function.Call(Hash.SET_VEHICLE_PETROL_TANK_HEALTH, playerVehicle, 0);
+                Function.Call(Hash.SET_VEHICLE_HANDBRAKE, playerVehicle, true);
             }
 
             if (actorPed.IsDead)
@@ -403,7 +403,7 @@ namespace MG_Liquidator
             MessageDisplay.ShowSubtitle("A 1");
 
             Ped actorPed = Target.Ped;
-            Ped targetPed = PlayerState.Ped;
+            Ped playerPed = PlayerState.Ped;
 
             while (!checkPedState())
                 Wait(1000);
@@ -411,7 +411,7 @@ namespace MG_Liquidator
             if (actorPed.IsDead)
                 return;
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             MessageDisplay.ShowSubtitle("A 2");
@@ -432,7 +432,7 @@ namespace MG_Liquidator
 
             PhoneInteraction.MG_StopPhoneInteraction(actorPed);
 
-            if (targetPed.IsDead)
+            if (playerPed.IsDead)
                 return;
 
             if (actorPed.IsDead)
