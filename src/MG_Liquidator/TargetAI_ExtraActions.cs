@@ -174,7 +174,7 @@ namespace MG_Liquidator
                 return;
 
             PhoneInteraction.PlayTalkAnimation(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            PhoneInteraction.AttachPhone(actorPed);
 
             // On abort the phone is put away and every remaining action is cleared, so nothing
             // else fires during this chase.
@@ -232,7 +232,7 @@ namespace MG_Liquidator
                 return;
 
             PhoneInteraction.PlayTalkAnimation(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            PhoneInteraction.AttachPhone(actorPed);
 
             if (TargetAI.IsAborted)
             {
@@ -281,7 +281,7 @@ namespace MG_Liquidator
                 return;
 
             PhoneInteraction.PlayTalkAnimation(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            PhoneInteraction.AttachPhone(actorPed);
 
             if (TargetAI.IsAborted)
             {
@@ -351,7 +351,7 @@ namespace MG_Liquidator
                 return;
 
             PhoneInteraction.PlayTalkAnimation(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            PhoneInteraction.AttachPhone(actorPed);
 
             if (TargetAI.IsAborted)
             {
@@ -416,7 +416,7 @@ namespace MG_Liquidator
 
             MessageDisplay.ShowSubtitle("A 2");
             PhoneInteraction.PlayTalkAnimation(actorPed);
-            Prop phone = PhoneInteraction.AttachPhone(actorPed);
+            PhoneInteraction.AttachPhone(actorPed);
 
             if (TargetAI.IsAborted)
             {
