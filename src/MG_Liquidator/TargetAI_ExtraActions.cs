@@ -318,7 +318,7 @@ namespace MG_Liquidator
             if (actorPed.IsDead || TargetAI.IsAborted)
                 return;
 
-            Vector3 headPosition = Compatibility.GetBoneCoord(playerPed, 31086);
+            Vector3 headPosition = Compatibility.GetBoneCoord(playerPed, (int)Bone.SkelHead);
             World.ShootSingleBullet(headPosition + new Vector3(0f, 0f, 0.1f), headPosition, 0, new WeaponAsset(WeaponHash.StunGun), actorPed, true, true, true, -1f);
 
             if (actorPed.IsDead)
