@@ -22,8 +22,8 @@ namespace MG_Liquidator
 
         private void OnTick(object sender, EventArgs e)
         {
-            // Nothing runs until 1381 has spawned the squads. Cleanup of lost members runs every
-            // tick while active, even after the player is engaged.
+            // Nothing runs until SpawnSquads has spawned the squads. Cleanup of lost members runs
+            // every tick while active, even after the player is engaged.
             if (IsSpawned)
             {
                 // The spotting check stops once the player is engaged, because all units are
@@ -46,12 +46,12 @@ namespace MG_Liquidator
 
         public static void SpawnSquads()
         {
-            // This guard makes repeated calls do nothing until 1183 clears the flag, so squads are
-            // not stacked.
+            // This guard makes repeated calls do nothing until Cleanup clears the flag, so squads
+            // are not stacked.
             if (!IsSpawned)
             {
                 // When the count is zero or negative, nothing spawns, but the flag below is still
-                // set. OnTick then runs with an empty roster until 1183 resets it.
+                // set. OnTick then runs with an empty roster until Cleanup resets it.
                 if (WaveCount > 0)
                 {
                     for (var wave = 0;
@@ -75,8 +75,8 @@ namespace MG_Liquidator
 
         public static void Cleanup()
         {
-            // Each ped is handed to 566.1314 before the list is cleared. Clearing first would
-            // leave no references to pass.
+            // Each ped is handed to PedCleanup.AddPed before the list is cleared. Clearing first
+            // would leave no references to pass.
             foreach (Ped ped in Members)
             {
                 PedCleanup.AddPed(ped);
@@ -91,8 +91,8 @@ namespace MG_Liquidator
                 Vehicles.Clear();
             }
 
-            // Resetting all three flags lets the next 1381 call spawn a fresh squad with a new
-            // leader and fresh spotting.
+            // Resetting all three flags lets the next SpawnSquads call spawn a fresh squad with a
+            // new leader and fresh spotting.
             _groupLeaderAssigned = false;
             _playerEngaged = false;
             IsSpawned = false;
@@ -112,7 +112,7 @@ namespace MG_Liquidator
                     // The first model in a template is the vehicle and every later model is a crew
                     // member seated in it. This makes the order of the template significant. The
                     // spawn point is the player's position shifted by 200 plus the value from
-                    // 1292(100).
+                    // RandomHelper.Next(100).
                     squadVehicle = VehicleSpawner
                         .CreateVehicle(
                             PlayerState.Ped
@@ -130,7 +130,7 @@ namespace MG_Liquidator
                             .CreatePassenger(
                                 squadVehicle, model);
                     // Only the first crew member created since the last reset becomes the group
-                    // leader. Later squads join the same group until 1183 clears the flag.
+                    // leader. Later squads join the same group until Cleanup clears the flag.
                     if (!_groupLeaderAssigned)
                     {
                         GhostTeamGroup.Initialize(
@@ -149,8 +149,8 @@ namespace MG_Liquidator
             }
 
             // The follow task goes to whichever ped sits in the driver seat. The seating order in
-            // 1207 decides who that is. 786603.GetHashCode() is just 786603, because an int's hash
-            // code is its own value.
+            // VehicleSpawner.CreatePassenger decides who that is. 786603.GetHashCode() is just
+            // 786603, because an int's hash code is its own value.
             Function.Call(Hash.TASK_VEHICLE_FOLLOW, squadVehicle.Driver, squadVehicle,
                 Target.Ped,
                 20f, 786603.GetHashCode(), 100);
@@ -217,8 +217,8 @@ namespace MG_Liquidator
             Vehicles.Add(swatTransportVehicle);
 
             var count = 0;
-            // This loop adds at most four troopers and stops as soon as 1205 reports the transport
-            // has no room. It can therefore end with fewer than four.
+            // This loop adds at most four troopers and stops as soon as VehicleSpawner.HasFreeSeat
+            // reports the transport has no room. It can therefore end with fewer than four.
             while (count < 4 && VehicleSpawner
                        .HasFreeSeat(
                            swatTransportVehicle))
@@ -251,8 +251,8 @@ namespace MG_Liquidator
         {
             foreach (Ped ped in Members)
             {
-                // Dead members cannot trigger engagement. Any living member passing 561.1287 is
-                // enough.
+                // Dead members cannot trigger engagement. Any living member passing
+                // TargetAwareness.HasNoticedPlayer is enough.
                 if ((ped.IsAlive) && TargetAwareness
                     .HasNoticedPlayer(
                         ped))
@@ -265,13 +265,13 @@ namespace MG_Liquidator
         private static void SetupSquadMember(
             Ped squadMember)
         {
-            // Null results from 1207 are skipped and never tracked. Everything below assumes a
-            // valid ped.
+            // Null results from VehicleSpawner.CreatePassenger are skipped and never tracked.
+            // Everything below assumes a valid ped.
             if (squadMember ==
                 null)
                 return;
             // Persistence keeps the game from cleaning the ped up on its own. Removal is left to
-            // RemoveLostSquadMembers and 1183.
+            // RemoveLostSquadMembers and Cleanup.
             squadMember
                 .IsPersistent = true;
             Function.Call(Hash.SET_PED_PROP_INDEX,
@@ -279,7 +279,8 @@ namespace MG_Liquidator
                 0, 0, 0, 0);
             squadMember
                 .Armor = 100;
-            // Accuracy is drawn from 1292(40, 50) for each member, so squads differ slightly.
+            // Accuracy is drawn from RandomHelper.Next(40, 50) for each member, so squads differ
+            // slightly.
             squadMember
                     .Accuracy =
                 RandomHelper
@@ -346,7 +347,7 @@ namespace MG_Liquidator
                 }
             }
 
-            // Setting this stops OnTick from polling for sightings again. Only 1183 clears it.
+            // Setting this stops OnTick from polling for sightings again. Only Cleanup clears it.
             _playerEngaged =
                 true;
 
@@ -391,8 +392,8 @@ namespace MG_Liquidator
         {
             // The same index picks both the weapon set and its component set. Entry n of
             // _weaponTemplates must therefore line up with entry n of _weaponComponentTemplates.
-            // The index must stay below Length, so 1292 has to treat its upper bound as exclusive
-            // here.
+            // The index must stay below Length, so RandomHelper.Next has to treat its upper bound
+            // as exclusive here.
             var templateIndex =
                 RandomHelper
                     .Next(
@@ -445,8 +446,8 @@ namespace MG_Liquidator
         private static void
             AddSquadBlips()
         {
-            // Blips are added at most once per spawn, until 1381 resets the flag for the next
-            // spawn.
+            // Blips are added at most once per spawn, until SpawnSquads resets the flag for the
+            // next spawn.
             if (_blipsAdded)
                 return;
 
@@ -464,8 +465,9 @@ namespace MG_Liquidator
                     vehicleBlip.Sprite = (BlipSprite)326;
                     vehicleBlip.Color = (BlipColor)50;
 
-                    // Vehicle blips are collected in 534.1458. Member blips are not collected;
-                    // they are found again through Compatibility.CurrentBlip when the member dies.
+                    // Vehicle blips are collected in EnemyVehicleTracker.VehicleBlips. Member blips
+                    // are not collected; they are found again through Compatibility.CurrentBlip
+                    // when the member dies.
                     EnemyVehicleTracker
                         .VehicleBlips
                             .Add(vehicleBlip);
@@ -496,14 +498,14 @@ namespace MG_Liquidator
         public static List<Vehicle> Vehicles { get; set; } = new List<Vehicle>();
 
         /// <summary>
-        /// True from spawn until 1183. It gates both OnTick and 1381.
+        /// True from spawn until Cleanup. It gates both OnTick and SpawnSquads.
         /// </summary>
         public static bool
             IsSpawned { get; set; } =
                 false;
 
         /// <summary>
-        /// The number of spawn waves 1381 runs.
+        /// The number of spawn waves SpawnSquads runs.
         /// </summary>
         public static int
             WaveCount { get; set; } = 0;
