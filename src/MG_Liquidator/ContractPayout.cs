@@ -25,8 +25,7 @@ namespace MG_Liquidator
             int baseReward = 5000;
             // Heat is read once into this local. The multiplier, the heal tier and the text colour
             // below all use this value.
-            int heat = (int)GameState
-                .MaxEnemies;
+            int heat = GameState.MaxEnemies;
             float mult = 1.0f;
             // The tiers are: 40 or more gives 3x, 5 or less gives 0.5x, and anything in between
             // stays at 1x.

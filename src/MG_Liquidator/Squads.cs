@@ -149,11 +149,10 @@ namespace MG_Liquidator
             }
 
             // The follow task goes to whichever ped sits in the driver seat. The seating order in
-            // VehicleSpawner.CreatePassenger decides who that is. 786603.GetHashCode() is just
-            // 786603, because an int's hash code is its own value.
+            // VehicleSpawner.CreatePassenger decides who that is.
             Function.Call(Hash.TASK_VEHICLE_FOLLOW, squadVehicle.Driver, squadVehicle,
                 Target.Ped,
-                20f, 786603.GetHashCode(), 100);
+                20f, 786603, 100);
         }
 
         private static void SpawnSwatTransport()
@@ -192,7 +191,7 @@ namespace MG_Liquidator
             Function.Call(Hash.TASK_VEHICLE_FOLLOW, swatTransportVehicle.Driver,
                 swatTransportVehicle,
                 Target.Ped,
-                20f, 786603.GetHashCode(), 100);
+                20f, 786603, 100);
         }
 
 
@@ -236,7 +235,7 @@ namespace MG_Liquidator
             Function.Call(Hash.TASK_VEHICLE_FOLLOW, swatTransportVehicle.Driver,
                 swatTransportVehicle,
                 Target.Ped,
-                20f, 786603.GetHashCode(), 100);
+                20f, 786603, 100);
         }
 
         private static string[] GetRandomSquadTemplate()
@@ -253,9 +252,7 @@ namespace MG_Liquidator
             {
                 // Dead members cannot trigger engagement. Any living member passing
                 // TargetAwareness.HasNoticedPlayer is enough.
-                if ((ped.IsAlive) && TargetAwareness
-                    .HasNoticedPlayer(
-                        ped))
+                if (ped.IsAlive && TargetAwareness.HasNoticedPlayer(ped))
                 {
                     EngagePlayer();
                 }

@@ -107,10 +107,9 @@ namespace MG_Liquidator
 			Ped ped = null;
 			// With no free seat no character is created and null is returned, but the model is
 			// still released and the car still goes through the final call.
-			if (freeSeats.Any<VehicleSeat>())
+			if (freeSeats.Any())
 			{
-				VehicleSeat seat = freeSeats[0];
-				ped = vehicle.CreatePedOnSeat(seat, model);
+				ped = vehicle.CreatePedOnSeat(freeSeats[0], model);
 			}
 			model.MarkAsNoLongerNeeded();
 			EnemyVehicleTracker.TrackVehicle(vehicle);
