@@ -297,13 +297,13 @@ namespace MG_Liquidator
                             .GroupHandle);
             Function.Call(Hash.SET_PED_COMBAT_RANGE,
                 squadMember,
-                2);
+                (int)CombatRange.Far);
             Function.Call(Hash.SET_PED_COMBAT_MOVEMENT,
                 squadMember,
-                2);
+                (int)CombatMovement.Offensive);
             Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES,
                 squadMember,
-                46, true);
+                (int)CombatAttributes.AlwaysFight, true);
             Function.Call(Hash.SET_PED_AS_COP,
                 squadMember,
                 true);
@@ -333,7 +333,7 @@ namespace MG_Liquidator
             {
                 // Every tracked ped is retasked, including ones that never spotted the player, so
                 // a single sighting turns the whole squad hostile.
-                ped.Task.Combat(playerEntity, default(TaskCombatFlags),
+                ped.Task.Combat(playerEntity, TaskCombatFlags.None,
                     (TaskThreatResponseFlags)CombatThreatResponse);
                 ped.VehicleDrivingFlags = (VehicleDrivingFlags)CombatDrivingStyle;
                 // The siren is only set for members who are in a vehicle when they engage. Members
