@@ -33,11 +33,11 @@ namespace MG_Liquidator
             else if (heat <= 5) mult = 0.5f;
 
             bool isSilent = false;
-            var cur = Game.Player.Character.Weapons.Current;
+            var weapon = Game.Player.Character.Weapons.Current;
             // Only these three weapon hashes count as silent. Any other current weapon gets no
             // bonus.
-            if (cur.Hash == WeaponHash.SniperRifle || cur.Hash == WeaponHash.HeavySniper ||
-                cur.Hash == WeaponHash.MarksmanRifle) isSilent = true;
+            if (weapon.Hash == WeaponHash.SniperRifle || weapon.Hash == WeaponHash.HeavySniper ||
+                weapon.Hash == WeaponHash.MarksmanRifle) isSilent = true;
 
             // Worked example: with the two counters at 2 and 3 and a heat of 45, the reward is
             // (5000 + 200 + 300) * 3 = 16500. The cast drops any fraction.
@@ -115,15 +115,15 @@ namespace MG_Liquidator
                     Game.Player.Character.Health + 50);
             }
 
-            string col = "~w~";
+            string colour = "~w~";
             // These thresholds mirror the multiplier tiers, so the colour signals which rate was
             // used.
-            if (heat >= 40) col = "~r~";
-            else if (heat <= 5) col = "~g~";
+            if (heat >= 40) colour = "~r~";
+            else if (heat <= 5) colour = "~g~";
 
             MessageDisplay
                 .ShowSubtitle(
-                Localization.Get("TargetNeutralized") + "\n" + Localization.Get("Reward") + col + "$" +
+                Localization.Get("TargetNeutralized") + "\n" + Localization.Get("Reward") + colour + "$" +
                 reward.ToString(), 5000);
         }
 

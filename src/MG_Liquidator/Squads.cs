@@ -243,7 +243,7 @@ namespace MG_Liquidator
             // Each call picks one whole template, so the vehicle and its crew always come from the
             // same entry.
             return RandomHelper
-                .RandomElement(_squadTempate);
+                .RandomElement(_squadTemplates);
         }
 
         private static void CheckForSpottedPlayer()
@@ -523,7 +523,7 @@ namespace MG_Liquidator
         /// Entries are string arrays whose first element is the vehicle model and whose remaining
         /// elements are crew models.
         /// </summary>
-        private static List<string[]> _squadTempate = new List<string[]>
+        private static List<string[]> _squadTemplates = new List<string[]>
         {
             SquadLists
                 .FibAgents,
