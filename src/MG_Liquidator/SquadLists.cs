@@ -5,8 +5,8 @@ namespace MG_Liquidator
     /// <summary>
     /// Squad data for Squads: squad templates (the vehicle model first, then the crew models seated
     /// in it), the transports that carry the SWAT troopers, and three weapon sets, each a primary
-    /// then a secondary weapon, with their components in the same order (set n and its _A
-    /// components belong together).
+    /// then a secondary weapon, with their components in the same order (each set goes with the
+    /// list of the same name ending in Components).
     /// </summary>
     public static class SquadLists
     {
