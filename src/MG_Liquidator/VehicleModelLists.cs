@@ -1,8 +1,9 @@
 namespace MG_Liquidator
 {
     /// <summary>
-    /// Guard vehicle models per target type, parallel to PedModelLists: BusinessVehicleModels to WorkerVehicleModels hold the
-    /// vehicles of the business, wealthy, law, criminal, contact, military, gang and worker roles.
+    /// Guard vehicle models per target type, parallel to PedModelLists: BusinessVehicleModels to
+    /// WorkerVehicleModels hold the vehicles of the business, wealthy, law, criminal, contact,
+    /// military, gang and worker roles.
     /// Every list is non-empty, so a random pick always has a valid index.
     /// </summary>
     public static class VehicleModelLists
