@@ -113,22 +113,14 @@ namespace MG_Liquidator
                     // member seated in it. This makes the order of the template significant. The
                     // spawn point is the player's position shifted by 200 plus the value from
                     // RandomHelper.Next(100).
-                    squadVehicle = VehicleSpawner
-                        .CreateVehicle(
-                            PlayerState.Ped
-                                .Position,
-                            200f + RandomHelper
-                                .Next(
-                                    100), model);
+                    squadVehicle = VehicleSpawner.CreateVehicle(PlayerState.Ped.Position,
+                        200f + RandomHelper.Next(100), model);
                     Vehicles.Add(squadVehicle);
                     vehicleSpawned = true;
                 }
                 else
                 {
-                    var squadMember =
-                        VehicleSpawner
-                            .CreatePassenger(
-                                squadVehicle, model);
+                    var squadMember = VehicleSpawner.CreatePassenger(squadVehicle, model);
                     // Only the first crew member created since the last reset becomes the group
                     // leader. Later squads join the same group until Cleanup clears the flag.
                     if (!_groupLeaderAssigned)
@@ -157,32 +149,19 @@ namespace MG_Liquidator
 
         private static void SpawnSwatTransport()
         {
-            var transportModel =
-                RandomHelper
-                    .RandomElement(SquadLists
-                        .SwatTransports
-                            .ToList());
+            var transportModel = RandomHelper.RandomElement(SquadLists.SwatTransports.ToList());
 
             var swatModel = "S_M_Y_SWAT_01";
 
-            var swatTransportVehicle =
-                VehicleSpawner
-                    .CreateVehicle(
-                        PlayerState.Ped
-                            .Position,
-                        200f + RandomHelper
-                            .Next(
-                                100), transportModel);
+            var swatTransportVehicle = VehicleSpawner.CreateVehicle(PlayerState.Ped.Position,
+                200f + RandomHelper.Next(100), transportModel);
             Vehicles.Add(swatTransportVehicle);
 
             // Exactly four troopers are requested here without checking for free seats. The
             // variant below stops early instead.
             for (var count = 0; count < 4; count++)
             {
-                var swatTrooper =
-                    VehicleSpawner
-                        .CreatePassenger(
-                            swatTransportVehicle, swatModel);
+                var swatTrooper = VehicleSpawner.CreatePassenger(swatTransportVehicle, swatModel);
                 Script.Wait(100);
                 SetupSquadMember(
                     swatTrooper);
@@ -197,35 +176,20 @@ namespace MG_Liquidator
 
         private static void SpawnSwatTransportWhileSeatsFree()
         {
-            var transportModel =
-                RandomHelper
-                    .RandomElement(SquadLists
-                        .SwatTransports
-                            .ToList());
+            var transportModel = RandomHelper.RandomElement(SquadLists.SwatTransports.ToList());
 
             var swatModel = "S_M_Y_SWAT_01";
 
-            var swatTransportVehicle =
-                VehicleSpawner
-                    .CreateVehicle(
-                        PlayerState.Ped
-                            .Position,
-                        200f + RandomHelper
-                            .Next(
-                                100), transportModel);
+            var swatTransportVehicle = VehicleSpawner.CreateVehicle(PlayerState.Ped.Position,
+                200f + RandomHelper.Next(100), transportModel);
             Vehicles.Add(swatTransportVehicle);
 
             var count = 0;
             // This loop adds at most four troopers and stops as soon as VehicleSpawner.HasFreeSeat
             // reports the transport has no room. It can therefore end with fewer than four.
-            while (count < 4 && VehicleSpawner
-                       .HasFreeSeat(
-                           swatTransportVehicle))
+            while (count < 4 && VehicleSpawner.HasFreeSeat(swatTransportVehicle))
             {
-                var swatTrooper =
-                    VehicleSpawner
-                        .CreatePassenger(
-                            swatTransportVehicle, swatModel);
+                var swatTrooper = VehicleSpawner.CreatePassenger(swatTransportVehicle, swatModel);
                 Script.Wait(100);
                 SetupSquadMember(
                     swatTrooper);
@@ -278,11 +242,7 @@ namespace MG_Liquidator
                 .Armor = 100;
             // Accuracy is drawn from RandomHelper.Next(40, 50) for each member, so squads differ
             // slightly.
-            squadMember
-                    .Accuracy =
-                RandomHelper
-                    .Next(
-                        40, 50);
+            squadMember.Accuracy = RandomHelper.Next(40, 50);
             squadMember
                     .CanSufferCriticalHits =
                 false;
