@@ -67,7 +67,7 @@ namespace MG_Liquidator
 
         /// <summary>
         /// Does nothing until a spawn pass has run. After that it takes one of two modes, chosen by
-        /// the mission-AI flag. When set, guards get their one-time combat or flee tasks. Otherwise
+        /// TargetAI.TargetAlerted. When set, guards get their one-time combat or flee tasks. Otherwise
         /// they are refreshed and herded toward the target. Dead guards are removed in either mode.
         /// </summary>
         private void OnTick(object sender, EventArgs e)
@@ -411,7 +411,7 @@ Ped targetPed)
                 0,
                 0);
             // Adds the guard to the mission group through the group helper, using the two group
-            // values of the mission-AI class.
+            // values of TargetGroup.
             GroupHelper.SetGroup(guard, targetPed, TargetGroup.RelationshipGroupHash, TargetGroup.GroupHandle);
             Function.Call(Hash.SET_PED_COMBAT_RANGE,
                 guard,
@@ -481,7 +481,7 @@ Ped targetPed)
                             case Behavior.Fight:
                                 // The only mode in which passengers of the target's vehicle fight.
                                 // Every other mode, including unknown ones, makes them flee.
-                                guard.Task.Combat(player, (TaskCombatFlags)0, (TaskThreatResponseFlags)16);
+                                guard.Task.Combat(player, TaskCombatFlags.None, (TaskThreatResponseFlags)16);
                                 break;
                             default:
                                 guard.Task.FleeFrom(player, -1);
@@ -490,12 +490,12 @@ Ped targetPed)
                     }
                     else
                     {
-                        guard.Task.Combat(player, (TaskCombatFlags)0, (TaskThreatResponseFlags)16);
+                        guard.Task.Combat(player, TaskCombatFlags.None, (TaskThreatResponseFlags)16);
                     }
                 }
                 else
                 {
-                    guard.Task.Combat(player, (TaskCombatFlags)0, (TaskThreatResponseFlags)16);
+                    guard.Task.Combat(player, TaskCombatFlags.None, (TaskThreatResponseFlags)16);
                 }
             }
             guardTasksAssigned = true;
