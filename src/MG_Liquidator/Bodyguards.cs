@@ -241,15 +241,8 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
                     guard.SetIntoVehicle(fallbackVehicle, VehicleSeat.Driver);
                 }
                 // The driver of the guard's vehicle follows the target at speed 60f, keeping the
-                // final argument (15) as the distance. Int32.GetHashCode returns the value itself,
-                // so the driving-style argument is just the literal.
-                Function.Call(Hash.TASK_VEHICLE_FOLLOW,
-                    guard.CurrentVehicle.Driver,
-                    guard.CurrentVehicle,
-                    targetPed,
-                    60f,
-                    1074528293.GetHashCode(),
-                    15);
+                // final argument (15) as the distance.
+                Function.Call(Hash.TASK_VEHICLE_FOLLOW, guard.CurrentVehicle.Driver, guard.CurrentVehicle, targetPed, 60f, 1074528293, 15);
             }
             // The returned guard may be in a vehicle or on foot. The caller adds it to the live
             // list.
@@ -404,25 +397,13 @@ Ped targetPed)
                 guard.Accuracy = RandomHelper.Next(10, 35);
             }
             // Sets prop slot 0 to index 0 and texture 0 on every guard.
-            Function.Call(Hash.SET_PED_PROP_INDEX,
-                guard,
-                0,
-                0,
-                0,
-                0);
+            Function.Call(Hash.SET_PED_PROP_INDEX, guard, 0, 0, 0, 0);
             // Adds the guard to the mission group through the group helper, using the two group
             // values of TargetGroup.
             GroupHelper.SetGroup(guard, targetPed, TargetGroup.RelationshipGroupHash, TargetGroup.GroupHandle);
-            Function.Call(Hash.SET_PED_COMBAT_RANGE,
-                guard,
-                2);
-            Function.Call(Hash.SET_PED_COMBAT_MOVEMENT,
-                guard,
-                2);
-            Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES,
-                guard,
-                46,
-                true);
+            Function.Call(Hash.SET_PED_COMBAT_RANGE, guard, (int)CombatRange.Far);
+            Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, guard, (int)CombatMovement.Offensive);
+            Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, guard, (int)CombatAttributes.AlwaysFight, true);
             // Driving style used during spawn and the follow task. AssignGuardTasks later replaces
             // it with a different value.
             guard.VehicleDrivingFlags = (VehicleDrivingFlags)2883621;
