@@ -136,8 +136,7 @@ namespace MG_Liquidator
         /// created on foot near a sidewalk close to the target. The group arguments are not used in
         /// this method body.
         /// </summary>
-        public static Ped CreateGuard(Ped targetPed,
-int groupIndex, PedGroup pedGroup)
+        public static Ped CreateGuard(Ped targetPed, int relationshipGroupHash, PedGroup pedGroup)
         {
             // The vehicle state is read once. The check after configuration reads CurrentVehicle
             // again, so a target that leaves its vehicle in between changes the result there.
@@ -212,8 +211,7 @@ int groupIndex, PedGroup pedGroup)
                 model.Request(500);
                 // Spawn point: a random point 15 plus the helper's random value (called with 25)
                 // units from the target, moved to the next sidewalk. Heading is 0.
-                guard = World.CreatePed(pedModel, 
-World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next(25))), 0f);
+                guard = World.CreatePed(pedModel, World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next(25))), 0f);
                 // Releases the model request now that the ped exists. The ped keeps its model.
                 model.MarkAsNoLongerNeeded();
             }
@@ -370,8 +368,7 @@ World.GetNextPositionOnSidewalk(targetPed.Position.Around(15 + RandomHelper.Next
         /// Applies stats, combat settings, a weapon and type-specific extras to a new guard. A null
         /// guard is ignored. The target argument is passed on to the group helper.
         /// </summary>
-        private static void ConfigureGuard(Ped guard,
-Ped targetPed)
+        private static void ConfigureGuard(Ped guard, Ped targetPed)
         {
             if (guard == null)
             {
