@@ -33,22 +33,22 @@ namespace MG_Liquidator
         /// </summary>
         public static void CheckArrival()
         {
-            Ped p = Game.Player.Character;
-            Vector3 r = p.Position;
-            Vector3 s = LiquidatorMission.TargetLocation;
+            Ped player = Game.Player.Character;
+            Vector3 playerPosition = player.Position;
+            Vector3 targetLocation = LiquidatorMission.TargetLocation;
             // Only X and Y are compared, so a point on a rooftop or an overpass still counts as
             // reached from directly below.
-            float t = Vector2.Distance(new Vector2(r.X, r.Y), new Vector2(s.X, s.Y));
+            float distance = Vector2.Distance(new Vector2(playerPosition.X, playerPosition.Y), new Vector2(targetLocation.X, targetLocation.Y));
 
-            if (Settings.DebugMode && t < 1000f) GTA.UI.Screen.ShowHelpTextThisFrame("Distance to mission point: " + ((int)t).ToString() + "m");
-            // z shows whether the player is within 50 m, which differs from the 80 m arrival
+            if (Settings.DebugMode && distance < 1000f) GTA.UI.Screen.ShowHelpTextThisFrame("Distance to mission point: " + ((int)distance).ToString() + "m");
+            // closeBy shows whether the player is within 50 m, which differs from the 80 m arrival
             // threshold.
-            if(Settings.DebugMode) { string y = Localization.Get("Distance"); bool z = t < 50f; MessageDisplay.ShowSubtitle(y + ((int)t).ToString() + Localization.Get("AtPosition") + z.ToString(), 3000); }
-            bool u = t < 80f;
-            // This is always covered by the check above and never changes u.
-            if (t < 30f) u = true;
-            if (u || ForceArrival) {
-                MG_Log.Write($"Arrival Triggered: Dist={t}m, Pos={r}"); AreaReached = true;
+            if(Settings.DebugMode) { string distanceLabel = Localization.Get("Distance"); bool closeBy = distance < 50f; MessageDisplay.ShowSubtitle(distanceLabel + ((int)distance).ToString() + Localization.Get("AtPosition") + closeBy.ToString(), 3000); }
+            bool arrived = distance < 80f;
+            // This is always covered by the check above and never changes arrived.
+            if (distance < 30f) arrived = true;
+            if (arrived || ForceArrival) {
+                MG_Log.Write($"Arrival Triggered: Dist={distance}m, Pos={playerPosition}"); AreaReached = true;
                 if(Settings.DebugMode) Notification.Show("Mission: Point reached. Starting target search...", false);
                 if (ForceArrival) { ForceArrival = false; }
             }
