@@ -232,7 +232,7 @@ namespace MG_Liquidator
                 if (maleCandidates.Count > 0) candidates = maleCandidates;
             
                 Ped closestTarget = FindClosestTarget(candidates);
-                // closest can be null only if every candidate is the player ped.
+                // closestTarget can be null only if every candidate is the player ped.
                 if (closestTarget != null) {
                      MG_Log.Write($"Mission Target Selected: {closestTarget.Handle}");
                     // The profile (type, stats, behaviour, extra actions) is drawn before the ped is
@@ -385,7 +385,8 @@ namespace MG_Liquidator
             PhoneInteraction.MG_StopPhoneInteraction(player);
             if (!player.IsAlive || target.IsDead) return;
 
-            // The Bodyguards and Target refresh calls are skipped for types TargetType.Executive, TargetType.Professional and TargetType.Biker.
+            // The Bodyguards and Target refresh calls are skipped for types TargetType.Executive,
+            // TargetType.Professional and TargetType.Biker.
             bool refresh = !Target.Type.Equals(TargetType.Executive)
                 && !Target.Type.Equals(TargetType.Professional)
                 && !Target.Type.Equals(TargetType.Biker);
