@@ -46,10 +46,7 @@ namespace MG_Liquidator
             // Firing is turned back on for every ped, including the player, even though PlayTalkAnimation
             // skips the player while DisableCellphone is set.
             Function.Call(Hash.DISABLE_PLAYER_FIRING, ped, false);
-            ped.Task.ClearAnimation(
-                "random@mugging3",
-                "handsup_standing_base"
-            );
+            ped.Task.ClearAnimation("random@mugging3", "handsup_standing_base");
         }
 
         public static Prop AttachPhone(Ped ped)
@@ -60,32 +57,30 @@ namespace MG_Liquidator
 
             // The phone is created four units in front of the ped and then attached to the hand.
             // The spawn point only matters if attaching fails.
-            Prop p = World.CreateProp("prop_npc_phone", ped.Position +
-                ped.ForwardVector * 4f,
-                true, true);
+            Prop phone = World.CreateProp("prop_npc_phone", ped.Position + ped.ForwardVector * 4f, true, true);
 
             // CreateProp can return null, or a prop that no longer exists. In that case nothing is
             // attached and the caller still gets the null or stale value back.
-            if (p != null && p.Exists())
+            if (phone != null && phone.Exists())
             {
                 // Alpha is forced to 255 and false is passed as the last argument, so the prop is
                 // drawn fully opaque.
-                Function.Call(Hash.SET_ENTITY_ALPHA, p, 255, false);
+                Function.Call(Hash.SET_ENTITY_ALPHA, phone, 255, false);
                 // The phone ignores collision with its holder, so it does not push against the
                 // ped's own body. ReleasePhone turns this back on before releasing the phone.
-                p.SetNoCollision(ped, true);
+                phone.SetNoCollision(ped, true);
                 Vector3 min, max;
-                p.Model.GetDimensions(out min, out max);
+                phone.Model.GetDimensions(out min, out max);
                 // The X offset is the prop model's full width, taken from its bounds. For example,
                 // min.X = -0.04 and max.X = 0.04 give an offset of 0.08 along the hand bone, with
                 // 0.02 on Y.
-                AttachEntityToBone(p,
+                AttachEntityToBone(phone,
                                    ped,
                                    Compatibility.GetBoneIndex(ped, (int)Bone.IK_R_Hand),
                                    new Vector3(max.X - min.X, 0.02f, 0f),
                                    new Vector3(120f, 120f, 0f));
             }
-            return p;
+            return phone;
 
         }
         private static void AttachEntityToBone(Entity entity, Entity target, int boneIndex, Vector3 offset, Vector3 rotation)
@@ -159,16 +154,15 @@ namespace MG_Liquidator
             ped.Task.ClearAnimation("cellphone@", "cellphone_text_in");
             // Every prop in the world is scanned, so the cost grows with the number of props. Only
             // phone models attached to this ped are deleted.
-            Prop[] p = World.GetAllProps();
-            foreach (Prop o in p)
+            foreach (Prop prop in World.GetAllProps())
             {
                 // Both phone models are matched here, including "prop_npc_phone", which AttachPhone
                 // creates.
-                if (o.Model == new Model("prop_npc_phone") || o.Model == new Model("prop_amb_phone_01"))
+                if (prop.Model == new Model("prop_npc_phone") || prop.Model == new Model("prop_amb_phone_01"))
                 {
-                    if (o.IsAttachedTo(ped))
+                    if (prop.IsAttachedTo(ped))
                     {
-                        o.Delete();
+                        prop.Delete();
                     }
                 }
             }
