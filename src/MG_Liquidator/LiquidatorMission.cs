@@ -26,28 +26,28 @@ public class LiquidatorMission : Script
     public static void AcceptMission()
     {
         CallManager.EndCall();
-        Ped p = PlayerState.Ped;
+        Ped player = PlayerState.Ped;
         PlayerState.DisableCellphone = true;
-        Prop r = null;
+        Prop phone = null;
         if (! Settings.DisableAnimations)
         {
-            PhoneInteraction.TakeOutPhone(p);
-            PhoneInteraction.PlayTalkAnimation(p);
-            r = PhoneInteraction.AttachPhone(p);
+            PhoneInteraction.TakeOutPhone(player);
+            PhoneInteraction.PlayTalkAnimation(player);
+            phone = PhoneInteraction.AttachPhone(player);
             // Each clip on channel 0 plays out before the next one starts on it.
             TargetFinder.PlayAndWait(Sounds.PhoneBeep);
             TargetFinder.PlayAndWait(Sounds.PhoneRing);
-            if (! p.IsAlive)
+            if (! player.IsAlive)
             {
-                PhoneInteraction.ReleasePhone(p, r);
+                PhoneInteraction.ReleasePhone(player, phone);
                 return;
             }
         }
         // The target is chosen from CurrentArea, so CurrentArea must be set before a call is
         // accepted.
         TargetLocation = MapLocation.GetRandomPosition(CurrentArea);
-        string s = MapLocation.GetStreetName(TargetLocation);
-        MessageDisplay.ShowSubtitle("~g~" + PhoneContactScript.ContactName + Localization.Get("ReachLocation") + s + Localization.Get("CallWhenThere"), 6500);
+        string streetName = MapLocation.GetStreetName(TargetLocation);
+        MessageDisplay.ShowSubtitle("~g~" + PhoneContactScript.ContactName + Localization.Get("ReachLocation") + streetName + Localization.Get("CallWhenThere"), 6500);
         TargetFinder.PlayAndWait(Sounds.BriefingPart1);
         AudioPlayer.Play(Sounds.BriefingPart2, 0, false);
         if (! Settings.DisableAnimations)
@@ -56,30 +56,30 @@ public class LiquidatorMission : Script
             {
                 GTA.Script.Wait(100);
             }
-            if (! p.IsAlive)
+            if (! player.IsAlive)
             {
-                PhoneInteraction.ReleasePhone(p, r);
+                PhoneInteraction.ReleasePhone(player, phone);
                 return;
             }
             AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
         }
-        MessageDisplay.ShowNotification(Localization.Get("GpsCoordinates") + s + Localization.Get("Received"));
+        MessageDisplay.ShowNotification(Localization.Get("GpsCoordinates") + streetName + Localization.Get("Received"));
         // The blip is kept in TargetBlip so that Cleanup can remove it when the job is cancelled
         // or finished.
         TargetBlip = BlipHelper.CreateBlip(TargetLocation, true, TargetBlipSprite, TargetBlipColor);
         if (! Settings.DisableAnimations)
         {
-            PhoneInteraction.PutAwayPhone(p);
-            if (! p.IsAlive)
+            PhoneInteraction.PutAwayPhone(player);
+            if (! player.IsAlive)
             {
-                PhoneInteraction.ReleasePhone(p, r);
+                PhoneInteraction.ReleasePhone(player, phone);
                 return;
             }
-            // r is only assigned when animations are enabled, so it is only used inside the same
+            // phone is only assigned when animations are enabled, so it is only used inside the same
             // DisableAnimations check.
-            r.Detach();
-            r.Delete();
-            PhoneInteraction.StopTalkAnimation(p);
+            phone.Detach();
+            phone.Delete();
+            PhoneInteraction.StopTalkAnimation(player);
         }
         AwaitingArrival = true;
         PlayerState.DisableCellphone = false;
@@ -97,13 +97,13 @@ public class LiquidatorMission : Script
         else
         {
             PlayerState.DisableCellphone = true;
-            Ped p = PlayerState.Ped;
-            Prop r = null;
+            Ped player = PlayerState.Ped;
+            Prop phone = null;
             if (! Settings.DisableAnimations)
             {
-                PhoneInteraction.TakeOutPhone(p);
-                PhoneInteraction.PlayTalkAnimation(p);
-                r = PhoneInteraction.AttachPhone(p);
+                PhoneInteraction.TakeOutPhone(player);
+                PhoneInteraction.PlayTalkAnimation(player);
+                phone = PhoneInteraction.AttachPhone(player);
                 GTA.Script.Wait(500);
                 AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
                 // Each play is followed by a wait until channel 0 reports playing and then, where
@@ -125,9 +125,9 @@ public class LiquidatorMission : Script
                 {
                     GTA.Script.Wait(100);
                 }
-                if (! p.IsAlive)
+                if (! player.IsAlive)
                 {
-                    PhoneInteraction.ReleasePhone(p, r);
+                    PhoneInteraction.ReleasePhone(player, phone);
                     return;
                 }
             }
@@ -160,11 +160,11 @@ public class LiquidatorMission : Script
                 }
             }
             GTA.Script.Wait(1000);
-            // r is null when animations are disabled, so death cleanup is guarded by the same
+            // phone is null when animations are disabled, so death cleanup is guarded by the same
             // setting.
-            if (! Settings.DisableAnimations && ! p.IsAlive)
+            if (! Settings.DisableAnimations && ! player.IsAlive)
             {
-                PhoneInteraction.ReleasePhone(p, r);
+                PhoneInteraction.ReleasePhone(player, phone);
                 return;
             }
             // The third decline makes the player shout an insult; the first two get a thanks.
@@ -185,16 +185,16 @@ public class LiquidatorMission : Script
                     GTA.Script.Wait(100);
                 }
                 GTA.Script.Wait(500);
-                if (! p.IsAlive)
+                if (! player.IsAlive)
                 {
-                    PhoneInteraction.ReleasePhone(p, r);
+                    PhoneInteraction.ReleasePhone(player, phone);
                     return;
                 }
-                PhoneInteraction.PutAwayPhone(p);
+                PhoneInteraction.PutAwayPhone(player);
                 GTA.Script.Wait(450);
-                r.Detach();
-                r.Delete();
-                PhoneInteraction.StopTalkAnimation(p);
+                phone.Detach();
+                phone.Delete();
+                PhoneInteraction.StopTalkAnimation(player);
             }
             CallManager.EndCall();
             PlayerState.DisableCellphone = false;
@@ -203,17 +203,17 @@ public class LiquidatorMission : Script
 
     /// <summary>
     /// Plays a call that only insults the player and offers no job. Unlike the accept and decline
-    /// paths it always plays the phone animations, ignoring Config.DisableAnimations, and never
+    /// paths it always plays the phone animations, ignoring Settings.DisableAnimations, and never
     /// ends the call through CallManager. If the player dies at any check, the cellphone remains
     /// disabled.
     /// </summary>
     public static void InsultCall()
     {
         PlayerState.DisableCellphone = true;
-        Ped p = PlayerState.Ped;
-        PhoneInteraction.TakeOutPhone(p);
-        PhoneInteraction.PlayTalkAnimation(p);
-        Prop r = PhoneInteraction.AttachPhone(p);
+        Ped player = PlayerState.Ped;
+        PhoneInteraction.TakeOutPhone(player);
+        PhoneInteraction.PlayTalkAnimation(player);
+        Prop phone = PhoneInteraction.AttachPhone(player);
         GTA.Script.Wait(500);
         AudioPlayer.Play(Sounds.PhoneBeep, 0, false);
         while (! AudioPlayer.IsPlaying(0))
@@ -231,9 +231,9 @@ public class LiquidatorMission : Script
         {
             GTA.Script.Wait(100);
         }
-        if (! p.IsAlive)
+        if (! player.IsAlive)
         {
-            PhoneInteraction.ReleasePhone(p, r);
+            PhoneInteraction.ReleasePhone(player, phone);
         }
         else
         {
@@ -247,9 +247,9 @@ public class LiquidatorMission : Script
                 GTA.Script.Wait(100);
             }
             GTA.Script.Wait(1000);
-            if (! p.IsAlive)
+            if (! player.IsAlive)
             {
-                PhoneInteraction.ReleasePhone(p, r);
+                PhoneInteraction.ReleasePhone(player, phone);
             }
             else
             {
@@ -261,17 +261,17 @@ public class LiquidatorMission : Script
                     GTA.Script.Wait(100);
                 }
                 GTA.Script.Wait(500);
-                if (! p.IsAlive)
+                if (! player.IsAlive)
                 {
-                    PhoneInteraction.ReleasePhone(p, r);
+                    PhoneInteraction.ReleasePhone(player, phone);
                 }
                 else
                 {
-                    PhoneInteraction.PutAwayPhone(p);
+                    PhoneInteraction.PutAwayPhone(player);
                     GTA.Script.Wait(450);
-                    r.Detach();
-                    r.Delete();
-                    PhoneInteraction.StopTalkAnimation(p);
+                    phone.Detach();
+                    phone.Delete();
+                    PhoneInteraction.StopTalkAnimation(player);
                     PlayerState.DisableCellphone = false;
                 }
             }
