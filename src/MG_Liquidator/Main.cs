@@ -30,7 +30,7 @@ namespace MG_Liquidator
             Menu.Create();
             PhoneContactScript.Initialize();
 
-            Tick += new EventHandler(OnTick);
+            Tick += OnTick;
 
             // Native called by raw hash with true; its meaning is not given by any name here, so
             // keep the hash and argument unchanged.
