@@ -242,8 +242,8 @@ namespace SelnoBex
             // Add a blip to the vehicle
             if (Vehicle != null && Vehicle.IsAlive && Vehicle.AttachedBlip == null)
             {
-                // The vehicle blip is added to EntityTracker.Blips so it is removed with the other
-                // tracked blips; the passenger and target blips below are not added there.
+                // The vehicle blip is added to EnemyVehicleTracker.VehicleBlips so it is removed with
+                // the other tracked blips; the passenger and target blips below are not added there.
                 var moban = TargetBlip = BlipHelper.CreateBlip(Vehicle, false, (BlipSprite)326, BlipColor.Red);
                 {
                     EnemyVehicleTracker.VehicleBlips.Add(moban);
@@ -322,8 +322,8 @@ namespace SelnoBex
             // Judgment of NPC type
             if (Type.Equals(TargetType.Biker))
             {
-                // Iterates over all occupants, including the target, so for drivers PedSetup.Apply
-                // also runs on the target ped after its own combat settings were set.
+                // Iterates over all occupants, including the target, so for drivers
+                // MarkedTargets.AddMarkedPed also marks the target ped itself.
                 foreach (var item in moban)
                 {
                     MarkedTargets.AddMarkedPed(item);
