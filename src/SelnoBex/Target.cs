@@ -244,10 +244,8 @@ namespace SelnoBex
             {
                 // The vehicle blip is added to EnemyVehicleTracker.VehicleBlips so it is removed with
                 // the other tracked blips; the passenger and target blips below are not added there.
-                var moban = TargetBlip = BlipHelper.CreateBlip(Vehicle, false, (BlipSprite)326, BlipColor.Red);
-                {
-                    EnemyVehicleTracker.VehicleBlips.Add(moban);
-                }
+                TargetBlip = BlipHelper.CreateBlip(Vehicle, false, (BlipSprite)326, BlipColor.Red);
+                EnemyVehicleTracker.VehicleBlips.Add(TargetBlip);
             }
 
             // 给乘客加标记
@@ -260,10 +258,7 @@ namespace SelnoBex
                     // the same ped, so AddBlips can be called every tick.
                     if (!item.IsDead && item.AttachedBlip == null)
                     {
-                        var moban = item.AddBlip();
-                        {
-                            moban.Color = (BlipColor)51;
-                        }
+                        item.AddBlip().Color = (BlipColor)51;
                     }
                 }
             }
@@ -274,13 +269,11 @@ namespace SelnoBex
             {
                 // The target's own blip is added last and uses its own sprite and a localized name
                 // so it stays distinct from the red vehicle blip and the passenger blips.
-                var moban = Ped.AddBlip();
-                {
-                    moban.Sprite = (BlipSprite)434;
-                    moban.Color = BlipColor.Red;
-                    moban.IsFriendly = false;
-                    moban.Name = Localization.Get("TargetName");
-                }
+                var blip = Ped.AddBlip();
+                blip.Sprite = (BlipSprite)434;
+                blip.Color = BlipColor.Red;
+                blip.IsFriendly = false;
+                blip.Name = Localization.Get("TargetName");
             }
         }
 
