@@ -283,31 +283,31 @@ namespace SelnoBex
         {
             // 获取NPC当前驾驶的载具的所有NPC
             // Get all the NPCs of the NPC's current vehicle
-            var moban = ped.CurrentVehicle.Occupants;
+            var occupants = ped.CurrentVehicle.Occupants;
             // A fresh list replaces the old one instead of Clear, so any caller holding the
             // previous list keeps its contents.
             Passengers = new List<Ped>();
-            foreach (var Occupantspedset in moban)
+            foreach (var occupant in occupants)
             {
                 // The target itself is skipped here: it is the group leader, and it was armed and
                 // persisted in AssignTarget.
-                if (!Occupantspedset.Equals(ped))
+                if (!occupant.Equals(ped))
                 {
                     // 将NPC设为不是NoLongerNeeded状态
                     // Set NPC to not NoLongerNeeded state
-                    Occupantspedset.IsPersistent = true;
+                    occupant.IsPersistent = true;
 
                     // 让乘客生活在组中
                     // Let passengers live in the group
-                    TargetGroup.PedGroup?.Add(Occupantspedset, false);
+                    TargetGroup.PedGroup?.Add(occupant, false);
 
                     // 将NPC添加到列表中
                     // Add NPC to the list
-                    Passengers.Add(Occupantspedset);
+                    Passengers.Add(occupant);
 
                     // 乘客随机给枪
                     // Passengers give random guns
-                    Occupantspedset.Weapons.Give(GetRandomWeapon(), 50, true, true);
+                    occupant.Weapons.Give(GetRandomWeapon(), 50, true, true);
                 }
             }
 
@@ -317,7 +317,7 @@ namespace SelnoBex
             {
                 // Iterates over all occupants, including the target, so for drivers
                 // MarkedTargets.AddMarkedPed also marks the target ped itself.
-                foreach (var item in moban)
+                foreach (var item in occupants)
                 {
                     MarkedTargets.AddMarkedPed(item);
                 }
