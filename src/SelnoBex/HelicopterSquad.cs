@@ -129,9 +129,9 @@ namespace SelnoBex
             Function.Call(Hash.SET_PED_PROP_INDEX, ped, 0, 0, 0, 0);
             GroupHelper.SetGroup(ped, Target.Ped, TargetGroup.RelationshipGroupHash, TargetGroup.GroupHandle);
             ped.AddBlip().Color = BlipColor.Yellow;
-            Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, 2);
-            Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 2);
-            Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 46, true);
+            Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, (int)CombatRange.Far);
+            Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, (int)CombatMovement.Offensive);
+            Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, (int)CombatAttributes.AlwaysFight, true);
             ped.VehicleDrivingFlags = VehicleDrivingFlags.StopForVehicles | VehicleDrivingFlags.SwerveAroundAllVehicles | VehicleDrivingFlags.SteerAroundObjects | VehicleDrivingFlags.UseShortCutLinks | VehicleDrivingFlags.ChangeLanesAroundObstructions | VehicleDrivingFlags.UseSwitchedOffNodes;
             // This branch and the next each draw a separate random roll, so the shotgun chance
             // depends on both draws. Ammo counts differ per weapon class.

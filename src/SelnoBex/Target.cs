@@ -141,25 +141,25 @@ namespace SelnoBex
             if (WeaponLevel.Equals(WeaponLoadout.Heavy))
             {
                 Ped.Weapons.Give(GetRandomWeapon(), 50, true, true); // 武器
-                Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 2); // 设置战斗移动方式为2
-                Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, 2); // 设置战斗距离为2
+                Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, (int)CombatMovement.Offensive); // 设置战斗移动方式为2
+                Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, (int)CombatRange.Far); // 设置战斗距离为2
                 Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 62, true);
             }
             else if (WeaponLevel.Equals(WeaponLoadout.Light))
             {
                 Ped.Weapons.Give(GetRandomWeapon(), 50, true, true); // 武器
-                Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 1); // 设置战斗移动方式为1
-                Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, 0); // 设置战斗距离为0
+                Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, (int)CombatMovement.Defensive); // 设置战斗移动方式为1
+                Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, (int)CombatRange.Near); // 设置战斗距离为0
                 Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 54, true);
             }
             else
             {
-                Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, 0); // 设置战斗移动方式为0
-                Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, 0); // 设置战斗距离为0
-                Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 52, true);
+                Function.Call(Hash.SET_PED_COMBAT_MOVEMENT, ped, (int)CombatMovement.Stationary); // 设置战斗移动方式为0
+                Function.Call(Hash.SET_PED_COMBAT_RANGE, ped, (int)CombatRange.Near); // 设置战斗距离为0
+                Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, (int)CombatAttributes.IgnoreTrafficWhenDriving, true);
                 // Only the unarmed branch turns attribute 5 off, on top of the single attribute
                 // the other branches set to true.
-                Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 5, false);
+                Function.Call(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, (int)CombatAttributes.CanFightArmedPedsWhenNotArmed, false);
             }
         }
 
