@@ -46,8 +46,7 @@ namespace SelnoBex
         {
             Function.Call(Hash.SET_PED_CAN_BE_TARGETTED_BY_TEAM, ped, GroupHandle, false);
             Function.Call(Hash.SET_GROUP_FORMATION_SPACING, GroupHandle, 20f, 20f, 20f);
-            List<Formation> p = Enum.GetValues(typeof(Formation)).Cast<Formation>().ToList();
-            ped.PedGroup.Formation = RandomHelper.RandomElement(p);
+            ped.PedGroup.Formation = RandomHelper.RandomElement(Enum.GetValues(typeof(Formation)).Cast<Formation>().ToList());
         }
         private static void SetCopRelationships()
         {
