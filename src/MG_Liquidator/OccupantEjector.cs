@@ -31,12 +31,12 @@ namespace MG_Liquidator
             Ped[] p = vehicle.Occupants;
             if (p.Length > 0)
             {
-                foreach (Ped u in p)
+                foreach (Ped occupant in p)
                 {
                     // Clears any running task so the exit order takes effect immediately.
-                    u.Task.ClearAllImmediately();
-                    u.Task.LeaveVehicle(vehicle, false);
-                    EjectedPeds.Add(u);
+                    occupant.Task.ClearAllImmediately();
+                    occupant.Task.LeaveVehicle(vehicle, false);
+                    EjectedPeds.Add(occupant);
                 }
                 HasPendingPeds = true;
             }
@@ -51,35 +51,35 @@ namespace MG_Liquidator
             List<Ped> p = new List<Ped>();
             // A ped still in a vehicle (unless dead there), ragdolling, getting up, being jacked or
             // stunned is skipped until a later pass; the others are released in this one.
-            foreach (Ped s in EjectedPeds)
+            foreach (Ped ped in EjectedPeds)
             {
-                if (s.CurrentVehicle != null && s.IsAlive)
+                if (ped.CurrentVehicle != null && ped.IsAlive)
                 {
                     continue;
                 }
-                if (s.IsRagdoll)
+                if (ped.IsRagdoll)
                 {
                     continue;
                 }
-                if (s.IsGettingUp)
+                if (ped.IsGettingUp)
                 {
                     continue;
                 }
-                if (s.IsBeingJacked)
+                if (ped.IsBeingJacked)
                 {
                     continue;
                 }
-                if (s.IsBeingStunned)
+                if (ped.IsBeingStunned)
                 {
                     continue;
                 }
-                s.IsPersistent = false;
-                s.Task.FleeFrom(Target.Ped, -1);
+                ped.IsPersistent = false;
+                ped.Task.FleeFrom(Target.Ped, -1);
                 // Without this, the flee task could be dropped once the ped is no longer
                 // persistent.
-                s.KeepTaskWhenMarkedAsNoLongerNeeded = true;
-                p.Add(s);
-                Function.Call(unchecked((Hash)(-4932030039357269829L)), s);
+                ped.KeepTaskWhenMarkedAsNoLongerNeeded = true;
+                p.Add(ped);
+                Function.Call(unchecked((Hash)(-4932030039357269829L)), ped);
             }
             // Released peds are removed so they are not tasked again; the checks stop once none
             // remain.
