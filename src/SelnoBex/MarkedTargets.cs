@@ -83,10 +83,10 @@ namespace SelnoBex
             MarkedPedsActive = false;
             if (MarkedPeds.Count > 0)
             {
-                foreach (Ped vehBlip in MarkedPeds)
+                foreach (Ped ped in MarkedPeds)
                 {
-                    Compatibility.CurrentBlip(vehBlip)?.Delete();
-                    vehBlip.IsPersistent = false;
+                    Compatibility.CurrentBlip(ped)?.Delete();
+                    ped.IsPersistent = false;
                 }
                 MarkedPeds.Clear();
             }
