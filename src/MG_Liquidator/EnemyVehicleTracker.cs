@@ -35,8 +35,7 @@ public class EnemyVehicleTracker : Script
     public static void ClearVehicles()
     {
         // When the target was just eliminated, the vehicles and the set are kept as they are.
-        bool targetEliminated = PedCleanup.TargetEliminatedJustNow;
-        if (!targetEliminated)
+        if (!PedCleanup.TargetEliminatedJustNow)
         {
             // Clear list safely by iterating over a copy
             foreach (var vehicle in trackedVehicles.ToArray())
@@ -143,12 +142,9 @@ public class EnemyVehicleTracker : Script
             if (trackedVehicles.Any())
             {
                 // Check if we have more blips than vehicles, clean up excess blips
-                var blipCount = VehicleBlips.Count;
-                var vehicleCount = trackedVehicles.Count;
-                
                 // Pruning happens only when there are more blips than tracked vehicles. With equal
                 // or fewer blips, stray ones are left in place.
-                if (blipCount > vehicleCount)
+                if (VehicleBlips.Count > trackedVehicles.Count)
                 {
                     // Remove blips that don't belong to any tracked vehicle
                     foreach (var blip in VehicleBlips.ToArray())
