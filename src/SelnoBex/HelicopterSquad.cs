@@ -86,8 +86,7 @@ namespace SelnoBex
             // four.
             while (seated < 4 && VehicleSpawner.HasFreeSeat(helicopter))
             {
-                string crewModel = PickCrewModel();
-                Ped crewMember = VehicleSpawner.CreatePassenger(helicopter, crewModel);
+                Ped crewMember = VehicleSpawner.CreatePassenger(helicopter, PickCrewModel());
                 Wait(100);
                 if (crewMember == null)
                 {
@@ -99,8 +98,7 @@ namespace SelnoBex
                     // near the player, so every counted crew member starts in some vehicle.
                     if (crewMember.CurrentVehicle == null)
                     {
-                        string bikeModel = "NEMESIS";
-                        Vehicle bike = VehicleSpawner.CreateVehicle(player.Position, 50f + RandomHelper.Next(30), bikeModel);
+                        Vehicle bike = VehicleSpawner.CreateVehicle(player.Position, 50f + RandomHelper.Next(30), "NEMESIS");
                         if (bike != null)
                         {
                             blip = bike.AddBlip();
