@@ -145,8 +145,8 @@ namespace SelnoBex
             {
                 ped.Weapons.Give(RandomHelper.RandomElement(WeaponLists.AssaultRifles), 60, true, true);
             }
-            // Extra styling and the extra native call apply only to Cartel and Agency contracts
-            // respectively.
+            // The marking for MarkedTargets and the extra native call apply only to Cartel and
+            // Agency contracts respectively.
             if (Target.Type.Equals(TargetType.Biker))
             {
                 MarkedTargets.AddMarkedPed(ped);
