@@ -173,7 +173,7 @@ namespace MG_Liquidator
                     switch (element)
                     {
                         case TargetType.Civilian:
-                            // Two extra Standard entries give Standard three chances in the draw
+                            // Two extra Civilian entries give Civilian three chances in the draw
                             // while the locked path applies.
                             for (int i = 0; i < 2; i++)
                             {
@@ -222,7 +222,7 @@ namespace MG_Liquidator
                             continue;
                     }
 
-                    // Only Gang falls through to here. Every other case continues before this
+                    // Only Gangster falls through to here. Every other case continues before this
                     // check.
                     if (level < GangMinLevel)
                     {
@@ -232,14 +232,14 @@ namespace MG_Liquidator
             }
             else
             {
-                // When everything is unlocked, Standard gets five extra entries and no kind is
+                // When everything is unlocked, Civilian gets five extra entries and no kind is
                 // removed.
                 for (int i = 0; i < 5; i++)
                 {
                     exclude.Add(TargetType.Civilian);
                 }
             }
-            // The list is never empty here, because Standard is always kept.
+            // The list is never empty here, because Civilian is always kept.
             return exclude[RandomHelper.Next(exclude.Count)];
         }
 

@@ -80,8 +80,8 @@ namespace MG_Liquidator
             {
                 LiquidatorMission.InsultCall();
             }
-            // When the first flag is set, every menu is skipped and the call goes straight to
-            // cleanup.
+            // When PlayerState.DisableCellphone is set, every menu is skipped and the call goes
+            // straight to cleanup.
             else if (!PlayerState.DisableCellphone)
             {
                 string rankName = GameState.GetRankName();

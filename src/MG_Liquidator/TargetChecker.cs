@@ -23,7 +23,7 @@ namespace MG_Liquidator
             // A missing or deleted target ends the tick quietly, with no payout and no failure.
             if (p == null || !p.Exists()) return;
             // Order matters here: the ambush spawns and the wanted level is set before
-            // ClearEntities, and the Wait calls block this script, so CheckTarget does not return
+            // Main.CleanupAll, and the Wait calls block this script, so CheckTarget does not return
             // until the reset is done.
             if (p.IsDead)
             {
@@ -94,7 +94,7 @@ namespace MG_Liquidator
                 FailMission();
                 return;
             }
-            // Only types other than Standard, Escorted and Fugitive get the optional marker, the
+            // Only types other than Civilian, Executive and Drifter get the optional marker, the
             // blitz timer and the random police recognition.
             if (!(Target.Type.Equals(TargetType.Civilian) || Target.Type.Equals(TargetType.Executive) || Target.Type.Equals(TargetType.Drifter)))
             {
