@@ -243,17 +243,16 @@ namespace MG_Liquidator
             return exclude[RandomHelper.Next(exclude.Count)];
         }
 
-        // ★ Nouveaux états du jeu
         public static SpecialEvent CurrentSpecialEvent { get; set; } = SpecialEvent.None;
         public static int TotalKills { get; set; } = 0;
 
-        // ★ Système de Progression (XP & Rangs)
+        // Système de Progression (XP & Rangs)
         public static int Experience { get; set; } = 0;
 
-        // ★ Système de Chaleur
+        // Système de Chaleur
         public static float HeatLevel { get; set; } = 0.0f;
 
-        // ★ Blitz Mission
+        // Blitz Mission
         public static bool IsBlitzMission { get; set; } = false;
         public static int BlitzTimer { get; set; } = 0;
 
