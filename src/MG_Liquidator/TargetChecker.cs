@@ -75,7 +75,7 @@ namespace MG_Liquidator
                 ContractPayout.RewardTargetKill();
                 GameState.CompleteContract();
                 Statistics.RecordOutcome(MissionOutcome.Success);
-                GameState.ActiveStage = 0;
+                GameState.ActiveStage = ContractStatus.None;
                 PedCleanup.TargetEliminatedJustNow = true;
                 Main.CleanupAll();
                 GTA.Script.Wait(5000);
@@ -98,7 +98,7 @@ namespace MG_Liquidator
             // blitz timer and the random police recognition.
             if (!(Target.Type.Equals(TargetType.Civilian) || Target.Type.Equals(TargetType.Executive) || Target.Type.Equals(TargetType.Drifter)))
             {
-                if (ShowTargetMarker) World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, 31086) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
+                if (ShowTargetMarker) World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, (int)Bone.SkelHead) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
                 if (GameState.IsBlitzMission)
                 {
                     // The timer loses one unit per second of game time, whatever the frame rate.
@@ -135,7 +135,7 @@ namespace MG_Liquidator
                     Target.AddBlips();
                     // In this branch a fleeing target always gets a marker, whatever
                     // ShowTargetMarker says.
-                    AmbushSquad.Update(); World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, 31086) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
+                    AmbushSquad.Update(); World.DrawMarker(MarkerType.UpsideDownCone, Compatibility.GetBoneCoord(p, (int)Bone.SkelHead) + new Vector3(0f, 0f, 0.6f), Vector3.Zero, new Vector3(0f, 180f, 0f), new Vector3(0.4f, 0.4f, 0.4f), System.Drawing.Color.Red);
                 }
                 else
                 {
@@ -163,7 +163,7 @@ namespace MG_Liquidator
             if (p == null) { } else Compatibility.CurrentBlip(p)?.Delete();
             ContractPayout.ChargeFailurePenalty();
             Statistics.RecordOutcome(MissionOutcome.Failure);
-            GameState.ActiveStage = 0;
+            GameState.ActiveStage = ContractStatus.None;
             Main.CleanupAll();
             GTA.Script.Wait(5000);
             MissionController.ResetMission();
