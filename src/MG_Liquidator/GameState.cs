@@ -52,10 +52,9 @@ namespace MG_Liquidator
 
             if (level > 1)
             {
-                // level / 2 is integer division before the conversion, so the floor changes
-                // nothing. With MaxEnemies 25 and level 7 the cap is 2 + 1 + 3 = 6.
-                decimal half = level / 2;
-                CurrentMaxEnemies = MaxEnemies / 10 + 1 + (int)Math.Floor(half);
+                // level / 2 is integer division, so it rounds down. With MaxEnemies 25 and
+                // level 7 the cap is 2 + 1 + 3 = 6.
+                CurrentMaxEnemies = MaxEnemies / 10 + 1 + level / 2;
             }
             else
             {
@@ -118,8 +117,7 @@ namespace MG_Liquidator
 
                 if (level > 12)
                 {
-                    decimal steps = (level - 9) / 3;
-                    VehicleChance += (int)Math.Floor(steps);
+                    VehicleChance += (level - 9) / 3;
                 }
             }
 
@@ -143,8 +141,7 @@ namespace MG_Liquidator
             // Level 30 gives 1 + 2 = 3, so 1 to 3 targets are chosen.
             if (level > 14)
             {
-                decimal steps = level / 15;
-                CurrentMaxTargets = 1 + (int)Math.Floor(steps);
+                CurrentMaxTargets = 1 + level / 15;
             }
 
             // This clamps the range to the configured MaxTargets.

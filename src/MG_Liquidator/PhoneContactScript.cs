@@ -42,7 +42,7 @@ namespace MG_Liquidator
             {
                 Phone = new CustomiFruit();
                 Contact = new iFruitContact(ContactName);
-                Contact.Answered += new ContactAnsweredEvent(OnContactAnswered);
+                Contact.Answered += OnContactAnswered;
                 // A dial timeout of 0 makes the contact answer at once.
                 Contact.DialTimeout = 0;
                 Contact.Active = true;
@@ -53,7 +53,7 @@ namespace MG_Liquidator
                 contacts.Clear();
                 contacts.Add(Contact);
                 // Phone.Update has to run every tick for the contact to be listed and answered.
-                instance.Tick += new EventHandler(instance.OnTick);
+                instance.Tick += instance.OnTick;
             }
         }
 
