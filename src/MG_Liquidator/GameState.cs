@@ -161,8 +161,7 @@ namespace MG_Liquidator
             var values = Enum.GetValues(typeof(TargetType)).Cast<TargetType>();
             List<TargetType> exclude = values.ToList();
 
-            if (!AllTypesUnlocked 
-                && MaxEnemies < 40)
+            if (!AllTypesUnlocked && MaxEnemies < 40)
             {
                 // This walks a copy because the loop adds to and removes from the list itself.
                 foreach (TargetType element in exclude.ToArray())

@@ -104,9 +104,7 @@ namespace MG_Liquidator
                     // choice at 0 and buys nothing.
                     while (elapsed < 10000 && choice == 0)
                     {
-                        MessageDisplay.ShowSubtitle(
-                            string.Format(Localization.Get("ServicesMenu"), rankName)
-                            , 200);
+                        MessageDisplay.ShowSubtitle(string.Format(Localization.Get("ServicesMenu"), rankName), 200);
 
                         Wait(100);
 
@@ -195,9 +193,7 @@ namespace MG_Liquidator
                     {
                         if (menuPage == 0)
                         {
-                            MessageDisplay.ShowSubtitle(
-                                string.Format(Localization.Get("BaneMenu"), rankName, experience, heatLevel)
-                                , 150);
+                            MessageDisplay.ShowSubtitle(string.Format(Localization.Get("BaneMenu"), rankName, experience, heatLevel), 150);
 
                             Wait(100);
 
@@ -232,9 +228,7 @@ namespace MG_Liquidator
                         else if (menuPage == 1)
                         {
                             // Open Language Selection, but keep the prompt alive
-                            MessageDisplay.ShowSubtitle(
-                                Localization.Get("LanguageMenu")
-                                , 150);
+                            MessageDisplay.ShowSubtitle(Localization.Get("LanguageMenu"), 150);
 
                             Wait(100);
 
@@ -310,27 +304,21 @@ namespace MG_Liquidator
                             GameState.MaxVehicles = 1;
                             GameState.MaxVehicleChance = 5;
                             GameState.MaxTargets = 1;
-                            MessageDisplay.ShowSubtitle(
-                                string.Format(Localization.Get("DifficultySelected"), Localization.Get("EasyColored"))
-                                , 4000);
+                            MessageDisplay.ShowSubtitle(string.Format(Localization.Get("DifficultySelected"), Localization.Get("EasyColored")), 4000);
                             break;
                         case 2:
                             GameState.MaxEnemies = 15;
                             GameState.MaxVehicles = 2;
                             GameState.MaxVehicleChance = 15;
                             GameState.MaxTargets = 3;
-                            MessageDisplay.ShowSubtitle(
-                                string.Format(Localization.Get("DifficultySelected"), Localization.Get("NormalColored"))
-                                , 4000);
+                            MessageDisplay.ShowSubtitle(string.Format(Localization.Get("DifficultySelected"), Localization.Get("NormalColored")), 4000);
                             break;
                         case 3:
                             GameState.MaxEnemies = 50;
                             GameState.MaxVehicles = 10;
                             GameState.MaxVehicleChance = 100;
                             GameState.MaxTargets = 15;
-                            MessageDisplay.ShowSubtitle(
-                                string.Format(Localization.Get("DifficultySelected"), Localization.Get("HardColored"))
-                                , 4000);
+                            MessageDisplay.ShowSubtitle(string.Format(Localization.Get("DifficultySelected"), Localization.Get("HardColored")), 4000);
                             break;
                     }
                 }

@@ -15,28 +15,18 @@ namespace MG_Liquidator
             set;
         }
 
-        public static void CheckSpotted(
-         Ped target
-        )
+        public static void CheckSpotted(Ped target)
         {
             Ped player = PlayerState.Ped;
-            float distance =
-             World.GetDistance(player.Position, target.Position);
-            bool ragdollNearby =
-              target.IsRagdoll && distance < 3.0f;
+            float distance = World.GetDistance(player.Position, target.Position);
+            bool ragdollNearby = target.IsRagdoll && distance < 3.0f;
             // && binds tighter than ||, so the 10 m limit applies only to fleeing; stun, injury or
             // combat count at any distance.
-            bool panicked =
-              !(!target.IsBeingStunned && !target.IsInjured && !target.IsInMeleeCombat && !target.IsInCombat) || target.IsFleeing && distance < 10.0f;
-            bool vehicleContact =
-              player.CurrentVehicle != null && target.CurrentVehicle != null && player.CurrentVehicle.IsTouching(target.CurrentVehicle);
-            bool damaged =
-              target.HasBeenDamagedBy(PlayerState.Ped);
+            bool panicked = !(!target.IsBeingStunned && !target.IsInjured && !target.IsInMeleeCombat && !target.IsInCombat) || target.IsFleeing && distance < 10.0f;
+            bool vehicleContact = player.CurrentVehicle != null && target.CurrentVehicle != null && player.CurrentVehicle.IsTouching(target.CurrentVehicle);
+            bool damaged = target.HasBeenDamagedBy(PlayerState.Ped);
             bool policeAlerted = Game.Player.Wanted.WantedLevel > 0 && ! Function.Call<bool>(Hash.ARE_PLAYER_STARS_GREYED_OUT, PlayerState.Player) && ! Function.Call<bool>(Hash.ARE_PLAYER_FLASHING_STARS_ABOUT_TO_DROP, PlayerState.Player) && distance < 20f;
-            bool weaponSeen =
-              IsWeaponSeen(
-             Settings.WeaponSpotDistance, target
-            );
+            bool weaponSeen = IsWeaponSeen(Settings.WeaponSpotDistance, target);
             string reason = "";
             if (ragdollNearby)
             {
@@ -77,21 +67,15 @@ namespace MG_Liquidator
 
             if (panicked || vehicleContact || damaged || policeAlerted || ragdollNearby || weaponSeen)
             {
-                MakeTargetFlee(
-                 target
-                );
+                MakeTargetFlee(target);
             }
         }
 
-        public static bool HasNoticedPlayer(
-         Ped target
-        )
+        public static bool HasNoticedPlayer(Ped target)
         {
             Ped player = PlayerState.Ped;
-            bool vehicleContact =
-              player.CurrentVehicle != null && target.CurrentVehicle != null && player.CurrentVehicle.IsTouching(target.CurrentVehicle);
-            bool damaged =
-              target.HasBeenDamagedBy(PlayerState.Ped);
+            bool vehicleContact = player.CurrentVehicle != null && target.CurrentVehicle != null && player.CurrentVehicle.IsTouching(target.CurrentVehicle);
+            bool damaged = target.HasBeenDamagedBy(PlayerState.Ped);
             // Unlike CheckSpotted, this has no 20 m limit and ignores ragdoll, panic and weapon
             // checks.
             bool policeAlerted = Game.Player.Wanted.WantedLevel > 0 && ! Function.Call<bool>(Hash.ARE_PLAYER_STARS_GREYED_OUT, PlayerState.Player) && ! Function.Call<bool>(Hash.ARE_PLAYER_FLASHING_STARS_ABOUT_TO_DROP, PlayerState.Player);
@@ -129,8 +113,7 @@ namespace MG_Liquidator
             // Penalties shrink the effective distance so a weapon is seen from farther away, and
             // cover bonuses grow it. At 15 m with drawn and aiming penalties of 5 each, the result
             // is 5.
-            float distance =
-             World.GetDistance(player.Position, target.Position);
+            float distance = World.GetDistance(player.Position, target.Position);
 
             Prop weaponObject = PlayerState.Ped.Weapons.CurrentWeaponObject;
             if (! Function.Call<bool>(Hash.IS_PED_IN_ANY_VEHICLE, player) && weaponObject != null)
@@ -161,8 +144,7 @@ namespace MG_Liquidator
             // no cap was applied.
             if (distance > Settings.MaxDistance)
             {
-                distance =
-                 Settings.MaxDistance;
+                distance = Settings.MaxDistance;
             }
             else if (Function.Call<bool>((Hash)0x20CE80B0C2BF4ACC, PlayerState.Ped))
             {
