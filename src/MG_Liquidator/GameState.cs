@@ -159,12 +159,12 @@ namespace MG_Liquidator
         {
             int level = Statistics.Level;
             var values = Enum.GetValues(typeof(TargetType)).Cast<TargetType>();
-            List<TargetType> exclude = values.ToList();
+            List<TargetType> pool = values.ToList();
 
             if (!AllTypesUnlocked && MaxEnemies < 40)
             {
                 // This walks a copy because the loop adds to and removes from the list itself.
-                foreach (TargetType element in exclude.ToArray())
+                foreach (TargetType element in pool.ToArray())
                 {
                     switch (element)
                     {
@@ -173,43 +173,43 @@ namespace MG_Liquidator
                             // while the locked path applies.
                             for (int i = 0; i < 2; i++)
                             {
-                                exclude.Add(TargetType.Civilian);
+                                pool.Add(TargetType.Civilian);
                             }
                             continue;
                         case TargetType.Cop:
                             if (level < ArmedMinLevel)
                             {
-                                exclude.Remove(element);
+                                pool.Remove(element);
                             }
                             continue;
                         case TargetType.Biker:
                             if (level < CartelMinLevel)
                             {
-                                exclude.Remove(element);
+                                pool.Remove(element);
                             }
                             continue;
                         case TargetType.Executive:
                             if (level < BodyguardsMinLevel)
                             {
-                                exclude.Remove(element);
+                                pool.Remove(element);
                             }
                             continue;
                         case TargetType.Mercenary:
                             if (level < MilitaryMinLevel)
                             {
-                                exclude.Remove(element);
+                                pool.Remove(element);
                             }
                             continue;
                         case TargetType.Drifter:
                             if (level < ConvoyMinLevel)
                             {
-                                exclude.Remove(element);
+                                pool.Remove(element);
                             }
                             continue;
                         case TargetType.Professional:
                             if (level < BossMinLevel)
                             {
-                                exclude.Remove(element);
+                                pool.Remove(element);
                             }
                             continue;
                         case TargetType.Gangster:
@@ -222,7 +222,7 @@ namespace MG_Liquidator
                     // check.
                     if (level < GangMinLevel)
                     {
-                        exclude.Remove(element);
+                        pool.Remove(element);
                     }
                 }
             }
@@ -232,11 +232,11 @@ namespace MG_Liquidator
                 // removed.
                 for (int i = 0; i < 5; i++)
                 {
-                    exclude.Add(TargetType.Civilian);
+                    pool.Add(TargetType.Civilian);
                 }
             }
             // The list is never empty here, because Civilian is always kept.
-            return exclude[RandomHelper.Next(exclude.Count)];
+            return pool[RandomHelper.Next(pool.Count)];
         }
 
         public static SpecialEvent CurrentSpecialEvent { get; set; } = SpecialEvent.None;

@@ -30,12 +30,12 @@ namespace MG_Liquidator
                 if (GameState.CurrentSpecialEvent == SpecialEvent.Ambush)
                 {
                     GTA.UI.Screen.ShowSubtitle(Localization.Get("Ambush"), 6000);
-                    Vector3 pPos = Game.Player.Character.Position;
+                    Vector3 playerPos = Game.Player.Character.Position;
                     // Two vehicles with up to four peds each, so at most eight ambushers; a failed
                     // vehicle spawn skips its whole squad.
                     for (int i = 0; i < 2; i++)
                     {
-                        Vector3 spawnPos = World.GetNextPositionOnStreet(pPos.Around(40f));
+                        Vector3 spawnPos = World.GetNextPositionOnStreet(playerPos.Around(40f));
                         Vehicle v = World.CreateVehicle(new Model("granger"), spawnPos);
                         if (v != null)
                         {
@@ -43,14 +43,14 @@ namespace MG_Liquidator
                             EnemyVehicleTracker.TrackVehicle(v);
                             for (int j = 0; j < 4; j++)
                             {
-                                Ped tPed = World.CreatePed(new Model("s_m_y_blackops_01"), spawnPos.Around(2f));
-                                if (tPed != null)
+                                Ped ambusher = World.CreatePed(new Model("s_m_y_blackops_01"), spawnPos.Around(2f));
+                                if (ambusher != null)
                                 {
-                                    tPed.Weapons.Give(WeaponHash.MicroSMG, 999, true, true);
-                                    tPed.Task.Combat(Game.Player.Character, TaskCombatFlags.None, (TaskThreatResponseFlags)16);
+                                    ambusher.Weapons.Give(WeaponHash.MicroSMG, 999, true, true);
+                                    ambusher.Task.Combat(Game.Player.Character, TaskCombatFlags.None, (TaskThreatResponseFlags)16);
                                     // Ambushers are kept in AmbushSquad.Members, which is how they
                                     // are tracked after the target is gone.
-                                    AmbushSquad.Members.Add(tPed);
+                                    AmbushSquad.Members.Add(ambusher);
                                 }
                             }
                         }
