@@ -139,7 +139,7 @@ namespace MG_Liquidator
             TargetAI.Cleanup();
             TargetAI_ExtraActions.ClearExtraActions();
             EnemyVehicleTracker.Cleanup();
-            PhoneInteraction.MG_StopPhoneInteraction(PlayerState.Ped);
+            PhoneInteraction.StopPhoneInteraction(PlayerState.Ped);
             AudioPlayer.Cleanup();
             DeathHandler.Cleanup();
             CameraManager.Cleanup();

@@ -28,7 +28,7 @@ namespace MG_Liquidator
         }
 
         public static string ContactName { get; set; } = "Bane";
-        public static string MG_QuickModeDifficulty { get; set; } = "null";
+        public static string QuickModeDifficulty { get; set; } = "null";
 
         public static bool PhoneEnabled { get; set; } = true;
 
@@ -178,11 +178,11 @@ namespace MG_Liquidator
                     // and the menu loop below is skipped. The comparison ignores case. Any other
                     // value, including the default "null", leaves difficulty at 0 so the menu is
                     // shown.
-                    if (MG_QuickModeDifficulty.ToLower() == "easy")
+                    if (QuickModeDifficulty.ToLower() == "easy")
                         difficulty = 1;
-                    else if (MG_QuickModeDifficulty.ToLower() == "normal")
+                    else if (QuickModeDifficulty.ToLower() == "normal")
                         difficulty = 2;
-                    else if (MG_QuickModeDifficulty.ToLower() == "hard")
+                    else if (QuickModeDifficulty.ToLower() == "hard")
                         difficulty = 3;
 
                     // Polls every 100 ms for up to 20000 ms, so about 200 checks. Opening or

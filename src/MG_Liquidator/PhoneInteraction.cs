@@ -141,7 +141,7 @@ namespace MG_Liquidator
             // used for it.
             ped.FiringPattern = pattern;
         }
-        public static void MG_StopPhoneInteraction(Ped ped)
+        public static void StopPhoneInteraction(Ped ped)
         {
             // The DisableCellphone flag is cleared before the null check, so it is reset even when the ped
             // is null or gone.

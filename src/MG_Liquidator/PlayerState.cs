@@ -33,7 +33,7 @@ namespace MG_Liquidator
         /// </summary>
         public static void Reset()
         {
-            PhoneInteraction.MG_StopPhoneInteraction(Ped);
+            PhoneInteraction.StopPhoneInteraction(Ped);
             DisableCellphone = false;
         }
 

@@ -49,7 +49,7 @@ namespace MG_Liquidator
             {
                 Localization.CurrentLanguage = language;
             }
-            PhoneContactScript.MG_QuickModeDifficulty = file.GetValue("Settings", "QuickModeDifficulty", "null") ?? "null";
+            PhoneContactScript.QuickModeDifficulty = file.GetValue("Settings", "QuickModeDifficulty", "null") ?? "null";
             DisableAnimations = file.GetValue("Settings", "DisableAnimations", DisableAnimations);
             DebugMode = file.GetValue("Settings", "Debug", false);
             ExtraActionsEnabled = file.GetValue("Settings", "ExtraActionsEnabled", ExtraActionsEnabled);

@@ -11,8 +11,8 @@ namespace MG_Liquidator
     internal class TargetAI_ExtraActions : Script
     {
         public static ExtraAction CurrentAction { get; set; }
-        public static int extraActionDelay { get; set; } = 5000;
-        public static List<ExtraAction> activeExtraActions { get; set; } = new List<ExtraAction>();
+        public static int ExtraActionDelay { get; set; } = 5000;
+        public static List<ExtraAction> ActiveExtraActions { get; set; } = new List<ExtraAction>();
         private static string callSoundPath { get; } = @"scripts\HW_LIQUIDATOR2021\SOUND\Part2\911.mp3";
 
         public TargetAI_ExtraActions()
@@ -32,8 +32,8 @@ namespace MG_Liquidator
         }
 
         /// <summary>
-        /// Picks one enabled action at random after extraActionDelay milliseconds and runs it to
-        /// completion. An action is removed from activeExtraActions only when it finishes, so an
+        /// Picks one enabled action at random after ExtraActionDelay milliseconds and runs it to
+        /// completion. An action is removed from ActiveExtraActions only when it finishes, so an
         /// action that ends early because a ped died stays in the list.
         /// </summary>
         public static void Start()
@@ -54,19 +54,19 @@ namespace MG_Liquidator
 
             // An empty list makes this back off for 5 seconds, and RandomAction is never reached
             // with nothing to choose from.
-            if (!activeExtraActions.Any())
+            if (!ActiveExtraActions.Any())
             {
                 Wait(5000);
                 return;
             }
 
-            List<ExtraAction> actions = activeExtraActions;
-            Wait(extraActionDelay);
+            List<ExtraAction> actions = ActiveExtraActions;
+            Wait(ExtraActionDelay);
 
             // The delay can be long, so both peds and the setting are checked again afterwards.
             // Before them: the chase it waited for (the same target's profile, still running) and
             // an action to draw.
-            if (actions != activeExtraActions || !TargetAI.IsRunning || !actions.Any())
+            if (actions != ActiveExtraActions || !TargetAI.IsRunning || !actions.Any())
                 return;
 
             if (actorPed.IsDead)
@@ -111,12 +111,12 @@ namespace MG_Liquidator
 
         public static void ClearExtraActions()
         {
-            activeExtraActions.Clear();
+            ActiveExtraActions.Clear();
         }
 
         private static ExtraAction RandomAction()
         {
-            return RandomHelper.RandomElement(activeExtraActions);
+            return RandomHelper.RandomElement(ActiveExtraActions);
         }
 
         /// <summary>
@@ -180,8 +180,8 @@ namespace MG_Liquidator
             // else fires during this chase.
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
-                activeExtraActions.Clear();
+                PhoneInteraction.StopPhoneInteraction(actorPed);
+                ActiveExtraActions.Clear();
                 return;
             }
 
@@ -195,7 +195,7 @@ namespace MG_Liquidator
 
             // The phone is put away before the death and abort checks so that it is removed on
             // every path from here on.
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            PhoneInteraction.StopPhoneInteraction(actorPed);
 
             if (playerPed.IsDead)
                 return;
@@ -207,12 +207,12 @@ namespace MG_Liquidator
             // actions.
             if (TargetAI.IsAborted)
             {
-                activeExtraActions.Clear();
+                ActiveExtraActions.Clear();
                 return;
             }
 
             PlayerState.ReportToPolice();
-            activeExtraActions.Remove(CurrentAction);
+            ActiveExtraActions.Remove(CurrentAction);
         }
 
         public static void CallBackup()
@@ -236,8 +236,8 @@ namespace MG_Liquidator
 
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
-                activeExtraActions.Clear();
+                PhoneInteraction.StopPhoneInteraction(actorPed);
+                ActiveExtraActions.Clear();
                 return;
             }
 
@@ -246,7 +246,7 @@ namespace MG_Liquidator
             while (!checkPedState())
                 Wait(1000);
 
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            PhoneInteraction.StopPhoneInteraction(actorPed);
 
             if (playerPed.IsDead)
                 return;
@@ -256,12 +256,12 @@ namespace MG_Liquidator
 
             if (TargetAI.IsAborted)
             {
-                activeExtraActions.Clear();
+                ActiveExtraActions.Clear();
                 return;
             }
 
             HelicopterSquad.Spawn();
-            activeExtraActions.Remove(CurrentAction);
+            ActiveExtraActions.Remove(CurrentAction);
         }
 
         public static void PhoneHack()
@@ -285,8 +285,8 @@ namespace MG_Liquidator
 
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
-                activeExtraActions.Clear();
+                PhoneInteraction.StopPhoneInteraction(actorPed);
+                ActiveExtraActions.Clear();
                 return;
             }
 
@@ -295,7 +295,7 @@ namespace MG_Liquidator
             while (!checkPedState())
                 Wait(1000);
 
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            PhoneInteraction.StopPhoneInteraction(actorPed);
 
             if (playerPed.IsDead)
                 return;
@@ -305,7 +305,7 @@ namespace MG_Liquidator
 
             if (TargetAI.IsAborted)
             {
-                activeExtraActions.Clear();
+                ActiveExtraActions.Clear();
                 return;
             }
 
@@ -324,7 +324,7 @@ namespace MG_Liquidator
             if (actorPed.IsDead)
                 return;
 
-            activeExtraActions.Remove(CurrentAction);
+            ActiveExtraActions.Remove(CurrentAction);
         }
 
         public static void CarHack()
@@ -355,8 +355,8 @@ namespace MG_Liquidator
 
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
-                activeExtraActions.Clear();
+                PhoneInteraction.StopPhoneInteraction(actorPed);
+                ActiveExtraActions.Clear();
                 return;
             }
 
@@ -365,7 +365,7 @@ namespace MG_Liquidator
             while (!checkPedState())
                 Wait(1000);
 
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            PhoneInteraction.StopPhoneInteraction(actorPed);
 
             if (playerPed.IsDead)
                 return;
@@ -375,7 +375,7 @@ namespace MG_Liquidator
 
             if (TargetAI.IsAborted)
             {
-                activeExtraActions.Clear();
+                ActiveExtraActions.Clear();
                 return;
             }
 
@@ -393,7 +393,7 @@ namespace MG_Liquidator
             if (actorPed.IsDead)
                 return;
 
-            activeExtraActions.Remove(CurrentAction);
+            ActiveExtraActions.Remove(CurrentAction);
         }
 
         public static void SuicideVest()
@@ -420,8 +420,8 @@ namespace MG_Liquidator
 
             if (TargetAI.IsAborted)
             {
-                PhoneInteraction.MG_StopPhoneInteraction(actorPed);
-                activeExtraActions.Clear();
+                PhoneInteraction.StopPhoneInteraction(actorPed);
+                ActiveExtraActions.Clear();
                 return;
             }
 
@@ -430,7 +430,7 @@ namespace MG_Liquidator
             while (!checkPedState())
                 Wait(1000);
 
-            PhoneInteraction.MG_StopPhoneInteraction(actorPed);
+            PhoneInteraction.StopPhoneInteraction(actorPed);
 
             if (playerPed.IsDead)
                 return;
@@ -440,7 +440,7 @@ namespace MG_Liquidator
 
             if (TargetAI.IsAborted)
             {
-                activeExtraActions.Clear();
+                ActiveExtraActions.Clear();
                 return;
             }
 
@@ -451,8 +451,8 @@ namespace MG_Liquidator
             if (actorPed.IsDead)
                 return;
 
-            activeExtraActions.Remove(CurrentAction);
-            activeExtraActions.Remove(CurrentAction);
+            ActiveExtraActions.Remove(CurrentAction);
+            ActiveExtraActions.Remove(CurrentAction);
         }
         #endregion
     }

@@ -308,9 +308,9 @@ namespace MG_Liquidator
             PlayerState.DisableCellphone = true;
             PlayAndWait(Sounds.PhoneRing);
             if (!player.IsAlive || target.IsDead) {
-                // Here MG_StopPhoneInteraction is used, while later failures call ReleasePhone with the
+                // Here StopPhoneInteraction is used, while later failures call ReleasePhone with the
                 // phone prop taken out below, because no prop exists yet at this point.
-                PhoneInteraction.MG_StopPhoneInteraction(player);
+                PhoneInteraction.StopPhoneInteraction(player);
                 return;
             }
 
@@ -375,14 +375,14 @@ namespace MG_Liquidator
 
             PlayAndWait(Sounds.PhoneBeep);
             if (!player.IsAlive || target.IsDead) {
-                PhoneInteraction.MG_StopPhoneInteraction(player);
+                PhoneInteraction.StopPhoneInteraction(player);
                 return;
             }
 
             PlayAndWait(Sounds.PhoneBeep);
             // The phone is put away on every path that reaches this point, before the last
             // liveness check.
-            PhoneInteraction.MG_StopPhoneInteraction(player);
+            PhoneInteraction.StopPhoneInteraction(player);
             if (!player.IsAlive || target.IsDead) return;
 
             // The Bodyguards and Target refresh calls are skipped for types TargetType.Executive,

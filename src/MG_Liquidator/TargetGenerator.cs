@@ -17,10 +17,10 @@ namespace MG_Liquidator
             Target.ArmorLevel = RandomArmorLevel();
             Target.Armor = RandomArmor();
             Target.Alertness = RandomAlertness();
-            // RandomIntervalSeconds returns seconds and extraActionDelay is stored in milliseconds.
+            // RandomIntervalSeconds returns seconds and ExtraActionDelay is stored in milliseconds.
             // For example, a draw of 12 becomes 12000.
-            TargetAI_ExtraActions.extraActionDelay = RandomIntervalSeconds() * 1000;
-            TargetAI_ExtraActions.activeExtraActions = RandomExtraActions();
+            TargetAI_ExtraActions.ExtraActionDelay = RandomIntervalSeconds() * 1000;
+            TargetAI_ExtraActions.ActiveExtraActions = RandomExtraActions();
             Target.TargetModel = Randomizer.RandomModel();
             Target.SpawnLocation = Randomizer.RandomSpawnLocation();
             Target.EscapeLocation = Randomizer.RandomEscapeLocation();

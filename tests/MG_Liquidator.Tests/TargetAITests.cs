@@ -47,8 +47,8 @@ namespace MG_Liquidator.Tests
         {
             Ped target = FindTarget();
             Assert.Equal(TargetType.Civilian, Target.Type);
-            Assert.Equal(ExtraAction.CallCops, Assert.Single(TargetAI_ExtraActions.activeExtraActions));
-            int delay = TargetAI_ExtraActions.extraActionDelay;
+            Assert.Equal(ExtraAction.CallCops, Assert.Single(TargetAI_ExtraActions.ActiveExtraActions));
+            int delay = TargetAI_ExtraActions.ExtraActionDelay;
 
             // Far beyond the escape distance, but not fleeing: nothing happens.
             Me.Position = target.Position + new Vector3(TargetChecker.EscapeDistance + 350f, 0f, 0f);
@@ -65,7 +65,7 @@ namespace MG_Liquidator.Tests
             // The interval, then the call is dialled for 1.5 s before the warning.
             Assert.InRange(HostRuntime.GameTime - alertedAt, delay + 1500, delay + 1600);
             HostRun.Until(() => Game.Player.WantedLevel == 2, 15000);
-            Assert.Empty(TargetAI_ExtraActions.activeExtraActions);
+            Assert.Empty(TargetAI_ExtraActions.ActiveExtraActions);
         }
 
         [Fact]
@@ -110,7 +110,7 @@ namespace MG_Liquidator.Tests
         {
             // Escaped during the interval before the police call.
             Ped first = FindTarget();
-            int end = HostRuntime.GameTime + TargetAI_ExtraActions.extraActionDelay + 2000;
+            int end = HostRuntime.GameTime + TargetAI_ExtraActions.ExtraActionDelay + 2000;
             EscapeAt(first, 0);
 
             // The next contract's target, unseen: the old wait ends meanwhile, and no action fires.
@@ -120,11 +120,11 @@ namespace MG_Liquidator.Tests
             Assert.False(TargetAI.TargetAlerted);
             Assert.False(Shown("TARGET IS CALLING THE POLICE"));
             Assert.Equal(0, Game.Player.WantedLevel);
-            Assert.Equal(ExtraAction.CallCops, Assert.Single(TargetAI_ExtraActions.activeExtraActions));
+            Assert.Equal(ExtraAction.CallCops, Assert.Single(TargetAI_ExtraActions.ActiveExtraActions));
 
             // Escaped while the target dials the police, before its warning.
             Me.Position = target.Position + new Vector3(30f, 0f, 0f);
-            EscapeAt(target, HostRuntime.GameTime + TargetAI_ExtraActions.extraActionDelay + 700);
+            EscapeAt(target, HostRuntime.GameTime + TargetAI_ExtraActions.ExtraActionDelay + 700);
             HostRuntime.RunFor(3000);
             Assert.False(Shown("TARGET IS CALLING THE POLICE"));
         }
@@ -133,12 +133,12 @@ namespace MG_Liquidator.Tests
         public void CalledBackupSendsHelicopterWavesAtThePlayerAndIsReleasedWithTheBombersWhenTheContractEnds()
         {
             // Hard draws every type; Cop, Mercenary and Executive targets call backup alone.
-            Ped target = FindTarget(Keys.D3, () => TargetAI_ExtraActions.activeExtraActions.SequenceEqual(new[] { ExtraAction.CallBackup }));
+            Ped target = FindTarget(Keys.D3, () => TargetAI_ExtraActions.ActiveExtraActions.SequenceEqual(new[] { ExtraAction.CallBackup }));
             Target.Behavior = Behavior.Stay;
             Target.Type = TargetType.Biker;
             AddGuard();
             TargetAI.TargetAlerted = true;
-            HostRun.Until(() => !TargetAI_ExtraActions.activeExtraActions.Any(), TargetAI_ExtraActions.extraActionDelay + 30000);
+            HostRun.Until(() => !TargetAI_ExtraActions.ActiveExtraActions.Any(), TargetAI_ExtraActions.ExtraActionDelay + 30000);
 
             Assert.True(Shown("CALLING REINFORCEMENTS"));
             var helis = HostRuntime.Entities.OfType<Vehicle>().Where(v => v.Model.IsHelicopter).ToList();
@@ -161,7 +161,7 @@ namespace MG_Liquidator.Tests
         [Fact]
         public void BackupWhoseCrewCannotBeCreatedStillEndsTheAction()
         {
-            Ped target = FindTarget(Keys.D3, () => TargetAI_ExtraActions.activeExtraActions.SequenceEqual(new[] { ExtraAction.CallBackup }));
+            Ped target = FindTarget(Keys.D3, () => TargetAI_ExtraActions.ActiveExtraActions.SequenceEqual(new[] { ExtraAction.CallBackup }));
             Target.Behavior = Behavior.Stay;
             Target.Type = TargetType.Biker; // its crew come from the worker models
             string[] models = PedModelLists.WorkerPedModels, saved = (string[])models.Clone();
@@ -170,7 +170,7 @@ namespace MG_Liquidator.Tests
             {
                 TargetAI.TargetAlerted = true;
                 // The spawn of the waves returns: the action is done.
-                HostRun.Until(() => !TargetAI_ExtraActions.activeExtraActions.Any(), TargetAI_ExtraActions.extraActionDelay + 30000);
+                HostRun.Until(() => !TargetAI_ExtraActions.ActiveExtraActions.Any(), TargetAI_ExtraActions.ExtraActionDelay + 30000);
                 Assert.True(Shown("CALLING REINFORCEMENTS"));
                 Assert.Empty(HelicopterSquad.Peds);
             }
